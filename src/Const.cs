@@ -13,6 +13,7 @@ namespace PelteLin
     {
         public const string LogTag = "RemoteShop2";
         public const string LogTagREST = "REST";
+        public const int BYTE_MAX = 0xFF;
 
         #region Class
 
@@ -648,6 +649,142 @@ namespace PelteLin
             Repeat = 5
         }
 
+        #region Unit485 Address (orderRegAddr2Byte)
+
+        public enum eUnitRelay32lBit
+        {
+            Relay1 = 1, // RELAY12
+            Relay9 = 0x100, // 256 RELAY1
+            Relay10 = 0x200 // 512 RELAY2
+        }
+        public enum eFoxBitHumidity
+        {
+            Humidity = 0x48, // 72
+            Temperature = 0x54 // 84
+        }
+        public enum eDSFoxXR10BitHumidity
+        {
+            Temperature = 0x64 // 100
+        }
+        public enum eFS600RBitHumidity
+        {
+            Humidity = 0x48, // 72
+            Lux = 0x4C, // 76
+            Temperature = 0x54, // 84
+            CO2 = 0x5A // 90
+        }
+        public enum eGTX32CBIt
+        {
+            CO2 = 0x07,
+            Temperature = 0x08,
+            Humidity = 0x09
+        }
+        public enum eISTM485NH200BitAmmonia
+        {
+            Ammonia = 0x02,
+            Hydrogensulfide = 0x03
+        }
+        public enum eEC10Decode
+        {
+            TEMPERTRUE = 0,
+            WATER_CONTENT = 1,
+            EC = 2,
+            SALINITY = 3,
+            TDS = 4
+        }
+        public enum eECTHNKPH_N01_TR_2Decode
+        {
+            WATER_CONTENT = 0,
+            TEMPERTRUE = 1,
+            EC = 2,
+            PH = 3
+        }
+        public enum ePE200ABitAddres
+        {
+            PH = 0,
+            EC = 1
+        }
+        public enum ePE300BitAddress
+        {
+            EC = 1,
+            PH = 2,
+            Temperature = 3
+        }
+        public enum eAutonicstiTHDInputBitAdresses
+        {
+            TemperatureInput = 0,
+            HumidityResistEID = 1
+        }
+        public enum eZL7850RDecode
+        {
+            Temperatrue = 0,
+            Humidity = 1
+        }
+        public enum eFTM01Decode
+        {
+            Temperatrue = 0,
+            Humidity = 1
+        }
+        public enum eCW_TM100Decode
+        {
+            Temperatrue = 0,
+            Humidity = 1
+        }
+        public enum eCNTTMC100Decode
+        {
+            Temperatrue1 = 0,
+            Temperatrue2 = 1,
+            Temperatrue3 = 2,
+            Temperatrue4 = 3,
+            Humidity1 = 4,
+            Humidity2 = 5,
+            Humidity3 = 6,
+            Humidity4 = 7
+        }
+        public enum eSMBTCAddress
+        {
+            Blackout = 1, // h0001
+            Temperature = 2, // h0002
+            Current = 3 // h0003
+        }
+        public enum eSM420Address
+        {
+            MoistureHumidity = 1, // h0001
+            DC420Current = 2, // h0002
+            DC420Voltage = 3 // h0003
+        }
+        public enum eEnvironmentMonitorAddress
+        {
+            TemperatureDivide10 = 0,
+            HumidityDivide10 = 1,
+            KeepFromTheDirt = 2, // Lux
+            PM2_5 = 3,
+            PM10 = 4
+        }
+        public enum eCWTSAQDecode
+        {
+            PM10 = 0x00,
+            PM2_5 = 0x01,
+            Humidity = 0x02,
+            Temperatrue = 0x03,
+            Press = 0x04,
+            Illumination = 0x05,
+            PM10Hot = 0x06,
+            PM10Cold = 0x07,
+            CO2 = 0x08,
+            PM2_5Hot = 0x09,
+            PM2_5Cold = 0x0A,
+            GasSensorPower = 0x0B,
+            H2S = 0x0C,
+            NH3 = 0x12
+        }
+        public enum eDIAddress
+        {
+            Bit14 = 0
+        }
+
+        #endregion Unit485 Address
+
         #endregion PelteLin 50+ IO2Event
 
         public enum eResult
@@ -700,7 +837,8 @@ namespace PelteLin
         public enum eNetworkType
         {
             W,
-            E
+            E,
+            CELLER
         }
         #endregion
 
@@ -936,6 +1074,10 @@ namespace PelteLin
             DI_D04 = 352,   // XMR : 디지털 입력 10 채널 DIN 타입
 
             WANGJO_RELAY8 = 306, // PelteLin 5.2 2023.07.25 8채널 릴레이 모듈-RS485
+            MOTOR_AC_KDU100 = 307,
+            AIRCONDITIONER = 308,
+            DOOR_LOCK = 309,
+            LIGHTING_AURORA_KD1000 = 310,
 
             WIND_DIRECTION = 401,
             WIND_SPEED = 402,
@@ -1368,7 +1510,9 @@ namespace PelteLin
             None = -1, // (X)
             Remote = 0, // (A) 자동_원격
             Local = 1, // (B) 자동_현장
-            Manual = 2
+            Manual = 2,
+            기본 = Remote,
+            Unknown = None
         }
 
         public enum eUnitActionState
@@ -1844,6 +1988,15 @@ namespace PelteLin
             MIN30,
             HOUR,
             DAY
+        }
+        public enum eTag
+        {
+            EXIST = 1
+        }
+        public enum eVibration
+        {
+            short_time = 30, // ms
+            long_time = 100 // ms
         }
     }
 }

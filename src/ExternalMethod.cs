@@ -189,5 +189,34 @@ namespace PelteLin
             catch (Exception ex) { Console.WriteLine(ex.ToString()); }
             return "";
         }
+
+        public static int Vali(this string pValue)
+        {
+            return Common.FuncMath.Vali(pValue);
+        }
+
+        public static double ValDouble(this string pValue)
+        {
+            return Common.FuncMath.ValDouble(pValue);
+        }
+
+        public static bool ValBool(this string pValue)
+        {
+            return Common.FuncMath.ValBool(pValue);
+        }
+
+        public static string FormatWith(this string pFormat, params object[] pArgs)
+        {
+            return string.Format(pFormat, pArgs);
+        }
+
+        /// <summary>
+        /// "HHmm" (0730) -> "HH:mm" (07:30). Shorter text is returned as it is.
+        /// </summary>
+        public static string getString2HourMinute(this string pTime)
+        {
+            if (pTime == null || pTime.Length < 4) return pTime ?? "";
+            return string.Format("{0}:{1}", pTime.Substring(0, 2), pTime.Substring(2, 2));
+        }
     }
 }

@@ -21,7 +21,7 @@ using Xamarin.Essentials;
 using LibVLCSharp.Shared;
 using Android.Gms.Common;
 using PelteLin.Common;
-using Const;
+using static PelteLin.Const;
 using PelteLin.Models;
 using PelteLin.SubActivity.User;
 

@@ -18,7 +18,7 @@ using LibVLCSharp.Platforms.Android;
 using LibVLCSharp.Shared;
 
 using static AndroidX.RecyclerView.Widget.RecyclerView;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 
 using AlertDialog = Android.App.AlertDialog;
 using Display = PelteLin.SubActivity.CCTV.Display;

@@ -13,7 +13,7 @@ using Android.OS;
 using LibVLCSharp.Platforms.Android;
 using System.Threading.Tasks;
 
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using Android.App;
 using ProgressBar = Android.Widget.ProgressBar;
 using VideoView = LibVLCSharp.Platforms.Android.VideoView;

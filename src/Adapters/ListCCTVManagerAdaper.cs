@@ -5,7 +5,7 @@ using Android.Views;
 using AndroidX.RecyclerView.Widget;
 using PelteLin.Models;
 using PelteLin.REST;
-using static Const;
+using static PelteLin.Const;
 using Android.Widget;
 using Android.Graphics;
 using Android.Util;

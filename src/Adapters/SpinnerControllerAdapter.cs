@@ -14,6 +14,12 @@ namespace PelteLin.Adapters
     /// </summary>
     class SpinnerControllerAdapter : ArrayAdapter
     {
+        public SpinnerControllerAdapter(Activity activity, Context context, int textViewResourceId, List<NodeGateway> items) : base(context, textViewResourceId, items.ToArray())
+        {
+            _activity = activity;
+            _lstController = items;
+        }
+
         #region Khai bao bien
         private Activity _activity;
         private List<NodeGateway> _lstController;
@@ -67,6 +73,12 @@ namespace PelteLin.Adapters
     /// </summary>
     class SpinnerImageAdapter : ArrayAdapter
     {
+        public SpinnerImageAdapter(Context context, int textViewResourceId, List<NodeCode> items) : base(context, textViewResourceId, items.ToArray())
+        {
+            mContext = context;
+            nodeImages = items;
+        }
+
         private Context mContext;
         private List<NodeCode> nodeImages = null;
         
@@ -187,6 +199,12 @@ namespace PelteLin.Adapters
     /// </summary>
     class SpinnerStoreAdapter : ArrayAdapter
     {
+        public SpinnerStoreAdapter(Activity activity, Context context, int textViewResourceId, List<NodeStore> items) : base(context, textViewResourceId, items.ToArray())
+        {
+            mActivity = activity;
+            mListStore = items;
+        }
+
         #region Khai bao bien
         private Activity mActivity;
         private List<NodeStore> mListStore;

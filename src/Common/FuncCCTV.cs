@@ -1,4 +1,3 @@
-using Android.DRM;
 using PelteLin.Models;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
 

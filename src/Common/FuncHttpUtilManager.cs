@@ -1,6 +1,4 @@
 using Android.Graphics;
-using Android.Print;
-using Java.Util.Concurrent.Atomic;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
@@ -12,7 +10,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Web;
 using Xamarin.Essentials;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using Permission = Android.Content.PM.Permission;
 
 namespace PelteLin.Common
@@ -26,7 +24,7 @@ namespace PelteLin.Common
         /// <summary>
         /// url prefix
         /// </summary>
-        public static string url_prex = "";
+        public static string url_prex = System.Environment.GetEnvironmentVariable("REMOTESHOP_URL_PREX") ?? "";
 
         /// <summary>
         /// security certificate

@@ -3,7 +3,6 @@ using Android.Content;
 using Android.Text;
 using Android.Views;
 using Android.Views.InputMethods;
-using ZXing.Mobile;
 using ZXing;
 
 using Java.IO;
@@ -17,7 +16,6 @@ using PelteLin.Common;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using Android.Hardware;
 using ZXing.Common;
 using ZXing.QrCode;
 

@@ -14,54 +14,54 @@ namespace PelteLin.Common {
 			// rather than null.
 			List<PelteLin.Models.NodeUnit> mListSetRefMac = new List<PelteLin.Models.NodeUnit>();
 			try{
-				mListSetRefMac = plistNodeGroupUnit.Where(n => n.eUnitType == PelteLin.Common.Const.eUnitType.AUTONICS_THD ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.ZL_7850R ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.FTM01 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.CNT_TM100 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.CNT_TMC100 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.ICTS_TEMP ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.CWT_SAQ ||
+				mListSetRefMac = plistNodeGroupUnit.Where(n => n.eUnitType == PelteLin.Const.eUnitType.AUTONICS_THD ||
+																n.eUnitType == PelteLin.Const.eUnitType.ZL_7850R ||
+																n.eUnitType == PelteLin.Const.eUnitType.FTM01 ||
+																n.eUnitType == PelteLin.Const.eUnitType.CNT_TM100 ||
+																n.eUnitType == PelteLin.Const.eUnitType.CNT_TMC100 ||
+																n.eUnitType == PelteLin.Const.eUnitType.ICTS_TEMP ||
+																n.eUnitType == PelteLin.Const.eUnitType.CWT_SAQ ||
 																/** 2021.07.13 : DI 디지털입력-D04, W06 추가 */
-																n.eUnitType == PelteLin.Common.Const.eUnitType.DI_W06 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.DI_D04 ||
+																n.eUnitType == PelteLin.Const.eUnitType.DI_W06 ||
+																n.eUnitType == PelteLin.Const.eUnitType.DI_D04 ||
 																/* 2018.06.28 : LORA통합자가진단 추가 */
-																n.eUnitType == PelteLin.Common.Const.eUnitType.EC10_SOIL_C ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.ECTHNKPH_N01_TR_2 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.pE_200A ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.PE_300 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.ENVIRONMENTAL_MON ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.ENVIRONMENT_SENSOR ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.ENV_TEMP_HUMI ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.CONOTEC_TEMP ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.CONOTEC_TEMP_HUMI ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.FOX_2001FR ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.FOX_300AR1 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.FOX_8300R1 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.DSFOX_XR10 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.FS_600R ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.GTX32C ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.P5507 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.JF_PRESSURE ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.PYR20 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.ZTS_300AL_RA_N01 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.ALS20 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.KD5870B ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.RS_CO2_N01_2 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.SM7870B ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.MC_220 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.RELAY ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.RELAY_CONTROL ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.RM_30L ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.RM_5C2 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.SENSOR ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.SM_420 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.SM_BCT ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.V_485 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.V_485_2 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.V_485_LEN2 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.V_485_SAVE ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.V_485_SAVE_2 ||
-																n.eUnitType == PelteLin.Common.Const.eUnitType.XKC_Y25_RS485
+																n.eUnitType == PelteLin.Const.eUnitType.EC10_SOIL_C ||
+																n.eUnitType == PelteLin.Const.eUnitType.ECTHNKPH_N01_TR_2 ||
+																n.eUnitType == PelteLin.Const.eUnitType.pE_200A ||
+																n.eUnitType == PelteLin.Const.eUnitType.PE_300 ||
+																n.eUnitType == PelteLin.Const.eUnitType.ENVIRONMENTAL_MON ||
+																n.eUnitType == PelteLin.Const.eUnitType.ENVIRONMENT_SENSOR ||
+																n.eUnitType == PelteLin.Const.eUnitType.ENV_TEMP_HUMI ||
+																n.eUnitType == PelteLin.Const.eUnitType.CONOTEC_TEMP ||
+																n.eUnitType == PelteLin.Const.eUnitType.CONOTEC_TEMP_HUMI ||
+																n.eUnitType == PelteLin.Const.eUnitType.FOX_2001FR ||
+																n.eUnitType == PelteLin.Const.eUnitType.FOX_300AR1 ||
+																n.eUnitType == PelteLin.Const.eUnitType.FOX_8300R1 ||
+																n.eUnitType == PelteLin.Const.eUnitType.DSFOX_XR10 ||
+																n.eUnitType == PelteLin.Const.eUnitType.FS_600R ||
+																n.eUnitType == PelteLin.Const.eUnitType.GTX32C ||
+																n.eUnitType == PelteLin.Const.eUnitType.P5507 ||
+																n.eUnitType == PelteLin.Const.eUnitType.JF_PRESSURE ||
+																n.eUnitType == PelteLin.Const.eUnitType.PYR20 ||
+																n.eUnitType == PelteLin.Const.eUnitType.ZTS_300AL_RA_N01 ||
+																n.eUnitType == PelteLin.Const.eUnitType.ALS20 ||
+																n.eUnitType == PelteLin.Const.eUnitType.KD5870B ||
+																n.eUnitType == PelteLin.Const.eUnitType.RS_CO2_N01_2 ||
+																n.eUnitType == PelteLin.Const.eUnitType.SM7870B ||
+																n.eUnitType == PelteLin.Const.eUnitType.MC_220 ||
+																n.eUnitType == PelteLin.Const.eUnitType.RELAY ||
+																n.eUnitType == PelteLin.Const.eUnitType.RELAY_CONTROL ||
+																n.eUnitType == PelteLin.Const.eUnitType.RM_30L ||
+																n.eUnitType == PelteLin.Const.eUnitType.RM_5C2 ||
+																n.eUnitType == PelteLin.Const.eUnitType.SENSOR ||
+																n.eUnitType == PelteLin.Const.eUnitType.SM_420 ||
+																n.eUnitType == PelteLin.Const.eUnitType.SM_BCT ||
+																n.eUnitType == PelteLin.Const.eUnitType.V_485 ||
+																n.eUnitType == PelteLin.Const.eUnitType.V_485_2 ||
+																n.eUnitType == PelteLin.Const.eUnitType.V_485_LEN2 ||
+																n.eUnitType == PelteLin.Const.eUnitType.V_485_SAVE ||
+																n.eUnitType == PelteLin.Const.eUnitType.V_485_SAVE_2 ||
+																n.eUnitType == PelteLin.Const.eUnitType.XKC_Y25_RS485
 															).ToList();
 
 				for (int i = 0; i < mListSetRefMac.Count; i++) {
@@ -74,10 +74,10 @@ namespace PelteLin.Common {
 					// list, so calling this again on the same units adds the controller prefix a
 					// second time.
 					switch (nodeUnit.eUnitType) {
-						case PelteLin.Common.Const.eUnitType.ENVIRONMENT_SENSOR:
+						case PelteLin.Const.eUnitType.ENVIRONMENT_SENSOR:
 							// nodePurpose.codeValue holds the enum member name as text, so these
 							// are string comparisons against ToString().
-							if (nodeUnit.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.TEMPERATURE_HUMIDITY.ToString()) {
+							if (nodeUnit.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.TEMPERATURE_HUMIDITY.ToString()) {
 								// function 1 and 2 are the temperature and humidity channels of
 								// one sensor, so each gets a suffix to tell them apart.
 								if (nodeUnit.function == 1) {
@@ -87,7 +87,7 @@ namespace PelteLin.Common {
 									if(nodeGetway != null)
 										nodeUnit.unit_name = string.Format("{0}/{1}{2}", nodeGetway.controllerName, nodeUnit.unit_name, "(습도)");
 								}
-							} else if (nodeUnit.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.SUPPLY.ToString()) {
+							} else if (nodeUnit.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.SUPPLY.ToString()) {
 								if (nodeUnit.function == 1) {
 									if(nodeGetway != null)
 										nodeUnit.unit_name = string.Format("{0}/{1}", nodeGetway.controllerName, nodeUnit.unit_name);
@@ -114,12 +114,12 @@ namespace PelteLin.Common {
 				mListSetRefMac = mListSetRefMac.OrderBy(i => i.unit_name).ToList();
 
 				//SA device
-				var refSaNodeGetway = BeanFactory.Current.listGateway.Where(n => n.eFirmwareVersionType == PelteLin.Common.Const.eFirmwareType.SA_IR1).ToList();
+				var refSaNodeGetway = BeanFactory.Current.listGateway.Where(n => n.eFirmwareVersionType == PelteLin.Const.eFirmwareType.SA_IR1).ToList();
 				if (refSaNodeGetway != null) {
 					foreach (var item in refSaNodeGetway) {
 						// Each Insert(0, ...) pushes earlier ones down, so SA_IR1 gateways end up
 						// before the sorted units, in the reverse of their order in listGateway.
-						mListSetRefMac.Insert(0, new PelteLin.Models.NodeUnit(item.mac_address, item.controllerName, PelteLin.Common.Const.eUnitType.SA_IR1.ToString()));
+						mListSetRefMac.Insert(0, new PelteLin.Models.NodeUnit(item.mac_address, item.controllerName, PelteLin.Const.eUnitType.SA_IR1.ToString()));
 					}
 				}
 
@@ -147,12 +147,12 @@ namespace PelteLin.Common {
 					// ref_info fields, with IN and UNIT485 using different field names. Other
 					// locations leave them untouched.
 					switch (pNodeUnitRef.eUnitLocation) {
-						case PelteLin.Common.Const.eUnitLocation.IN:
+						case PelteLin.Const.eUnitLocation.IN:
 							pNodeUnitRef.ref_info_address = pNodeUnitRef.iUnit_id;
 							pNodeUnitRef.ref_info_sensorType = pNodeUnitRef.function;
 							pNodeUnitRef.ref_info_sensorNum = pNodeUnitRef.req_start_address;
 							break;
-						case PelteLin.Common.Const.eUnitLocation.UNIT485:
+						case PelteLin.Const.eUnitLocation.UNIT485:
 							pNodeUnitRef.ref_info_address = pNodeUnitRef.iUnit_id;
 							pNodeUnitRef.ref_info_function = pNodeUnitRef.function;
 							pNodeUnitRef.ref_info_start_address = pNodeUnitRef.req_start_address;
@@ -162,44 +162,44 @@ namespace PelteLin.Common {
 					// Relay, plain sensor and digital-input types carry on/off or raw counts and
 					// are returned unscaled.
 					switch (pNodeUnitRef.eUnitType) {
-						case PelteLin.Common.Const.eUnitType.RELAY:
-						case PelteLin.Common.Const.eUnitType.SENSOR:
-						case PelteLin.Common.Const.eUnitType.RELAY_CONTROL:
-						case PelteLin.Common.Const.eUnitType.RM_30L:
-						case PelteLin.Common.Const.eUnitType.MC_220:
-						case PelteLin.Common.Const.eUnitType.RM_5C2:
+						case PelteLin.Const.eUnitType.RELAY:
+						case PelteLin.Const.eUnitType.SENSOR:
+						case PelteLin.Const.eUnitType.RELAY_CONTROL:
+						case PelteLin.Const.eUnitType.RM_30L:
+						case PelteLin.Const.eUnitType.MC_220:
+						case PelteLin.Const.eUnitType.RM_5C2:
 						/** 2021.07.13 : DI 디지털입력-D04, W06 추가 */
-						case PelteLin.Common.Const.eUnitType.DI_W06:
-						case PelteLin.Common.Const.eUnitType.DI_D04:
+						case PelteLin.Const.eUnitType.DI_W06:
+						case PelteLin.Const.eUnitType.DI_D04:
 							break;
-						case PelteLin.Common.Const.eUnitType.JF_PRESSURE:
+						case PelteLin.Const.eUnitType.JF_PRESSURE:
 							mRefValue = mRefValue / 1000;
 							break;
-						case PelteLin.Common.Const.eUnitType.WIND_SPEED:
-						case PelteLin.Common.Const.eUnitType.AUTONICS_THD:
-						case PelteLin.Common.Const.eUnitType.IS_TM_485_NH_200:
+						case PelteLin.Const.eUnitType.WIND_SPEED:
+						case PelteLin.Const.eUnitType.AUTONICS_THD:
+						case PelteLin.Const.eUnitType.IS_TM_485_NH_200:
 							mRefValue = mRefValue / 100;
 							break;
-						case PelteLin.Common.Const.eUnitType.ZL_7850R:
+						case PelteLin.Const.eUnitType.ZL_7850R:
 							mRefValue = mRefValue / 10;
 							break;
-						case PelteLin.Common.Const.eUnitType.FTM01:
+						case PelteLin.Const.eUnitType.FTM01:
 							mRefValue = mRefValue / 10;
 							break;
-						case PelteLin.Common.Const.eUnitType.ENVIRONMENT_SENSOR:
+						case PelteLin.Const.eUnitType.ENVIRONMENT_SENSOR:
 							//온도센서
-							if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.TEMPERATURE.ToString() ||
-								pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.TEMPERATURE_HUMIDITY.ToString()) {
+							if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.TEMPERATURE.ToString() ||
+								pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.TEMPERATURE_HUMIDITY.ToString()) {
 								switch (pNodeUnitRef.function) {
 									case 1:
 									case 2:
 										mRefValue = mRefValue / 100;
 										break;
 								}
-							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.ILLUMINATION.ToString() ||
-									   pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.WATERLEVEL.ToString()) {
+							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.ILLUMINATION.ToString() ||
+									   pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.WATERLEVEL.ToString()) {
 
-							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.SUPPLY.ToString()) {
+							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.SUPPLY.ToString()) {
 								switch (pNodeUnitRef.function) {
 									case 1:
 										// The raw value is divided by io_toggle_time. For example,
@@ -214,16 +214,16 @@ namespace PelteLin.Common {
 								}
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.FX_R4:
-						case PelteLin.Common.Const.eUnitType.PR_3000_FSJT_N01:
-						case PelteLin.Common.Const.eUnitType.ENV_TEMP_HUMI:
-						case PelteLin.Common.Const.eUnitType.CNT_TM100:
-						case PelteLin.Common.Const.eUnitType.CNT_TMC100:
+						case PelteLin.Const.eUnitType.FX_R4:
+						case PelteLin.Const.eUnitType.PR_3000_FSJT_N01:
+						case PelteLin.Const.eUnitType.ENV_TEMP_HUMI:
+						case PelteLin.Const.eUnitType.CNT_TM100:
+						case PelteLin.Const.eUnitType.CNT_TMC100:
 							mRefValue = mRefValue / 10;
 							break;
-						case PelteLin.Common.Const.eUnitType.CONOTEC_TEMP_HUMI:
-						case PelteLin.Common.Const.eUnitType.FOX_300AR1:
-						case PelteLin.Common.Const.eUnitType.FOX_8300R1:
+						case PelteLin.Const.eUnitType.CONOTEC_TEMP_HUMI:
+						case PelteLin.Const.eUnitType.FOX_300AR1:
+						case PelteLin.Const.eUnitType.FOX_8300R1:
 							// For these types the register start address decides the scale. 72 is
 							// used as is, 84 is divided by 10, and any other address is unscaled.
 							switch (pNodeUnitRef.req_start_address) {
@@ -234,7 +234,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.DSFOX_XR10:
+						case PelteLin.Const.eUnitType.DSFOX_XR10:
 							// Only address 100 is scaled. For example, 253 → 25.3.
 							switch (pNodeUnitRef.req_start_address)	{
 								case 100:// 온도
@@ -242,7 +242,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.FS_600R:
+						case PelteLin.Const.eUnitType.FS_600R:
 							switch (pNodeUnitRef.req_start_address) {
 								case 76:// 무게(g)
 								case 90:// 강우센서
@@ -253,7 +253,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.GTX32C:
+						case PelteLin.Const.eUnitType.GTX32C:
 							// Address 7 is used as is, while 8 and 9 are in tenths.
 							switch (pNodeUnitRef.req_start_address) {
 								case 7:// CO₂㎎/㎥ (0~20,000)
@@ -264,7 +264,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.SM_BCT:
+						case PelteLin.Const.eUnitType.SM_BCT:
 							// SM_BCT scales by 10 but SM_420 by 100 for the same addresses, so the
 							// two types are kept in separate cases.
 							switch (pNodeUnitRef.req_start_address) {
@@ -276,7 +276,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.SM_420:
+						case PelteLin.Const.eUnitType.SM_420:
 							switch (pNodeUnitRef.req_start_address) {
 								case 1:// 풍속 m/s(0 이상 15 이하)
 									break;
@@ -286,7 +286,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.EC10_SOIL_C:
+						case PelteLin.Const.eUnitType.EC10_SOIL_C:
 							switch (pNodeUnitRef.req_start_address) {
 								case 3:// CO₂ppm 0 ~ 50,000
 								case 4:// 토양 수분 지수 :D/A 0 ~ 100
@@ -302,7 +302,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.ECTHNKPH_N01_TR_2:
+						case PelteLin.Const.eUnitType.ECTHNKPH_N01_TR_2:
 							switch (pNodeUnitRef.req_start_address) {
 								case 0:// :온도 2 - 60  온도 참고 math처리
 								case 1:// :토양 수분 0 - 100
@@ -313,7 +313,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.pE_200A:
+						case PelteLin.Const.eUnitType.pE_200A:
 							switch (pNodeUnitRef.req_start_address) {
 								case 1:// 수위 가로
 								case 0:// 수위 세로
@@ -321,7 +321,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.PE_300:
+						case PelteLin.Const.eUnitType.PE_300:
 							switch (pNodeUnitRef.req_start_address) {
 								case 1:// CO₂ppm 0 ~ 50,000
 									break;
@@ -333,7 +333,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.ENVIRONMENTAL_MON:
+						case PelteLin.Const.eUnitType.ENVIRONMENTAL_MON:
 							switch (pNodeUnitRef.req_start_address) {
 								// Raw 15 → 1.5.
 								case 0:// 온도(×10)  값의 １０분의 1을 곱하여 사용   15 → 1.5(℃)
@@ -346,7 +346,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.CWT_SAQ:
+						case PelteLin.Const.eUnitType.CWT_SAQ:
 							switch (pNodeUnitRef.req_start_address) {
 								case 0:// CO₂ 0 ~ 10,000 ppm CO₂ ppm
 								case 1:// PM 2.5 0 ~ 1,000 ㎍/㎥ PM 2.5 ㎍/㎥
@@ -385,17 +385,17 @@ namespace PelteLin.Common {
 			try {
 				if (pNodeUnitRef != null) {
 					// The input is text, so it is parsed before any scaling.
-					double mDouble = PelteLin.Common.ExternalMethod.ToDouble(pRefValue);
+					double mDouble = PelteLin.ExternalMethod.ToDouble(pRefValue);
 					// Fills the ref_info fields in the same way as GetRefValueDivide. This must
 					// run before the type switch, because the SUPPLY branch reads
 					// ref_info_function.
 					switch (pNodeUnitRef.eUnitLocation) {
-						case PelteLin.Common.Const.eUnitLocation.IN:
+						case PelteLin.Const.eUnitLocation.IN:
 							pNodeUnitRef.ref_info_address = pNodeUnitRef.iUnit_id;
 							pNodeUnitRef.ref_info_sensorType = pNodeUnitRef.function;
 							pNodeUnitRef.ref_info_sensorNum = pNodeUnitRef.req_start_address;
 							break;
-						case PelteLin.Common.Const.eUnitLocation.UNIT485:
+						case PelteLin.Const.eUnitLocation.UNIT485:
 							pNodeUnitRef.ref_info_address = pNodeUnitRef.iUnit_id;
 							pNodeUnitRef.ref_info_function = pNodeUnitRef.function;
 							pNodeUnitRef.ref_info_start_address = pNodeUnitRef.req_start_address;
@@ -403,34 +403,34 @@ namespace PelteLin.Common {
 					}
 
 					switch (pNodeUnitRef.eUnitType) {
-						case PelteLin.Common.Const.eUnitType.JF_PRESSURE:
+						case PelteLin.Const.eUnitType.JF_PRESSURE:
 							mDouble = mDouble * 1000;
 							break;
-						case PelteLin.Common.Const.eUnitType.WIND_SPEED:
-						case PelteLin.Common.Const.eUnitType.AUTONICS_THD:
-						case PelteLin.Common.Const.eUnitType.IS_TM_485_NH_200:
+						case PelteLin.Const.eUnitType.WIND_SPEED:
+						case PelteLin.Const.eUnitType.AUTONICS_THD:
+						case PelteLin.Const.eUnitType.IS_TM_485_NH_200:
 							mDouble = mDouble * 100;
 							break;
-						case PelteLin.Common.Const.eUnitType.ZL_7850R:
+						case PelteLin.Const.eUnitType.ZL_7850R:
 							mDouble = mDouble * 10;
 							break;
-						case PelteLin.Common.Const.eUnitType.FTM01:
+						case PelteLin.Const.eUnitType.FTM01:
 							mDouble = mDouble * 10;
 							break;
-						case PelteLin.Common.Const.eUnitType.ENVIRONMENT_SENSOR:
+						case PelteLin.Const.eUnitType.ENVIRONMENT_SENSOR:
 							//온도센서
-							if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.TEMPERATURE.ToString() ||
-								pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.TEMPERATURE_HUMIDITY.ToString()) {
+							if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.TEMPERATURE.ToString() ||
+								pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.TEMPERATURE_HUMIDITY.ToString()) {
 								switch (pNodeUnitRef.function) {
 									case 1:
 									case 2:
 										mDouble = mDouble * 100;
 										break;
 								}
-							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.ILLUMINATION.ToString() ||
-									   pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.WATERLEVEL.ToString()) {
+							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.ILLUMINATION.ToString() ||
+									   pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.WATERLEVEL.ToString()) {
 
-							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Common.Const.eEnvironmentSensor.SUPPLY.ToString()) {
+							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.SUPPLY.ToString()) {
 								// Branches on ref_info_function rather than function, and only the
 								// UNIT485 case above sets that field.
 								switch (pNodeUnitRef.ref_info_function) {
@@ -444,16 +444,16 @@ namespace PelteLin.Common {
 								}
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.FX_R4:
-						case PelteLin.Common.Const.eUnitType.PR_3000_FSJT_N01:
-						case PelteLin.Common.Const.eUnitType.ENV_TEMP_HUMI:
-						case PelteLin.Common.Const.eUnitType.CNT_TM100:
-						case PelteLin.Common.Const.eUnitType.CNT_TMC100:
+						case PelteLin.Const.eUnitType.FX_R4:
+						case PelteLin.Const.eUnitType.PR_3000_FSJT_N01:
+						case PelteLin.Const.eUnitType.ENV_TEMP_HUMI:
+						case PelteLin.Const.eUnitType.CNT_TM100:
+						case PelteLin.Const.eUnitType.CNT_TMC100:
 							mDouble = mDouble * 10;
 							break;
-						case PelteLin.Common.Const.eUnitType.CONOTEC_TEMP_HUMI:
-						case PelteLin.Common.Const.eUnitType.FOX_300AR1:
-						case PelteLin.Common.Const.eUnitType.FOX_8300R1:
+						case PelteLin.Const.eUnitType.CONOTEC_TEMP_HUMI:
+						case PelteLin.Const.eUnitType.FOX_300AR1:
+						case PelteLin.Const.eUnitType.FOX_8300R1:
 							// Address 72 stays unscaled and 84 is multiplied by 10. Unknown
 							// addresses are unchanged.
 							switch (pNodeUnitRef.req_start_address) {
@@ -464,14 +464,14 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.DSFOX_XR10:
+						case PelteLin.Const.eUnitType.DSFOX_XR10:
 							switch (pNodeUnitRef.req_start_address) {
 								case 100:// 온도
 									mDouble = mDouble * 10;
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.FS_600R:
+						case PelteLin.Const.eUnitType.FS_600R:
 							switch (pNodeUnitRef.req_start_address) {
 								case 76:// 무게(g)
 								case 90:// 강우센서
@@ -482,7 +482,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.GTX32C:
+						case PelteLin.Const.eUnitType.GTX32C:
 							switch (pNodeUnitRef.req_start_address) {
 								case 7:// CO₂㎎/㎥ (0~20,000)
 									break;
@@ -492,7 +492,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.SM_BCT:
+						case PelteLin.Const.eUnitType.SM_BCT:
 							switch (pNodeUnitRef.req_start_address) {
 								case 1:// 풍속 m/s(0 이상 60 이하)
 									break;
@@ -502,7 +502,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.SM_420:
+						case PelteLin.Const.eUnitType.SM_420:
 							switch (pNodeUnitRef.req_start_address) {
 								case 1:// 풍속 m/s(0 이상 15 이하)
 									break;
@@ -512,7 +512,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.EC10_SOIL_C:
+						case PelteLin.Const.eUnitType.EC10_SOIL_C:
 							switch (pNodeUnitRef.req_start_address) {
 								case 3:// CO₂ppm 0 ~ 50,000
 								case 4:// 토양 수분 지수 :D/A 0 ~ 100
@@ -527,7 +527,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.ECTHNKPH_N01_TR_2:
+						case PelteLin.Const.eUnitType.ECTHNKPH_N01_TR_2:
 							switch (pNodeUnitRef.req_start_address) {
 								case 0:// :온도 2 - 60  온도 참고 math처리
 								case 1:// :토양 수분 0 - 100
@@ -538,7 +538,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.pE_200A:
+						case PelteLin.Const.eUnitType.pE_200A:
 							switch (pNodeUnitRef.req_start_address) {
 								case 1:// 수위 보조
 								case 0:// 수위 기준
@@ -546,7 +546,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.PE_300:
+						case PelteLin.Const.eUnitType.PE_300:
 							switch (pNodeUnitRef.req_start_address) {
 								case 1:// CO₂ppm 0 ~ 50,000
 									break;
@@ -558,7 +558,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.ENVIRONMENTAL_MON:
+						case PelteLin.Const.eUnitType.ENVIRONMENTAL_MON:
 							switch (pNodeUnitRef.req_start_address) {
 								case 0:// 온도(×10)  값의 １０분의 1을 곱하여 사용   15 → 1.5(℃)
 								case 1:// 습도(×10)  값의 １０분의 1을 곱하여 사용   5495 → 549.5(％)
@@ -570,7 +570,7 @@ namespace PelteLin.Common {
 									break;
 							}
 							break;
-						case PelteLin.Common.Const.eUnitType.CWT_SAQ:
+						case PelteLin.Const.eUnitType.CWT_SAQ:
 							switch (pNodeUnitRef.req_start_address) {
 								case 0:// CO₂ 0 ~ 10,000 ppm CO₂ ppm
 								case 1:// PM 2.5 0 ~ 1,000 ㎍/㎥ PM 2.5 ㎍/㎥
@@ -593,23 +593,23 @@ namespace PelteLin.Common {
 							break;
 						// These types pass through unscaled, and only the integer conversion below
 						// applies.
-						case PelteLin.Common.Const.eUnitType.RELAY:
+						case PelteLin.Const.eUnitType.RELAY:
 							break;
-						case PelteLin.Common.Const.eUnitType.RELAY_CONTROL:
-						case PelteLin.Common.Const.eUnitType.RM_30L:
-						case PelteLin.Common.Const.eUnitType.MC_220:
+						case PelteLin.Const.eUnitType.RELAY_CONTROL:
+						case PelteLin.Const.eUnitType.RM_30L:
+						case PelteLin.Const.eUnitType.MC_220:
 							break;
-						case PelteLin.Common.Const.eUnitType.RM_5C2:
+						case PelteLin.Const.eUnitType.RM_5C2:
 							break;
 						/** 2021.07.13 : DI 디지털입력-D04, W06 추가 */
-						case PelteLin.Common.Const.eUnitType.DI_W06:
-						case PelteLin.Common.Const.eUnitType.DI_D04:
+						case PelteLin.Const.eUnitType.DI_W06:
+						case PelteLin.Const.eUnitType.DI_D04:
 							break;
 
 					}
 					// The integer conversion happens after all scaling, so fractional results are
 					// resolved only here by ExternalMethod.ToInt.
-					mRefValue = PelteLin.Common.ExternalMethod.ToInt(mDouble);
+					mRefValue = PelteLin.ExternalMethod.ToInt(mDouble);
 				}
 			}
 			catch (Exception e) {

@@ -2,8 +2,6 @@ using Android.Content;
 using Android.Graphics;
 using Android.Net;
 using PelteLin.Models;
-using PelteLin.Services;
-using Java.Util.Zip;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -1803,7 +1801,7 @@ namespace PelteLin.Common
                             // The sensor purpose code, not the condition type alone, decides the
                             // wording. A purpose code outside the handled cases leaves the
                             // condition text empty.
-                            Const.eEnvironmentSensor humidityScheduleCase = Common.ExternalMethod.ParseEnum<Const.eEnvironmentSensor>(nodeUnit.nodePurpose.codeValue);
+                            Const.eEnvironmentSensor humidityScheduleCase = ExternalMethod.ParseEnum<Const.eEnvironmentSensor>(nodeUnit.nodePurpose.codeValue);
                             switch (humidityScheduleCase)
                             {
                                 case Const.eEnvironmentSensor.TEMPERATURE_HUMIDITY:
@@ -1861,7 +1859,7 @@ namespace PelteLin.Common
                         // Tempertrue also covers illumination and supply sensors, chosen by the
                         // purpose code.
                         case Const.eScheduleConditionType.Tempertrue:
-                            Const.eEnvironmentSensor tempertrueScheduleCase = Common.ExternalMethod.ParseEnum<Const.eEnvironmentSensor>(nodeUnit.nodePurpose.codeValue);
+                            Const.eEnvironmentSensor tempertrueScheduleCase = ExternalMethod.ParseEnum<Const.eEnvironmentSensor>(nodeUnit.nodePurpose.codeValue);
                             switch (tempertrueScheduleCase)
                             {
                                 case Const.eEnvironmentSensor.TEMPERATURE:
@@ -2164,7 +2162,7 @@ namespace PelteLin.Common
                                     // (_M).
                                     if (nodeTimer.actionRegValue2 > 0)
                                     {
-                                        var type = Common.ExternalMethod.ParseEnum<Const.eUnitMotorAction>(nodeTimer.actionKey);
+                                        var type = ExternalMethod.ParseEnum<Const.eUnitMotorAction>(nodeTimer.actionKey);
                                         switch (type)
                                         {
                                             case Const.eUnitMotorAction.UP_STOP:
@@ -2204,7 +2202,7 @@ namespace PelteLin.Common
                                     // For relay types the action comes from actionKey, not
                                     // actionRegValue1. An actionKey that does not parse to a
                                     // handled value leaves actionStr as the ON text set above.
-                                    switch (Common.ExternalMethod.ParseEnum<Const.eUnitRelayAction>(nodeTimer.actionKey))
+                                    switch (ExternalMethod.ParseEnum<Const.eUnitRelayAction>(nodeTimer.actionKey))
                                     {
                                         case Const.eUnitRelayAction.OFF:
                                             actionStr = string.Format("{0}", actionStr2);
@@ -2681,8 +2679,8 @@ namespace PelteLin.Common
                     lastWindDirection += 8;
 
                 List<NodeCode> listUnitType =
-                    PelteLin.Common.FuncDictionary.InfoCodeGroupList(PelteLin.Common.Const.eCodeType.CTRL_485_TYPE,
-                        pUnitTypeKey, PelteLin.Common.Const.eCodeTypeGroup.DIRECTION, false);
+                    PelteLin.Common.FuncDictionary.InfoCodeGroupList(PelteLin.Const.eCodeType.CTRL_485_TYPE,
+                        pUnitTypeKey, PelteLin.Const.eCodeTypeGroup.DIRECTION, false);
                 lastWindDirectionDesc = listUnitType.Find(
                     delegate (NodeCode i)
                     {
@@ -2713,8 +2711,8 @@ namespace PelteLin.Common
                     lastWindDirection += 16;
 
                 List<NodeCode> listUnitType =
-                  PelteLin.Common.FuncDictionary.InfoCodeGroupList(PelteLin.Common.Const.eCodeType.CTRL_485_TYPE,
-                      Const.eUnitType.WIND_DIRECTION.ToString(), PelteLin.Common.Const.eCodeTypeGroup.DIRECTION, false);
+                  PelteLin.Common.FuncDictionary.InfoCodeGroupList(PelteLin.Const.eCodeType.CTRL_485_TYPE,
+                      Const.eUnitType.WIND_DIRECTION.ToString(), PelteLin.Const.eCodeTypeGroup.DIRECTION, false);
                 lastWindDirectionDesc = listUnitType.Find(
                     delegate (NodeCode i)
                     {

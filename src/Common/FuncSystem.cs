@@ -590,7 +590,7 @@ namespace PelteLin.Common
 			return false;
 		}
 
-		public static void Vibrator(Context c, int pMiliseconds)
+		public static void Vibrator(Context c, int pMiliseconds = 30)
 		{
 			try
 			{

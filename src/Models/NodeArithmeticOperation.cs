@@ -1,6 +1,6 @@
 using Java.Lang;
 
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 
 namespace PelteLin.Models
 {

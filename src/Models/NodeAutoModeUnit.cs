@@ -6,7 +6,7 @@ using PelteLin.Models;
 using PelteLin.Common;
 using System.Collections.Generic;
 
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using static Android.Resource;
 using PelteLin.SubActivity.Mode;
 

@@ -2,7 +2,7 @@ using Java.Lang;
 
 using PelteLin.Common;
 using PelteLin.Models;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using static Android.Resource;
 
 namespace PelteLin.Models

@@ -1,7 +1,7 @@
 using System;
 using Java.Lang;
 
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using static Android.Resource;
 
 namespace PelteLin.Models

@@ -1,7 +1,7 @@
 using Android.App;
 using PelteLin.Common;
 using System;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using static System.Net.Mime.MediaTypeNames;
 using static Android.Resource;
 using Android.Views;

@@ -284,7 +284,7 @@ namespace PelteLin.Models
                 ir_board_power_on_chk_value = pIr_board_power_on_chk_value;
                 tempHumiType = pTempHumiType;
                 deviceModel = pDeviceModel;
-                dateExpiration = getDateTime(pDateExpiration);
+                dateExpiration = pDateExpiration.getDateTime();
                 isValidationOfExpiration = ValBool(pIsValidationOfExpiration);
                 manageMode = pManageMode;
                 // Cast without validation, so an unknown manageMode still yields an enum value.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using static PelteLin.Common.FuncMath;
 using static PelteLin.Common.FuncLog;
-using static PelteLin.Common.FuncUI;
 using static PelteLin.Const;
 
 namespace PelteLin.Models

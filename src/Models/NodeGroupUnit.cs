@@ -2,12 +2,9 @@ using Android.Content;
 using Android.Views;
 using System;
 using System.ComponentModel;
-using static PelteLin.Common.FuncUI;
 using static PelteLin.Common.FuncMath;
-using static PelteLin.Common.FuncPreferences;
 using static PelteLin.Const;
 using static PelteLin.Common.FuncLog;
-using static PelteLin.Common.FuncDevice;
 
 namespace PelteLin.Models
 {

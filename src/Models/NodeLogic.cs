@@ -2,7 +2,6 @@ using static PelteLin.Const;
 using static PelteLin.Common.FuncMath;
 using static PelteLin.Common.FuncLog;
 using System.ComponentModel;
-using PelteLin.Helpers;
 
 namespace PelteLin.Models
 {

@@ -4,9 +4,8 @@ using Android.Content;
 using Android.Widget;
 using Newtonsoft.Json;
 using Java.Lang;
-using static PelteLin.Common.ExternalMethod;
+using static PelteLin.ExternalMethod;
 using static PelteLin.Const;
-using static PelteLin.FuncCommon;
 
 namespace PelteLin.Models
 {
@@ -42,7 +41,7 @@ namespace PelteLin.Models
         {
             // The list address text becomes the position. Whatever ToInt returns for text that is
             // not a number becomes the position.
-            position = ToInt(pListAddr);
+            position = ExternalMethod.ToInt(pListAddr);
             scheduleName = pScheduleName;
             createTime = pCreateTime;
             actionTime = pActionTime;
@@ -133,7 +132,7 @@ namespace PelteLin.Models
             unitType = pUnitType;
             // The unit type text decides which code table is used for the purpose and whether the
             // relay state is taken from the register value.
-            eUnitType = Common.ExternalMethod.ParseEnum<eUnitType>(unitType);
+            eUnitType = ExternalMethod.ParseEnum<eUnitType>(unitType);
 
             purpose = pPurpose;
             purpose = pPurpose;
@@ -157,13 +156,13 @@ namespace PelteLin.Models
             // For these relay units the state comes from the register value instead of the
             // relay-state field. ToInt normalises it to a number string, for example "1".
             if (eUnitType == eUnitType.RELAY_CONTROL || eUnitType == eUnitType.RM_30L || eUnitType == eUnitType.MC_220 || eUnitType == eUnitType.RM_5C2 || eUnitType == eUnitType.WANGJO_RELAY8)
-                relayState = Common.ExternalMethod.ToInt(pRegVal).ToString();
+                relayState = ExternalMethod.ToInt(pRegVal).ToString();
 
-            func = Common.ExternalMethod.ToInt(pFunc);
-            regAddr = Common.ExternalMethod.ToInt(pRegAddr);
-            regVal = Common.ExternalMethod.ToInt(pRegVal);
-            irCode = Common.ExternalMethod.ToInt(pIRCode);
-            irNum = Common.ExternalMethod.ToInt(pIRNum);
+            func = ExternalMethod.ToInt(pFunc);
+            regAddr = ExternalMethod.ToInt(pRegAddr);
+            regVal = ExternalMethod.ToInt(pRegVal);
+            irCode = ExternalMethod.ToInt(pIRCode);
+            irNum = ExternalMethod.ToInt(pIRNum);
 
 
 
@@ -413,22 +412,22 @@ namespace PelteLin.Models
 
         public int unitRegAddr;
         public string unitRegVal;
-        public int regVal { get { return ToInt(unitRegVal); } set { unitRegVal = value + ""; } }
+        public int regVal { get { return ExternalMethod.ToInt(unitRegVal); } set { unitRegVal = value + ""; } }
 
         /// <summary>
         /// The register value text holds two bytes: the high byte is the keep value and the low
         /// byte is the method value. Example: "770" (0x0302) reads as keep 3 and method 2. Each
         /// setter writes the text back through regVal.
         /// </summary>
-        public int RegKeepValue { get { int val = ToInt(unitRegVal); return val >> 8; } set { regVal = (value << 8) | RegMethodValue; } }
-        public int RegMethodValue { get { int val = ToInt(unitRegVal); return (val) & 0xFF; } set { regVal = (RegKeepValue << 8) | value; } }
+        public int RegKeepValue { get { int val = ExternalMethod.ToInt(unitRegVal); return val >> 8; } set { regVal = (value << 8) | RegMethodValue; } }
+        public int RegMethodValue { get { int val = ExternalMethod.ToInt(unitRegVal); return (val) & 0xFF; } set { regVal = (RegKeepValue << 8) | value; } }
 
         /// <summary>
         /// Same byte layout as the keep and method pair. The high byte is read as the on-keep value
         /// and the low byte as the off-keep value, so both pairs read the same stored text.
         /// </summary>
-        public int RegOnKeepValue { get { int val = ToInt(unitRegVal); return val >> 8; } set { regVal = (value << 8) | RegOffKeepValue; } }
-        public int RegOffKeepValue { get { int val = ToInt(unitRegVal); return (val) & 0xFF; } set { regVal = (RegOnKeepValue << 8) | value; } }
+        public int RegOnKeepValue { get { int val = ExternalMethod.ToInt(unitRegVal); return val >> 8; } set { regVal = (value << 8) | RegOffKeepValue; } }
+        public int RegOffKeepValue { get { int val = ExternalMethod.ToInt(unitRegVal); return (val) & 0xFF; } set { regVal = (RegOnKeepValue << 8) | value; } }
 
         public string ScheduleKey = string.Empty;
         public string RefMac { get; set; }
@@ -543,7 +542,7 @@ namespace PelteLin.Models
                 stateOnDesc = pOnDesc;
                 stateOFFDesc = pOffDesc;
 
-                unitCorrection = ToInt(pUnitCorrectionValue);
+                unitCorrection = ExternalMethod.ToInt(pUnitCorrectionValue);
                 // Only an exact "Y" turns these flags on. Anything else, including "y" or empty
                 // text, turns them off, even though useConfirm defaults to true.
                 useConfirm = pUseConfirm == "Y" ? true : false;

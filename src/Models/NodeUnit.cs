@@ -169,13 +169,13 @@ namespace PelteLin.Models
         public bool isUseFadeIn { get { return use_fade_in == "Y" ? true : false; } }
 
         /// <summary>
-        /// Any action state other than None counts as on, so STOP also reads true.
+        /// None and STOP read as off; any other action state counts as on.
         /// </summary>
         public bool isRelayState
         {
             get
             {
-                if (eUnitActionState == Const.eUnitActionState.None)
+                if (eUnitActionState == Const.eUnitActionState.None || eUnitActionState == Const.eUnitActionState.STOP)
                 {
                     return false;
                 }

@@ -1,6 +1,5 @@
 using System;
 using Android.Graphics;
-using Android.Renderscripts;
 using PelteLin.Common;
 
 namespace PelteLin.Models

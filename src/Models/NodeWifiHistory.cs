@@ -1,4 +1,3 @@
-using Android.Service.Carrier;
 using PelteLin.Common;
 using System;
 

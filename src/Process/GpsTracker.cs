@@ -172,7 +172,7 @@ namespace PelteLin.Process
         {
             if (location != null)
             {
-                latitude = location.Longitude;
+                longitude = location.Longitude;
             }
             return longitude;
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Android.Content;
-using Android.Database.Sqlite;
 using PelteLin.Common;
 using PelteLin.Models;
 using Newtonsoft.Json;

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.Content;
-using Android.Database.Sqlite;
 using Android.Locations;
 using PelteLin.Common;
 using PelteLin.Models;
@@ -105,7 +104,7 @@ namespace PelteLin.REST
                         // positions must match the NodeGateway constructor's parameter order, so
                         // insert new fields at the same index. The list position i is passed as
                         // the first argument.
-                        var listening_port = ToInt(st1[i]["listening_port"]);
+                        var listening_port = ExternalMethod.ToInt(st1[i]["listening_port"]);
 
                         lstNodes.Add(
                             new NodeGateway(
@@ -200,7 +199,7 @@ namespace PelteLin.REST
             return false;
         }
 
-        public static async Task<Result> CommandControllerAsync(string pMacAddress, eCMDExt pCMD, string pCMD_Custom, string pComments = "")
+        public static async Task<Result> CommandControllerAsync(string pMacAddress, eCMDExt pCMD, string pCMD_Custom = "", string pComments = "")
         {
             try
             {
@@ -343,7 +342,7 @@ namespace PelteLin.REST
                 mDicPara.Add("mac_address", pMacAddress);
                 // The ID goes through ToInt before sending, so leading zeros are dropped: "0042"
                 // is sent as "42".
-                mDicPara.Add("auth_code", ToInt(pID).ToString());
+                mDicPara.Add("auth_code", ExternalMethod.ToInt(pID).ToString());
                 string strPara = FuncHttpUtilManager.http_build_query(mDicPara);
 
                 var task1 = FuncHttpUtilManager.PostWebRequstJSONConfirmAsync("EXT_DEVICE/ADD_ID_MANAGER/", strPara, 1000 * 3, false);

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using static PelteLin.Common.ExternalMethod;
+using static PelteLin.ExternalMethod;
 
 namespace PelteLin.REST
 {
@@ -177,9 +177,9 @@ namespace PelteLin.REST
                                 , node[i]["device_model"].ToString()
                                 , node[i]["date_expiration"].ToString()
                                 , node[i]["is_validation_expiration"].ToString()
-                                , ToInt(node[i]["manage_mode"])
+                                , ExternalMethod.ToInt(node[i]["manage_mode"])
                                 , node[i]["remote_ip"].ToString()
-                                , ToInt(node[i]["listening_port"])
+                                , ExternalMethod.ToInt(node[i]["listening_port"])
 
                             ));
                     }
@@ -240,9 +240,9 @@ namespace PelteLin.REST
                                 , node[i]["device_model"].ToString()
                                 , node[i]["date_expiration"].ToString()
                                 , node[i]["is_validation_expiration"].ToString()
-                                , ToInt(node[i]["manage_mode"])
+                                , ExternalMethod.ToInt(node[i]["manage_mode"])
                                 , node[i]["remote_ip"].ToString()
-                                , ToInt(node[i]["listening_port"])
+                                , ExternalMethod.ToInt(node[i]["listening_port"])
                             ));
                     }
                 }
@@ -372,7 +372,7 @@ namespace PelteLin.REST
         /// <param name="pCMDValue"></param>
         /// <param name="pComments"></param>
         /// <returns></returns>
-        public static bool CommandController(string pMacAddress, Const.eCMDPowerController pCMD, int pCMDNum, int pCMDValue, string pComments = "")
+        public static bool CommandController(string pMacAddress, Const.eCMDPowerController pCMD, int pCMDNum = 0, int pCMDValue = 0, string pComments = "")
         {
             try
             {

@@ -7,7 +7,6 @@ using System.Linq;
 using Newtonsoft.Json.Linq;
 using System.Threading.Tasks;
 using static Newtonsoft.Json.JsonConvert;
-using Android.Accounts;
 
 namespace PelteLin.REST
 {

@@ -10,10 +10,8 @@ using Android.Widget;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using Const;
-using PelteLin.Config;
+using static PelteLin.Const;
 using PelteLin.Common;
-using TableModel;
 using PelteLin.Models;
 using System.Threading.Tasks;
 
@@ -252,7 +250,7 @@ namespace PelteLin.REST
         /// status the server's "description" is returned as the message. Any exception, including a
         /// missing "description", ends as Result(false, "Error").
         /// </summary>
-        public static async Task<Result> SendListManagerHistory(
+        public static async Task<Const.Result> SendListManagerHistory(
         string pMacAddress,
         string pFrom,
         string pTo,
@@ -274,15 +272,15 @@ namespace PelteLin.REST
 
                 JToken jResult = jsonData["status"];
                 if (jResult.ToString() == "ok")
-                    return new Result(true, "");
+                    return new Const.Result(true, "");
                 else
-                    return new Result(false, jsonData["description"].ToString());
+                    return new Const.Result(false, jsonData["description"].ToString());
             }
             catch (Exception e)
             {
                 FuncLog.LogWrite(e);
             }
-            return new Result(false, "Error");
+            return new Const.Result(false, "Error");
         }
 
         /// <summary>
@@ -348,7 +346,7 @@ namespace PelteLin.REST
         /// Same request as SendListHistoryData2 with ctrl_name and unit_name added, sent to a
         /// different endpoint. The failure results follow the same rules as SendListManagerHistory.
         /// </summary>
-        public static async Task<Result> SendListHistoryData(
+        public static async Task<Const.Result> SendListHistoryData(
         string pCtrlName,
         string pUnitName,
         string pMacAddress,
@@ -378,21 +376,21 @@ namespace PelteLin.REST
 
                 JToken jResult = jsonData["status"];
                 if (jResult.ToString() == "ok")
-                    return new Result(true, "");
+                    return new Const.Result(true, "");
                 else
-                    return new Result(false, jsonData["description"].ToString());
+                    return new Const.Result(false, jsonData["description"].ToString());
             }
             catch (Exception e)
             {
                 FuncLog.LogWrite(e);
             }
-            return new Result(false, "Error");
+            return new Const.Result(false, "Error");
         }
         /// <summary>
         /// Same parameters as GetListHistoryData plus send_mail. Success is "ok"; any other status
         /// returns the server description.
         /// </summary>
-        public static async Task<Result> SendListHistoryData2(
+        public static async Task<Const.Result> SendListHistoryData2(
         string pMacAddress,
         string pFrom,
         string pTo,
@@ -418,15 +416,15 @@ namespace PelteLin.REST
 
                 JToken jResult = jsonData["status"];
                 if (jResult.ToString() == "ok")
-                    return new Result(true, "");
+                    return new Const.Result(true, "");
                 else
-                    return new Result(false, jsonData["description"].ToString());
+                    return new Const.Result(false, jsonData["description"].ToString());
             }
             catch (Exception e)
             {
                 FuncLog.LogWrite(e);
             }
-            return new Result(false, "Error");
+            return new Const.Result(false, "Error");
         }
         /// <summary>
         /// Takes the statistics parameters but parses each row as a NodeHistory event record, not

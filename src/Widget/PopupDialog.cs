@@ -5,13 +5,13 @@ using Android.Graphics;
 using Android.OS;
 using Android.Util;
 using Android.Views;
+using Android.Runtime;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.Process;
 using PelteLin.REST;
-using Java.Interop;
 using System;
 using System.Threading;
 

@@ -15,9 +15,8 @@ using Xamarin.Essentials;
 
 using PelteLin.Adapters;
 using PelteLin.Common;
-using PelteLin.Interfaces;
 using PelteLin.Models;
-using PelteLin.SubActivity.Fragments.ListMainGroup;
+using static PelteLin.SubActivity.Fragments.ListMainGroup;
 using PelteLin.REST;
 
 namespace PelteLin.SubActivity.CCTV

@@ -19,7 +19,7 @@ using PelteLin.Simple;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using Mode = PelteLin.Common.Const.eMode;
+using Mode = PelteLin.Const.eMode;
 using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
 
 namespace PelteLin.SubActivity.CCTV

@@ -41,7 +41,7 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
 
     private bool isSetupBoard = false;
 
-    private PelteLin.Communication.Ethernet.TCP? mCommunication;
+    private Communication.Ethernet.TCP? mCommunication;
 
     private int mCurrentPage = 0;
 
@@ -634,7 +634,7 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
             object[]? vargs = null;
             string strLog = string.Empty;
 
-            mCommunication = new PelteLin.Communication.Ethernet.TCP();
+            mCommunication = new Communication.Ethernet.TCP();
             mCommunication.Type = "TCP";
 
             mCommunication.OnConnected += Communication_OnConnected;
@@ -643,7 +643,7 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
             mCommunication.OnSendedBytes += Communication_OnSendedBytes;
 
             // 파라미터 순서 - IP, Port, Client|Server, SendTimeOut, ReceiveTimeOut, ConnectionTimeOut
-            vargs = new object[] { "192.168.7.1", 4000, "Client", Convert.ToInt32(512), Convert.ToInt32(2048), Convert.ToInt32(2000) };
+            vargs = new object[] { System.Environment.GetEnvironmentVariable("REMOTESHOP_BOARD_IP") ?? "192.168.7.1", 4000, "Client", Convert.ToInt32(512), Convert.ToInt32(2048), Convert.ToInt32(2000) };
             try
             {
                 mCommunication.Start(vargs);
@@ -697,7 +697,7 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
             // and strDHCP were not "Y", RetMsg stays empty and an empty payload is sent.
             if (dSSID >= 7)
             {
-                if ((int)BeanFactory.APConnect.eNetworkType == (int)Enum.NetworkType.APFixed)
+                if ((int)BeanFactory.APConnect.eNetworkType == (int)Const.eNetworkType.W)
                     RetMsg = string.Format(@"APIF SSID={0} PWD={1} TARGET_DOMAIN={2} NET_TYPE={3} DHCP={4}" + "\r\n", BeanFactory.APConnect.SSID, BeanFactory.APConnect.Password, "remotecounter.example", BeanFactory.APConnect.eNetworkType.ToString(), strDHCP);
 
                 else if (strDHCP == "Y")

@@ -619,7 +619,7 @@ public class AddBoardAPInfo2 : Fragment
 
             // The arguments are the board's fixed address, port 4000, client mode, two buffer
             // sizes and a timeout. Their meaning is set by TCP.Start.
-            obj = new object[] { "192.168.7.1", 4000, "Client", 512, 2048, 2000 };
+            obj = new object[] { System.Environment.GetEnvironmentVariable("REMOTESHOP_BOARD_IP") ?? "192.168.7.1", 4000, "Client", 512, 2048, 2000 };
 
             try
             {
@@ -669,7 +669,7 @@ public class AddBoardAPInfo2 : Fragment
             // with the type passed as the enum name.
             if (ver >= 7.0)
             {
-                if (BeanFactory.APConnect.eNetworkType == NetworkType.Ethernet)
+                if (BeanFactory.APConnect.eNetworkType == Const.eNetworkType.E)
                 {
                     if (BeanFactory.APConnect.DHCP)
                     {

@@ -7,16 +7,11 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using PelteLin.Models;
-using PelteLin.Models.Node;
 using PelteLin.Common;
-using PelteLin.Managers.AP_Connet;
 using Newtonsoft.Json;
-using static Android.Graphics.ColorSpace;
 using static PelteLin.Common.FuncLog;
 using static PelteLin.Common.FuncNetwork;
-using static PelteLin.Common.FuncSharedPreference;
 using static PelteLin.REST.DMLGateway;
-using static PelteLin.REST.DMLNode_Wifi;
 using AndroidX.Fragment.App;
 using static PelteLin.Common.FuncControl;
 

@@ -10,7 +10,7 @@ using Java.Util;
 using System;
 using System.Threading;
 using System.Net;
-using Const;
+using static PelteLin.Const;
 using PelteLin.REST;
 
 namespace PelteLin.SubActivity.Fragments

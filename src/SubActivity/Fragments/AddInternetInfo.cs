@@ -8,7 +8,6 @@ using System;
 using AndroidX.Fragment.App;
 using PelteLin.Common;
 using AndroidX.Core.Content;
-using static Android.Icu.Text.ListFormatter;
 using Android.Net.Wifi;
 using System.Threading;
 using System.Linq;

@@ -10,13 +10,10 @@ using System.Linq;
 using PelteLin.Common;
 using PelteLin;
 using Android.Widget;
-using PelteLin.MainActivityFragment;
 using AndroidX.ViewPager.Widget;
-using Android.Bluetooth;
 using static PelteLin.Const;
 using Android;
 using Java.Net;
-using Android.Nfc;
 using AndroidX.AppCompat.Widget;
 using AndroidX.Core.Content;
 using Android.Net;
@@ -369,7 +366,7 @@ namespace PelteLin.SubActivity.Fragments
 
                 // The progress wait and list refresh start only when GetWifiNetworks reports true.
                 // When it reports false, the progress bar is never shown.
-                bool pTest = await FuncNetwork.GetWifiNetworks(mView);
+                bool pTest = FuncNetwork.GetWifiNetworks(mView);
                 if (pTest != false)
                 {
                     WaitProcess(pWaitMiliseconds, "주변 Wi - Fi 신호 검색 중...");

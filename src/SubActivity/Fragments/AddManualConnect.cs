@@ -16,7 +16,6 @@ using System.Text;
 using Android.Graphics;
 using Android.Text;
 using Android.Text.Style;
-using static Android.Provider.Telephony;
 using Android.App;
 using Android.Content;
 
@@ -462,7 +461,7 @@ namespace PelteLin.SubActivity.Fragments
 
                 // The fixed target address and port of the board's own access point, in the order
                 // TCP.Start expects: IP, port, mode, buffer size, receive size, delay.
-                openParam = new object[]{ "192.168.7.1" /* IP */
+                openParam = new object[]{ System.Environment.GetEnvironmentVariable("REMOTESHOP_BOARD_IP") ?? "192.168.7.1" /* IP */
                             , 4000      /* port */
                             , "Client"  /* mode */
                             , Convert.ToInt32(512) /* bufferSize */

@@ -3,11 +3,9 @@ using Android.Widget;
 using System;
 using AndroidX.Fragment.App;
 using Android.OS;
-using PelteLin.Main;
 using Android.Webkit;
 using Android.Content;
 using PelteLin.Common;
-using PelteLin.SubActivity.AddLicens;
 
 namespace PelteLin.SubActivity.Fragments
 {

@@ -10,7 +10,7 @@ using AndroidX.RecyclerView.Widget;
 using System;
 using System.Collections.Generic;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using static PelteLin.Common.FuncLog;
 using static PelteLin.Common.FuncSharedPreferences;
 using static PelteLin.Common.Msg;

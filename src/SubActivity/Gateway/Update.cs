@@ -132,7 +132,7 @@ namespace PelteLin.SubActivity.Gateway
 
                 // Manage mode is shown only for the LORA_GW, GW_PC and NONE firmware types; it is
                 // hidden for the rest, but its value is still sent on update.
-                if (mNodeGateway.eFirmwareVersionType == PelteLin.Common.Const.eFirmwareType.LORA_GW || mNodeGateway.eFirmwareVersionType == PelteLin.Common.Const.eFirmwareType.GW_PC || mNodeGateway.eFirmwareVersionType == PelteLin.Common.Const.eFirmwareType.NONE)
+                if (mNodeGateway.eFirmwareVersionType == PelteLin.Const.eFirmwareType.LORA_GW || mNodeGateway.eFirmwareVersionType == PelteLin.Const.eFirmwareType.GW_PC || mNodeGateway.eFirmwareVersionType == PelteLin.Const.eFirmwareType.NONE)
 				{
                     layManageMode.Visibility = ViewStates.Visible;
 				}
@@ -263,7 +263,7 @@ namespace PelteLin.SubActivity.Gateway
                         if (PelteLin.REST.DMLGateway.UpdateContoller(mMACAddress, addr, controller_name, mNodeGateway.deviceModel, mNodeManageMode.Key))
 						{
                             // A reconnect command is sent only after the update succeeds.
-                            PelteLin.REST.DMLGateway.CommandController(mMACAddress, PelteLin.Common.Const.eCMDPowerController.RECONNECT, 0, 0, "");
+                            PelteLin.REST.DMLGateway.CommandController(mMACAddress, PelteLin.Const.eCMDPowerController.RECONNECT, 0, 0, "");
                             FuncLog.ToastShort(this, "성공");
 
 							SetResult(Result.Ok);

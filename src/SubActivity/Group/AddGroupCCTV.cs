@@ -20,7 +20,7 @@ using PelteLin.Simple;
 using Xamarin.Essentials;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 
 namespace PelteLin.SubActivity.Group
 {

@@ -11,7 +11,7 @@ using PelteLin.REST;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 
 namespace PelteLin.SubActivity.IR
 {

@@ -3,7 +3,7 @@ using Android.App;
 using PelteLin.General;
 using PelteLin.Models;
 using PelteLin.Simple;
-using static PelteLin.General.Const;
+using static PelteLin.Const;
 using static PelteLin.General.ExternalMethod;
 
 namespace PelteLin.SubActivity.Mode

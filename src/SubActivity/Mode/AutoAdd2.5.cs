@@ -9,7 +9,7 @@ using PelteLin.Common;
 using PelteLin.Models;
 using System;
 using System.Collections.Generic;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 
 namespace PelteLin.SubActivity.Mode
 {

@@ -6,8 +6,8 @@ using System;
 using System.Linq;
 using PelteLin.Common;
 using PelteLin.Models;
-using Const = PelteLin.Common.Const;
-using ExternalMethod = PelteLin.Common.ExternalMethod;
+using Const = PelteLin.Const;
+using ExternalMethod = PelteLin.ExternalMethod;
 using Context = Android.Content.Context;
 using PelteLin.Simple;
 

@@ -8,7 +8,7 @@ using PelteLin.Simple;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using static PelteLin.Main.GlobalData;
 
 namespace PelteLin.SubActivity.Mode

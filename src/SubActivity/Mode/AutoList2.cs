@@ -776,7 +776,7 @@ namespace PelteLin.SubActivity.Mode
                     {
                         intent.PutExtra("mac_address", nodeModeSetting.macAddress);
                         intent.PutExtra("schedule_key", nodeModeSetting.eventKey);
-                        intent.PutExtra("mode", PelteLin.Common.Const.eMode.INFO.ToString());                    //추가 = ADD, 수정 = UPDATE, 정보 = INFO
+                        intent.PutExtra("mode", PelteLin.Const.eMode.INFO.ToString());                    //추가 = ADD, 수정 = UPDATE, 정보 = INFO
                         FuncSystem.ShowActivity(this, intent);
                     }
                     else
@@ -834,7 +834,7 @@ namespace PelteLin.SubActivity.Mode
                 {
                     Intent intent = new Intent(myList, typeof(AutoAdd2));
 
-                    intent.PutExtra("mode_classify", PelteLin.Common.Const.eModeClassify.EVENT.ToString());
+                    intent.PutExtra("mode_classify", PelteLin.Const.eModeClassify.EVENT.ToString());
                     AlertDialog.Builder alert = new AlertDialog.Builder(myList);
                     EditText edtPassword = new EditText(myList);
                     string strPassword = string.Empty;
@@ -847,7 +847,7 @@ namespace PelteLin.SubActivity.Mode
                             intent.PutExtra("mac_address", myItemTag.macAddress);
                             intent.PutExtra("schedule_key", myItemTag.eventKey);
                             intent.PutExtra("event_group_id", myItemTag.eventGroupID.ToString());
-                            intent.PutExtra("mode", PelteLin.Common.Const.eMode.COPY.ToString());                    //추가 = ADD, 수정 = UPDATE, 정보 = INFO
+                            intent.PutExtra("mode", PelteLin.Const.eMode.COPY.ToString());                    //추가 = ADD, 수정 = UPDATE, 정보 = INFO
                             PelteLin.Common.FuncSystem.ShowActivity(myList, intent);
                             break;
 
@@ -855,7 +855,7 @@ namespace PelteLin.SubActivity.Mode
                             intent.PutExtra("mac_address", myItemTag.macAddress);
                             intent.PutExtra("schedule_key", myItemTag.eventKey);
                             intent.PutExtra("event_group_id", myItemTag.eventGroupID.ToString());
-                            intent.PutExtra("mode", PelteLin.Common.Const.eMode.UPDATE.ToString());
+                            intent.PutExtra("mode", PelteLin.Const.eMode.UPDATE.ToString());
                             PelteLin.Common.FuncSystem.ShowActivity(myList, intent);
                             break;
 

@@ -9,9 +9,9 @@ using PelteLin.Common;
 using PelteLin.Models;
 using System.Collections.Generic;
 using static Android.Views.View;
-using static PelteLin.Common.ExternalMethod;
+using static PelteLin.ExternalMethod;
 using static PelteLin.Common.FuncLog;
-using static PelteLin.Models.Const;
+using static PelteLin.Const;
 
 namespace PelteLin.SubActivity.Mode
 {
@@ -161,7 +161,7 @@ namespace PelteLin.SubActivity.Mode
                             NodeCode eachItem = (NodeCode)waitFor.cboCommand.Adapter.GetItem(i);
                             // Serial valve rows match on the numeric code value against the stored
                             // byte value rather than on the key.
-                            if(ToInt(eachItem.codeValue) == item.actionRegValue2Byte)
+                            if(ExternalMethod.ToInt(eachItem.codeValue) == item.actionRegValue2Byte)
                             {
                                 waitFor.cboCommand.SetSelection(i);
                                 break;
@@ -215,16 +215,16 @@ namespace PelteLin.SubActivity.Mode
                     {
                         if (edtText.Text == string.Empty)
                         {
-                            item.io_toggle_time = ToInt(edtText.Text);
+                            item.io_toggle_time = ExternalMethod.ToInt(edtText.Text);
                             item.actionRegValue2 = item.io_toggle_time;
                         }
-                        else if (ToInt(edtText.Text) < 1 || ToInt(edtText.Text) > 250)
+                        else if (ExternalMethod.ToInt(edtText.Text) < 1 || ExternalMethod.ToInt(edtText.Text) > 250)
                         {
                             ToastShort(myParent, "1 - 250 사이의 값만 입력 가능합니다.");
                         }
                         else
                         {
-                            item.io_toggle_time = ToInt(edtText.Text);
+                            item.io_toggle_time = ExternalMethod.ToInt(edtText.Text);
                             item.actionRegValue2 = item.io_toggle_time;
                         }
                     }
@@ -232,7 +232,7 @@ namespace PelteLin.SubActivity.Mode
                 else
                 {
                     // With the row hidden, any text is copied through ToInt without a range check.
-                    item.io_toggle_time = ToInt(edtText.Text);
+                    item.io_toggle_time = ExternalMethod.ToInt(edtText.Text);
                     item.actionRegValue2 = item.io_toggle_time;
                 }
             }
@@ -278,7 +278,7 @@ namespace PelteLin.SubActivity.Mode
                 else
                 {
                     item.actionKey = selected.Key;
-                    item.actionRegAddr1 = ToInt(item.nodePurposeNew.codeValue);
+                    item.actionRegAddr1 = ExternalMethod.ToInt(item.nodePurposeNew.codeValue);
                 }
 
                 switch (item.eUnitType)
@@ -289,7 +289,7 @@ namespace PelteLin.SubActivity.Mode
                     case eUnitType.RM_5C2:
                         // selected.Key is parsed as a relay action name, so the relay spinner
                         // entries must use keys that match eUnitRelayAction members.
-                        eUnitRelayAction relayAction = ParseEnum<eUnitRelayAction>(selected.Key);
+                        eUnitRelayAction relayAction = ExternalMethod.ParseEnum<eUnitRelayAction>(selected.Key);
 
                         // Hidden by default; only the timed button actions below show the
                         // hold-time row again.
@@ -306,7 +306,7 @@ namespace PelteLin.SubActivity.Mode
                                 // Plain on/off style actions take their register value from the
                                 // code's second value and carry no hold time, so value 2 is reset
                                 // to zero.
-                                item.actionRegValue1 = ToInt(selected.codeValue2);
+                                item.actionRegValue1 = ExternalMethod.ToInt(selected.codeValue2);
                                 item.actionRegValue2 = 0;
                                 break;
                             case eUnitRelayAction.None:
@@ -320,8 +320,8 @@ namespace PelteLin.SubActivity.Mode
                                 // Hold time is read from the edit box as it stands when the action
                                 // is picked; later edits reach actionRegValue2 through the
                                 // TextChanged handler.
-                                item.actionRegValue2 = ToInt(edtUnitActionHowKeep.Text);
-                                item.io_toggle_time = ToInt(edtUnitActionHowKeep.Text);
+                                item.actionRegValue2 = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
+                                item.io_toggle_time = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
                                 // Value 1 is 1 for the ON variant and 0 for the OFF variant; the
                                 // label only changes the unit shown next to the hold time.
                                 item.actionRegValue1 = relayAction == eUnitRelayAction.BUTTON_ON ? 1 : 0;
@@ -330,16 +330,16 @@ namespace PelteLin.SubActivity.Mode
                             case eUnitRelayAction.BUTTON_OFF_SEC:
                                 layMore.Visibility = ViewStates.Visible;
                                 txtUnitActionHow.Text = ("초");
-                                item.actionRegValue2 = ToInt(edtUnitActionHowKeep.Text);
-                                item.io_toggle_time = ToInt(edtUnitActionHowKeep.Text);
+                                item.actionRegValue2 = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
+                                item.io_toggle_time = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
                                 item.actionRegValue1 = relayAction == eUnitRelayAction.BUTTON_ON_SEC ? 1 : 0;
                                 break;
                             case eUnitRelayAction.BUTTON_ON_MIN:
                             case eUnitRelayAction.BUTTON_OFF_MIN:
                                 layMore.Visibility = ViewStates.Visible;
                                 txtUnitActionHow.Text = ("분");
-                                item.actionRegValue2 = ToInt(edtUnitActionHowKeep.Text);
-                                item.io_toggle_time = ToInt(edtUnitActionHowKeep.Text);
+                                item.actionRegValue2 = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
+                                item.io_toggle_time = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
                                 item.actionRegValue1 = relayAction == eUnitRelayAction.BUTTON_ON_MIN ? 1 : 0;
                                 break;
                             case eUnitRelayAction.ACTION_KEEP:
@@ -379,7 +379,7 @@ namespace PelteLin.SubActivity.Mode
                     case eUnitType.MT_5DC:
                         // selected.Key is parsed as a motor action name, so motor spinner entries
                         // must use keys that match eUnitMotorAction members.
-                        eUnitMotorAction motorAction = ParseEnum<eUnitMotorAction>(selected.Key);
+                        eUnitMotorAction motorAction = ExternalMethod.ParseEnum<eUnitMotorAction>(selected.Key);
 
                         layMore.Visibility = ViewStates.Gone;
 
@@ -406,8 +406,8 @@ namespace PelteLin.SubActivity.Mode
                                 // Timed up or down actions keep the direction in value 1 and the
                                 // run time in value 2, e.g. DOWN_STOP_S with 30 in the box stores
                                 // value 1 = 2 and value 2 = 30.
-                                item.actionRegValue2 = ToInt(edtUnitActionHowKeep.Text);
-                                item.io_toggle_time = ToInt(edtUnitActionHowKeep.Text);
+                                item.actionRegValue2 = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
+                                item.io_toggle_time = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
 
                                 if (motorAction == eUnitMotorAction.UP_STOP)
                                 {
@@ -423,8 +423,8 @@ namespace PelteLin.SubActivity.Mode
                                 layMore.Visibility = ViewStates.Visible;
                                 txtUnitActionHow.Text = ("초");
 
-                                item.actionRegValue2 = ToInt(edtUnitActionHowKeep.Text);
-                                item.io_toggle_time = ToInt(edtUnitActionHowKeep.Text);
+                                item.actionRegValue2 = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
+                                item.io_toggle_time = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
 
                                 if (motorAction == eUnitMotorAction.UP_STOP_S)
                                 {
@@ -440,8 +440,8 @@ namespace PelteLin.SubActivity.Mode
                                 layMore.Visibility = ViewStates.Visible;
                                 txtUnitActionHow.Text = ("분");
 
-                                item.actionRegValue2 = ToInt(edtUnitActionHowKeep.Text);
-                                item.io_toggle_time = ToInt(edtUnitActionHowKeep.Text);
+                                item.actionRegValue2 = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
+                                item.io_toggle_time = ExternalMethod.ToInt(edtUnitActionHowKeep.Text);
 
                                 if(motorAction == eUnitMotorAction.UP_STOP_M)
                                 {
@@ -464,12 +464,12 @@ namespace PelteLin.SubActivity.Mode
                         // zero and the value is the code's first value, which is also what binding
                         // matches on to restore the selection.
                         item.actionRegAddr2Byte = 0;
-                        item.actionRegValue2Byte = ToInt(selected.codeValue);
+                        item.actionRegValue2Byte = ExternalMethod.ToInt(selected.codeValue);
                         break;
                     case eUnitType.IR:
                         // IR units take value 1 from the code's second value; no hold time
                         // applies.
-                        item.actionRegValue1 = ToInt(selected.codeValue2);
+                        item.actionRegValue1 = ExternalMethod.ToInt(selected.codeValue2);
                         item.actionRegValue2 = 0;
                         break;
                     default:

@@ -213,7 +213,7 @@ namespace PelteLin.SubActivity.Mode
                     case Const.eScheduleActionType.Virtual485:
                         // Only the four V_485 unit types count, matched on the numeric iUnit_id.
                         // Units with the same MAC but any other type always return false.
-                        iunit = lstNodeUserUnit.Find(n => { if (n.mac_address == nodeTimer.macAddress) { if (n.eUnitType == PelteLin.Common.Const.eUnitType.V_485 || n.eUnitType == PelteLin.Common.Const.eUnitType.V_485_2 || n.eUnitType == PelteLin.Common.Const.eUnitType.V_485_SAVE || n.eUnitType == PelteLin.Common.Const.eUnitType.V_485_SAVE_2) { return n.iUnit_id == nodeTimer.actionNum; } } return false; });
+                        iunit = lstNodeUserUnit.Find(n => { if (n.mac_address == nodeTimer.macAddress) { if (n.eUnitType == PelteLin.Const.eUnitType.V_485 || n.eUnitType == PelteLin.Const.eUnitType.V_485_2 || n.eUnitType == PelteLin.Const.eUnitType.V_485_SAVE || n.eUnitType == PelteLin.Const.eUnitType.V_485_SAVE_2) { return n.iUnit_id == nodeTimer.actionNum; } } return false; });
                         break;
                     // For action types not listed, iunit stays the empty NodeUnit created above,
                     // not null.

@@ -5,7 +5,7 @@ using PelteLin.Common;
 using Android.Widget;
 using System;
 using PelteLin.Models;
-using Const;
+using static PelteLin.Const;
 using System.Linq;
 using Android.Content;
 using Android.Content.PM;

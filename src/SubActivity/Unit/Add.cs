@@ -12,7 +12,7 @@ using PelteLin.Lib;
 using PelteLin.Models;
 using PelteLin.REST;
 using static Android.App.ActionBar;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 
 namespace PelteLin.SubActivity.Unit
 {

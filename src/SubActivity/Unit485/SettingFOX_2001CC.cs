@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 using Trace = PelteLin.Common.FuncLog;
 using static PelteLin.BeanFactory;
 

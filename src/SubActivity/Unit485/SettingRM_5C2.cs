@@ -14,7 +14,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using ZXing.Net.Mobile.Android;
-using static Const;
+using static PelteLin.Const;
 using static System.Net.Mime.MediaTypeNames;
 
 namespace PelteLin.SubActivity.Unit485

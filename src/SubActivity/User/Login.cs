@@ -10,18 +10,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Essentials;
-using static Android.Icu.Text.ListFormatter;
-using static Android.Renderscripts.ScriptGroup;
-using static PelteLin.Chart.GraphValue;
 
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
 using PelteLin.SubActivity;
-using PelteLin.SubActivity.Goods;
 using System.Threading.Tasks;
 using ZXing.Mobile;
-using PelteLin.Adapter;
 using ZXing;
 using AndroidX.Core.Content;
 

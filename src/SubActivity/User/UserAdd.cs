@@ -8,7 +8,7 @@ using PelteLin.Common;
 using PelteLin.REST;
 using System;
 using System.Threading.Tasks;
-using static PelteLin.Common.Const;
+using static PelteLin.Const;
 
 namespace PelteLin.SubActivity.User
 {

@@ -21,7 +21,7 @@ using PelteLin.REST;
 using AndroidX.CardView.Widget;
 using RecyclerView = AndroidX.RecyclerView.Widget.RecyclerView;
 using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
-using PelteLin.AppConst;
+using static PelteLin.Const;
 
 namespace PelteLin.SubActivity.User
 {
