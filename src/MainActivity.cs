@@ -281,6 +281,8 @@ namespace PelteLin
                 Intent intent = null;
                 switch (e.Item.ItemId)
                 {
+                    case Resource.Id.menu_main_history: intent = new Intent(this, typeof(SubActivity.Store.ListHistory)); intent.PutExtra("store_id", BeanFactory.Current.nodeStore.store_id); break;
+                    case Resource.Id.menu_main_alarm_history: intent = new Intent(this, typeof(SubActivity.Store.ListAlarmHistory)); intent.PutExtra("store_id", BeanFactory.Current.nodeStore.store_id); break;
                     default:
                         break;
                 }

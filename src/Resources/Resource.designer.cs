@@ -136,6 +136,9 @@ namespace PelteLin
 
 		public partial class Id
 		{
+			public const int menu_main_history = 0x7f201600;
+			public const int menu_main_alarm_history = 0x7f201601;
+			public const int menu_main_history_data = 0x7f201602;
 			public const int ab_icon_menu_left = 0x7f080000;
 			public const int ab_icon_menu_right = 0x7f080001;
 			public const int ab_txt_title = 0x7f080002;

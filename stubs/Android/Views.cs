@@ -307,6 +307,7 @@ namespace Android.Views
 			var hint = (string)e.Attribute(A + "hint");
 			if (hint != null && v is Android.Widget.TextView th) th.Hint = hint;
 			var vis = (string)e.Attribute(A + "visibility");
+			if ((string)e.Attribute(A + "checked") == "true" && v is Android.Widget.CompoundButton cb) cb.Checked = true;
 			if (vis != null) v.Visibility = vis == "gone" ? ViewStates.Gone : vis == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
 			if (v is ViewGroup group) AddChildren(group, e);
 			return v;

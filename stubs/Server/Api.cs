@@ -43,9 +43,6 @@ public partial class Backend
         ["USER/UPDATE_NICK_NAME/"] = "U users user_id nick_name:nick",
         ["USER/SETTING/"] = "U users user_id setting_cctv_view:setting_cctv,setting_is_alarm:is_auto_alarm,setting_is_siren:is_siren",
         ["USER/LIST_APP_HISTORY/"] = "L app_history user_id search_user_id:user_id",
-        ["STORE/LIST_ALARM_HISTORY/"] = "L alarm_history store_id", ["STORE/LIST_HISTORY_DATA2/"] = "L history mac mac_address:mac", ["STORE/LIST_MANAGER_HISTORY/"] = "L history mac,store_id mac_address:mac",
-        ["STORE/SEND_HISTORY_DATA/"] = "K - - - 보고서를 메일로 보냈습니다.", ["STORE/SEND_HISTORY_DATA2/"] = "K - - - 보고서를 메일로 보냈습니다.",
-        ["STORE/SEND_MANAGER_HISTORY/"] = "K - - - 보고서를 메일로 보냈습니다.",
         ["SCHEDULE/RELAY_LIST/"] = "L sched_relay register_mode", ["SCHEDULE/RELAY_DATA_LIST/"] = "L sched_relay create_time",
         ["SCHEDULE/RELAY_ADD/"] = "A sched_relay - mac_address:mac", ["SCHEDULE/RELAY_UPDATE/"] = "U sched_relay create_time",
         ["SCHEDULE/RELAY_DELETE/"] = "D sched_relay create_time",
@@ -201,7 +198,7 @@ public partial class Backend
             var o = Pick(Find("sched_485", "schedule_key", S(x, "schedule_key")) ?? new JObject(), "create_time,day_of_week,action_time,schedule_ref_mac,schedule_ref_info,schedule_ref_value,schedule_ref_over,use_confirm,use_manager", View(x));
             return Pick(st, "on_desc=code_value,off_desc=code_value2,ex_desc=code_value3", Pick(u, "unit_type_key=unit_type,unit_name=device_name,unit_wait_time=unit485_wait_time,purpose,unit_state_desc,unit_correction_value,unit_ver", o));
         }));
-        a["STORE/LIST_HISTORY_DATA/"] = HistoryData;
+        Histories(a);
         a["NOTICE/READ/"] = q => { foreach (var n in T("notices").Where(n => S(n, "notice_dttm") == q["notice_dttm"])) n["read_yn"] = "Y"; return Ok(); };
 
         // commands to the gateways
@@ -344,22 +341,5 @@ public partial class Backend
         string name = q["group_name"] != "" ? q["group_name"] : S(qr, "group_name");
         var grp = T("groups").FirstOrDefault(x => S(x, "user_id") == q["user_id"] && S(x, "group_name") == name) ?? Insert("groups", new JObject { ["user_id"] = q["user_id"], ["group_name"] = name });
         return Ok(new JArray(Pick(grp, "group_id,group_name", Pick(qr, "mac"))), "기기를 등록했습니다.");
-    }
-
-    /// <summary>STORE/LIST_HISTORY_DATA: time buckets (min/max/avg) around the unit's current value.</summary>
-    JObject HistoryData(Req q)
-    {
-        var to = DateTime.TryParse(q["to"], out var t) ? t : DateTime.Now;
-        var from = DateTime.TryParse(q["from"], out var f) ? f : to.AddDays(-1);
-        var step = TimeSpan.FromMinutes(I(q["period_unit"]) switch { 0 => 1, 1 => 1, 2 => 10, 3 => 30, 5 => 1440, _ => 60 });
-        var u = T("units").Where(x => S(x, "mac_address") == q["mac_address"] && S(x, "device_id") == q["addr"]).OrderBy(x => S(x, "reg_addr") == q["value_index"] ? 0 : 1).FirstOrDefault();
-        double v = u != null ? I(S(u, "reg_val")) : I(S(Gw(q["mac_address"]), "temp"));
-        var rows = new JArray();
-        for (var d = from; d < to && rows.Count < 200; d += step)
-        {
-            double w = v + rows.Count % 5 - 2;
-            rows.Add(new JObject { ["txn_time"] = d.ToString("yyyy-MM-dd HH:mm:ss"), ["time_division"] = d.ToString("yyyy-MM-dd HH:mm"), ["srt_value"] = w, ["end_value"] = w + 1, ["max_value"] = w + 2, ["min_value"] = w - 1, ["avg_value"] = w + 0.5 });
-        }
-        return Ok(rows);
     }
 }

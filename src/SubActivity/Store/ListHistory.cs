@@ -7,6 +7,7 @@ using Android.Content.PM;
 using AndroidX.RecyclerView.Widget;
 using Android.Graphics;
 using Android.Content;
+using Android.Runtime;
 
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.RecyclerView.Widget;
-using Com.Google.Firebase.Messaging;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
@@ -14,14 +13,12 @@ using MikePhil.Charting.Charts;
 using MikePhil.Charting.Components;
 using MikePhil.Charting.Data;
 using MikePhil.Charting.Interfaces.Datasets;
-using MyDll;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
-using Android.Telecom;
 using Android.Content;
 using Const = PelteLin.Const;
 
@@ -1430,6 +1427,7 @@ namespace PelteLin.SubActivity.Store
                             break;
                     }
                 }
+                dtFrom = FuncDateTime.getDateTime(dtpFrom.Text);
 
                 if (progressBar != null)
                 {
