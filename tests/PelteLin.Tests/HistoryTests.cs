@@ -11,7 +11,7 @@ public class HistoryTests(BackendFixture fixture)
 	/// <summary>ListHistoryData is out of the build until NodeAutoModeUnit comes in (issue 12); drop the Skips with its csproj lines.</summary>
 	const string NeedsRules = "ListHistoryData needs NodeAutoModeUnit (issue 12)";
 
-	static Phone Open(Backend backend, int entry, string user = "test01")
+	static Phone Open(Backend backend, string entry, string user = "test01")
 	{
 		var phone = new Phone(backend);
 		phone.Send("dialog ok");
@@ -47,7 +47,7 @@ public class HistoryTests(BackendFixture fixture)
 	public void WorkHistoryShowsTheCommandsSentFiltersByWorkTypeAndMailsThem()
 	{
 		mBackend.Handle("POST", "GATEWAY/COMMAND/", "user_id=test01&mac_address=00.1A.2B.3C.4D.01&command=SET_IO&command_num=4&command_value=1");
-		using var phone = Open(mBackend, 0);
+		using var phone = Open(mBackend, "동작 내역 조회");
 		var today = phone.Send("tap btn_Search");
 		Assert.Contains("history_txtWork TextView: \"SET_IO 4 1\"", today);
 		Assert.Contains("history_txtName TextView: \"test01\"", today);
@@ -70,7 +70,7 @@ public class HistoryTests(BackendFixture fixture)
 	[Fact]
 	public void AlarmHistoryListsTheStoresAlarmsOfTheRange()
 	{
-		using var phone = Open(mBackend, 1);
+		using var phone = Open(mBackend, "스마트폰 알림 내역");
 		Range(phone, "2024-03-01", "2024-03-01", "날짜_from", "날짜_to");
 		var list = phone.Send("tap btn_Search");
 		Assert.Contains("recyclerView RecyclerView: 1 items", list);
@@ -82,7 +82,7 @@ public class HistoryTests(BackendFixture fixture)
 	[Fact(Skip = NeedsRules)]
 	public void SensorDataChartsReadingsListsEventsAndMailsBoth()
 	{
-		using var phone = Open(mBackend, 2);
+		using var phone = Open(mBackend, "데이터 이력 조회");
 		Range(phone, "2024-03-01", "2024-03-03");
 		Assert.Contains("line_chart LineChart: 평균: 03/01=50, 03/02=51, 03/03=52", phone.Send("tap btn_search"));
 		Assert.Contains("최고: 03/01=55, 03/02=56, 03/03=57; 평균:", phone.Send("check chk_max"));
@@ -105,7 +105,7 @@ public class HistoryTests(BackendFixture fixture)
 	[Fact(Skip = NeedsRules)]
 	public void SetupUserGetsTheWholeGatewayEntriesAndAnOverLongRangeIsTrimmedBeforeTheQuery()
 	{
-		using var phone = Open(mBackend, 2, "setup01");
+		using var phone = Open(mBackend, "데이터 이력 조회", "setup01");
 		var screen = Range(phone, "2024-02-20", "2024-03-03");
 		Assert.Contains("cbo_unit Spinner: \"전체(출력)\"", screen);
 		Assert.Contains("( ) 0: 전체", screen);
