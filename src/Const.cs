@@ -1993,6 +1993,11 @@ namespace PelteLin
         {
             EXIST = 1
         }
+        // Unit ids of the contact inputs ListUnitAdapter numbers #1..4 (the eIO sensor ports).
+        public enum eUnitCode
+        {
+            AC_DETECTOR = eIO.Sensor1, DC_DETECTOR = eIO.SensorFire, SENSOR = eIO.Sensor2, SENSOR_CONTROL = eIO.Sensor4
+        }
         public enum eVibration
         {
             short_time = 30, // ms

@@ -281,6 +281,8 @@ namespace PelteLin
                 Intent intent = null;
                 switch (e.Item.ItemId)
                 {
+                    case Resource.Id.menu_main_group: intent = new Intent(this, typeof(SubActivity.Group.List)); break;
+                    case Resource.Id.menu_main_edit: GroupEditMode(); break;
                     default:
                         break;
                 }
@@ -303,6 +305,61 @@ namespace PelteLin
             {
                 // A screen opened from here may have changed the groups or their units.
                 await getGroupList();
+            }
+            catch (Exception ex)
+            {
+                FuncLog.LogWrite(ex);
+            }
+        }
+
+        /// <summary>
+        /// Edit mode of the shown page: its placeholder cards and an add card whose icon places
+        /// units or cameras in the group; chosen again, the page goes back to action mode.
+        /// </summary>
+        private async void GroupEditMode()
+        {
+            try
+            {
+                ListMainGroup listMainGroup = BeanFactory.Current.listMainGroup;
+                if (mWorkMode == Const.eWorkMode.EDIT)
+                {
+                    mWorkMode = Const.eWorkMode.ACTION;
+                    await listMainGroup.ActionMode();
+                    return;
+                }
+                mWorkMode = Const.eWorkMode.EDIT;
+                listMainGroup.EditMode();
+                listMainGroup.mListGroupUnitAdapter.mListGroupUnit.Add(new NodeUnit(listMainGroup.mGroupID, Const.eCardViewState.ADD, Const.eUnitType.ADD, "추가"));
+                listMainGroup.mListGroupUnitAdapter.ItemClick -= MListGroupUnitAdapter_ItemClick;
+                listMainGroup.mListGroupUnitAdapter.ItemClick += MListGroupUnitAdapter_ItemClick;
+                listMainGroup.mListGroupUnitAdapter.NotifyDataSetChanged();
+            }
+            catch (Exception ex)
+            {
+                FuncLog.LogWrite(ex);
+            }
+        }
+
+        /// <summary>
+        /// The add card: AddGroupUnit or AddGroupCCTV for the shown group. The card leaves the list
+        /// first, as AddGroupUnit saves that list; the page is rebuilt on the way back.
+        /// </summary>
+        private void MListGroupUnitAdapter_ItemClick(object sender, int e)
+        {
+            try
+            {
+                ListMainGroup listMainGroup = BeanFactory.Current.listMainGroup;
+                Android.App.AlertDialog.Builder builder = new Android.App.AlertDialog.Builder(this);
+                builder.SetTitle(BeanFactory.Current.nodeGroup.groupName);
+                builder.SetItems(new string[] { "제어 장치 배치", "CCTV 배치" }, (senderAlert, args) =>
+                {
+                    listMainGroup.mListGroupUnitAdapter.mListGroupUnit.Remove((NodeUnit)sender);
+                    mWorkMode = Const.eWorkMode.ACTION;
+                    Intent intent = new Intent(this, args.Which == 0 ? typeof(SubActivity.Group.AddGroupUnit) : typeof(SubActivity.Group.AddGroupCCTV));
+                    intent.PutExtra("group_id", listMainGroup.mGroupID);
+                    StartActivityForResult(intent, 0);
+                });
+                builder.Show();
             }
             catch (Exception ex)
             {

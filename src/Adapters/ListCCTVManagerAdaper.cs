@@ -122,7 +122,7 @@ namespace PelteLin.Adapters
                 // rows keep whatever visibility the previous binding gave them.
                 switch (eWorkMode)
                 {
-                    case eWorkMode.DEFAULT:
+                    case eWorkMode.NONE:
                         viewHolder.imgActionMenu.Visibility = ViewStates.Gone;
                         viewHolder.imgActionDelete.Visibility = ViewStates.Gone;
                         break;

@@ -12,7 +12,6 @@ using Android.Content.Res;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.Simple;
-using static PelteLin.Common.FuncUIEvent;
 using static PelteLin.Common.FuncNodeUnit;
 using Android.Graphics;
 
@@ -217,8 +216,8 @@ namespace PelteLin.Adapters
                     case Const.eUnitType.SCHEDULE_IR: DisplayIRSchedule(ref vh, nodeUnit); break;
                     case Const.eUnitType.SCHEDULE_UNIT485: DisplayUnit485Schedule(ref vh, nodeUnit); break;
 
-                    case Const.eUnitType.AUTO_LIGHTS:
-                    case Const.eUnitType.AUTO_AIR: DisplayAutoMode(ref vh, nodeUnit); break;
+                    case Const.eUnitType.AUTO_MODE:
+                    case Const.eUnitType.AUTO_MODE_NEW: DisplayAutoMode(ref vh, nodeUnit); break;
 
                     case Const.eUnitType.REMOTE_COUNTER:
                     // These types keep only the reset state from above and get no type-specific

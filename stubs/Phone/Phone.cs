@@ -98,7 +98,8 @@ namespace PelteLin.Phone
 			m.Invoke(target, args);
 		}
 
-		static View View(string id) => Device.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
+		/// <summary>The view ID on the screen; "dialog" is the open dialog's own view (an entry box without an id).</summary>
+		static View View(string id) => (id == "dialog" ? Device.TopDialog?.ContentView : Device.FindView(id)) ?? throw new ArgumentException("no view " + id + " on the screen");
 
 		/// <summary>Taps row INDEX of a list, or the view ID inside that row.</summary>
 		static void Item(string listId, string rest)

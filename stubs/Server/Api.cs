@@ -134,12 +134,15 @@ public partial class Backend
         a["USER/LIST_AUTH_PHONE/"] = AuthStores;
         a["USER/LIST_CCTV/"] = q =>
         {
-            var mine = T("group_cctvs").Where(m => S(m, "group_id") == q["group_id"]).Select(m => S(m, "cr_time")).ToHashSet();
-            return Rows(T("cctvs").Where(c => S(c, "user_id") == q["user_id"] && Pass(q, c, "cr_time"))
-                .Select(c => Set((JObject)c.DeepClone(), "group_id", mine.Contains(S(c, "cr_time")) ? q["group_id"] : "")));
+            // with a group posted, cctv_seq is the camera's place in that group (0: not in it)
+            var mine = T("group_cctvs").Where(m => S(m, "group_id") == q["group_id"]).ToDictionary(m => S(m, "cr_time"), m => S(m, "cctv_seq"));
+            return Rows(T("cctvs").Where(c => S(c, "user_id") == q["user_id"] && Pass(q, c, "cr_time")).Select(c => Set(Set((JObject)c.DeepClone(),
+                "group_id", mine.ContainsKey(S(c, "cr_time")) ? q["group_id"] : ""), "cctv_seq", q["group_id"] == "" ? S(c, "cctv_seq") : mine.GetValueOrDefault(S(c, "cr_time"), "0"))));
         };
-        a["GROUP/LIST_CCTV/"] = q => Rows(T("group_cctvs").Where(m => Pass(q, m, "group_id")).Select(m => (m, c: Find("cctvs", "cr_time", S(m, "cr_time"))))
+        a["GROUP/LIST_CCTV/"] = q => Rows(T("group_cctvs").Where(m => Pass(q, m, "group_id")).OrderBy(m => I(S(m, "cctv_seq"))).Select(m => (m, c: Find("cctvs", "cr_time", S(m, "cr_time"))))
             .Where(p => p.c != null).Select(p => Pick(p.m, "group_id,addr", (JObject)p.c.DeepClone())));
+        // the ticked cameras (auth.group_id) become the group's cameras
+        a["GROUP/ADD_GROUP_CCTV_LIST/"] = q => { T("group_cctvs").RemoveAll(m => S(m, "group_id") == q["group_id"]); return Generic(Specs[q.Ep], q); };
 
         // stores, groups, gateways and the units' live state
         a["STORE/LIST/"] = q => Rows(MyStores(q).Where(s => Pass(q, s, "store_id")).Select(s => Set(Set((JObject)s.DeepClone(),

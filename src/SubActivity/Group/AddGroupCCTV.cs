@@ -264,7 +264,7 @@ namespace PelteLin.SubActivity.Group
                 FuncSystem.Vibrator(this);
 
                 this.Finish();
-                this.SetResult(Result.Ok);
+                this.SetResult(Android.App.Result.Ok);
             }
             catch (System.Exception ex)
             {
@@ -290,7 +290,7 @@ namespace PelteLin.SubActivity.Group
                 // The screen closes whether the save returned true or false; only an exception
                 // skips Finish and keeps it open.
                 Finish();
-                SetResult(Result.Ok);
+                SetResult(Android.App.Result.Ok);
             }
             catch (System.Exception ex)
             {
@@ -337,9 +337,11 @@ namespace PelteLin.SubActivity.Group
 
                 listData = await Task.Run(() => DMLUser.GetListCCTV(mGroupID,""));
 
-                // The refreshed list replaces mListNodeCCTV only; the adapter was built on the
-                // earlier list object, so the rows shown are not swapped by this assignment.
+                // The refreshed list replaces the adapter's list too, so the rows shown are the
+                // fetched ones.
                 mListNodeCCTV = listData;
+                mListCCTVManagerAdapter.mListCCTV = mListNodeCCTV;
+                mListCCTVManagerAdapter.NotifyDataSetChanged();
                 FuncLog.AlertProgressEnd("잠시만 기다려 주십시요.");
             }
             catch (System.Exception ex)

@@ -13,13 +13,10 @@ using Android.Widget;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
 using PelteLin.Adapters;
-using PelteLin.Base;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
 using PelteLin.Simple;
-using PelteLin.SubActivity.Service;
-using PelteLin.SubFragment.MainFragment;
 using Xamarin.Essentials;
 using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
 

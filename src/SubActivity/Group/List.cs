@@ -12,9 +12,6 @@ using AndroidX.RecyclerView.Widget;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
-using PelteLin.Servers;
-using PelteLin.SubActivity.Control;
-using PelteLin_Mobile;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -457,8 +454,8 @@ namespace PelteLin.SubActivity.Group
                 Intent lIntent_Add = new Intent(this.myList, typeof(Add));
 
                 lIntent_Add.PutExtra("group_id", this.myItemTag.groupID);
-                // "group_addr" carries the row's list position, not an address.
-                lIntent_Add.PutExtra("group_addr", this.myItemTag.position);
+                // "group_addr" is the 1-based address Add sends; the row's list position is 0-based.
+                lIntent_Add.PutExtra("group_addr", this.myItemTag.position + 1);
                 lIntent_Add.PutExtra("group_name", this.myItemTag.groupName);
                 switch (item.ItemId)
                 {
