@@ -2786,6 +2786,8 @@ namespace PelteLin.Adapters
                 pVH.textView.SetTextColor(vTitleTextC);
                 pVH.textView.SetBackgroundColor(vTitleBcColorBlue);
                 pVH.textView.Text = vOutTempText;
+                // The caption and title are written from these after the switch; the add card shows none.
+                mTitleLeftText = mCaptionText = vOutTempText;
             }
             catch (Exception ex)
             {
