@@ -281,6 +281,11 @@ namespace PelteLin
                 Intent intent = null;
                 switch (e.Item.ItemId)
                 {
+                    case Resource.Id.menu_main_setting: intent = new Intent(this, typeof(SubActivity.User.Setting)); break;
+                    case Resource.Id.menu_main_user_management: intent = new Intent(this, typeof(SubActivity.User.UserManagement)); break;
+                    case Resource.Id.menu_main_app_history: intent = new Intent(this, typeof(SubActivity.User.ListAppHistory)); break;
+                    case Resource.Id.menu_main_memo: intent = new Intent(this, typeof(SubActivity.User.UpdateChangeMemo)); break;
+                    case Resource.Id.menu_main_notice: intent = new Intent(this, typeof(SubActivity.Notice.List)); break;
                     default:
                         break;
                 }

@@ -757,6 +757,11 @@ namespace PelteLin
 			public const int menu_item_delete = 0x7f08026a;
 			public const int menu_item_edit = 0x7f08026b;
 			public const int menu_item_setting = 0x7f08026c;
+			public const int menu_main_setting = 0x7f200400;
+			public const int menu_main_user_management = 0x7f200401;
+			public const int menu_main_app_history = 0x7f200402;
+			public const int menu_main_memo = 0x7f200403;
+			public const int menu_main_notice = 0x7f200404;
 			public const int Menu_Left = 0x7f08026d;
 			public const int Menu_left = 0x7f08026e;
 			public const int menu_Left = 0x7f08026f;

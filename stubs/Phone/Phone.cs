@@ -98,7 +98,9 @@ namespace PelteLin.Phone
 			m.Invoke(target, args);
 		}
 
-		static View View(string id) => Device.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
+		/// <summary>A view by id; in an open dialog also a view without an id by its class name ("- EditText" on the screen).</summary>
+		static View View(string id) => Device.FindView(id) ?? Device.TopDialog?.ContentView?.Walk().FirstOrDefault(v => v.IdName == null && v.GetType().Name == id)
+			?? throw new ArgumentException("no view " + id + " on the screen");
 
 		/// <summary>Taps row INDEX of a list, or the view ID inside that row.</summary>
 		static void Item(string listId, string rest)

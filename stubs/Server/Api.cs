@@ -42,7 +42,6 @@ public partial class Backend
         ["USER/SET_USER_LIST/"] = "O auth phone", ["USER/INFO/"] = "L users user_id", ["USER/UPDATE_MEMO/"] = "U users user_id", ["USER/UPDATE_EMAIL/"] = "U users user_id",
         ["USER/UPDATE_NICK_NAME/"] = "U users user_id nick_name:nick",
         ["USER/SETTING/"] = "U users user_id setting_cctv_view:setting_cctv,setting_is_alarm:is_auto_alarm,setting_is_siren:is_siren",
-        ["USER/LIST_APP_HISTORY/"] = "L app_history user_id search_user_id:user_id",
         ["STORE/LIST_ALARM_HISTORY/"] = "L alarm_history store_id", ["STORE/LIST_HISTORY_DATA2/"] = "L history mac mac_address:mac", ["STORE/LIST_MANAGER_HISTORY/"] = "L history mac,store_id mac_address:mac",
         ["STORE/SEND_HISTORY_DATA/"] = "K - - - 보고서를 메일로 보냈습니다.", ["STORE/SEND_HISTORY_DATA2/"] = "K - - - 보고서를 메일로 보냈습니다.",
         ["STORE/SEND_MANAGER_HISTORY/"] = "K - - - 보고서를 메일로 보냈습니다.",
@@ -132,6 +131,8 @@ public partial class Backend
         a["USER/LIST_FROM_GATEWAY/"] = q => Rows(T("store_auth").Where(x => S(x, "store_id") == S(Gw(q["mac_address"]), "store_id"))
             .Select(x => S(x, "user_id")).Distinct().Select(id => new JObject { ["user_id"] = id }));
         a["USER/LIST_AUTH_PHONE/"] = AuthStores;
+        a["USER/LIST_APP_HISTORY/"] = q => Rows(T("app_history").Where(h => Pass(q, h, "search_user_id=user_id")
+            && string.CompareOrdinal(S(h, "txn_time").Replace("-", "")[..8], q["from"]) >= 0 && string.CompareOrdinal(S(h, "txn_time").Replace("-", "")[..8], q["to"]) <= 0));
         a["USER/LIST_CCTV/"] = q =>
         {
             var mine = T("group_cctvs").Where(m => S(m, "group_id") == q["group_id"]).Select(m => S(m, "cr_time")).ToHashSet();

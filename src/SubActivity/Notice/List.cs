@@ -100,7 +100,7 @@ namespace PelteLin.SubActivity.Notice
                 // SetResult runs after Finish, so the result is set while the activity is already
                 // finishing.
                 Finish();
-                SetResult(Result.OK);
+                SetResult(Result.Ok);
             }
             catch (Exception ex)
             {

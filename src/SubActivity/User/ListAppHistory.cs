@@ -1,6 +1,5 @@
 using Android.App;
 using Android.Views;
-using PelteLin.Adapter;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
@@ -10,7 +9,6 @@ using Android.OS;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using Android.Widget;
-using PelteLin.Service;
 using Android.Content;
 using Android.Runtime;
 using AndroidX.CardView.Widget;

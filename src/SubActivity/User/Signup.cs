@@ -148,7 +148,7 @@ namespace PelteLin.SubActivity.User
                 if (edtName.Text == string.Empty)
                 {
                     FuncLog.Alert(this, "이름을 입력하세요.");
-                    edtEmail.RequestFocus();
+                    edtName.RequestFocus();
                     return;
                 }
 

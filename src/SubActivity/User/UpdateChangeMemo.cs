@@ -14,13 +14,7 @@ using Newtonsoft.Json.Linq;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
-using PelteLin.LogisAPI;
-using PelteLin.PageGroupware;
-using PelteLin.PageWeb;
-using PelteLin.HttpRESTAPI;
-using PelteLin.Payment;
 using System.Net.Http;
-using Android.Gms.Common.Apis;
 using System.Security.Cryptography;
 using Xamarin.Essentials;
 using Android.Views.Animations;
@@ -28,8 +22,6 @@ using System.Net.NetworkInformation;
 using Android.Media;
 using Android.Provider;
 using Android.Graphics;
-using PelteLin.Payment.SmartRO;
-using Search = PelteLin.PageWeb.Search;
 
 namespace PelteLin.SubActivity.User
 {
@@ -137,11 +129,6 @@ namespace PelteLin.SubActivity.User
                 {
                     alert.SetMessage("메모가 정상적으로 업데이트 되었습니다.");
                     alert.SetPositiveButton("확인", (senderAlert, args) => {
-
-                        // On success the memo text is written into the cached NickName, not a memo
-                        // field, so screens reading NickName will show the memo until the cache is
-                        // reloaded.
-                        BeanFactory.User.UserAuth.NickName = edtMemo.Text;
 
                         SetResult(Result.Ok);
                         Finish();
@@ -330,8 +317,7 @@ namespace PelteLin.SubActivity.User
                 }
                 else
                 {
-                    // This failure text says nickname although this is the email screen.
-                    FuncLog.Alert(this, "닉네임 업데이트에 실패 하였습니다.");
+                    FuncLog.Alert(this, "이메일 업데이트에 실패 하였습니다.");
                 }
             }
             catch (Exception ex)

@@ -288,6 +288,8 @@ namespace PelteLin.SubActivity.User
                     edtPassword.RequestFocus();
 
                     imm.ShowSoftInput(edtPassword, ShowFlags.Forced);
+                    mProgress.Dismiss();
+                    return;
                 }
                 else if (eMode == eMode.SET_DELEGATE)
                 {

@@ -21,7 +21,6 @@ using PelteLin.REST;
 using AndroidX.CardView.Widget;
 using RecyclerView = AndroidX.RecyclerView.Widget.RecyclerView;
 using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
-using static PelteLin.Const;
 
 namespace PelteLin.SubActivity.User
 {
@@ -190,7 +189,7 @@ namespace PelteLin.SubActivity.User
                 // flag is cleared even if SetUserList returns false.
                 if (mListUserAuthAdapter.positionChange == true)
                 {
-                    bool rst = REST.DMLUser.SetUserList(mListUserAuthAdapter.mListNodeUserAuth);
+                    bool rst = Task.Run(() => REST.DMLUser.SetUserList(mListUserAuthAdapter.mListNodeUserAuth)).Result;
                     mListUserAuthAdapter.positionChange = false;
                 }
             }
