@@ -285,6 +285,11 @@ namespace PelteLin
                     case Resource.Id.menu_main_alarm_history: intent = new Intent(this, typeof(SubActivity.Store.ListAlarmHistory)); intent.PutExtra("store_id", BeanFactory.Current.nodeStore.store_id); break;
                     case Resource.Id.menu_main_group: intent = new Intent(this, typeof(SubActivity.Group.List)); break;
                     case Resource.Id.menu_main_edit: GroupEditMode(); break;
+                    case Resource.Id.menu_main_setting: intent = new Intent(this, typeof(SubActivity.User.Setting)); break;
+                    case Resource.Id.menu_main_user_management: intent = new Intent(this, typeof(SubActivity.User.UserManagement)); break;
+                    case Resource.Id.menu_main_app_history: intent = new Intent(this, typeof(SubActivity.User.ListAppHistory)); break;
+                    case Resource.Id.menu_main_memo: intent = new Intent(this, typeof(SubActivity.User.UpdateChangeMemo)); break;
+                    case Resource.Id.menu_main_notice: intent = new Intent(this, typeof(SubActivity.Notice.List)); break;
                     default:
                         break;
                 }

@@ -294,6 +294,13 @@ namespace Android.App
 		public DatePicker DatePicker => new DatePicker(Context);
 		public void UpdateDate(int year, int month, int day) => Date = new DateTime(year, month + 1, day);
 		public override void Describe(StringBuilder sb, int depth) { sb.AppendLine(new string(' ', depth * 2) + "date: " + Date.ToString("yyyy-MM-dd")); base.Describe(sb, depth); }
+		/// <summary>The phone's `dialog yyyy-MM-dd`: turns the picker to that date and presses its ok button.</summary>
+		public override bool PressText(string text)
+		{
+			if (!DateTime.TryParseExact(text, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out var d)) return base.PressText(text);
+			Date = d;
+			return Press("ok");
+		}
 		public partial class DateSetEventArgs : EventArgs { public DateTime Date { get; } public int Year => Date.Year; public int Month => Date.Month - 1; public int DayOfMonth => Date.Day; public DateSetEventArgs(DateTime d) { Date = d; } }
 	}
 	public partial class TimePickerDialog : AlertDialog

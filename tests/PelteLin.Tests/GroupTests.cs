@@ -69,7 +69,7 @@ public class GroupTests(BackendFixture fixture)
 		phone.Send("item recyclerView 0 imgAction_menu");
 		phone.Send("dialog 삭제");
 		Assert.Contains("title: 1  :  매장", phone.Send("tap btnMenuRight"));
-		phone.Send("type dialog 5678");
+		phone.Send("type EditText 5678");
 		Assert.Contains("toast: 그룹을 삭제하였습니다.", phone.Send("dialog ok"));
 
 		phone.Send("item recyclerView 0 imgAction_menu");
@@ -77,7 +77,7 @@ public class GroupTests(BackendFixture fixture)
 		phone.Send("item recyclerView 1 checkBox_selected");
 		phone.Send("item recyclerView 2 checkBox_selected");
 		phone.Send("tap btn_qr");
-		phone.Send("type dialog 5678");
+		phone.Send("type EditText 5678");
 		Assert.Contains("toast: 그룹 정보를 성공적으로 제거 하였습니다.", phone.Send("dialog ok"));
 		Assert.Equal(["A1", "B2"], Posted(b, "GROUP/DEL_GROUP_LIST/").Single()["data"].Select(r => (string)r["group_name"]));
 		Assert.Equal(["2"], Rows(b, "groups", "group_id", g => Backend.S(g, "user_id") == "test01"));
@@ -96,7 +96,7 @@ public class GroupTests(BackendFixture fixture)
 		phone.Send("item recyclerView 0 imgAction_menu");
 		phone.Send("dialog 삭제");
 		phone.Send("tap btnMenuRight");
-		phone.Send("type dialog 1111");
+		phone.Send("type EditText 1111");
 		Assert.Contains("message: 전화번호가 틀립니다.", phone.Send("dialog ok"));
 		Assert.Empty(Posted(mBackend, "GROUP/DELETE/"));
 	}

@@ -34,7 +34,7 @@ public class HistoryTests(BackendFixture fixture)
 	string Export(Phone phone, string button)
 	{
 		phone.Send("tap " + button);
-		phone.Send("type - me@shop.kr");
+		phone.Send("type EditText me@shop.kr");
 		return phone.Send("dialog ok");
 	}
 
