@@ -62,6 +62,7 @@ namespace PelteLin
 
 			public static List<NodeUnit> listNodeUnit = new List<NodeUnit>();
 			public static List<NodeModeSetting> listMode = new List<NodeModeSetting>();
+			public static List<NodeModeSetting> GetMyEvent(string pEventKey) { return listMode.FindAll(x => x.eventKey == pEventKey); }
 			public static List<NodeLogic2> listLogic2 = new List<NodeLogic2>();
 			public static List<NodeGroup> listGroup = new List<NodeGroup>();
 			public static List<NodeGateway> listGateway;

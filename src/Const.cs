@@ -9,7 +9,7 @@ using PelteLin.Common;
 namespace PelteLin
 {
     // 공용 상수 정의
-    public class Const
+    public partial class Const
     {
         public const string LogTag = "RemoteShop2";
         public const string LogTagREST = "REST";
@@ -637,7 +637,12 @@ namespace PelteLin
             Virtual485_12,
             Virtual485_13,
             Virtual485_14,
-            Virtual485_15
+            Virtual485_15,
+            Always = None, // 조건 없음 (항상)
+            // 가상 485 상태 조건 (Virtual485_00 ~ Virtual485_15) 의 다른 이름
+            V485Begin = Virtual485_00, V485End = Virtual485_15,
+            UnitTemperature = Virtual485_00, UnitHumidity, UnitPh, UnitEc, UnitWater, UnitCO2, UnitIlluminance, UnitWindSpeed, UnitVel_Pressure, UnitDust, UnitNoise, UnitSoilTemperature, UnitSoilHumidity, UnitAtmosphericPressure, UnitCO,
+            AiFall = Virtual485_00, AiRise, AiOpen, AiShort, AiNoLatch, AiNoDualNormal, AiNoDualFall, AiNoDualRise, EnvLed, EnvFan, EnvPump, EnvCoil, Vav, EnvWater, MotorOpen, MotorClose
         }
 
         public enum eUnit485StartAddress
@@ -1062,7 +1067,9 @@ namespace PelteLin
             RM_30L = 202,
             MC_220 = 203,
             RM_5C2 = 210,
+            DR_5C2 = 211, Q_5C8 = 212, T_5C4 = 213, // 자동 동작 조건/동작 단말 (값 미상: 겹치지 않는 번호)
             PC_CONTROL = 250,
+            BOILER = 260, CNT_CONTROL_USB_2 = 261, SGD_GC = 262, SGD_GC_2 = 263, // 상태 조건 단말 (값 미상: 겹치지 않는 번호)
 
             MOTOR_CONTROL = 301,    //20151007
             MOTOR_MTC485_DC = 302,
@@ -1618,6 +1625,7 @@ namespace PelteLin
             ACTION_KEEP_10SEC_100MS = 51, // PelteLin 2.3 2021.07.10 10초 후 0.1초 동작
             ACTION_KEEP_10SEC_SEC = 52, // PelteLin 2.3 2021.07.10 10초 후 초 동작
             ACTION_KEEP_10SEC_MIN = 53, // PelteLin 2.3 2021.07.10 10초 후 분 동작
+            ALL_ON = 60, ALL_OFF = 61, ALL_STOP = 62, ALL_RESET = 63, // 전체 동작 (시간 없음)
         }
 
         public enum eUnitMotorAction

@@ -315,7 +315,7 @@ namespace PelteLin.SubActivity.Mode
             this.Finish();
             try
             {
-                SetResult(Result.OK);
+                SetResult(Android.App.Result.Ok);
 
             }
             catch (Exception ex)

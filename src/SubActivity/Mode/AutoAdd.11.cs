@@ -6,7 +6,6 @@ using Android.Widget;
 using Android.Content;
 using AndroidX.AppCompat.App;
 using Android.Util;
-using Android.Hardware.Camera2;
 using AndroidX.Core.Content;
 using Android;
 using Android.Content.PM;
@@ -15,19 +14,13 @@ using System;
 using System.Collections.Generic;
 using static AndroidX.RecyclerView.Widget.RecyclerView;
 using AndroidX.Lifecycle;
-using static Java.Util.Jar.Attributes;
 using Newtonsoft.Json.Linq;
-using Java.Text;
-using PelteLin.SubActivity.Concent;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
-using PelteLin.Resource;
-using PelteLin.SubActivity.Background;
 using PelteLin.Simple;
 using static Xamarin.Essentials.Permissions;
 using Xamarin.Essentials;
-using Android.Bluetooth.LE;
 using AndroidX.Core.Util;
 
 namespace PelteLin.SubActivity.Mode

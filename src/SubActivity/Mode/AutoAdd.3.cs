@@ -15,7 +15,6 @@ using System.Threading.Tasks;
 
 namespace PelteLin.SubActivity.Mode
 {
-    [Activity(Label = "AutoAdd", ScreenOrientation = ScreenOrientation.Portrait)]
     public partial class AutoAdd : Activity, Simple.IOnLongClickListener, Simple.IOnClickListener
     {
         #region Button Action =======================================================

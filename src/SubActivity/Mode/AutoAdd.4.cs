@@ -8,7 +8,6 @@ using Android.Provider;
 using Android.Widget;
 using Xamarin.Essentials;
 using PelteLin.Models;
-using PelteLin.AdapterSource;
 using Android.Webkit;
 using Newtonsoft.Json.Linq;
 using ZXing;

@@ -16,8 +16,6 @@ using static PelteLin.Const;
 using static PelteLin.ExternalMethod;
 using static PelteLin.Common.FuncControl;
 using static PelteLin.Common.FuncLog;
-using static PelteLin.Common.FuncThreadHandler;
-using static PelteLin.Common.FuncUI;
 
 namespace PelteLin.SubActivity.Mode
 {

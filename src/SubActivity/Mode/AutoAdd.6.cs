@@ -11,10 +11,7 @@ using Newtonsoft.Json;
 using static Android.Views.View;
 using static Android.App.ActionBar;
 using static PelteLin.Common.FuncControl;
-using static PelteLin.Common.FuncLibrary;
 using static PelteLin.Common.FuncLog;
-using static PelteLin.Resource.Language;
-using static PelteLin.Simple.SimpleStringDlgMode;
 
 namespace PelteLin.SubActivity.Mode
 {

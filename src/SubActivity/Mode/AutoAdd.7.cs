@@ -1,10 +1,9 @@
 using System;
 using Android.App;
-using PelteLin.General;
 using PelteLin.Models;
 using PelteLin.Simple;
 using static PelteLin.Const;
-using static PelteLin.General.ExternalMethod;
+using static PelteLin.ExternalMethod;
 
 namespace PelteLin.SubActivity.Mode
 {
@@ -60,7 +59,7 @@ namespace PelteLin.SubActivity.Mode
                                     // case.
                                     if (mNodeAutoModeUnit.eConditionType == eScheduleConditionType.Unit485)
                                     {
-                                        if (ToInt(item.codeValue) == mNodeAutoModeUnit.orderRegValue)
+                                        if (ExternalMethod.ToInt(item.codeValue) == mNodeAutoModeUnit.orderRegValue)
                                         {
                                             cboUnitConditionHow.SetSelection(i);
                                             break;
@@ -69,7 +68,7 @@ namespace PelteLin.SubActivity.Mode
                                     }
                                     else
                                     {
-                                        if (ToInt(item.codeValue) == mNodeAutoModeUnit.orderValue)
+                                        if (ExternalMethod.ToInt(item.codeValue) == mNodeAutoModeUnit.orderValue)
                                         {
                                             cboUnitConditionHow.SetSelection(i);
                                             break;
@@ -84,7 +83,7 @@ namespace PelteLin.SubActivity.Mode
                                 for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                    if (ToInt(item.codeValue) == 0)
+                                    if (ExternalMethod.ToInt(item.codeValue) == 0)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -99,7 +98,7 @@ namespace PelteLin.SubActivity.Mode
                                 // The purpose code is parsed into eEnvironmentSensor to pick how
                                 // the value is shown: a combo option for WATERLEVEL, a scaled
                                 // number for SUPPLY, or the raw number otherwise.
-                                eEnvironmentSensor eType = ParseEnum<eEnvironmentSensor>(mNodeUnitCondition.nodePurpose.codeValue);
+                                eEnvironmentSensor eType = ExternalMethod.ParseEnum<eEnvironmentSensor>(mNodeUnitCondition.nodePurpose.codeValue);
 
                                 switch (eType)
                                 {
@@ -112,7 +111,7 @@ namespace PelteLin.SubActivity.Mode
                                             NodeCode item = (NodeCode)cboUnitConditionHow.Adapter.GetItem(i);
 
 
-                                            if (ToInt(item.codeValue) == mNodeAutoModeUnit.orderValue)
+                                            if (ExternalMethod.ToInt(item.codeValue) == mNodeAutoModeUnit.orderValue)
                                             {
                                                 cboUnitConditionHow.SetSelection(i);
                                                 break;
@@ -156,7 +155,7 @@ namespace PelteLin.SubActivity.Mode
                                         {
                                             NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                            if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                            if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                             {
                                                 cboInequalitySign.SetSelection(i);
                                                 break;
@@ -170,7 +169,7 @@ namespace PelteLin.SubActivity.Mode
                                         {
                                             NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                            if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                            if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                             {
                                                 cboInequalitySign.SetSelection(i);
                                                 break;
@@ -215,7 +214,7 @@ namespace PelteLin.SubActivity.Mode
                                             for (int i = 0; i < cboUnitConditionHow.Adapter.Count; i++)
                                             {
                                                 NodeCode item = (NodeCode)cboUnitConditionHow.Adapter.GetItem(i);
-                                                if (ToInt(item.codeValue) == mNodeAutoModeUnit.orderRegValue)
+                                                if (ExternalMethod.ToInt(item.codeValue) == mNodeAutoModeUnit.orderRegValue)
                                                 {
                                                     cboUnitConditionHow.SetSelection(i);
                                                     break;
@@ -231,7 +230,7 @@ namespace PelteLin.SubActivity.Mode
                                             {
                                                 NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                                if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                                if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                                 {
                                                     cboInequalitySign.SetSelection(i);
                                                     break;
@@ -283,7 +282,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -312,7 +311,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -352,7 +351,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -391,7 +390,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -408,7 +407,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -444,7 +443,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -516,7 +515,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -561,7 +560,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -601,7 +600,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -634,7 +633,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -670,7 +669,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -705,7 +704,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -741,7 +740,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -774,7 +773,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -809,7 +808,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -848,7 +847,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -870,7 +869,7 @@ namespace PelteLin.SubActivity.Mode
                                         for (int i = 0; i < cboUnitConditionHow.Adapter.Count; i++)
                                         {
                                             NodeCode item = (NodeCode)cboUnitConditionHow.Adapter.GetItem(i);
-                                            if (ToInt(item.codeValue) == mNodeAutoModeUnit.orderRegValue)
+                                            if (ExternalMethod.ToInt(item.codeValue) == mNodeAutoModeUnit.orderRegValue)
                                             {
                                                 cboUnitConditionHow.SetSelection(i);
                                                 break;
@@ -892,7 +891,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -929,7 +928,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -957,7 +956,7 @@ namespace PelteLin.SubActivity.Mode
                                         for (int i = 0; i < cboUnitConditionHow.Adapter.Count; i++)
                                         {
                                             NodeCode item = (NodeCode)cboUnitConditionHow.Adapter.GetItem(i);
-                                            if (ToInt(item.codeValue) == mNodeAutoModeUnit.orderRegValue)
+                                            if (ExternalMethod.ToInt(item.codeValue) == mNodeAutoModeUnit.orderRegValue)
                                             {
                                                 cboUnitConditionHow.SetSelection(i);
                                                 break;
@@ -970,7 +969,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -1008,7 +1007,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign) 
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign) 
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -1053,7 +1052,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -1072,7 +1071,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -1091,7 +1090,7 @@ namespace PelteLin.SubActivity.Mode
                                 {
                                     NodeCode item = (NodeCode)cboInequalitySign.Adapter.GetItem(i);
 
-                                    if (ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(item.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;

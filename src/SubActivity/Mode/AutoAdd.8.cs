@@ -5,7 +5,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using PelteLin.Base;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;

@@ -9,18 +9,12 @@ using Android.Widget;
 using AndroidX.AppCompat.App;
 using Newtonsoft.Json;
 using Android.Content.PM;
-using PelteLin.Adapter;
 using PelteLin.Simple;
 using PelteLin.Models;
 using PelteLin.Common;
-using PelteLin.DownLoad;
 
-using PelteLin.UIUtil;
 
 using Java.Lang;
-using PelteLin.PelteLinMv;
-using PelteLin.PelteLinEtc;
-using static PelteLin.Simple.NodeControlSocketClass;
 using AndroidX.Lifecycle;
 
 namespace PelteLin.SubActivity.Mode

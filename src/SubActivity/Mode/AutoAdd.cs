@@ -18,7 +18,6 @@ using System.Threading.Tasks;
 using PelteLin.Simple;
 using Android.Text;
 using Newtonsoft.Json;
-using Android.Text.Format;
 
 namespace PelteLin.SubActivity.Mode
 {

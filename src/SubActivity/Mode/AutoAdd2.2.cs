@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using PelteLin.ADMINActivity;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.Simple;

@@ -12,11 +12,9 @@ using Android.Util;
 using Android.Views;
 using Android.Widget;
 using Android.Views.InputMethods;
-using Android.Bluetooth;
 
 using PelteLin.Common;
 using PelteLin.Models;
-using PelteLin.SubActivity.Equipment;
 using PelteLin.Simple;
 
  namespace PelteLin.SubActivity.Mode

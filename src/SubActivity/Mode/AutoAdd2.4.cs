@@ -14,7 +14,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using PelteLin.Common;
-using PelteLin.Custom;
 using PelteLin.Models;
 
 namespace PelteLin.SubActivity.Mode

@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using PelteLin.Adapter;
 using PelteLin.Common;
 using PelteLin.Models;
 using System;
@@ -62,7 +61,7 @@ namespace PelteLin.SubActivity.Mode
                     || mNodeUnitCondition.eUnitType == eUnitType.MT_5DC || mNodeUnitCondition.eUnitType == eUnitType.WANGJO_RELAY8 || mNodeUnitCondition.eUnitType == eUnitType.RM_5C2
                     || ((int)mNodeUnitCondition.eUnitType >= 201 && (int)mNodeUnitCondition.eUnitType <= 203))
                 {
-                    FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, isEdit: false);
+                    FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, pRePosition: false);
 
                     // The sign spinner stays hidden for state conditions, but its selection is
                     // still moved to the entry whose code value is 0. A rule saved from this
@@ -95,7 +94,7 @@ namespace PelteLin.SubActivity.Mode
                     if (eEnvironmentSensor_ == eEnvironmentSensor.WATERLEVEL)
                     {
                         txtUnitConditionHowUnit.Text = "상태로";
-                        FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, isEdit: false);
+                        FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, pRePosition: false);
                         cboInequalitySign.Visibility = ViewStates.Gone;
                     }
                     else
@@ -238,17 +237,17 @@ namespace PelteLin.SubActivity.Mode
                     // CTRL_485_TYPE group. Because the reset above kept the state layout, no
                     // threshold entry is shown.
                     List<NodeCode> lstCode = FuncDictionary.InfoCodeGroupList(eCodeType.CTRL_485_TYPE, eUnitType.WIND_DIRECTION.ToString(), eCodeTypeGroup.DIRECTION);
-                    FuncControl.SpinnerCode(lstCode, ref cboUnitConditionHow, this, isEdit: false);
+                    FuncControl.SpinnerCode(lstCode, ref cboUnitConditionHow, this, pRePosition: false);
                 }
                 else if (mNodeUnitCondition.eUnitType == eUnitType.TX_R4_16)
                 {
                     List<NodeCode> lstCode = FuncDictionary.InfoCodeGroupList(eCodeType.CTRL_485_TYPE, eUnitType.TX_R4_16.ToString(), eCodeTypeGroup.DIRECTION);
-                    FuncControl.SpinnerCode(lstCode, ref cboUnitConditionHow, this, isEdit: false);
+                    FuncControl.SpinnerCode(lstCode, ref cboUnitConditionHow, this, pRePosition: false);
                 }
                 else if (mNodeUnitCondition.eUnitType == eUnitType.PR_3000_FXJT_N01)
                 {
                     List<NodeCode> lstCode = FuncDictionary.InfoCodeGroupList(eCodeType.CTRL_485_TYPE, eUnitType.PR_3000_FXJT_N01.ToString(), eCodeTypeGroup.DIRECTION);
-                    FuncControl.SpinnerCode(lstCode, ref cboUnitConditionHow, this, isEdit: false);
+                    FuncControl.SpinnerCode(lstCode, ref cboUnitConditionHow, this, pRePosition: false);
                 }
                 else if (mNodeUnitCondition.eUnitType == eUnitType.WIND_SPEED)
                 {
@@ -860,7 +859,7 @@ namespace PelteLin.SubActivity.Mode
                             cboInequalitySign.Visibility = ViewStates.Gone;
                             txtInequalitySign.Visibility = ViewStates.Gone;
 
-                            FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, isEdit: false);
+                            FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, pRePosition: false);
                             txtUnitConditionHowUnit.Text = "상태로";
                             edtUnitConditionHow.Hint = "-0~255";
                             // Tag is set to 0 to 255 even though the numeric entry is hidden for
@@ -899,7 +898,7 @@ namespace PelteLin.SubActivity.Mode
                             cboInequalitySign.Visibility = ViewStates.Gone;
                             txtInequalitySign.Visibility = ViewStates.Gone;
 
-                            FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, isEdit: false);
+                            FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, pRePosition: false);
                             txtUnitConditionHowUnit.Text = "상태로";
                             break;
                         case 2:
@@ -944,7 +943,7 @@ namespace PelteLin.SubActivity.Mode
                             cboInequalitySign.Visibility = ViewStates.Gone;
                             txtInequalitySign.Visibility = ViewStates.Gone;
 
-                            FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, isEdit: false);
+                            FuncControl.SpinnerCode(mNodeUnitCondition.lstState, ref cboUnitConditionHow, this, pRePosition: false);
                             txtUnitConditionHowUnit.Text = "상태로";
                             break;
                     }

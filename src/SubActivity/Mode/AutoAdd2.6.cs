@@ -5,19 +5,12 @@ using Android.Widget;
 using System;
 using AndroidX.AppCompat.App;
 using PelteLin.Models;
-using DataInfo;
-using OnOffMqtt;
 using Android.Graphics;
-using PelteLin.Main;
-using PelteLin.SubActivity.Mode.MqttMessageProcess;
-using PelteLin.Service;
 using PelteLin.Simple;
 using Android.Content;
-using PelteLin.AN;
 
 namespace PelteLin.SubActivity.Mode
 {
-    [Activity(Label = "AutoAdd2", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public partial class AutoAdd2 : Activity, IOnLongClickListener, IOnClickListener
     {
         //자동제어 조건만족
@@ -137,7 +130,7 @@ namespace PelteLin.SubActivity.Mode
                                     for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                                     {
                                         Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                        if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                        if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                         {
                                             cboInequalitySign.SetSelection(i);
                                             break;
@@ -151,7 +144,7 @@ namespace PelteLin.SubActivity.Mode
                                     for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                                     {
                                         Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                        if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                        if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                         {
                                             cboInequalitySign.SetSelection(i);
                                             break;
@@ -188,7 +181,7 @@ namespace PelteLin.SubActivity.Mode
                                 for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                                 {
                                     Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                    if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                    if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                     {
                                         cboInequalitySign.SetSelection(i);
                                         break;
@@ -225,7 +218,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -247,7 +240,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -279,7 +272,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -307,7 +300,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -320,7 +313,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -392,7 +385,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -439,7 +432,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -475,7 +468,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -506,7 +499,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -530,7 +523,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -561,7 +554,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -586,7 +579,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -611,7 +604,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -636,7 +629,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -661,7 +654,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -693,7 +686,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -729,7 +722,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -756,7 +749,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -787,7 +780,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -817,7 +810,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -852,7 +845,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -866,7 +859,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;
@@ -881,7 +874,7 @@ namespace PelteLin.SubActivity.Mode
                             for (int i = 0; i < cboInequalitySign.Adapter.Count; i++)
                             {
                                 Models.NodeCode nodeCode = (Models.NodeCode)cboInequalitySign.Adapter.GetItem(i);
-                                if (ExternalMethod.ToInt(nodeCode.codeValue) == mNodeAutoModeUnit.inequaltySign)
+                                if (ExternalMethod.ToInt(nodeCode.codeValue) == (int)mNodeAutoModeUnit.inequaltySign)
                                 {
                                     cboInequalitySign.SetSelection(i);
                                     break;

@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using static PelteLin.Const;
-using static PelteLin.Main.GlobalData;
 
 namespace PelteLin.SubActivity.Mode
 {
@@ -26,7 +25,7 @@ namespace PelteLin.SubActivity.Mode
                 {
                     // Each NodeUnit becomes one NodeAutoModeUnit. The device unit itself is passed
                     // last so the entry keeps a link back to its source.
-                    NodeAutoModeUnit mNodeAutoModeUnitAdd = new NodeAutoModeUnit(item.mac_address, item.unit_name, (eUnitType)item.unit_type, eScheduleConditionType.None, eScheduleActionType.Relay, item.unit_id.ToInt(), item.function, item.req_start_address, item.req_length, item.nodePurpose, item.io_toggle_time, item.unit_correction_value,item);
+                    NodeAutoModeUnit mNodeAutoModeUnitAdd = new NodeAutoModeUnit(item.mac_address, item.unit_name, item.unit_type, eScheduleConditionType.None, eScheduleActionType.Relay, item.unit_id.ToInt(), item.function, item.req_start_address, item.req_length, item.nodePurpose, item.io_toggle_time, item.unit_correction_value,item);
                     // This default off/on pair stays only for RELAY units without a toggle time.
                     // Every other branch that builds actions clears or extends this list.
                     mNodeAutoModeUnitAdd.StateList(new string[] { item.stateOffDesc, item.stateOnDesc });

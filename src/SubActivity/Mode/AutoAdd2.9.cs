@@ -14,15 +14,12 @@ using AndroidX.RecyclerView.Widget;
 using Android.Util;
 
 using Android.Graphics;
-using PelteLin.CustomListView;
 using PelteLin.REST;
 using PelteLin.Common;
 using PelteLin.Models;
-using PelteLin.PageView;
 using PelteLin.Simple;
 using Java.Util;
 using Android.Media;
-using Android.Text.Format;
 
 namespace PelteLin.SubActivity.Mode
 {

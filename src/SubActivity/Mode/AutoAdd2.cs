@@ -9,7 +9,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
-using PelteLin.Adapter;
 using PelteLin.Common;
 using PelteLin.REST;
 using Newtonsoft.Json.Linq;

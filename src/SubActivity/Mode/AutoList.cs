@@ -22,7 +22,6 @@ using Android.Graphics;
 using Android.Text;
 using static Android.Views.View;
 using AndroidX.SwipeRefreshLayout.Widget;
-using ListeningPushService;
 using System.Text.RegularExpressions;
 using PelteLin.Process;
 using PelteLin.Simple;
