@@ -281,6 +281,8 @@ namespace PelteLin
                 Intent intent = null;
                 switch (e.Item.ItemId)
                 {
+                    case Resource.Id.menu_main_auto_list: intent = new Intent(this, typeof(SubActivity.Mode.AutoList)); break;
+                    case Resource.Id.menu_main_alarm_list: intent = new Intent(this, typeof(SubActivity.Mode.AlarmList)); break;
                     default:
                         break;
                 }

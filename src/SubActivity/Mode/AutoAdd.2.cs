@@ -171,7 +171,7 @@ namespace PelteLin.SubActivity.Mode
         {
             try
             {
-                if (e.ToString() == "")
+                if (e.Text.ToString() == "")
                 {
                     return;
                 }

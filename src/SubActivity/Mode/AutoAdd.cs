@@ -516,7 +516,7 @@ namespace PelteLin.SubActivity.Mode
                     {
                         mNodeUnitAction.io_toggle_time = 0;
                     }
-                    else if (ExternalMethod.ToInt(edtUnitActionHowKeep.Text) < 0 || ExternalMethod.ToInt(edtUnitActionHowKeep.Text) > 250)
+                    else if (ExternalMethod.ToInt(edtUnitActionHowKeep.Text) <= 0 || ExternalMethod.ToInt(edtUnitActionHowKeep.Text) > 250)
                     {
                         FuncLog.ToastShort(this, "1 - 250 사이의 값만 입력 가능합니다.");
                         edtUnitActionHowKeep.Text = "";
@@ -554,7 +554,7 @@ namespace PelteLin.SubActivity.Mode
                     {
                         mNodeUnitAction.unit_collection_value = 0;
                     }
-                    else if (ExternalMethod.ToInt(edtUnitActionHowKeep2.Text) < 0 || ExternalMethod.ToInt(edtUnitActionHowKeep2.Text) > 250)
+                    else if (ExternalMethod.ToInt(edtUnitActionHowKeep2.Text) <= 0 || ExternalMethod.ToInt(edtUnitActionHowKeep2.Text) > 250)
                     {
                         FuncLog.ToastShort(this, "1 - 250 사이의 값만 입력 가능합니다.");
                         edtUnitActionHowKeep2.Text = "";

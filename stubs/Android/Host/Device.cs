@@ -185,6 +185,7 @@ namespace Android.Host
 			Post(() =>
 			{
 				act.PerformPause(); act.PerformStop(); act.PerformDestroy();
+				lock (Dialogs) Dialogs.RemoveAll(d => d.Context == act); // the activity's windows go with it (a leaked dialog stays 'showing')
 				var below = Top;
 				if (wasTop && below != null && !Killed)
 				{
