@@ -724,6 +724,7 @@ namespace PelteLin.SubActivity.Mode
                         intent.PutExtra("mac_address", itemTag.macAddress);
                         intent.PutExtra("schedule_key", itemTag.eventKey);
                         intent.PutExtra("mode", eMode.INFO.ToString());
+                        intent.PutExtra("mode_classify", eModeClassify.ALARM.ToString());
 
                         FuncSystem.ShowActivity(this, intent);
                     }

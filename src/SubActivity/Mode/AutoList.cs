@@ -770,6 +770,7 @@ namespace PelteLin.SubActivity.Mode
                         intent.PutExtra("mac_address", itemTag.macAddress);
                         intent.PutExtra("schedule_key", itemTag.eventKey);
                         intent.PutExtra("mode", Const.eMode.INFO.ToString());
+                        intent.PutExtra("mode_classify", Const.eModeClassify.EVENT.ToString());
 
                         FuncSystem.ShowActivity(this, intent);
                     }

@@ -232,6 +232,7 @@ namespace Android.Host
 			var dlg = TopDialog;
 			View v = null;
 			if (dlg?.ContentView != null) v = id != 0 ? dlg.ContentView.FindShown(id) : null;
+			if (v == null && idName == "-") v = dlg?.ContentView?.Walk().OfType<Android.Widget.EditText>().FirstOrDefault(); // "-": the dialog's text box without an id
 			if (v == null && Top?.Window?.DecorView != null) v = id != 0 ? Top.Window.DecorView.FindShown(id) : null;
 			return v;
 		}
