@@ -143,7 +143,7 @@ public class ModeTests
 	[Fact]
 	public void EditingLoadsAMorningRuleAndDeleteAsksThePhoneDigits()
 	{
-		// AutoAdd saves times unpadded ("905"); such a rule must load and save back unchanged.
+		// AutoAdd saves times unpadded ("905"); the rule model pads them, so such a rule loads and saves back unchanged.
 		var b = Own(x => { var r = x.Tables["events"][0]; r["start_time"] = "905"; r["end_time"] = "1800"; });
 		try
 		{
@@ -231,6 +231,12 @@ public class ModeTests
 			phone.Send("tap btn_menu_right");
 			var range = phone.Send("type edt_keep_second 40000");
 			Assert.Contains("toast: 0 - 32400 사이의 값만 입력 가능합니다.", range);
+			phone.Send("select cbo_unit_action 4");
+			phone.Send("select cbo_action_how 2");
+			Assert.Contains("toast: 1 - 250 사이의 값만 입력 가능합니다.", phone.Send("type edt_action_how_keep 0"));
+			phone.Send("select cbo_cycle_minute 1");
+			phone.Send("type edt_cycle_minute 10");
+			Assert.DoesNotContain("부터 분 마다", phone.Send("type edt_cycle_minute"));
 			FillDoorRule(phone);
 			var full = phone.Send("tap menu_right");
 			Assert.True(full.Contains("toast: 자동 동작 등록은 Gateway당 최대 32개까지만 가능합니다."), full);

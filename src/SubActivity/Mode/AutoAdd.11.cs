@@ -63,8 +63,8 @@ namespace PelteLin.SubActivity.Mode
                     swAlarmUse.Checked = mNodeAutoModeUnit.isAlarm;         //알람 사용 여부 출력
 
                     string strDayOfWeek = mNodeAutoModeUnit.dayOfWeekBin.ToString();
-                    string strStartTime = mNodeAutoModeUnit.startTime.ToString().PadLeft(4, '0');         //0900
-                    string strEndTime = mNodeAutoModeUnit.endTime.ToString().PadLeft(4, '0');//0900
+                    string strStartTime = mNodeAutoModeUnit.startTime.ToString();         //0900
+                    string strEndTime = mNodeAutoModeUnit.endTime.ToString();//0900
 
                     // A cycleMinute of 10000 marks a fixed-time rule rather than a periodic one.
                     // This test comes before the start/end comparison, so a fixed-time rule is
@@ -85,8 +85,9 @@ namespace PelteLin.SubActivity.Mode
                     }
 
 
-                    // Times are read as four-digit "HHMM" strings (padded above, as they are saved
-                    // unpadded), e.g. "930" gives hour 9 and minute 30.
+                    // Times are read as four-digit "HHMM" strings, e.g. "0930" gives hour 9 and
+                    // minute 30. A value that prints shorter than four characters throws here and
+                    // the catch returns false.
                     tpStartTime.Hour = FuncMath.Vali(strStartTime.Substring(0, 2));
                     tpStartTime.Minute = FuncMath.Vali(strStartTime.Substring(2, 2));
 
