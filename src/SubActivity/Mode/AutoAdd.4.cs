@@ -158,16 +158,13 @@ namespace PelteLin.SubActivity.Mode
                                 mNodeAutoModeUnit.orderRegValue = ExternalMethod.ToInt((ExternalMethod.ToDouble(edtUnitConditionHow.Text) * 10).ToString());
                                 break;
                             case Const.eUnitType.KD5870B:
-                                // For these three models the direction is reversed. The text box
-                                // is overwritten with the stored value and orderRegValue itself is
-                                // not changed.
-                                edtUnitConditionHow.Text = mNodeAutoModeUnit.orderRegValue.ToString();
+                                mNodeAutoModeUnit.orderRegValue = ExternalMethod.ToInt(edtUnitConditionHow.Text);
                                 break;
                             case Const.eUnitType.RS_CO2_N01_2:
-                                edtUnitConditionHow.Text = mNodeAutoModeUnit.orderRegValue.ToString();
+                                mNodeAutoModeUnit.orderRegValue = ExternalMethod.ToInt(edtUnitConditionHow.Text);
                                 break;
                             case Const.eUnitType.SM7870B:
-                                edtUnitConditionHow.Text = mNodeAutoModeUnit.orderRegValue.ToString();
+                                mNodeAutoModeUnit.orderRegValue = ExternalMethod.ToInt(edtUnitConditionHow.Text);
                                 break;
 
                             case Const.eUnitType.JF_PRESSURE:
