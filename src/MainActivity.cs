@@ -282,6 +282,7 @@ namespace PelteLin
                 switch (e.Item.ItemId)
                 {
                     case Resource.Id.menu_main_history: intent = new Intent(this, typeof(SubActivity.Store.ListHistory)); intent.PutExtra("store_id", BeanFactory.Current.nodeStore.store_id); break;
+                    case Resource.Id.menu_main_history_data: intent = new Intent(this, typeof(SubActivity.Store.ListHistoryData)); intent.PutExtra("store_id", BeanFactory.Current.nodeStore.store_id); break;
                     case Resource.Id.menu_main_alarm_history: intent = new Intent(this, typeof(SubActivity.Store.ListAlarmHistory)); intent.PutExtra("store_id", BeanFactory.Current.nodeStore.store_id); break;
                     case Resource.Id.menu_main_group: intent = new Intent(this, typeof(SubActivity.Group.List)); break;
                     case Resource.Id.menu_main_edit: GroupEditMode(); break;
@@ -290,6 +291,8 @@ namespace PelteLin
                     case Resource.Id.menu_main_app_history: intent = new Intent(this, typeof(SubActivity.User.ListAppHistory)); break;
                     case Resource.Id.menu_main_memo: intent = new Intent(this, typeof(SubActivity.User.UpdateChangeMemo)); break;
                     case Resource.Id.menu_main_notice: intent = new Intent(this, typeof(SubActivity.Notice.List)); break;
+                    case Resource.Id.menu_main_auto_list: intent = new Intent(this, typeof(SubActivity.Mode.AutoList)); break;
+                    case Resource.Id.menu_main_alarm_list: intent = new Intent(this, typeof(SubActivity.Mode.AlarmList)); break;
                     default:
                         break;
                 }

@@ -9,7 +9,6 @@ public class HistoryTests(BackendFixture fixture)
 {
 	readonly Backend mBackend = fixture.Backend;
 	/// <summary>ListHistoryData is out of the build until NodeAutoModeUnit comes in (issue 12); drop the Skips with its csproj lines.</summary>
-	const string NeedsRules = "ListHistoryData needs NodeAutoModeUnit (issue 12)";
 
 	static Phone Open(Backend backend, string entry, string user = "test01")
 	{
@@ -79,7 +78,7 @@ public class HistoryTests(BackendFixture fixture)
 		Assert.Equal("1", (string)LastPost("STORE/LIST_ALARM_HISTORY/")["store_id"]);
 	}
 
-	[Fact(Skip = NeedsRules)]
+	[Fact]
 	public void SensorDataChartsReadingsListsEventsAndMailsBoth()
 	{
 		using var phone = Open(mBackend, "데이터 이력 조회");
@@ -102,7 +101,7 @@ public class HistoryTests(BackendFixture fixture)
 		Assert.Equal("DI", (string)LastPost("STORE/SEND_HISTORY_DATA2/")["value_type"]);
 	}
 
-	[Fact(Skip = NeedsRules)]
+	[Fact]
 	public void SetupUserGetsTheWholeGatewayEntriesAndAnOverLongRangeIsTrimmedBeforeTheQuery()
 	{
 		using var phone = Open(mBackend, "데이터 이력 조회", "setup01");

@@ -14,11 +14,6 @@ using Fragment = AndroidX.Fragment.App.Fragment;
 using WebView = Android.Webkit.WebView;
 using Xamarin.Essentials;
 using PelteLin.Common;
-using PelteLin.ADS;
-using PelteLin.Common.Bluetooth;
-using PelteLin.Common.Other;
-using PelteLin.Common.Dawon;
-using PelteLin.Container;
 using PelteLin.Models;
 using PelteLin.Simple;
 using AndroidX.SwipeRefreshLayout.Widget;
@@ -176,7 +171,7 @@ namespace PelteLin.SubActivity.Mode
         {
             try
             {
-                if (e.ToString() == "")
+                if (e.Text.ToString() == "")
                 {
                     return;
                 }
