@@ -265,6 +265,7 @@ namespace PelteLin
 
                 AndroidX.AppCompat.Widget.PopupMenu popupMenu = new AndroidX.AppCompat.Widget.PopupMenu(this, mMenuLeft);
                 popupMenu.Inflate(Resource.Menu.menu_main);
+                popupMenu.Menu.FindItem(Resource.Id.menu_main_auto_refresh).SetTitle(BeanFactory.User.AutoRefresh ? "자동 새로고침 끄기" : "자동 새로고침 켜기");
                 popupMenu.MenuItemClick += PopupMenu_MenuItemClick;
                 popupMenu.Show();
             }
@@ -281,6 +282,12 @@ namespace PelteLin
                 Intent intent = null;
                 switch (e.Item.ItemId)
                 {
+                    // The shown page's cards: edit (drag), delete (the cards' delete icon) and back to control.
+                    case Resource.Id.menu_main_edit: mWorkMode = Const.eWorkMode.EDIT; BeanFactory.Current.listMainGroup.EditMode(); break;
+                    case Resource.Id.menu_main_delete: mWorkMode = Const.eWorkMode.DELETE; BeanFactory.Current.listMainGroup.DeleteMode(); break;
+                    case Resource.Id.menu_main_action: mWorkMode = Const.eWorkMode.ACTION; BeanFactory.Current.listMainGroup.ActionMode(); break;
+                    // ListMainGroup reloads the cards every 5 s while BeanFactory.User.AutoRefresh is on.
+                    case Resource.Id.menu_main_auto_refresh: BeanFactory.User.AutoRefresh = !BeanFactory.User.AutoRefresh; BeanFactory.Current.listMainGroup.RefreshList(false); break;
                     default:
                         break;
                 }
@@ -310,10 +317,216 @@ namespace PelteLin
             }
         }
 
-        public void OnClick(RecyclerView.ViewHolder viewHolder)
+        /// <summary>
+        /// A card tap controls its unit as Gateway.ListUnit does for its cards: a board that is not
+        /// connected, a timed-out 485 unit or an expired gateway is refused with its alert, a unit
+        /// that asks for it is confirmed first ("권한 확인"), then DeviceControl sends the command.
+        /// Cards are only controlled in ACTION mode. Motor and PC cards use their own buttons.
+        /// </summary>
+        public async void OnClick(RecyclerView.ViewHolder viewHolder)
         {
+            try
+            {
+                ListGroupUnitAdapter.DeviceViewHolder deviceHolder = (ListGroupUnitAdapter.DeviceViewHolder)viewHolder;
+                NodeUnit nodeUnit = deviceHolder.DataNodeUnit;
+                ListGroupUnitAdapter adapter = BeanFactory.Current.listMainGroup.mListGroupUnitAdapter;
+                BeanFactory.Current.deviceViewHolder = deviceHolder;
+
+                if (mWorkMode != Const.eWorkMode.ACTION ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.BLANK ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.BLANK_LINE ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.NONE ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.ADD ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.WIND_DIRECTION ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.TX_R4_16 ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.WIND_SPEED ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.FX_R4 ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.PR_3000_FXJT_N01 ||
+                    deviceHolder.NodeItem.eUnitType == Const.eUnitType.PR_3000_FSJT_N01)
+                {
+                    return;
+                }
+
+                FuncSystem.Vibrator(this, 20);
+
+                if (deviceHolder.NodeItem.isConnectionState == false)
+                {
+                    FuncLog.Alert(this, "접속되지 않은 보드는 제어 할 수 없습니다.");
+                    return;
+                }
+
+                if (deviceHolder.NodeItem.eUnitLocation == Const.eUnitLocation.UNIT485 && deviceHolder.NodeItem.isTimeOut == true)
+                {
+                    FuncLog.Alert(this, "접속되지 않은 기기는 제어 할 수 없습니다.");
+                    return;
+                }
+
+                if (deviceHolder.NodeItem.isValidationOfExpiration == false)
+                {
+                    FuncLog.Alert(this, "사용 기한이 종료 되었습니다.");
+                    return;
+                }
+
+                switch (deviceHolder.NodeItem.eUnitType)
+                {
+                    case Const.eUnitType.RELAY:
+                        ConfirmControl(nodeUnit.isUseConfirm, nodeUnit.io_toggle_time > 0 ? string.Format("{0}{1}", nodeUnit.unit_name, "에 신호를 전달 하시겠습니까?") :
+                            string.Format("{0}의 {1} {2}", nodeUnit.unit_name, nodeUnit.isRelayState == true ? nodeUnit.stateOffDesc : nodeUnit.stateOnDesc, "하시겠습니까?"), delegate
+                        {
+                            if (mDeviceControl.ProcessPower(nodeUnit, 1000, false, true, this) == true)
+                            {
+                                adapter.NotifyItemChanged(deviceHolder.NodeItem.position);
+                            }
+                        });
+                        break;
+                    case Const.eUnitType.IR:
+                    case Const.eUnitType.IR_1CH:
+                        ConfirmControl(nodeUnit.isUseConfirm, string.Format("{0}의 {1}", nodeUnit.unit_name, "실행 하시겠습니까?"), delegate
+                        {
+                            // A 485 IR unit sends through its RS-485 line (SEND_485_IR).
+                            progressBar.Visibility = ViewStates.Visible;
+                            if ((nodeUnit.eUnitType == Const.eUnitType.IR ? mDeviceControl.ProcessIR(nodeUnit, 1000, true, false, this) : mDeviceControl.ProcessUnitIR_CH1(nodeUnit, 1000, true, false, this)) == false)
+                            {
+                                progressBar.Visibility = ViewStates.Gone;
+                            }
+                        });
+                        break;
+                    case Const.eUnitType.ENVIRONMENT_SENSOR:
+                        // Only a supply sensor's total (function 2) can be tapped: it resets the total.
+                        if (nodeUnit.nodePurpose.codeValue == Const.eEnvironmentSensor.SUPPLY.ToString() && nodeUnit.function == 2)
+                        {
+                            ConfirmControl(true, string.Format("{0}의 {1}", nodeUnit.unit_name, "유량의 누적 데이터를 초기화 하시겠습니까?"), delegate
+                            {
+                                mDeviceControl.CommandControlller(nodeUnit, Const.eCMDPowerController.INIT_SENS, nodeUnit.iUnit_id - 90, 0, 10000, true, true, this);
+                            });
+                        }
+                        break;
+                    case Const.eUnitType.EXT:
+                        ConfirmControl(nodeUnit.isUseConfirm, string.Format("{0} - {1}을(를) 실행 하시겠습니까?", nodeUnit.unit_name, nodeUnit.ir_action_name), delegate
+                        {
+                            progressBar.Visibility = ViewStates.Visible;
+                            if (mDeviceControl.ProcessExt(nodeUnit, 1000, true, false, this) == true)
+                            {
+                                adapter.NotifyItemChanged(deviceHolder.NodeItem.position);
+                            }
+                            else
+                            {
+                                progressBar.Visibility = ViewStates.Gone;
+                            }
+                        });
+                        break;
+                    case Const.eUnitType.SCHEDULE_RELAY:
+                    case Const.eUnitType.SCHEDULE_IR:
+                        ConfirmControl(nodeUnit.isUseConfirm, string.Format("{0}의 {1}", nodeUnit.unit_name, "실행 하시겠습니까?"), delegate
+                        {
+                            if (nodeUnit.eUnitType == Const.eUnitType.SCHEDULE_RELAY)
+                            {
+                                mDeviceControl.ProcessPowerSchedule(nodeUnit, 2000, true, true, this);
+                            }
+                            else
+                            {
+                                mDeviceControl.ProcessIRSchedule(nodeUnit, 2000, true, true, this);
+                            }
+                        });
+                        break;
+                    case Const.eUnitType.SCHEDULE_UNIT485:
+                        ConfirmControl(nodeUnit.isUseConfirm, string.Format("{0}의 {1}", nodeUnit.unit_name, "실행 하시겠습니까?"), delegate
+                        {
+                            progressBar.Visibility = ViewStates.Visible;
+                            if (mDeviceControl.ProcessUnit485Schedule(nodeUnit, 2000, true, false, this) == true)
+                            {
+                                nodeUnit.isRelayState = !nodeUnit.isRelayState;
+                                adapter.NotifyItemChanged(deviceHolder.NodeItem.position);
+                            }
+                            else
+                            {
+                                progressBar.Visibility = ViewStates.Gone;
+                            }
+                        });
+                        break;
+                    // The RS-485 relays the cards draw as relays (DisplayUnit485_RelayControl), as the widget controls them.
+                    case Const.eUnitType.RELAY_CONTROL:
+                    case Const.eUnitType.RM_30L:
+                    case Const.eUnitType.MC_220:
+                    case Const.eUnitType.RM_5C2:
+                    case Const.eUnitType.WANGJO_RELAY8:
+                        {
+                            // A unit linked to another board gets more time, and the whole page reloads after it.
+                            int waitTime = nodeUnit.ref_mac_address != string.Empty ? 2000 : 1000;
+                            ConfirmControl(nodeUnit.isUseConfirm, nodeUnit.io_toggle_time > 0 ? string.Format("{0}{1}", nodeUnit.unit_name, "에 신호를 전달 하시겠습니까?") :
+                                string.Format("{0}의 전원을 {1} {2}", nodeUnit.unit_name, nodeUnit.isRelayState == true ? nodeUnit.stateOffDesc : nodeUnit.stateOnDesc, "하시겠습니까?"), delegate
+                            {
+                                if (mDeviceControl.ProcessUnit485Relay(nodeUnit, waitTime, false, true, this) == true)
+                                {
+                                    nodeUnit.isRelayState = !nodeUnit.isRelayState;
+                                    if (nodeUnit.ref_mac_address != string.Empty)
+                                    {
+                                        new Handler(Looper.MainLooper).PostDelayed(() => BeanFactory.Current.listMainGroup.RefreshList(false), waitTime);
+                                    }
+                                    else
+                                    {
+                                        adapter.NotifyItemChanged(deviceHolder.NodeItem.position);
+                                    }
+                                }
+                            });
+                        }
+                        break;
+                    case Const.eUnitType.AUTO_MODE:
+                    case Const.eUnitType.AUTO_MODE_NEW:
+                        // For these cards isUseConfirm holds "the rule is on": the tap turns it off or on.
+                        ConfirmControl(true, nodeUnit.isUseConfirm == true ? string.Format("{0}{1}", nodeUnit.unit_name, "에 자동 동작을  미사용 하시겠습니까?") :
+                            string.Format("{0}의 자동 동작을  {1} {2}", nodeUnit.unit_name, "사용", "하시겠습니까?"), delegate
+                        {
+                            NodeModeSetting modeSetting = new NodeModeSetting();
+                            modeSetting.nodeGateway = BeanFactory.Current.listGateway.Find(n => n.mac_address == nodeUnit.mac_address);
+                            modeSetting.macAddress = nodeUnit.mac_address;
+                            modeSetting.eventKey = nodeUnit.unit_id;
+                            modeSetting.isUse = !nodeUnit.isUseConfirm;
+                            modeSetting.position = 0;
+                            mDeviceControl.ProcessEventUseFlag(modeSetting, 3000);
+                        });
+                        break;
+                    // FOX_2001FR and DSFOX_XR10 open their setting screens (Unit485), which come into
+                    // the build with the RS-485 settings.
+                    default: break;
+                }
+            }
+            catch (Exception ex)
+            {
+                FuncLog.LogWrite(ex);
+                progressBar.Visibility = ViewStates.Gone;
+            }
         }
 
+        /// <summary>
+        /// Runs the control at once, or after the "권한 확인" dialog when the unit asks for it.
+        /// </summary>
+        private void ConfirmControl(bool pConfirm, string pMessage, Action pAction)
+        {
+            if (pConfirm == false)
+            {
+                pAction();
+                return;
+            }
+
+            AndroidX.AppCompat.App.AlertDialog.Builder alert = new AndroidX.AppCompat.App.AlertDialog.Builder(this);
+            alert.SetTitle(string.Format("{0}", "권한 확인"));
+            alert.SetMessage(pMessage);
+            alert.SetNegativeButton("취소", delegate
+            {
+                return;
+            });
+            alert.SetPositiveButton("확인", delegate
+            {
+                pAction();
+            });
+            alert.Create().Show();
+        }
+
+        /// <summary>
+        /// Gateway.ListUnit's long press opens the unit's edit screens (Unit.Add, Unit485.ScheduleData2,
+        /// Mode.AutoAdd); it is written here when those screens come into the build.
+        /// </summary>
         public void OnLongClick(RecyclerView.ViewHolder viewHolder)
         {
         }

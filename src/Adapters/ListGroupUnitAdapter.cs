@@ -209,7 +209,7 @@ namespace PelteLin.Adapters
                 else if (eWorkMode == Const.eWorkMode.DELETE)
                 {
                     _holder.imgActionMenu.Visibility = Android.Views.ViewStates.Gone;
-                    _holder.imgActionDelete.Visibility = Android.Views.ViewStates.Gone;
+                    _holder.imgActionDelete.Visibility = Android.Views.ViewStates.Visible;
                     _holder.checkSelected.Visibility = Android.Views.ViewStates.Visible;
                 }
                 else if (eWorkMode == Const.eWorkMode.EDIT)

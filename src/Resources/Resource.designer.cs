@@ -761,6 +761,10 @@ namespace PelteLin
 			public const int Menu_left = 0x7f08026e;
 			public const int menu_Left = 0x7f08026f;
 			public const int menu_left = 0x7f080270;
+			public const int menu_main_edit = 0x7f200300;
+			public const int menu_main_delete = 0x7f200301;
+			public const int menu_main_action = 0x7f200302;
+			public const int menu_main_auto_refresh = 0x7f200303;
 			public const int menu_managerSetting = 0x7f080271;
 			public const int menu_memo = 0x7f080272;
 			public const int menu_network_type = 0x7f080273;

@@ -98,7 +98,9 @@ namespace PelteLin.Phone
 			m.Invoke(target, args);
 		}
 
-		static View View(string id) => Device.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
+		/// <summary>A view by its id name; "-" is the open dialog's field that has no id (a dialog built in code).</summary>
+		static View View(string id) => (id == "-" ? Field(Device.TopDialog?.ContentView) : Device.FindView(id)) ?? throw new ArgumentException("no view " + id + " on the screen");
+		static View Field(View v) => v == null || v is EditText && v.Visibility == ViewStates.Visible ? v : v.Shown().Select(Field).FirstOrDefault(f => f != null);
 
 		/// <summary>Taps row INDEX of a list, or the view ID inside that row.</summary>
 		static void Item(string listId, string rest)

@@ -274,7 +274,7 @@ public partial class Backend
         o["group_id"] = gid;
         o["list_addr"] = pos;
         o["server_time"] = Now();
-        o["is_timeout"] = S(g, "state") == "Y" ? "N" : "Y";
+        o["is_timeout"] = S(g, "state") == "Y" && S(u, "is_timeout") != "Y" ? "N" : "Y"; // a unit row may be marked timed out (a 485 device that stopped answering)
         foreach (var k in new[] { "unit485_send_time", "unit485_update_time" }) if (S(o, k) == "") o[k] = Now();
         return o;
     }
