@@ -42,6 +42,7 @@ namespace PelteLin.Adapters
         private List<Models.NodeScheduleUnit485> mListScheduleUnit485;
         private IOnStartDragListener mDragStartListener;
         private Thread mThread;
+        private HashSet<Models.NodeUnit> mMotorWaits = new HashSet<Models.NodeUnit>();
 
         /// <summary>
         /// Related to state display information.
@@ -3201,6 +3202,12 @@ namespace PelteLin.Adapters
         {
             try
             {
+                // A reload binds a new unit to the card: the countdown of the unit it replaced ends.
+                if (pNodeUnit.deviceViewHolder.DataNodeUnit != pNodeUnit)
+                {
+                    return false;
+                }
+
                 TimeSpan t = DateTime.Now - pNodeUnit.dtSendTime;
                 int total_seconds = 0;
                 if (pNodeUnit.nodePurpose.codeValue == Const.eUnitRelayAction.ACTION_STOP_100MS.ToString())
@@ -3249,14 +3256,19 @@ namespace PelteLin.Adapters
 
         #region ---- Thread Call ----
         /// <summary>
-        /// Starts a new thread for every call. RefreshListMotor calls this again while the
-        /// countdown stays positive, so a running motor card is redrawn about every 100 ms until it
-        /// reaches STOP or zero.
+        /// Starts a new thread unless one already waits for this unit. RefreshListMotor calls this
+        /// again while the countdown stays positive, so a running motor card is redrawn about every
+        /// 100 ms until it reaches STOP or zero.
         /// </summary>
         private void WaitProcess(int pWaitMiliseconds, Models.NodeUnit nodeUnit)
         {
             try
             {
+                // One countdown per unit: a rebind of a card that is counting starts no second one.
+                if (mMotorWaits.Add(nodeUnit) == false)
+                {
+                    return;
+                }
                 object data = new object[2] { pWaitMiliseconds, nodeUnit };
                 mThread = new Thread(threadRefreshList);
                 mThread.Start(data);
@@ -3316,6 +3328,7 @@ namespace PelteLin.Adapters
                 // thread, which is why it goes through SynchronizationContext.Post.
                 Android.App.Application.SynchronizationContext.Post(_ =>
                 {
+                    mMotorWaits.Remove(nodeUnit);
                     RefreshListMotor(nodeUnit);
                 }, null);
             }

@@ -58,6 +58,7 @@ namespace PelteLin.SubActivity.Fragments
         List<NodeCCTV> mListCCTV = new List<NodeCCTV>();
 
         int mCurrentPage = 1;
+        bool mAutoRefreshPosted = false;
         /// <summary>
         /// pPage is stored in mCurrentPage; pGroupID sets the group the adapter and placeholder
         /// cards belong to.
@@ -619,9 +620,6 @@ namespace PelteLin.SubActivity.Fragments
 
                 if (mListGroupUnit != null && mListGroupUnitAdapter != null)
                 {
-                    // The adapter's old list is cleared before the fresh list is assigned; if both
-                    // refer to the same instance, the new data is emptied too.
-                    mListGroupUnitAdapter.mListGroupUnit.Clear();
                     mListGroupUnitAdapter.mListGroupUnit = mListGroupUnit;
                     mListGroupUnitAdapter.mListUnitCurrent = BeanFactory.Current.MainActivity.mListUnitCurrent;
 
@@ -674,12 +672,15 @@ namespace PelteLin.SubActivity.Fragments
             // Auto refresh re-arms itself: each RefreshDisplay posts a RefreshList five seconds
             // later, which calls RefreshDisplay again, so the loop runs every five seconds for as
             // long as the flag stays set. It runs even after an exception above, and RefreshList
-            // passes false so the camera strip is not restarted on each tick.
-            if (BeanFactory.User.AutoRefresh)
+            // passes false so the camera strip is not restarted on each tick. Only one reload is
+            // pending at a time, so other refreshes (pull, commands) start no second loop.
+            if (BeanFactory.User.AutoRefresh && !mAutoRefreshPosted)
             {
+                mAutoRefreshPosted = true;
                 Handler handler = new Handler(Looper.MainLooper);
                 Action action = async () =>
                 {
+                    mAutoRefreshPosted = false;
                     BeanFactory.Current.MainActivity.progressBar.Visibility = Android.Views.ViewStates.Visible;
                     await RefreshList(false);
                 };
