@@ -2828,6 +2828,12 @@ namespace PelteLin.Adapters
                         FuncLog.Alert(BeanFactory.Current.MainActivity, "접속되지 않은 기기는 제어 할 수 없습니다.");
                         return;
                     }
+                    // The gateway's usage period holds for the card's buttons as for a card tap.
+                    if (nodeUnit.isValidationOfExpiration == false)
+                    {
+                        FuncLog.Alert(BeanFactory.Current.MainActivity, "사용 기한이 종료 되었습니다.");
+                        return;
+                    }
 
                     if (nodeUnit.isUseConfirm == true)
                     {
@@ -2900,6 +2906,12 @@ namespace PelteLin.Adapters
                         FuncLog.Alert(BeanFactory.Current.MainActivity, "접속되지 않은 기기는 제어 할 수 없습니다.");
                         return;
                     }
+                    // The gateway's usage period holds for the card's buttons as for a card tap.
+                    if (nodeUnit.isValidationOfExpiration == false)
+                    {
+                        FuncLog.Alert(BeanFactory.Current.MainActivity, "사용 기한이 종료 되었습니다.");
+                        return;
+                    }
 
                     if (nodeUnit.isUseConfirm == true)
                     {
@@ -2954,6 +2966,12 @@ namespace PelteLin.Adapters
                         FuncLog.Alert(BeanFactory.Current.MainActivity, "접속되지 않은 기기는 제어 할 수 없습니다.");
                         return;
                     }
+                    // The gateway's usage period holds for the card's buttons as for a card tap.
+                    if (nodeUnit.isValidationOfExpiration == false)
+                    {
+                        FuncLog.Alert(BeanFactory.Current.MainActivity, "사용 기한이 종료 되었습니다.");
+                        return;
+                    }
 
                     if (nodeUnit.isUseConfirm == true)
                     {
@@ -3004,6 +3022,12 @@ namespace PelteLin.Adapters
                         FuncLog.Alert(BeanFactory.Current.MainActivity, "접속되지 않은 기기는 제어 할 수 없습니다.");
                         return;
                     }
+                    // The gateway's usage period holds for the card's buttons as for a card tap.
+                    if (nodeUnit.isValidationOfExpiration == false)
+                    {
+                        FuncLog.Alert(BeanFactory.Current.MainActivity, "사용 기한이 종료 되었습니다.");
+                        return;
+                    }
 
                     // Stop is sent without the confirmation dialog, even when isUseConfirm is set,
                     // unlike Up and Down.
@@ -3042,6 +3066,12 @@ namespace PelteLin.Adapters
                     if (nodeUnit.isTimeOut == true)
                     {
                         FuncLog.Alert(BeanFactory.Current.MainActivity, "접속되지 않은 기기는 제어 할 수 없습니다.");
+                        return;
+                    }
+                    // The gateway's usage period holds for the card's buttons as for a card tap.
+                    if (nodeUnit.isValidationOfExpiration == false)
+                    {
+                        FuncLog.Alert(BeanFactory.Current.MainActivity, "사용 기한이 종료 되었습니다.");
                         return;
                     }
 
@@ -3131,6 +3161,12 @@ namespace PelteLin.Adapters
                     if (nodeUnit.isTimeOut == true)
                     {
                         FuncLog.Alert(BeanFactory.Current.MainActivity, "접속되지 않은 기기는 제어 할 수 없습니다.");
+                        return;
+                    }
+                    // The gateway's usage period holds for the card's buttons as for a card tap.
+                    if (nodeUnit.isValidationOfExpiration == false)
+                    {
+                        FuncLog.Alert(BeanFactory.Current.MainActivity, "사용 기한이 종료 되었습니다.");
                         return;
                     }
 
