@@ -323,7 +323,7 @@ namespace PelteLin
         /// that asks for it is confirmed first ("권한 확인"), then DeviceControl sends the command.
         /// Cards are only controlled in ACTION mode. Motor and PC cards use their own buttons.
         /// </summary>
-        public async void OnClick(RecyclerView.ViewHolder viewHolder)
+        public void OnClick(RecyclerView.ViewHolder viewHolder)
         {
             try
             {
