@@ -527,6 +527,11 @@ namespace PelteLin
 
         // 20181210 : 기기 확장-추가 : 다이얼
         /// <summary>
+        /// 입력 센서 unit_id (relay seq 81-84)
+        /// </summary>
+        public enum eUnitCode { AC_DETECTOR = 81, DC_DETECTOR = 82, SENSOR = 83, SENSOR_CONTROL = 84 }
+
+        /// <summary>
         /// 이벤트 조건 subKey : DI
         /// </summary>
         public enum eSubKeyActionDI
@@ -1062,6 +1067,7 @@ namespace PelteLin
             RM_30L = 202,
             MC_220 = 203,
             RM_5C2 = 210,
+            RM_2C2 = 211, RM_4C6 = 212,
             PC_CONTROL = 250,
 
             MOTOR_CONTROL = 301,    //20151007
@@ -1078,6 +1084,7 @@ namespace PelteLin
             AIRCONDITIONER = 308,
             DOOR_LOCK = 309,
             LIGHTING_AURORA_KD1000 = 310,
+            PV_BLIND_WINDOW_SPURT = 311, PV_BLIND_WINDOW_TILT = 312,
 
             WIND_DIRECTION = 401,
             WIND_SPEED = 402,
@@ -1141,6 +1148,7 @@ namespace PelteLin
 
             AUTO_MODE = 811,
             AUTO_MODE_NEW = 812,
+            AUTO_LIGHTS = 813, AUTO_AIR = 814,
 
             /// <summary>
             /// BLANK (91) and ADD (99) carry the same values as the matching members of eUnitGroup,

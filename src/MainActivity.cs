@@ -281,6 +281,7 @@ namespace PelteLin
                 Intent intent = null;
                 switch (e.Item.ItemId)
                 {
+                    case Resource.Id.menu_main_unit: intent = new Intent(this, typeof(SubActivity.Unit.List2)); break;
                     default:
                         break;
                 }

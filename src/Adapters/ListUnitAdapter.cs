@@ -12,7 +12,6 @@ using Android.Content.Res;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.Simple;
-using static PelteLin.Common.FuncUIEvent;
 using static PelteLin.Common.FuncNodeUnit;
 using Android.Graphics;
 

@@ -2475,7 +2475,7 @@ namespace PelteLin.Common
                 lastWindDirectionDesc = listUnitType.Find(
                     delegate (NodeCode i)
                     {
-                        return i.groupKey == pdirectionValue.ToString();
+                        return i.groupKey == lastWindDirection.ToString();
                     }).Description;
 
             }

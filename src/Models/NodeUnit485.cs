@@ -377,6 +377,7 @@ namespace PelteLin.Models
                 ctrlName = pCtrlName;
                 unitName = pUnitName;
                 unitTypeKey = pUnitTypeKey;
+                eUnitType = ExternalMethod.ParseEnum<Const.eUnitType>(pUnitTypeKey);
                 unitTypeName = pUnitTypeName;
                 unitAddress = FuncMath.Vali(pUnitAddress);
                 unitFunction = FuncMath.Vali(pUnitFunction);

@@ -1134,6 +1134,7 @@ namespace PelteLin
 			public const int widget_waitprogress_bar = 0x7f0803e3;
 			public const int 날짜_from = 0x7f0803e4;
 			public const int 날짜_to = 0x7f0803e5;
+			public const int menu_main_unit = 0x7f200700;
 		}
 
 		public partial class Drawable

@@ -58,7 +58,7 @@ public partial class Backend
         ["IR/LIST_IR_INFO/"] = "L ir_info ir_product,ir_maker,ir_remocon,ir_code", ["IR/LIST_IR_TEMPORARILY/"] = "L ir_temp mac mac_address:mac", ["IR/LIST_IR_ADC_TEMPORARILY/"] = "L ir_adc mac mac_address:mac",
         ["IR/DELETE_IR_ADC_TEMPORARILY/"] = "D ir_adc mac mac_address:mac",
         ["IR/UPDATE/"] = "U units mac_address,create_time ir_name:device_name,ir_name_font_size:font_size", ["IR/DELETE/"] = "D units mac_address,create_time",
-        ["RELAY/UPDATE/"] = "U units mac_address,device_id,unit_type=RELAY " + Relay, ["UNIT485/ADD/"] = "A units mac_address,device_id,func,reg_addr " + U485, ["UNIT485/DELETE/"] = "D units mac_address,device_id,func,reg_addr " + U485,
+        ["UNIT485/ADD/"] = "A units mac_address,device_id,func,reg_addr " + U485, ["UNIT485/DELETE/"] = "D units mac_address,device_id,func,reg_addr " + U485,
         ["UNIT485/FIND_ADDR/"] = "L find_addr mac,addr,reg_addr mac_address:mac", ["UNIT485/FIND_ADDR_DELETE/"] = "D find_addr mac,addr?,reg_addr? mac_address:mac",
         ["UNIT485/FIND_ADDR_DELETE_TYPE/"] = "D find_addr mac,addr? mac_address:mac",
         ["LOGIC/LIST/"] = "L logic mac,seq mac_address:mac", ["NOTICE/LIST/"] = "L notices -",
@@ -164,10 +164,18 @@ public partial class Backend
             return Ok(new JArray(Pick(g, "client_id,client_secret")), "API 키를 만들었습니다.");
         };
         a["GATEWAY/OPEN_API_KEY_GET/"] = q => Ok(Gw(q["mac_address"]) is JObject g && S(g, "client_id") != "" ? new JArray(Pick(g, "client_id,client_secret")) : new JArray());
-        a["RELAY/LIST/"] = q => Rows(UnitsOf(q, "RELAY").Where(u => Pass(q, u, "use_flag") && (q["io_seq_min"] == "" || I(S(u, "device_id")) >= I(q["io_seq_min"]))
+        a["RELAY/LIST/"] = q => Rows(UnitsOf(q, "").Where(u => Io(S(u, "unit_type")) && Pass(q, u, "use_flag") && (q["io_seq_min"] == "" || I(S(u, "device_id")) >= I(q["io_seq_min"]))
             && (q["io_seq_max"] == "" || I(S(u, "device_id")) <= I(q["io_seq_max"]))).Select(RelayView));
         a["IR/LIST/"] = q => Rows(UnitsOf(q, "IR").Where(u => Pass(q, u, "ir_seq=device_id,create_time")).Select(IrView));
         a["UNIT485/LIST/"] = a["UNIT485/LIST_CURRENT/"] = q => Rows(UnitsOf(q, null).Where(u => Pass(q, u, "addr=device_id,create_time")).Select(View485));
+        a["RELAY/UPDATE/"] = q =>
+        {
+            var u = UnitsOf(q, "").FirstOrDefault(x => Io(S(x, "unit_type")) && S(x, "device_id") == q["relay_seq"]);
+            if (u == null) return Ng("수정할 입출력 단자를 찾을 수 없습니다.");
+            var s = new Spec("U units - " + Relay);
+            Put(s, u, In(s, q.P), false);
+            return Ok(null, "수정했습니다.");
+        };
         a["UNIT485/UPDATE/"] = q =>
         {
             var rows = T("units").Where(u => S(u, "mac_address") == q["mac_address"] && S(u, "device_id") == q["unit_id"] && !Board485(S(u, "unit_type"))).ToList();
@@ -262,6 +270,8 @@ public partial class Backend
         .Select(u => I(S(u, "device_id"))).Where(d => d >= 1 && d <= 31).Aggregate(0, (m, d) => m | 1 << (d - 1));
 
     /// <summary>Units on the gateway's own board; the rest hang on its RS-485 line.</summary>
+    /// <summary>The board's input/output slots (RELAY/LIST, RELAY/UPDATE): relays 1-, contacts 80-, climate sensors 91-; a free slot has use_flag N.</summary>
+    static bool Io(string t) => t is "RELAY" or "SENSOR" or "ENVIRONMENT_SENSOR" or "EXT";
     static bool Board485(string t) => t is "RELAY" or "IR" or "SENSOR" or "ENVIRONMENT_SENSOR" or "EXT" or "SYVEDOR" || Virtual(t);
 
     const string GwLive = "temp,temp2,temp3,temp4,humidity1,humidity2,humidity3,humidity4,door_state,fire_state,lock_state";
@@ -286,7 +296,7 @@ public partial class Backend
     {
         var src = byGroup && q["group_id"] != ""
             ? T("group_units").Where(m => S(m, "group_id") == q["group_id"]).Select(UnitOf) : UnitsOf(q, "", true);
-        return new JArray(src.Where(u => Pass(q, u, "mac_address,unit_type,unit_id=device_id,create_time,func,reg_addr")).Select((u, i) => Cur(u, byGroup ? q["group_id"] : "", i)));
+        return new JArray(src.Where(u => S(u, "use_flag") != "N" && Pass(q, u, "mac_address,unit_type,unit_id=device_id,create_time,func,reg_addr")).Select((u, i) => Cur(u, byGroup ? q["group_id"] : "", i)));
     }
 
     /// <summary>Units of a type ("" any, null RS-485) on the gateways the user may see, narrowed by the posted mac_address and group_id.</summary>

@@ -45,6 +45,7 @@ public partial class Backend
                 {
                     var (addr, func, reg) = Target(mac, num);
                     var v = val.Split(',');
+                    if (func == 3 || func == 4) { ReadVersion(mac, addr, reg); return null; }
                     if (func == 16 || func == 15) for (int i = 0; i < v.Length; i++) SetReg(mac, addr, reg + i, I(v[i]));
                     else SetReg(mac, addr, reg, I(v[0]));
                     return null;
@@ -73,6 +74,15 @@ public partial class Backend
                 return null;
         }
         return null;
+    }
+
+    /// <summary>A read the gateway reports: the version register (the type's CTRL_485_TYPE VERSION command) becomes the unit's unit_ver (102 = 1.02).</summary>
+    void ReadVersion(string mac, int addr, int reg)
+    {
+        foreach (var u in T("units").Where(x => S(x, "mac_address") == mac && I(S(x, "device_id")) == addr && !Board485(S(x, "unit_type"))))
+            if (T("code_groups").FirstOrDefault(c => S(c, "code_type") == "CTRL_485_TYPE" && S(c, "code_key") == S(u, "unit_type") && S(c, "sub_key") == "VERSION") is JObject c
+                && Target(mac, S(c, "value1").Replace("{0}", addr.ToString())).reg == reg)
+                u["unit_ver"] = (Reg(mac, addr, reg) / 100.0).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
     }
 
     static void Flip(JObject u) => u["relay_state"] = S(u, "relay_state") == "1" ? "0" : "1";

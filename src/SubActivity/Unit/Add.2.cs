@@ -10,10 +10,7 @@ using PelteLin.REST;
 using PelteLin.Models;
 using System;
 using Java.Util;
-using Android.Icu.Text;
 using Android.Text;
-using static Android.Icu.Text.ArabicShaping;
-using static PelteLin.REST.DMLEnum;
 
 namespace PelteLin.SubActivity.Unit
 {

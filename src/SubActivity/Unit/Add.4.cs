@@ -133,7 +133,7 @@ namespace PelteLin.SubActivity.Unit
                 {
                     // The IR record is looked up by mac and unit id only, and loaded into mNodeIR
                     // so later steps can read maker and remote from it.
-                    mNodeIR = DMLIR.GetInformation("", mNodeUnit.mac_address, "", mNodeUnit.unit_id);
+                    mNodeIR = DMLIR.GetInformation("", mNodeUnit.mac_address, mNodeUnit.unit_id, "");
                     FuncControl.SpinnerCode_DefaultKey(Const.eCodeType.IR_PRODUCT, ref cboIRProduct, this, mNodeIR.ir_product, Const.eAlignH.Left, false);
                 }
                 else

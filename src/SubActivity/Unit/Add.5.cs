@@ -269,32 +269,32 @@ namespace PelteLin.SubActivity.Unit
                 //RM-30L 동작타입에 따른 릴레이 동작 설정
                 if (pUnitType == Const.eUnitType.RELAY)
                 {
-                    // The purpose-of-use code decides the initial relay state. BUTTON_ON drives an
+                    // The relay action decides the initial relay state. BUTTON_ON drives an
                     // NC relay to 1 and an NO relay to 0, and BUTTON_OFF does the reverse. Other
                     // actions send no command.
-                    Const.eRelayValdanorRM30L pEnum_Action = ExternalMethod.ParseEnum<Const.eRelayValdanorRM30L>(pNodeCodePurposeOfUse.codeValue);
+                    Const.eRelayValdanorRM30L pEnum_Action = ExternalMethod.ParseEnum<Const.eRelayValdanorRM30L>(((NodeCode)cboRelayAction.SelectedItem).codeValue);
                     if (pEnum_Action == Const.eRelayValdanorRM30L.BUTTON_ON)
                     {
                         if (pRelayType == Const.eRelayType.NC.ToString())
                         {
                             // These commands go to the gateway before the database write. The
                             // relay is switched even if the write below fails.
-                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, pNodeGatewayRelay.relaySeq, 1);
+                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, FuncBinary.IntFromBinSeq(pNodeGatewayRelay.relaySeq), 1);
                         }
                         else if (pRelayType == Const.eRelayType.NO.ToString())
                         {
-                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, pNodeGatewayRelay.relaySeq, 0);
+                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, FuncBinary.IntFromBinSeq(pNodeGatewayRelay.relaySeq), 0);
                         }
                     }
                     else if (pEnum_Action == Const.eRelayValdanorRM30L.BUTTON_OFF)
                     {
                         if (pRelayType == Const.eRelayType.NC.ToString())
                         {
-                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, pNodeGatewayRelay.relaySeq, 0);
+                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, FuncBinary.IntFromBinSeq(pNodeGatewayRelay.relaySeq), 0);
                         }
                         else if (pRelayType == Const.eRelayType.NO.ToString())
                         {
-                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, pNodeGatewayRelay.relaySeq, 1);
+                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, FuncBinary.IntFromBinSeq(pNodeGatewayRelay.relaySeq), 1);
                         }
                     }
                 }
@@ -317,7 +317,7 @@ namespace PelteLin.SubActivity.Unit
                                   , fadein_flag
                                   , pUnitGroup.ToString()
                                   , pUnitType.ToString()
-                                  , pNodeCodePurposeOfUse.Key
+                                  , pUnitType == Const.eUnitType.RELAY ? ((NodeCode)cboRelayAction.SelectedItem).Key : pNodeCodePurposeOfUse.Key
                                   , pRelayRefMac
                                   , pNodeUnitRelayRefMac.ref_info
                                   , pNodeUnitRelayRefMac.ref_calc
@@ -642,7 +642,7 @@ namespace PelteLin.SubActivity.Unit
         }
 
         /// <summary>
-        /// Updates the IR unit being edited, keyed by the original unit's MAC and id. The constants
+        /// Updates the IR unit being edited, keyed by the original unit's MAC and create time. The constants
         /// 1 and 13 are passed in the same form on every call.
         /// </summary>
         private bool UpdateIR()
@@ -667,7 +667,7 @@ namespace PelteLin.SubActivity.Unit
                 string fadein_flag = swUseFadeIn.Checked ? "Y" : "N";
 
                 if (DMLIR.Update(mNodeUnit.mac_address
-                               , mNodeUnit.unit_id
+                               , mNodeUnit.create_time
                                , pNodeIRInfo.ir_code
                                , 1
                                , unitName
@@ -701,7 +701,7 @@ namespace PelteLin.SubActivity.Unit
         }
 
         /// <summary>
-        /// Deletes the IR row by the original unit's MAC, id and type, without reading any screen
+        /// Deletes the IR row by the original unit's MAC, create time and type, without reading any screen
         /// value.
         /// </summary>
         private bool DeleteIR()
@@ -713,7 +713,7 @@ namespace PelteLin.SubActivity.Unit
                 if (progressBar != null) progressBar.Visibility = ViewStates.Visible;
 
                 if (DMLIR.Delete(mNodeUnit.mac_address
-                               , mNodeUnit.unit_id
+                               , mNodeUnit.create_time
                                , mNodeUnit.unit_type))
                 {
                     if (progressBar != null) progressBar.Visibility = ViewStates.Gone;
@@ -792,22 +792,22 @@ namespace PelteLin.SubActivity.Unit
                     {
                         if (pRelayType == Const.eRelayType.NC.ToString())
                         {
-                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, pNodeGatewayRelay.relaySeq, 1);
+                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, FuncBinary.IntFromBinSeq(pNodeGatewayRelay.relaySeq), 1);
                         }
                         else if (pRelayType == Const.eRelayType.NO.ToString())
                         {
-                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, pNodeGatewayRelay.relaySeq, 0);
+                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, FuncBinary.IntFromBinSeq(pNodeGatewayRelay.relaySeq), 0);
                         }
                     }
                     else if (pEnum_Action == Const.eRelayValdanorRM30L.BUTTON_OFF)
                     {
                         if (pRelayType == Const.eRelayType.NC.ToString())
                         {
-                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, pNodeGatewayRelay.relaySeq, 0);
+                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, FuncBinary.IntFromBinSeq(pNodeGatewayRelay.relaySeq), 0);
                         }
                         else if (pRelayType == Const.eRelayType.NO.ToString())
                         {
-                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, pNodeGatewayRelay.relaySeq, 1);
+                            DMLGateway.CommandController(pNodeGatewayRelay.macAddress, Const.eCMDPowerController.SET_IO, FuncBinary.IntFromBinSeq(pNodeGatewayRelay.relaySeq), 1);
                         }
                     }
                 }

@@ -432,8 +432,8 @@ namespace PelteLin.SubActivity.Unit
             {
                 // The back button closes the screen and reports Ok to the caller.
                 FuncSystem.Vibrator(this, 30);
-                Finish();
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (Exception ex)
             {

@@ -8,7 +8,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using PelteLin.Common;
-using PelteLin.Lib;
 using PelteLin.Models;
 using PelteLin.REST;
 using static Android.App.ActionBar;
@@ -173,9 +172,9 @@ namespace PelteLin.SubActivity.Unit
 
             try
             {
-                progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar);
-
                 SetContentView(Resource.Layout.sub_activity_unit_add);
+
+                progressBar = FindViewById<ProgressBar>(Resource.Id.progressBar);
 
                 Handler h = new Handler(Looper.MainLooper);
                 Action myAction = () =>
@@ -446,6 +445,7 @@ namespace PelteLin.SubActivity.Unit
                 cboUnitLocation.ItemSelected += CboUnitLocation_ItemSelected;
                 cboUnitType.ItemSelected += CboUnitType_ItemSelected;
                 cboRequestAction.ItemSelected += CboRequestAction_ItemSelected;
+                cboRequestAction.ItemSelected += Spinner_ItemSelectedRequestAction;
                 cboAddress.ItemSelected += CboAddress_ItemSelected;
                 cboUnitSeq.ItemSelected += CboUnitSeq_ItemSelected;
                 cboPurposeOfUse.ItemSelected += CboPurposeOfUse_ItemSelected;
@@ -454,9 +454,9 @@ namespace PelteLin.SubActivity.Unit
 
                 cboRelayRefMac.ItemSelected += CboRelayRefMac_ItemSelected;
 
-                cboIRProduct.ItemSelected += CboIRProduct_ItemSelected;
-                cboIRMaker.ItemSelected += CboIRMaker_ItemSelected;
-                cboIRRemocon.ItemSelected += CboIRRemocon_ItemSelected;
+                cboIRProduct.ItemSelected += cboIRProduct_ItemSelected;
+                cboIRMaker.ItemSelected += cboIRMaker_ItemSelected;
+                cboIRRemocon.ItemSelected += cboIRRemocon_ItemSelected;
                 cboIRSignal.ItemSelected += CboIRSignal_ItemSelected;
 
                 #endregion

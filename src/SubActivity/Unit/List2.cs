@@ -4,7 +4,6 @@ using Android.Content.PM;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
-using Android.Speech;
 using Android.Text;
 using Android.Views;
 using Android.Views.InputMethods;
@@ -138,6 +137,8 @@ namespace PelteLin.SubActivity.Unit
                 mListAdapter.OnViewHolderBind += MListGroupUnitAdapter_OnViewHolderBind;
 
                 mRecyclerView.SetAdapter(mListAdapter);
+                mItemTouchHelper = new ItemTouchHelper(new ItemTouchHelperCallback(mListAdapter));
+                mItemTouchHelper.AttachToRecyclerView(mRecyclerView);
 
             }
             catch (Exception e)
@@ -371,10 +372,10 @@ namespace PelteLin.SubActivity.Unit
                                     || nodeUnit.eUnitType == Const.eUnitType.DI_D04
                                     || nodeUnit.eUnitType == Const.eUnitType.DI_W06)
                                 {
-                                    // The unit id becomes the command tag. deviceId and positionId
-                                    // come from the unit's NodeCodeVer code values.
-                                    await FuncCommand.CommandControl485Async(nodeUnit.mac_address, tag: ExternalMethod.ToInt(nodeUnit.unit_id),
-                                        deviceId: nodeUnit.NodeCodeVer.codeValue, positionId: nodeUnit.NodeCodeVer.codeValue2, eAddrType: 0);
+                                    // The unit id becomes the unit address. The command number and
+                                    // value come from the unit's NodeCodeVer code values.
+                                    await FuncCommand.CommandControl485Async(nodeUnit.mac_address, pUnitAddress: ExternalMethod.ToInt(nodeUnit.unit_id),
+                                        pCmdNum: nodeUnit.NodeCodeVer.codeValue, pCmdValue: nodeUnit.NodeCodeVer.codeValue2, pWaitTime: 0);
                                     await Task.Delay(100);
                                 }
                             }
@@ -513,7 +514,7 @@ namespace PelteLin.SubActivity.Unit
 
                 string strPassword = string.Empty;
 
-                edtPassword.InputType = InputTypes.Number | InputTypes.NumberVariationPassword;
+                edtPassword.InputType = InputTypes.ClassNumber | InputTypes.NumberVariationPassword;
                 edtPassword.Gravity = GravityFlags.Center;
                 edtPassword.Hint = "전화번호 마지막 4자리";
 
@@ -535,8 +536,8 @@ namespace PelteLin.SubActivity.Unit
             {
                 FuncSystem.Vibrator(this, 30);
 
-                this.Finish();
                 SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {
@@ -764,8 +765,8 @@ namespace PelteLin.SubActivity.Unit
                                 || myItemTag.eUnitType == Const.eUnitType.DI_D04
                                 || myItemTag.eUnitType == Const.eUnitType.DI_W06)
                         {
-                            FuncCommand.CommandControl485(myItemTag.mac_address, tag: ExternalMethod.ToInt(myItemTag.unit_id),
-                                deviceId: myItemTag.NodeCodeVer.codeValue, positionId: myItemTag.NodeCodeVer.codeValue2, eAddrType: 0);
+                            FuncCommand.CommandControl485(myItemTag.mac_address, pUnitAddress: ExternalMethod.ToInt(myItemTag.unit_id),
+                                pCmdNum: myItemTag.NodeCodeVer.codeValue, pCmdValue: myItemTag.NodeCodeVer.codeValue2, pWaitTime: 0);
                         }
                         newActivity1.PutExtra("mode", Const.eMode.UPDATE.ToString());
                         newActivity1.PutExtra("mac_address", myItemTag.mac_address);
@@ -803,6 +804,7 @@ namespace PelteLin.SubActivity.Unit
                     // Each type made visible by the check in ShowPopupMenu needs a case here. A
                     // type that is shown there but has no case keeps the generic Add intent and
                     // opens Add without a "mode" extra.
+#if UNIT485_SETTINGS // the Unit485 Setting* screens come into the build with their issue (8)
                     case Resource.Id.popup_setting_unit_485:
                         switch (myItemTag.eUnitType)
                         {
@@ -890,6 +892,7 @@ namespace PelteLin.SubActivity.Unit
 
                         myList.StartActivityForResult(newActivity1, 0);
                         break;
+#endif
                 }
 
                 // Returning false reports that the click was not consumed by this listener.

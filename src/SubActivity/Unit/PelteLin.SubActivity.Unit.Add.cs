@@ -195,15 +195,15 @@ namespace PelteLin.SubActivity.Unit
                         {
                             switch ((Const.eSubKeyActionDI)Enum.Parse(typeof(Const.eSubKeyActionDI), mNodeRequestAction.subKeyAction))
                             {
-                                // Contact1 to Contact6 show the state description. Only an
+                                // DI_01 to DI_06 show the state description. Only an
                                 // existing unit gets a preselection from relayStateKey. For a new
                                 // unit the selection is left as it is.
-                                case Const.eSubKeyActionDI.Contact1:
-                                case Const.eSubKeyActionDI.Contact2:
-                                case Const.eSubKeyActionDI.Contact3:
-                                case Const.eSubKeyActionDI.Contact4:
-                                case Const.eSubKeyActionDI.Contact5:
-                                case Const.eSubKeyActionDI.Contact6:
+                                case Const.eSubKeyActionDI.DI_01:
+                                case Const.eSubKeyActionDI.DI_02:
+                                case Const.eSubKeyActionDI.DI_03:
+                                case Const.eSubKeyActionDI.DI_04:
+                                case Const.eSubKeyActionDI.DI_05:
+                                case Const.eSubKeyActionDI.DI_06:
                                     {
                                         layUnitStateDesc.Visibility = ViewStates.Visible;
 
