@@ -527,6 +527,11 @@ namespace PelteLin
 
         // 20181210 : 기기 확장-추가 : 다이얼
         /// <summary>
+        /// 입력 센서 unit_id (relay seq 81-84)
+        /// </summary>
+        public enum eUnitCode { AC_DETECTOR = 81, DC_DETECTOR = 82, SENSOR = 83, SENSOR_CONTROL = 84 }
+
+        /// <summary>
         /// 이벤트 조건 subKey : DI
         /// </summary>
         public enum eSubKeyActionDI
@@ -1068,6 +1073,7 @@ namespace PelteLin
             MC_220 = 203,
             RM_5C2 = 210,
             DR_5C2 = 211, Q_5C8 = 212, T_5C4 = 213, // 자동 동작 조건/동작 단말 (값 미상: 겹치지 않는 번호)
+            RM_2C2 = 214, RM_4C6 = 215,
             PC_CONTROL = 250,
             BOILER = 260, CNT_CONTROL_USB_2 = 261, SGD_GC = 262, SGD_GC_2 = 263, // 상태 조건 단말 (값 미상: 겹치지 않는 번호)
 
@@ -1085,6 +1091,7 @@ namespace PelteLin
             AIRCONDITIONER = 308,
             DOOR_LOCK = 309,
             LIGHTING_AURORA_KD1000 = 310,
+            PV_BLIND_WINDOW_SPURT = 311, PV_BLIND_WINDOW_TILT = 312,
 
             WIND_DIRECTION = 401,
             WIND_SPEED = 402,
@@ -2000,11 +2007,6 @@ namespace PelteLin
         public enum eTag
         {
             EXIST = 1
-        }
-        // Unit ids of the contact inputs ListUnitAdapter numbers #1..4 (the eIO sensor ports).
-        public enum eUnitCode
-        {
-            AC_DETECTOR = eIO.Sensor1, DC_DETECTOR = eIO.SensorFire, SENSOR = eIO.Sensor2, SENSOR_CONTROL = eIO.Sensor4
         }
         public enum eVibration
         {

@@ -299,6 +299,7 @@ namespace PelteLin
                     case Resource.Id.menu_main_action: mWorkMode = Const.eWorkMode.ACTION; BeanFactory.Current.listMainGroup.ActionMode(); break;
                     // ListMainGroup reloads the cards every 5 s while BeanFactory.User.AutoRefresh is on.
                     case Resource.Id.menu_main_auto_refresh: BeanFactory.User.AutoRefresh = !BeanFactory.User.AutoRefresh; BeanFactory.Current.listMainGroup.RefreshList(false); break;
+                    case Resource.Id.menu_main_unit: intent = new Intent(this, typeof(SubActivity.Unit.List2)); break;
                     default:
                         break;
                 }

@@ -104,7 +104,11 @@ public class GroupTests(BackendFixture fixture)
 	[Fact]
 	public void EditModePlacesTheTickedUnitsNotYetInTheGroup() => Own(b =>
 	{
-		lock (b.Gate) b.Tables["group_units"].RemoveAll(m => Backend.S(m, "group_id") == "1" && Backend.S(m, "device_name") is "간판" or "환풍기");
+		lock (b.Gate)
+		{
+			b.Tables["group_units"].RemoveAll(m => Backend.S(m, "group_id") == "1" && Backend.S(m, "device_name") is "간판" or "환풍기");
+			b.Tables["units"].RemoveAll(u => Backend.S(u, "device_name") is "창문 모터" or "풍향계");
+		}
 		using var phone = StartTests.LogIn(b);
 		phone.Send("tap menu_left");
 		var edit = phone.Send("menu menu_main_edit");
