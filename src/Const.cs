@@ -1799,7 +1799,8 @@ namespace PelteLin
             GW_485_AI = 7,
             LORA_GW = 8,     // LoRa S1130_GW5
             RESERVE5 = 9,
-            GW_PC = 10
+            GW_PC = 10,
+            RMPW_NANO = 11
         }
 
         public enum eCodeType

@@ -283,6 +283,9 @@ namespace PelteLin
                 {
                     case Resource.Id.menu_main_history: intent = new Intent(this, typeof(SubActivity.Store.ListHistory)); intent.PutExtra("store_id", BeanFactory.Current.nodeStore.store_id); break;
                     case Resource.Id.menu_main_alarm_history: intent = new Intent(this, typeof(SubActivity.Store.ListAlarmHistory)); intent.PutExtra("store_id", BeanFactory.Current.nodeStore.store_id); break;
+                    case Resource.Id.menu_main_relay_schedule: intent = new Intent(this, typeof(SubActivity.Relay.Schedule)); break;
+                    case Resource.Id.menu_main_ir_schedule: intent = new Intent(this, typeof(SubActivity.IR.Schedule)); break;
+                    case Resource.Id.menu_main_ir_learning: intent = new Intent(this, typeof(SubActivity.IR.Learning)); break;
                     default:
                         break;
                 }

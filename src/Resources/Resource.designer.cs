@@ -7,6 +7,8 @@ namespace PelteLin
 	{
 		public partial class Layout
 		{
+			public const int schedule_relay_update = 0x7f201000;
+			public const int schedule_relay_data_list_row = 0x7f201001;
 			public const int act_setting_motor_control = 0x7f0b0000;
 			public const int action_widget = 0x7f0b0001;
 			public const int ActionConfigure = 0x7f0b0002;
@@ -136,6 +138,17 @@ namespace PelteLin
 
 		public partial class Id
 		{
+			public const int menu_main_relay_schedule = 0x7f201002;
+			public const int menu_main_ir_schedule = 0x7f201003;
+			public const int menu_main_ir_learning = 0x7f201004;
+			public const int recyclerview_list_relay_update = 0x7f201005;
+			public const int tg_day_of_sun_schedule_relay_update = 0x7f201006;
+			public const int tg_day_of_mon_schedule_relay_update = 0x7f201007;
+			public const int tg_day_of_tue_schedule_relay_update = 0x7f201008;
+			public const int tg_day_of_wed_schedule_relay_update = 0x7f201009;
+			public const int tg_day_of_thu_schedule_relay_update = 0x7f20100a;
+			public const int tg_day_of_fri_schedule_relay_update = 0x7f20100b;
+			public const int tg_day_of_sat_schedule_relay_update = 0x7f20100c;
 			public const int menu_main_history = 0x7f201600;
 			public const int menu_main_alarm_history = 0x7f201601;
 			public const int menu_main_history_data = 0x7f201602;

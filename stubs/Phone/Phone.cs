@@ -72,7 +72,7 @@ namespace PelteLin.Phone
 					case "screen": mLastScreen = ""; return Settle();
 					case "tap": OnUi(() => View(Arg(1)).PerformClick()); break;
 					case "long": OnUi(() => View(Arg(1)).PerformLongClick()); break;
-					case "type": OnUi(() => ((TextView)View(Arg(1))).Text = parts.Length > 2 ? parts[2] : ""); break;
+					case "type": OnUi(() => { var v = View(Arg(1)); if (v is TimePicker p) p.Type(Arg(2)); else ((TextView)v).Text = parts.Length > 2 ? parts[2] : ""; }); break;
 					case "check": OnUi(() => ((CompoundButton)View(Arg(1))).PerformClick()); break;
 					case "select": OnUi(() => ((Spinner)View(Arg(1))).PerformSelect(int.Parse(Arg(2)))); break;
 					case "item": OnUi(() => Item(Arg(1), Arg(2))); break;

@@ -43,16 +43,15 @@ public partial class Backend
         ["USER/UPDATE_NICK_NAME/"] = "U users user_id nick_name:nick",
         ["USER/SETTING/"] = "U users user_id setting_cctv_view:setting_cctv,setting_is_alarm:is_auto_alarm,setting_is_siren:is_siren",
         ["USER/LIST_APP_HISTORY/"] = "L app_history user_id search_user_id:user_id",
-        ["SCHEDULE/RELAY_LIST/"] = "L sched_relay register_mode", ["SCHEDULE/RELAY_DATA_LIST/"] = "L sched_relay create_time",
+        ["SCHEDULE/RELAY_LIST/"] = "L sched_relay register_mode",
         ["SCHEDULE/RELAY_ADD/"] = "A sched_relay - mac_address:mac", ["SCHEDULE/RELAY_UPDATE/"] = "U sched_relay create_time",
         ["SCHEDULE/RELAY_DELETE/"] = "D sched_relay create_time",
-        ["SCHEDULE/IR_LIST/"] = "L sched_ir mac,create_time mac_address:mac", ["SCHEDULE/IR_DATA_LIST/"] = "L sched_ir create_time",
         ["SCHEDULE/IR_ADD/"] = "A sched_ir - mac_address:mac", ["SCHEDULE/IR_DELETE/"] = "D sched_ir mac,create_time mac_address:mac",
         ["SCHEDULE/UNIT485_LIST/"] = "L sched_485 schedule_key,mac mac_address:mac", ["SCHEDULE/UNIT485_ADD/"] = "A sched_485 schedule_key mac_address:mac,manager:use_manager",
         ["SCHEDULE/UNIT485_DELETE/"] = "D sched_485 schedule_key",
         ["SCHEDULE/UNIT485_ADD_SUB/"] = "A sched_485_sub - mac_address:mac", ["SCHEDULE/UNIT485_ADD_SUB2/"] = "P sched_485_sub schedule_key,pos mac_address:mac",
         ["SCHEDULE/UNIT485_UPDATE_FLAG_LIST/"] = "P sched_485_sub schedule_key,pos mac_address:mac",
-        ["IR/LIST_IR_INFO/"] = "L ir_info ir_product,ir_maker,ir_remocon,ir_code", ["IR/LIST_IR_TEMPORARILY/"] = "L ir_temp mac mac_address:mac", ["IR/LIST_IR_ADC_TEMPORARILY/"] = "L ir_adc mac mac_address:mac",
+        ["IR/LIST_IR_INFO/"] = "L ir_info ir_product,ir_maker,ir_remocon,ir_code", ["IR/LIST_IR_ADC_TEMPORARILY/"] = "L ir_adc mac mac_address:mac",
         ["IR/DELETE_IR_ADC_TEMPORARILY/"] = "D ir_adc mac mac_address:mac",
         ["IR/UPDATE/"] = "U units mac_address,create_time ir_name:device_name,ir_name_font_size:font_size", ["IR/DELETE/"] = "D units mac_address,create_time",
         ["RELAY/UPDATE/"] = "U units mac_address,device_id,unit_type=RELAY " + Relay, ["UNIT485/ADD/"] = "A units mac_address,device_id,func,reg_addr " + U485, ["UNIT485/DELETE/"] = "D units mac_address,device_id,func,reg_addr " + U485,
@@ -182,14 +181,43 @@ public partial class Backend
             u["device_id"] = (UnitsOf(q, "IR", true).Select(x => I(S(x, "device_id"))).DefaultIfEmpty(0).Max() + 1).ToString();
             return Ok(new JArray(Insert("units", u)), "IR 기기를 등록했습니다.");
         };
+        // the captures the gateway left while learning; none yet is "ng", which the learning screen polls past
+        a["IR/LIST_IR_TEMPORARILY/"] = q => T("ir_temp").Where(x => S(x, "mac") == q["mac_address"]).Select(x => (JObject)x.DeepClone()).ToList() is var caps && caps.Count > 0
+            ? Rows(caps) : Ng("학습한 IR 신호가 없습니다.");
+        // a learned capture becomes an IR signal (ir_info) and the IR unit on its gateway that sends it
         a["IR/ADD_IR_FROM_TEMPORARILY/"] = q =>
         {
             var cap = T("ir_temp").FirstOrDefault(x => S(x, "mac") == q["mac_address"] && S(x, "seq") == q["seq"]);
             if (cap == null) return Ng("학습한 IR 신호가 없습니다.");
             var r = Pick(cap, "ir_values", Pick(q.P, "store_id,ir_name,comments=ir_value," + IrKeys));
             foreach (var k in IrKeys.Split(',')) r[k + "_name"] = CodeDesc(k.ToUpperInvariant(), q[k]);
-            return Ok(new JArray(Insert("ir_info", r)), "IR 신호를 등록했습니다.");
+            q.P["ir_code"] = S(Insert("ir_info", r), "ir_code");
+            return a["IR/ADD_IR_FROM_INFO/"](q);
         };
+        // a schedule's rows are one per IR unit of the store: its own, or blank ones to pick from (register_use_flag "" as from an outer join)
+        a["SCHEDULE/IR_DATA_LIST/"] = q => Rows(UnitsOf(q, "IR").Select(u =>
+        {
+            var s = T("sched_ir").FirstOrDefault(x => q["create_time"] != "" && S(x, "create_time") == q["create_time"] && S(x, "mac") == S(u, "mac_address") && S(x, "ir_seq") == S(u, "device_id"));
+            return Pick(IrView(u), "controller_addr=addr,controller_name,mac,ir_seq,ir_code,ir_name,action_ir_name=ir_action_name,ir_product_name,ir_maker_name,ir_model_name,ir_function_name",
+                (JObject)s?.DeepClone() ?? new JObject { ["create_time"] = "", ["day_of_week"] = "", ["action_time"] = "", ["seq"] = "", ["comments"] = "", ["ir_num"] = S(u, "ir_num"), ["register_use_flag"] = "" });
+        }));
+        // one card per schedule (its rows share create_time and mac)
+        a["SCHEDULE/IR_LIST/"] = q =>
+        {
+            var macs = MyGateways(q).Select(g => S(g, "mac")).ToHashSet();
+            return Rows(T("sched_ir").Where(x => macs.Contains(S(x, "mac")) && Pass(q, x, "mac_address=mac,create_time")).GroupBy(x => S(x, "create_time") + S(x, "mac")).Select(g => View(g.First())));
+        };
+        // a relay schedule's rows: one per relay of its gateway, in use or not, with the state the schedule sets
+        a["SCHEDULE/RELAY_DATA_LIST/"] = q => Find("sched_relay", "create_time", q["create_time"]) is not JObject sr ? Ng("예약 정보를 찾을 수 없습니다.")
+            : Rows(T("units").Where(u => S(u, "mac_address") == S(sr, "mac") && S(u, "unit_type") == "RELAY" && S(u, "use_flag") == "Y").Select(u =>
+            {
+                var set = RelaySet(sr).Where(x => x.seq == I(S(u, "device_id"))).ToList();
+                var o = Pick(u, "relay_seq=device_id,relay_name=device_name,relay_type=io_type,io_toogle_time=io_toggle_time,ref_mac,relay_use_flag=use_flag", View(sr));
+                o["schedule_use_flag"] = set.Count > 0 ? "Y" : "N";
+                o["relay_state"] = set.Any(x => x.on) ? "1" : "0";
+                o["proc_server"] = "N";
+                return o;
+            }));
         a["SCHEDULE/UNIT485_DATA_LIST/"] = q => Rows(T("sched_485_sub").Where(x => Pass(q, x, "schedule_key")).Select(x =>
         {
             var u = T("units").FirstOrDefault(y => S(y, "mac_address") == S(x, "mac") && S(y, "device_id") == S(x, "addr") && S(y, "reg_addr") == S(x, "reg_addr"))

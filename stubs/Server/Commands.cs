@@ -66,13 +66,36 @@ public partial class Backend
                     return null;
                 }
             case "IR_DETECT":
-                Insert("ir_temp", new JObject { ["mac"] = mac, ["ir_values"] = "9000,4500,560,560,560,1690,560,560,560,1690,560,40000" });
+                {
+                    // a new learning empties the board's buffer; the remote is pointed at the board and pressed:
+                    // the capture arrives a moment later, unless learning is stopped first
+                    T("ir_temp").RemoveAll(x => S(x, "mac") == mac);
+                    var run = irDetect[mac] = new object();
+                    _ = Task.Delay(3000).ContinueWith(_ =>
+                    {
+                        lock (Gate) if (irDetect.GetValueOrDefault(mac) == run && irDetect.Remove(mac))
+                            Insert("ir_temp", new JObject { ["mac"] = mac, ["ir_values"] = "9000,4500,560,560,560,1690,560,560,560,1690,560,40000" });
+                    });
+                    return null;
+                }
+            case "IR_DETECT_STOP":
+                irDetect.Remove(mac);
                 return null;
             case "GET_ADC_VALUE":
                 for (int i = 0; i < 8; i++) Insert("ir_adc", new JObject { ["mac"] = mac, ["adc_value"] = (512 + i * 37 % 200).ToString() });
                 return null;
         }
         return null;
+    }
+
+    readonly Dictionary<string, object> irDetect = new();
+
+    /// <summary>A relay schedule's relays (relay_nums "1,3") and the state each is switched to (relay_state "10", or one state for all).</summary>
+    static List<(int seq, bool on)> RelaySet(JObject s)
+    {
+        var nums = S(s, "relay_nums").Split(new[] { ',', ';', ' ', '|' }, StringSplitOptions.RemoveEmptyEntries).Select(I).ToList();
+        string st = S(s, "relay_state");
+        return nums.Select((n, i) => (n, st.Length == nums.Count && nums.Count > 1 ? st[i] != '0' : I(st) != 0)).ToList();
     }
 
     static void Flip(JObject u) => u["relay_state"] = S(u, "relay_state") == "1" ? "0" : "1";
@@ -122,14 +145,12 @@ public partial class Backend
         if (err != null) return Ng(err);
         if (table == "sched_relay")
         {
-            var nums = S(s, "relay_nums").Split(new[] { ',', ';', ' ', '|' }, StringSplitOptions.RemoveEmptyEntries).Select(I).ToList();
-            string st = S(s, "relay_state");
-            for (int i = 0; i < nums.Count; i++)
+            foreach (var (seq, on) in RelaySet(s))
             {
-                var u = T("units").FirstOrDefault(x => S(x, "mac_address") == mac && S(x, "unit_type") == "RELAY" && I(S(x, "device_id")) == nums[i]);
-                if (u != null) u["relay_state"] = (st.Length == nums.Count && nums.Count > 1 ? st[i] != '0' : I(st) != 0) ? "1" : "0";
+                var u = T("units").FirstOrDefault(x => S(x, "mac_address") == mac && S(x, "unit_type") == "RELAY" && I(S(x, "device_id")) == seq);
+                if (u != null) u["relay_state"] = on ? "1" : "0";
             }
-            rec["command_value"] = S(s, "relay_nums") + "/" + st;
+            rec["command_value"] = S(s, "relay_nums") + "/" + S(s, "relay_state");
         }
         else if (table == "sched_ir") rec["command_value"] = S(s, "ir_code") + "," + S(s, "ir_num");
         else foreach (var x in subs) SetReg(S(x, "mac") != "" ? S(x, "mac") : mac, I(S(x, "addr")), I(S(x, "reg_addr")), I(S(x, "reg_val")));

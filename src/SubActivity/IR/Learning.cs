@@ -78,9 +78,8 @@ namespace PelteLin.SubActivity.IR
                 // IR 제품 스피너
                 //=====================================
                 cboIRProduct = (Spinner)FindViewById(Resource.Id.cboIRProduct);
-                // The product spinner starts with no default code and is created with enable set
-                // to false.
-                FuncControl.SpinnerCode_DefaultKey(eCodeType.IR_PRODUCT, ref cboIRProduct, this, defaultCode: "", align: eAlignH.Left, enable: false);
+                // The product spinner starts with no default code and without the "all" entry.
+                FuncControl.SpinnerCode_DefaultKey(eCodeType.IR_PRODUCT, ref cboIRProduct, this, pCodeKey: "", pAlignH: eAlignH.Left, AllSeleted: false);
                 cboIRProduct.ItemSelected += CboIRProduct_ItemSelected;
                 //=====================================
 
@@ -562,7 +561,7 @@ namespace PelteLin.SubActivity.IR
             {
                 FuncSystem.Vibrator(this, 30);
                 Finish();
-                SetResult(Result.Ok);
+                SetResult(Android.App.Result.Ok);
             }
             catch (Exception ex)
             {
@@ -607,7 +606,7 @@ namespace PelteLin.SubActivity.IR
 
             try
             {
-                SetResult(Result.Ok);
+                SetResult(Android.App.Result.Ok);
             }
             catch (Exception ex)
             {

@@ -255,9 +255,7 @@ namespace PelteLin.SubActivity.IR
         void BtnMenuLeft_Click(object sender, EventArgs e)
         {
             PelteLin.Common.FuncSystem.Vibrator(this);
-            // Finish comes before SetResult. This still works, because the result is delivered
-            // when the activity is actually destroyed, which happens after this handler returns.
-            Finish();
+            // The result is set before Finish, which is when it is taken for the caller.
             try
             {
                 SetResult(Result.Ok);
@@ -266,6 +264,7 @@ namespace PelteLin.SubActivity.IR
             {
                 PelteLin.Common.FuncLog.LogWrite(ex);
             }
+            Finish();
         }
 
         /// <summary>

@@ -44,6 +44,7 @@ namespace PelteLin.SubActivity.IR
 
                 try
                 {
+                    mMacAddress = Intent.Extras.GetString("mac_address");
                     mCreateTime = Intent.Extras.GetString("create_time");
                     mMode = Intent.Extras.GetString("mode");
                 }
@@ -118,8 +119,8 @@ namespace PelteLin.SubActivity.IR
                 TimePicker timePicker = FindViewById<TimePicker>(Resource.Id.timePicker);
                 EditText txtComment = FindViewById<EditText>(Resource.Id.edt_comment_schedule_update);
 
-                // The time is zero-padded as hour:minute, for example 7 h 5 min becomes "07:05".
-                string actionTime = string.Format("{0:00}:{1:00}", timePicker.Hour, timePicker.Minute);
+                // The time is zero-padded as HHmm, as every reader takes it: 7 h 5 min becomes "0705".
+                string actionTime = string.Format("{0:00}{1:00}", timePicker.Hour, timePicker.Minute);
                 string comment = txtComment.Text;
 
                 switch (mMode)
@@ -337,9 +338,7 @@ namespace PelteLin.SubActivity.IR
         {
             FuncSystem.Vibrator(this, 30);
 
-            // Finish only marks the activity to close after this handler returns, so the SetResult
-            // that follows still sets the result returned to the caller.
-            Finish();
+            // The result is set before Finish, which is when it is taken for the caller.
             try
             {
                 SetResult(Result.Ok);
@@ -348,6 +347,7 @@ namespace PelteLin.SubActivity.IR
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
 
         /// <summary>

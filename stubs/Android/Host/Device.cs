@@ -227,7 +227,7 @@ namespace Android.Host
 		/// <summary>Finds a view by its id name in the open dialog, else in the top activity.</summary>
 		public static View FindView(string idName)
 		{
-			if (idName == "-") return TopDialog?.ContentView; // the open dialog's own view without an id (an input box)
+			if (idName == "-") return TopDialog?.ContentView?.Walk().FirstOrDefault(v => v is Android.Widget.EditText) ?? TopDialog?.ContentView; // the open dialog's own input box (alone or in a layout), without an id
 			int id = ResourceId("Id", idName);
 			var dlg = TopDialog;
 			View v = null;
