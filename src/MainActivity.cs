@@ -300,6 +300,9 @@ namespace PelteLin
                     // ListMainGroup reloads the cards every 5 s while BeanFactory.User.AutoRefresh is on.
                     case Resource.Id.menu_main_auto_refresh: BeanFactory.User.AutoRefresh = !BeanFactory.User.AutoRefresh; BeanFactory.Current.listMainGroup.RefreshList(false); break;
                     case Resource.Id.menu_main_unit: intent = new Intent(this, typeof(SubActivity.Unit.List2)); break;
+                    case Resource.Id.menu_main_relay_schedule: intent = new Intent(this, typeof(SubActivity.Relay.Schedule)); break;
+                    case Resource.Id.menu_main_ir_schedule: intent = new Intent(this, typeof(SubActivity.IR.Schedule)); break;
+                    case Resource.Id.menu_main_ir_learning: intent = new Intent(this, typeof(SubActivity.IR.Learning)); break;
                     default:
                         break;
                 }
