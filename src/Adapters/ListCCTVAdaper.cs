@@ -254,6 +254,7 @@ namespace PelteLin.Adapters
                     btnZoomIn.Touch += BtnZoomIn_Touch;
                     btnZoomOut.Touch += BtnZoomOut_Touch;
                     btnFull.Touch += BtnFull_Touch;
+                    videoView.Click += VideoView_Click;
                 }
                 catch (Exception ex)
                 {
@@ -731,7 +732,7 @@ namespace PelteLin.Adapters
                         // CCTVStopSub releases them.
                         vh.media = new Media(vh.mLibVLC, it.cctvAddressSub, FromType.FromLocation);
 
-                        if (it.cctvTypeNode.groupKey != "NOAUDIO")
+                        if (it.cctvTypeNode.groupKey == "NOAUDIO")
                         {
                             vh.media.AddOption(":no-audio");
                         }

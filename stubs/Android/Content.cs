@@ -229,7 +229,8 @@ namespace Android.Content.Res
 		readonly Context mContext;
 		public Resources(Context context) { mContext = context; }
 		public Android.Util.DisplayMetrics DisplayMetrics => new Android.Util.DisplayMetrics();
-		public Configuration Configuration => new Configuration();
+		// an activity declared landscape runs in landscape
+		public Configuration Configuration => new Configuration { Orientation = mContext != null && mContext.GetType().GetCustomAttributes(typeof(Android.App.ActivityAttribute), true).Any(x => ((Android.App.ActivityAttribute)x).ScreenOrientation == Android.Content.PM.ScreenOrientation.Landscape) ? Orientation.Landscape : Orientation.Portrait };
 		public int GetIdentifier(string name, string defType, string defPackage) => Device.ResourceId(char.ToUpper(defType[0]) + defType.Substring(1), name);
 		public string GetString(int id) => Device.ResourceName("String", id) ?? "";
 		public int GetColor(int id) => Android.Graphics.Color.ResourceColor(id).ToArgb();

@@ -51,11 +51,23 @@ public partial class Backend
     }
 
     public Board StartBoard(int port = 4000) => Board = Board.Start(port);
+    /// <summary>The camera stand-in when started with StartCamera.</summary>
+    public Camera Camera { get; private set; }
+
+    /// <summary>Starts the camera stand-in; the seeded cameras' "{camera}" addresses become its host.</summary>
+    public Camera StartCamera(int port = 0)
+    {
+        Camera = Camera.Start(port);
+        lock (Gate) foreach (var v in T("cctvs").SelectMany(r => r.Properties()).Where(v => v.Value.Type == JTokenType.String && ((string)v.Value).Contains("{camera}")))
+            v.Value = ((string)v.Value).Replace("{camera}", Camera.Host);
+        return Camera;
+    }
 
     public void Stop()
     {
         try { listener?.Stop(); listener?.Close(); } catch (Exception) { }
         Board?.Stop();
+        Camera?.Stop();
     }
 
     public static int FreePort()

@@ -19,6 +19,7 @@ using Android.Runtime;
 using Android.Webkit;
 using Android.Views.InputMethods;
 using VideoView = LibVLCSharp.Platforms.Android.VideoView;
+using Dialog = Android.App.Dialog;
 
 namespace PelteLin.SubActivity.CCTV
 {
@@ -620,12 +621,13 @@ namespace PelteLin.SubActivity.CCTV
                 {
                     videoView.Visibility = ViewStates.Visible;
 
-                    mLibVLC = new LibVLC();
+                    libVLC = new LibVLC();
 
                     MediaPlayer mediaPlayer = new MediaPlayer(libVLC);
                     videoView.MediaPlayer = mediaPlayer;
 
                     media = new Media(libVLC, cctvAddress, FromType.FromLocation);
+                    if (videoView == mVideoView) { mLibVLC = libVLC; mMedia = media; } else { mLibVLC2 = libVLC; mMedia2 = media; }
 
                     if (mCCTVType != null)
                     {
@@ -1119,6 +1121,7 @@ namespace PelteLin.SubActivity.CCTV
                                 mNodeCCTV.commandZoomOut))
                         {
                                 FuncLog.Alert(this, "실패");
+                                progressBar.Visibility = ViewStates.Gone;
                             return;
                         }
 
@@ -1223,7 +1226,7 @@ namespace PelteLin.SubActivity.CCTV
                             {
                                 if (DMLUser.DeleteCCTV(mCCTVCRTime))
                                 {
-                                    FuncLog.ToastShort(this, "CCTV 정보를 등록하는데 성공 하였습니다.");
+                                    FuncLog.ToastShort(this, "CCTV 정보를 삭제하는데 성공 하였습니다.");
 
                                     if (progressBar != null)
                                     {
@@ -1235,7 +1238,7 @@ namespace PelteLin.SubActivity.CCTV
                                 }
                                 else
                                 {
-                                    FuncLog.Alert(this, "CCTV 정보를 등록하는데 실패 하였습니다.");
+                                    FuncLog.Alert(this, "CCTV 정보를 삭제하는데 실패 하였습니다.");
                                 }
                             }
                             else
