@@ -732,7 +732,7 @@ namespace PelteLin.Adapters
                         // CCTVStopSub releases them.
                         vh.media = new Media(vh.mLibVLC, it.cctvAddressSub, FromType.FromLocation);
 
-                        if (it.cctvTypeNode.groupKey == "NOAUDIO")
+                        if (it.cctvTypeNode.groupKey != "NOAUDIO")
                         {
                             vh.media.AddOption(":no-audio");
                         }

@@ -424,7 +424,7 @@ namespace PelteLin.Adapters
                         conf.EnableHardwareDecoding = true;
                         conf.NetworkCaching = 333;
 
-                        if (nodeCCTV.cctvTypeNode.groupKey == "NOAUDIO")
+                        if (nodeCCTV.cctvTypeNode.groupKey != "NOAUDIO")
                         {
                             vh.media.AddOption(":no-audio");
                         }

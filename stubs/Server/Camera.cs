@@ -7,8 +7,8 @@ namespace PelteLin.Stubs.Server;
 
 /// <summary>
 /// A GET whose path names a stream ("stream"/"video" in it) gets a two-minute 32x24 YUV4MPEG2 video at 5 frames a second
-/// (libvlc's rawvid demuxer plays it); any other request is a command: without credentials it gets the 401 Basic
-/// challenge a camera gives, with them it is recorded in Got (method, path with query, body, user) and answered "OK".
+/// (libvlc's rawvid demuxer plays it); any other request is a command: without credentials (Basic, or user= in the query) it gets
+/// the 401 Basic challenge a camera gives, with them it is recorded in Got (method, path with query, body, user) and answered "OK".
 /// </summary>
 public class Camera
 {
@@ -59,14 +59,14 @@ public class Camera
                 return;
             }
             string auth = q.Headers["Authorization"] ?? "";
-            if (!auth.StartsWith("Basic "))
+            if (!auth.StartsWith("Basic ") && q.QueryString["user"] == null)
             {
                 c.Response.StatusCode = 401;
                 c.Response.AddHeader("WWW-Authenticate", "Basic realm=\"camera\"");
                 c.Response.Close();
                 return;
             }
-            string user = Encoding.ASCII.GetString(Convert.FromBase64String(auth.Substring(6))).Split(':')[0];
+            string user = auth.StartsWith("Basic ") ? Encoding.ASCII.GetString(Convert.FromBase64String(auth.Substring(6))).Split(':')[0] : q.QueryString["user"];
             lock (Gate) Got.Add(new JObject { ["method"] = q.HttpMethod, ["path"] = path, ["body"] = body, ["user"] = user });
             Console.WriteLine($"camera got {q.HttpMethod} {path} {body}".TrimEnd());
             var ok = Encoding.ASCII.GetBytes("OK");

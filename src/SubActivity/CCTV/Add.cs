@@ -621,13 +621,12 @@ namespace PelteLin.SubActivity.CCTV
                 {
                     videoView.Visibility = ViewStates.Visible;
 
-                    libVLC = new LibVLC();
+                    mLibVLC = new LibVLC();
 
                     MediaPlayer mediaPlayer = new MediaPlayer(libVLC);
                     videoView.MediaPlayer = mediaPlayer;
 
                     media = new Media(libVLC, cctvAddress, FromType.FromLocation);
-                    if (videoView == mVideoView) { mLibVLC = libVLC; mMedia = media; } else { mLibVLC2 = libVLC; mMedia2 = media; }
 
                     if (mCCTVType != null)
                     {
@@ -1121,7 +1120,6 @@ namespace PelteLin.SubActivity.CCTV
                                 mNodeCCTV.commandZoomOut))
                         {
                                 FuncLog.Alert(this, "실패");
-                                progressBar.Visibility = ViewStates.Gone;
                             return;
                         }
 

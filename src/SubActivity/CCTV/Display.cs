@@ -506,7 +506,6 @@ namespace PelteLin.SubActivity.CCTV
                     MediaConfiguration mediaConfiguration = new MediaConfiguration();
                     mediaConfiguration.EnableHardwareDecoding = true;
                     mediaConfiguration.NetworkCaching = 333;
-                    mMedia.AddOption(mediaConfiguration);
 
                     // Audio is turned off for every camera type except the one whose group key is
                     // "NOAUDIO".
