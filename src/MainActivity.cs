@@ -303,6 +303,7 @@ namespace PelteLin
                     case Resource.Id.menu_main_relay_schedule: intent = new Intent(this, typeof(SubActivity.Relay.Schedule)); break;
                     case Resource.Id.menu_main_ir_schedule: intent = new Intent(this, typeof(SubActivity.IR.Schedule)); break;
                     case Resource.Id.menu_main_ir_learning: intent = new Intent(this, typeof(SubActivity.IR.Learning)); break;
+                    case Resource.Id.menu_main_cctv: intent = new Intent(this, typeof(SubActivity.CCTV.List)); break;
                     default:
                         break;
                 }

@@ -254,6 +254,7 @@ namespace PelteLin.Adapters
                     btnZoomIn.Touch += BtnZoomIn_Touch;
                     btnZoomOut.Touch += BtnZoomOut_Touch;
                     btnFull.Touch += BtnFull_Touch;
+                    videoView.Click += VideoView_Click;
                 }
                 catch (Exception ex)
                 {

@@ -19,6 +19,7 @@ using Android.Runtime;
 using Android.Webkit;
 using Android.Views.InputMethods;
 using VideoView = LibVLCSharp.Platforms.Android.VideoView;
+using Dialog = Android.App.Dialog;
 
 namespace PelteLin.SubActivity.CCTV
 {
@@ -1223,7 +1224,7 @@ namespace PelteLin.SubActivity.CCTV
                             {
                                 if (DMLUser.DeleteCCTV(mCCTVCRTime))
                                 {
-                                    FuncLog.ToastShort(this, "CCTV 정보를 등록하는데 성공 하였습니다.");
+                                    FuncLog.ToastShort(this, "CCTV 정보를 삭제하는데 성공 하였습니다.");
 
                                     if (progressBar != null)
                                     {
@@ -1235,7 +1236,7 @@ namespace PelteLin.SubActivity.CCTV
                                 }
                                 else
                                 {
-                                    FuncLog.Alert(this, "CCTV 정보를 등록하는데 실패 하였습니다.");
+                                    FuncLog.Alert(this, "CCTV 정보를 삭제하는데 실패 하였습니다.");
                                 }
                             }
                             else
