@@ -345,15 +345,14 @@ namespace PelteLin.Widget
                     case Const.eSortMethod.None:
                     case Const.eSortMethod.AddrAsc:
                         btnSortMenu.Text = "주소 ↑";
-                        // The ascending tiebreak uses iUnit_id while the descending one uses
-                        // unit_id. Keep the two keys in mind when changing either order.
+                        // Both address orders break ties by the numeric iUnit_id.
                         mListGroupUnitAdapter.mListUnit = mListNodeGroupUnit.OrderBy(i => i.sortType).ThenBy(i => i.iUnit_id).ToList();
                         break;
                     case Const.eSortMethod.AddrDesc:
                         btnSortMenu.Text = "주소 ↓";
                         // Every branch builds a fresh list for the adapter, so mListNodeGroupUnit
                         // keeps the unsorted fetch and a later sort change always starts from it.
-                        mListGroupUnitAdapter.mListUnit = mListNodeGroupUnit.OrderByDescending(i => i.sortType).ThenByDescending(i => i.unit_id).ToList();
+                        mListGroupUnitAdapter.mListUnit = mListNodeGroupUnit.OrderByDescending(i => i.sortType).ThenByDescending(i => i.iUnit_id).ToList();
                         break;
                     case Const.eSortMethod.LatestAsc:
                         btnSortMenu.Text = "등록순 ↑";

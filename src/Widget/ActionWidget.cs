@@ -908,7 +908,7 @@ namespace PelteLin.Widget
                         strMessage = string.Format("{0}", FuncStateString.UnitWindDirectionPR_3000_FXJT_N01(pNodeUnit));
                         break;
                     case Const.eUnitType.WIND_SPEED:
-                        strMessage = string.Format("{0}, m/s", FuncStateString.UnitWindSpeed(pNodeUnit));
+                        strMessage = string.Format("{0} m/s", FuncStateString.UnitWindSpeed(pNodeUnit));
                         break;
                     case Const.eUnitType.FX_R4:
                         strMessage = string.Format("{0} m/s", FuncStateString.UnitWindSpeedFXR4(pNodeUnit));

@@ -85,7 +85,7 @@ namespace PelteLin.Widget
                 switch (unitType)
                 {
                     // For a pulsed relay (io_toggle_time > 0) the prompt only says a signal will
-                    // be sent. Otherwise it names the state for the current isRelayState: the On
+                    // be sent. Otherwise it names the state the tap switches to: the Off
                     // text while the relay is on.
                     case Const.eUnitType.RELAY:
                         if (nodeUnit.io_toggle_time > 0)
@@ -94,7 +94,7 @@ namespace PelteLin.Widget
                         }
                         else
                         {
-                            Alert.SetMessage($"{nodeUnit.unit_name}의 {(nodeUnit.isRelayState ? nodeUnit.stateOnDesc : nodeUnit.stateOffDesc)} 하시겠습니까?");
+                            Alert.SetMessage($"{nodeUnit.unit_name}의 {(nodeUnit.isRelayState ? nodeUnit.stateOffDesc : nodeUnit.stateOnDesc)} 하시겠습니까?");
                         }
 
                         Alert.SetNegativeButton("취소", (senderAlert, args) =>
@@ -130,8 +130,7 @@ namespace PelteLin.Widget
                     case Const.eUnitType.RM_5C2:
                     case Const.eUnitType.WANGJO_RELAY8:
 
-                        // Same prompt rule as RELAY, but the description is inverted: the Off text
-                        // is shown while the relay is on.
+                        // Same prompt rule as RELAY: the Off text is shown while the relay is on.
                         if (nodeUnit.io_toggle_time > 0)
                         {
                             Alert.SetMessage($"{nodeUnit.unit_name}에 신호를 전달 하시겠습니까?");

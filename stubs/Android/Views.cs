@@ -361,7 +361,8 @@ namespace Android.Views
 		public void Inflate(int menuRes, IMenu menu)
 		{
 			var name = Device.ResourceName("Menu", menuRes);
-			var doc = XDocument.Load(Path.Combine(Device.ResourceDir, "menu", name + ".xml"));
+			var dir = name != null ? "menu" : "xml"; // a menu may also be kept under res/xml
+			var doc = XDocument.Load(Path.Combine(Device.ResourceDir, dir, (name ?? Device.ResourceName("Xml", menuRes)) + ".xml"));
 			foreach (var item in doc.Descendants("item"))
 			{
 				var id = (string)item.Attribute(A + "id");

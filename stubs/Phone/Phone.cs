@@ -71,7 +71,7 @@ namespace PelteLin.Phone
 				{
 					case "screen": mLastScreen = ""; return Settle();
 					case "tap": OnUi(() => View(Arg(1)).PerformClick()); break;
-					case "long": OnUi(() => View(Arg(1)).PerformLongClick()); break;
+					case "long": OnUi(() => (parts.Length > 2 ? ((ViewGroup)View(Arg(1))).GetChildAt(int.Parse(Arg(2))) : View(Arg(1))).PerformLongClick()); break; // long ID, or long LISTID INDEX (a row)
 					case "type": OnUi(() => ((TextView)View(Arg(1))).Text = parts.Length > 2 ? parts[2] : ""); break;
 					case "check": OnUi(() => ((CompoundButton)View(Arg(1))).PerformClick()); break;
 					case "select": OnUi(() => ((Spinner)View(Arg(1))).PerformSelect(int.Parse(Arg(2)))); break;
@@ -82,6 +82,8 @@ namespace PelteLin.Phone
 					case "wait": Thread.Sleep(int.Parse(Arg(1))); break;
 					case "scan": lock (Device.ScanQueue) Device.ScanQueue.Enqueue(line.Trim().Substring(5)); break;
 					case "pull": OnUi(() => Call(View(Arg(1)), "PerformRefresh")); break;
+					case "home": OnUi(Device.GoHome); break;
+					case "widget": OnUi(Device.GoHome); Widget(Arg(1), parts.Length > 2 ? parts[2].Split(' ') : new string[0]); break;
 					case "drag": { var p = Arg(2).Split(' '); OnUi(() => Call(View(Arg(1)), "Drag", int.Parse(p[0]), int.Parse(p[1]))); break; }
 					default: return "unknown command: " + parts[0] + "\n";
 				}
@@ -117,6 +119,14 @@ namespace PelteLin.Phone
 			}
 			else if (list is AdapterView av) av.PerformItemClick(row, index, index);
 			else row.PerformClick();
+		}
+
+		/// <summary>On the home screen: `widget add` places the app's widget; `widget tap ID [N]` taps view ID of widget N (else the newest).</summary>
+		static void Widget(string what, string[] p)
+		{
+			if (what == "add") HomeScreen.Add();
+			else if (what != "tap" || p.Length == 0) throw new ArgumentException("usage: widget add | widget tap ID [N]");
+			else if (!HomeScreen.Tap(p[0], p.Length > 1 ? int.Parse(p[1]) : 0)) throw new ArgumentException("nothing to tap at " + p[0]);
 		}
 
 		/// <summary>Picks a menu item: of the open popup menu, else of the activity's options menu.</summary>

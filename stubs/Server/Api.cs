@@ -61,12 +61,14 @@ public partial class Backend
     }.ToDictionary(kv => kv.Key, kv => new Spec(kv.Value));
 
     readonly Dictionary<string, Func<Req, JObject>> api = new();
+    /// <summary>How far the server's clock (CHECK/DATE_TIME) is off the real time.</summary>
+    public TimeSpan Clock;
     const string IrKeys = "ir_product,ir_maker,ir_model,ir_function,ir_remocon";
 
     Backend()
     {
         var a = api;
-        a["CHECK/DATE_TIME/"] = a["CHECK/DATE_TIME2/"] = q => new JObject { ["status"] = "ok", ["result"] = Now() };
+        a["CHECK/DATE_TIME/"] = a["CHECK/DATE_TIME2/"] = q => new JObject { ["status"] = "ok", ["result"] = (DateTime.Now + Clock).ToString("yyyy-MM-dd HH:mm:ss") };
         a["INFO/COUNTRY/"] = q => Ok(new JArray(new JObject { ["country"] = "KR" }));
         a["INFO/REMOTEIP/"] = q => Ok(new JArray(new JObject { ["remote_ip"] = "127.0.0.1" }));
         a["INFO/CODE_SEQUENCE/"] = q =>

@@ -59,7 +59,15 @@ namespace Android.Host
 		public static string ConnectedSsid = null;
 
 		public static bool IsUiThread => Thread.CurrentThread == mThread;
-		public static Activity Top { get { lock (Activities) return Activities.LastOrDefault(); } }
+		/// <summary>The activities below this index are behind the home screen (Home key, a HOME intent); Top is null while it shows.</summary>
+		public static int HomeBase;
+		public static Activity Top { get { lock (Activities) return Activities.Count > HomeBase ? Activities.LastOrDefault() : null; } }
+		public static void GoHome()
+		{
+			var top = Top;
+			lock (Activities) HomeBase = Activities.Count;
+			if (top != null) Post(() => { if (!top.IsFinishing) { top.PerformPause(); top.PerformStop(); } });
+		}
 
 		public static void Start()
 		{
@@ -163,6 +171,7 @@ namespace Android.Host
 		{
 			if (Killed) return;
 			var type = intent.ComponentType;
+			if (type == null && intent.Action == Intent.ActionMain) { GoHome(); return; }
 			if (type == null) { Log("start: " + intent); return; }
 			var act = (Activity)Activator.CreateInstance(type);
 			act.SetIntent(intent);
@@ -181,7 +190,7 @@ namespace Android.Host
 		public static void Finished(Activity act)
 		{
 			bool wasTop = Top == act;
-			lock (Activities) Activities.Remove(act);
+			lock (Activities) { if (Activities.IndexOf(act) is int i && i >= 0 && i < HomeBase) HomeBase--; Activities.Remove(act); }
 			Post(() =>
 			{
 				act.PerformPause(); act.PerformStop(); act.PerformDestroy();
@@ -198,7 +207,7 @@ namespace Android.Host
 		public static void Kill()
 		{
 			Killed = true;
-			lock (Activities) Activities.Clear();
+			lock (Activities) { Activities.Clear(); HomeBase = 0; }
 			lock (Dialogs) Dialogs.Clear();
 			Log("app ended");
 			throw new ProcessKilledException();
@@ -213,7 +222,7 @@ namespace Android.Host
 			Invoke(() =>
 			{
 				var top = Top;
-				if (top == null) sb.AppendLine(Killed ? "(app not running)" : "(home screen)");
+				if (top == null) sb.AppendLine(Killed ? "(app not running)" : "(home screen)").Append(HomeScreen.Describe());
 				else
 				{
 					sb.AppendLine("[" + top.GetType().FullName + "]");

@@ -1,0 +1,143 @@
+using Newtonsoft.Json.Linq;
+using PelteLin.Stubs.Server;
+
+namespace PelteLin.Tests;
+
+/// <summary>The home-screen widget: placing it (ActionConfigure2), tapping it (ActionWidget), its popups and the date gate.</summary>
+[Collection("phone")]
+public class WidgetTests
+{
+	/// <summary>Logs in, goes home and places a widget for row ROW of the configure list; returns the phone.</summary>
+	static Phone Place(Backend b, params int[] rows)
+	{
+		var phone = StartTests.LogIn(b);
+		Assert.Contains("(home screen)", phone.Send("home"));
+		foreach (var row in rows)
+		{
+			Assert.Contains("[PelteLin.Widget.ActionConfigure2]", phone.Send("widget add"));
+			phone.Send("long mListRecyclerView " + row);
+		}
+		return phone;
+	}
+
+	static List<string> Sent(Backend b) { lock (b.Gate) return b.Commands.Select(c => $"{c["command"]} {c["command_num"]} {c["command_value"]}".Trim()).ToList(); }
+	static List<string> Paths(Backend b) { lock (b.Gate) return b.Requests.Select(r => (string)r["path"]).ToList(); }
+
+	[Fact]
+	public void ConfigureSavesTheUnitAndTheWidgetShowsIt()
+	{
+		var b = Backend.Start();
+		try
+		{
+			foreach (var n in new[] { 9, 10 })
+				b.Handle("POST", "UNIT485/ADD/", $"user_id=test01&mac_address=00.1A.2B.3C.4D.02&unit_addr={n}&unit_type=RELAY&unit_name=릴레이{n}");
+			using var phone = StartTests.LogIn(b);
+			phone.Send("home");
+			var list = phone.Send("widget add");
+			Assert.Contains("cbEventUserList Spinner: \"test01(강남점 점주)\"", list);
+			Assert.Contains("txt_title_left TextView: \"매장 조명\"", list);
+			phone.Send("tap mSortBtnLayout");
+			var desc = phone.Send("menu menu_sort_addr_desc");
+			Assert.Matches("릴레이10[\\s\\S]*릴레이9[\\s\\S]*환풍기[\\s\\S]*매장 조명", desc);
+			phone.Send("tap mSortBtnLayout");
+			phone.Send("menu menu_sort_addr_asc");
+			Assert.Contains("toast: 추가할 위젯을 길게 누르세요.", phone.Send("item mListRecyclerView 0"));
+			var home = phone.Send("long mListRecyclerView 0");
+			Assert.Contains("(home screen)", home);
+			Assert.Contains("widget_title_refresh: 매장 조명 [tap]", home);
+			Assert.Contains("widget_body_unit485: 켜짐 [tap]", home);
+			var prefs = JObject.Parse(phone.Preferences);
+			Assert.Equal("RELAY|1|00.1A.2B.3C.4D.01||", $"{prefs["widget_unit_type_1"]}|{prefs["widget_key_1"]}|{prefs["widget_mac_address_1"]}|{prefs["widget_func_1"]}|{prefs["widget_reg_addr_1"]}");
+			// Leaving the configure screen without a choice places nothing.
+			phone.Send("widget add");
+			Assert.DoesNotContain("[widget 2", phone.Send("tap mMenuLeft"));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void TapSendsTheUnitsCommandThenRedraws()
+	{
+		var b = Backend.Start();
+		try
+		{
+			// 매장 조명 (relay, on), 에어컨 전원 (IR), 냉난방기 (485 relay)
+			using var phone = Place(b, 0, 9, 8);
+			Assert.Contains("widget_waitprogress_bar", phone.Send("widget tap widget_body_unit485 1"));
+			phone.Send("widget tap widget_body_unit485 2");
+			phone.Send("widget tap widget_body_unit485 3");
+			Assert.Equal(["SET_IO 1 0", "SEND_IR 1001 1", "CTRL_485 2,6,1 1"], Sent(b));
+			var home = phone.Send("wait 3500");
+			Assert.Contains("widget_body_unit485: 꺼짐 [tap]", home);
+			Assert.DoesNotContain("widget_waitprogress_bar", home);
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void ConfirmedUnitAsksFirstAndCancelSendsNothing()
+	{
+		var b = Backend.Start();
+		try
+		{
+			b.Handle("POST", "RELAY/UPDATE/", "user_id=test01&mac_address=00.1A.2B.3C.4D.01&relay_seq=1&use_confirm=Y");
+			using var phone = Place(b, 0);
+			var ask = phone.Send("widget tap widget_body_unit485");
+			Assert.Contains("[PelteLin.Widget.PopupDialog]", ask);
+			Assert.Contains("message: 매장 조명의 꺼짐 하시겠습니까?", ask);
+			phone.Send("dialog ok");
+			var home = phone.Send("wait 1500");
+			Assert.Contains("(home screen)", home);
+			Assert.Contains("widget_body_unit485: 꺼짐 [tap]", home);
+			Assert.Equal(["SET_IO 1 0"], Sent(b));
+			Assert.Contains("message: 매장 조명의 켜짐 하시겠습니까?", phone.Send("widget tap widget_body_unit485"));
+			phone.Send("dialog cancel");
+			Assert.Contains("(home screen)", phone.Send("wait 500"));
+			Assert.Single(Sent(b));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void MotorPopupSendsUpAndLeavingRedrawsEveryWidget()
+	{
+		var b = Backend.Start();
+		try
+		{
+			b.Handle("POST", "UNIT485/ADD/", "user_id=test01&mac_address=00.1A.2B.3C.4D.01&unit_addr=5&unit_type=MOTOR_CONTROL&unit_name=천막&unit_func=3&unit_reg_addr=6");
+			b.Handle("POST", "UNIT485/ADD/", "user_id=test01&mac_address=00.1A.2B.3C.4D.01&unit_addr=6&unit_type=WIND_SPEED&unit_name=풍속&unit_func=3&reg_val=32");
+			// 풍속 (row 10), 천막 (row 9)
+			using var phone = Place(b, 10, 9);
+			var motor = phone.Send("widget tap widget_body_unit485 2");
+			Assert.Contains("txt_title TextView: \"천막 기기 제어\"", motor);
+			phone.Send("tap btn_up");
+			Assert.Equal(["CTRL_485 5,6,1 1"], Sent(b));
+			Assert.Contains("cbo_waittime Spinner: \"5\"", phone.Send("select cbo_waittime 5"));
+			var home = phone.Send("tap menu_left");
+			Assert.Contains("(home screen)", home);
+			Assert.Contains("* widget 1 updated", home);
+			Assert.Contains("widget_body_unit485: 0.32 m/s [tap]", home);
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void TitleRefreshesEveryWidgetButNotWhenTheServerDateDiffers()
+	{
+		var b = Backend.Start();
+		try
+		{
+			using var phone = Place(b, 0, 5);
+			var redraw = phone.Send("widget tap widget_title_refresh 1");
+			Assert.Contains("* widget 1 updated", redraw);
+			Assert.Contains("* widget 2 updated", redraw);
+			b.Clock = TimeSpan.FromDays(1);
+			int before = Paths(b).Count;
+			phone.Send("widget tap widget_title_refresh 1");
+			phone.Send("widget tap widget_body_unit485 1");
+			Assert.All(Paths(b).Skip(before), p => Assert.EndsWith("CHECK/DATE_TIME/", p));
+			Assert.Empty(Sent(b));
+		}
+		finally { b.Stop(); }
+	}
+}
