@@ -61,12 +61,13 @@ public class WidgetTests
 		var b = Backend.Start();
 		try
 		{
-			// 매장 조명 (relay, on), 에어컨 전원 (IR), 냉난방기 (485 relay)
-			using var phone = Place(b, 0, 9, 8);
+			b.Handle("POST", "UNIT485/ADD/", "user_id=test01&mac_address=00.1A.2B.3C.4D.02&unit_addr=71&unit_type=EXT&unit_name=위치이동기");
+			b.Handle("POST", "GATEWAY/UPDATE/", "user_id=test01&mac_address=00.1A.2B.3C.4D.02&board_name=SYVEDOR");
+			// 매장 조명 (relay, on), 에어컨 전원 (IR), 냉난방기 (485 relay), 위치이동기 (ext)
+			using var phone = Place(b, 0, 10, 8, 9);
 			Assert.Contains("widget_waitprogress_bar", phone.Send("widget tap widget_body_unit485 1"));
-			phone.Send("widget tap widget_body_unit485 2");
-			phone.Send("widget tap widget_body_unit485 3");
-			Assert.Equal(["SET_IO 1 0", "SEND_IR 1001 1", "CTRL_485 2,6,1 1"], Sent(b));
+			for (int i = 2; i <= 4; i++) phone.Send("widget tap widget_body_unit485 " + i);
+			Assert.Equal(["SET_IO 1 0", "SEND_IR 1001 1", "CTRL_485 2,6,1 1", "OPEN"], Sent(b));
 			var home = phone.Send("wait 3500");
 			Assert.Contains("widget_body_unit485: 꺼짐 [tap]", home);
 			Assert.DoesNotContain("widget_waitprogress_bar", home);
