@@ -62,7 +62,8 @@ namespace PelteLin
 
 			public static List<NodeUnit> listNodeUnit = new List<NodeUnit>();
 			public static List<NodeModeSetting> listMode = new List<NodeModeSetting>();
-			public static List<NodeModeSetting> GetMyEvent(string pEventKey) { return listMode.FindAll(x => x.eventKey == pEventKey); }
+			// 이벤트를 둘 수 있는 내 보드 : 새 이벤트(키 없음)면 모든 보드, 아니면 그 이벤트가 있는 보드
+			public static List<NodeGateway> GetMyEvent(string pEventKey) { return (listGateway ?? new List<NodeGateway>()).FindAll(g => string.IsNullOrEmpty(pEventKey) || listMode.Exists(x => x.eventKey == pEventKey && x.macAddress == g.mac_address)); }
 			public static List<NodeLogic2> listLogic2 = new List<NodeLogic2>();
 			public static List<NodeGroup> listGroup = new List<NodeGroup>();
 			public static List<NodeGateway> listGateway;

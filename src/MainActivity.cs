@@ -293,6 +293,7 @@ namespace PelteLin
                     case Resource.Id.menu_main_notice: intent = new Intent(this, typeof(SubActivity.Notice.List)); break;
                     case Resource.Id.menu_main_auto_list: intent = new Intent(this, typeof(SubActivity.Mode.AutoList)); break;
                     case Resource.Id.menu_main_alarm_list: intent = new Intent(this, typeof(SubActivity.Mode.AlarmList)); break;
+                    case Resource.Id.menu_main_auto_list2: intent = new Intent(this, typeof(SubActivity.Mode.AutoList2)); break;
                     default:
                         break;
                 }

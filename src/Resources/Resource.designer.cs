@@ -143,6 +143,7 @@ namespace PelteLin
 			public const int menu_main_edit = 0x7f201101;
 			public const int menu_main_auto_list = 0x7f201200;
 			public const int menu_main_alarm_list = 0x7f201201;
+			public const int menu_main_auto_list2 = 0x7f201300;
 			public const int ab_icon_menu_left = 0x7f080000;
 			public const int ab_icon_menu_right = 0x7f080001;
 			public const int ab_txt_title = 0x7f080002;

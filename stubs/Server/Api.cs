@@ -17,10 +17,8 @@ public partial class Backend
         ["EVENT/ADD/"] = "A events - " + Ev, ["EVENT/ADD_NEW/"] = "A events - " + Ev,
         ["EVENT/UPDATE/"] = "U events pos " + Ev, ["EVENT/UPDATE_NEW/"] = "U events pos " + Ev,
         ["EVENT/DELETE/"] = "D events mac,schedule_key " + Ev, ["EVENT/DELETE_NEW/"] = "D events mac,schedule_key " + Ev,
-        ["EVENT/DELETE_NEW_GROUP/"] = "D events mac,event_group_id " + Ev,
         ["EVENT/SET_UPDATE_LIST/"] = "P events mac,schedule_key " + Ev, ["EVENT/SET_UPDATE_NEW_LIST/"] = "P events mac,schedule_key " + Ev,
         ["EVENT/UPDATE_USE_FLAG/"] = "O events mac,schedule_key " + Ev, ["EVENT/UPDATE_USE_FLAG_NEW/"] = "O events mac,schedule_key " + Ev,
-        ["EVENT/UPDATE_USE_FLAG_GROUP/"] = "O events mac,event_group_id " + Ev, ["EVENT/UPDATE_USE_FLAG_NEW_GROUP/"] = "O events mac,event_group_id " + Ev,
         ["EXT_DEVICE/LIST/"] = "L ext_devices mac mac_address:mac", ["EXT_DEVICE/SET_GATEWAY_LIST/"] = "O ext_devices mac mac_address:mac",
         ["EXT_DEVICE/LIST_ENTER_AUTH/"] = "L enter_auth mac mac_address:mac", ["EXT_DEVICE/INSERT_ENTER_AUTH/"] = "A enter_auth mac,auth_code",
         ["EXT_DEVICE/UPDATE_ENTER_AUTH/"] = "U enter_auth mac,create_time", ["EXT_DEVICE/UPDATE_ENTER_AUTH_DELEGATE/"] = "U enter_auth mac,create_time",
@@ -141,6 +139,17 @@ public partial class Backend
             .Where(p => p.c != null).Select(p => Pick(p.m, "group_id,addr", (JObject)p.c.DeepClone())));
         // the ticked cameras (auth.group_id) become the group's cameras
         a["GROUP/ADD_GROUP_CCTV_LIST/"] = q => { T("group_cctvs").RemoveAll(m => S(m, "group_id") == q["group_id"]); return Generic(Specs[q.Ep], q); };
+
+        // rule groups (event_group_id; a rule without one is a group of its own): LIST2 gives one card per group, the group calls act on all its rows
+        bool InGroup(JObject r, string mac, string grp, string key) => S(r, "mac") == mac && (grp != "" && grp != "0" ? S(r, "event_group_id") == grp : S(r, "schedule_key") == key);
+        a["EVENT/LIST2/"] = q => { var o = Generic(Specs[q.Ep], q); o["result"] = new JArray(o["result"].GroupBy(r => S((JObject)r, "event_group_id") is var g && g != "0" && g != "" ? g : "-" + S((JObject)r, "schedule_key")).Select(x => x.First())); return o; };
+        a["EVENT/DELETE_NEW_GROUP/"] = q => { T("events").RemoveAll(r => InGroup(r, q["mac_address"], q["event_group_id"], q["schedule_key"])); return Ok(null, "삭제했습니다."); };
+        a["EVENT/UPDATE_USE_FLAG_GROUP/"] = a["EVENT/UPDATE_USE_FLAG_NEW_GROUP/"] = q =>
+        {
+            foreach (var d in q.Data.OfType<JObject>())
+                foreach (var r in T("events").Where(r => InGroup(r, S(d, "mac_address"), S(d, "event_group_id"), S(d, "schedule_key")))) r["use_flag"] = S(d, "use_flag");
+            return Ok(null, "저장했습니다.");
+        };
 
         // stores, groups, gateways and the units' live state
         a["STORE/LIST/"] = q => Rows(MyStores(q).Where(s => Pass(q, s, "store_id")).Select(s => Set(Set((JObject)s.DeepClone(),

@@ -60,9 +60,7 @@ namespace PelteLin.SubActivity.Mode
         {
             try
             {
-                // This tests the event object's string form, not the field text, so an empty field
-                // still runs the checks below, where ToInt decides how blank text compares.
-                if (e.ToString() == "")
+                if (e.Text.ToString() == "")
                     return;
 
                 // 10000 is exempt from the 360-minute cap; any other value above 360 clears the
@@ -261,7 +259,7 @@ namespace PelteLin.SubActivity.Mode
 
         private async void BtnMenuRight_Click(object sender, System.EventArgs e)
         {
-            return;
+            setSchedule();
         }
 
     }

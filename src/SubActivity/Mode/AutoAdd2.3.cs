@@ -676,6 +676,8 @@ using PelteLin.Simple;
             try
             {
                 List<NodeModeSetting> lstNodeAutoModeUnit = new List<NodeModeSetting>();
+                // 복사는 원본의 이벤트키와 그룹을 쓰지 않고 새 이벤트로 등록한다
+                if (mMode == Const.eMode.COPY.ToString()) { mEventGroupID = 0; mAutoModeAdd2ActionAdapter.mListUnitData.ForEach(n => n.eventKey = ""); }
 
                 // 서버 시간을 UTC Time으로 변환(초단위)
                 long lServerTime = FuncDateTime.DateTimeToUnixTimeStampSecond(DateTime.Now);

@@ -460,7 +460,7 @@ namespace PelteLin.SubActivity.Mode
                 recyclerViewAction.SetAdapter(mAutoModeAdd2ActionAdapter);
 
                 // Settings Bind => RecycleView to Adapter
-                var lstActionSetting = mlstAutoModeUnit.Where(n => n.eventGroupSection == eEventGroupIDSection.ACTION.ToString()).ToList();
+                var lstActionSetting = (mlstAutoModeUnit ?? new List<NodeModeSetting>()).Where(n => n.eventGroupSection == eEventGroupIDSection.ACTION.ToString()).ToList();
                 // Saved ACTION settings take priority. The single mNodeAutoModeUnit is used only
                 // when no saved action rows exist.
                 if (lstActionSetting.Count > 0)

@@ -217,9 +217,8 @@ namespace PelteLin.SubActivity.Mode
             {
                 FuncSystem.Vibrator(this, 30);
                 
-                // The result is set right after Finish, and the caller still receives Ok.
-                Finish();
                 SetResult(Android.App.Result.Ok);
+                Finish();
             }
             catch (Exception ex)
             {

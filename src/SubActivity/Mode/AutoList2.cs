@@ -24,8 +24,6 @@ using System.Runtime.CompilerServices;
 using PelteLin.Simple;
 using System.Threading;
 using System;
-using static PelteLin.Common.FuncLayout;
-using static Android.Print.PrintAttributes;
 using PopupMenu = AndroidX.AppCompat.Widget.PopupMenu;
 
 namespace PelteLin.SubActivity.Mode
@@ -349,11 +347,10 @@ namespace PelteLin.SubActivity.Mode
         {
             base.OnPause();
 
-            // This check does not return, so with a null adapter the positionChange read below
-            // still runs and throws.
             if (mListEventSettingAdapter == null)
             {
                 FuncSystem.IsRestartApp(this);
+                return;
             }
 
             //------------------------------------------------------------------------------------------
@@ -767,16 +764,18 @@ namespace PelteLin.SubActivity.Mode
                 var nodeModeSetting = (NodeModeSetting)button.Tag;
 
 
-                // A non-manager who opens a manager rule gets AutoAdd in INFO mode, which only
+                // A non-manager who opens a manager rule gets AutoAdd2 in INFO mode, which only
                 // shows the rule. Everyone else gets the popup with copy, edit and delete.
-                Intent intent = new Intent(this, typeof(AutoAdd));
+                Intent intent = new Intent(this, typeof(AutoAdd2));
                 if (nodeModeSetting.isManager)
                 {
                     if (!BeanFactory.User.UserAuth.Manager)
                     {
                         intent.PutExtra("mac_address", nodeModeSetting.macAddress);
                         intent.PutExtra("schedule_key", nodeModeSetting.eventKey);
+                        intent.PutExtra("event_group_id", nodeModeSetting.eventGroupID.ToString());
                         intent.PutExtra("mode", PelteLin.Const.eMode.INFO.ToString());                    //추가 = ADD, 수정 = UPDATE, 정보 = INFO
+                        intent.PutExtra("mode_classify", PelteLin.Const.eModeClassify.EVENT.ToString());
                         FuncSystem.ShowActivity(this, intent);
                     }
                     else

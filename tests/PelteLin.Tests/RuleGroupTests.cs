@@ -1,0 +1,170 @@
+using Newtonsoft.Json.Linq;
+using PelteLin.Stubs.Server;
+
+namespace PelteLin.Tests;
+
+/// <summary>Rule groups, second form (AutoList2, AutoAdd2: one condition, several actions), each from the phone's start.</summary>
+[Collection("phone")]
+public class RuleGroupTests
+{
+	const string Mac = "00.1A.2B.3C.4D.01";
+
+	/// <summary>A backend of its own on the given firmware, with group 700: two rows (the air conditioner's button for 3 s, the light).</summary>
+	static Backend Own(string firmware, Action<Backend> edit = null)
+	{
+		var b = Backend.Start();
+		lock (b.Gate)
+		{
+			b.Tables["gateways"][0]["firm_ver"] = firmware;
+			foreach (var key in new[] { "701", "702" })
+			{
+				var r = (JObject)b.Tables["events"][0].DeepClone();
+				r["pos"] = r["schedule_key"] = key; r["action_name"] = "환풍기 그룹"; r["event_group_id"] = "700"; r["event_group_section"] = "ACTION";
+				r["action_num"] = "1";
+				if (key == "701") { r["action_type"] = "3"; r["action_num"] = "2"; r["action_value"] = "6"; r["action_value2"] = "794113"; r["action_reg_addr"] = "12"; r["action_reg_len"] = "1"; r["action_reg_value"] = "7681"; }
+				b.Tables["events"].Add(r);
+			}
+			edit?.Invoke(b);
+		}
+		return b;
+	}
+
+	static List<JObject> Calls(Backend b, string path)
+	{
+		lock (b.Gate) return b.Requests.Where(r => ((string)r["path"]).EndsWith(path)).ToList();
+	}
+
+	static string Flag(Backend b, string key) { lock (b.Gate) return (string)b.Tables["events"].First(r => (string)r["schedule_key"] == key)["use_flag"]; }
+
+	static Phone Open(Backend b, string user = "test01", string number = null)
+	{
+		var phone = new Phone(b, settings: number == null ? null : new() { ["PHONE_NUMBER"] = number });
+		phone.Send("dialog ok"); phone.Send("type edtLoginID " + user); phone.Send("type edtLoginPassword 1234");
+		Assert.Contains("[PelteLin.MainActivity]", phone.Send("tap btnLogin"));
+		phone.Send("tap menu_left");
+		phone.Send("dialog 자동 동작 설정2");
+		return phone;
+	}
+
+	[Fact]
+	public void GroupListShowsOneCardAGroupSwitchesTheGroupAndSavesTheOrder()
+	{
+		var b = Own("7.52");
+		try
+		{
+			using var phone = Open(b, "setup01");
+			Assert.Contains("mRecyclerView RecyclerView: 2 items", phone.Send("screen"));
+			var found = phone.Send("type edtSearch ㅎㅍ");
+			Assert.Contains("1 items", found);
+			Assert.Contains("환풍기 그룹", found);
+			Assert.Contains("2 items", phone.Send("type edtSearch"));
+
+			phone.Send("item mRecyclerView 1 swUse");
+			phone.Send("wait 3000");
+			Assert.Single(Calls(b, "EVENT/UPDATE_USE_FLAG_GROUP/"));
+			Assert.Equal(("N", "N", "Y"), (Flag(b, "701"), Flag(b, "702"), Flag(b, "1")));
+
+			phone.Send("drag mRecyclerView 0 1");
+			Assert.Contains("자동 모드 추가", phone.Send("tap btnMenuRight"));
+			Assert.Contains("[PelteLin.SubActivity.Mode.AutoAdd2]", phone.Send("menu mnuEvent"));
+			var order = Assert.Single(Calls(b, "EVENT/UPDATE_USE_FLAG/"));
+			Assert.Equal(["701", "1"], order["data"].Select(r => (string)r["schedule_key"]));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void AddingAGroupSavesOneRowPerActionAndListsIt()
+	{
+		var b = Own("7.52");
+		try
+		{
+			using var phone = Open(b);
+			phone.Send("tap btnMenuRight");
+			phone.Send("select cboUnitConditionHow 1");
+			phone.Send("type edtKeepSecond 5");
+			phone.Send("select cboCycleMinute 1");
+			var cycle = phone.Send("type edtCycleMinute 400");
+			Assert.Contains("toast: 0 - 360 사이의 값만 입력 가능합니다.", cycle);
+			Assert.DoesNotContain("부터 분 마다", cycle);
+			phone.Send("select cboCycleMinute 0");
+			phone.Send("item recyclerViewAction 3 cboCommand");
+			phone.Send("dialog 버튼 켜기");
+			Assert.Contains("toast: 1 - 250 사이의 값만 입력 가능합니다.", phone.Send("type edtUnitActionHowKeep 300"));
+			phone.Send("type edtUnitActionHowKeep 30");
+			phone.Send("type edtModeName 문 열리면 냉난방기");
+			Assert.Contains("출입문(센서)가 열림 상태로 5초간 유지되면", phone.Send("tap imgViewMode"));
+			phone.Send("dialog ok");
+			var list = phone.Send("wait 4500");
+			Assert.Contains("toast: 자동 동작 설정이 정상적으로 전달 되었습니다.", list);
+			Assert.Contains("3 items", list);
+			Assert.Contains("문 열리면 냉난방기", list);
+
+			// old firmware: SET_UPDATE_LIST; one JSON row for the one action, the group named by its first key
+			var row = (JObject)Assert.Single(Assert.Single(Calls(b, "EVENT/SET_UPDATE_LIST/"))["data"]);
+			Assert.Equal(("3", "2", "1", "5", "ACTION"), ((string)row["action_type"], (string)row["action_num"], (string)row["order_type"], (string)row["order_keep_sec"], (string)row["event_group_section"]));
+			Assert.Equal((string)row["schedule_key"], (string)row["event_group_id"]);
+			Assert.Equal(30, (int.Parse((string)row["action_value2"]) >> 8) & 0xff);
+			Assert.Empty(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/"));
+			lock (b.Gate) Assert.Contains(b.Commands, c => (string)c["command"] == "RECONNECT" && (string)c["mac_address"] == Mac);
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void CopyMakesANewGroupEditKeepsItsKeysAndDeleteTakesTheWholeGroup()
+	{
+		var b = Own("8.30");
+		try
+		{
+			using var phone = Open(b);
+			phone.Send("item mRecyclerView 1 imgActionMenu");
+			var copy = phone.Send("dialog 복사");
+			Assert.Contains("edtModeName EditText: \"환풍기 그룹\"", copy);
+			Assert.Contains("cboCommand Spinner: \"버튼 켜기\"", copy);
+			phone.Send("type edtModeName 환풍기 그룹 사본");
+			phone.Send("tap imgViewMode");
+			phone.Send("dialog ok");
+			Assert.Contains("3 items", phone.Send("wait 4500"));
+			var saved = (JObject)Assert.Single(Assert.Single(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/"))["data"]);
+			Assert.NotEqual("701", (string)saved["schedule_key"]);
+			Assert.Equal((string)saved["schedule_key"], (string)saved["event_group_id"]);
+			lock (b.Gate) Assert.Equal("환풍기 그룹", (string)b.Tables["events"].First(r => (string)r["schedule_key"] == "701")["action_name"]);
+
+			phone.Send("item mRecyclerView 1 imgActionMenu");
+			Assert.Contains("자동 동작 설정 - 변경", phone.Send("dialog 수정"));
+			Assert.Contains(Calls(b, "EVENT/LIST/"), r => (string)r["params"]["event_group_id"] == "700");
+			phone.Send("type edtModeName 환풍기 그룹 2");
+			phone.Send("tap imgViewMode");
+			phone.Send("dialog ok");
+			phone.Send("wait 4500");
+			var edit = (JObject)Assert.Single(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/").Last()["data"]);
+			Assert.Equal(("701", "700", "환풍기 그룹 2"), ((string)edit["schedule_key"], (string)edit["event_group_id"], (string)edit["action_name"]));
+
+			phone.Send("item mRecyclerView 1 imgActionMenu");
+			phone.Send("dialog 삭제");
+			phone.Send("type EditText 5678");
+			Assert.Contains("이벤트가 정상적으로 삭제 되었습니다.", phone.Send("dialog ok"));
+			Assert.Equal("700", (string)Assert.Single(Calls(b, "EVENT/DELETE_NEW_GROUP/"))["params"]["event_group_id"]);
+			lock (b.Gate) Assert.DoesNotContain(b.Tables["events"], r => (string)r["event_group_id"] == "700");
+			lock (b.Gate) Assert.Equal(2, b.Tables["events"].Count);
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void AManagersGroupOpensReadOnlyForOthers()
+	{
+		var b = Own("7.52", x => { foreach (var r in x.Tables["events"]) r["manager"] = "Y"; });
+		try
+		{
+			using var phone = Open(b, number: "01055556666");
+			var info = phone.Send("item mRecyclerView 1 imgActionMenu");
+			Assert.True(info.Contains("[PelteLin.SubActivity.Mode.AutoAdd2]") && info.Contains("txtMenuTitle TextView: \"자동 동작 정보\""), info);
+			Assert.Contains("데이터를 관리 할 수 있는 권한이 없습니다..", phone.Send("tap imgViewMode"));
+			Assert.Contains("[PelteLin.SubActivity.Mode.AutoList2]", phone.Send("dialog ok"));
+			Assert.Empty(Calls(b, "EVENT/SET_UPDATE_LIST/"));
+		}
+		finally { b.Stop(); }
+	}
+}
