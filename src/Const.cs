@@ -1074,6 +1074,7 @@ namespace PelteLin
             RM_5C2 = 210,
             DR_5C2 = 211, Q_5C8 = 212, T_5C4 = 213, // 자동 동작 조건/동작 단말 (값 미상: 겹치지 않는 번호)
             RM_2C2 = 214, RM_4C6 = 215,
+            RELAY_BUTTON = 216, RELAY_TOGGLE = 217, RELAY_WAIT = 218, RM_4C2 = 219, RM_4C4 = 220, // 그룹 스케줄 동작 단말 (값 미상: 겹치지 않는 번호)
             PC_CONTROL = 250,
             BOILER = 260, CNT_CONTROL_USB_2 = 261, SGD_GC = 262, SGD_GC_2 = 263, // 상태 조건 단말 (값 미상: 겹치지 않는 번호)
 
@@ -1381,7 +1382,9 @@ namespace PelteLin
             MOTOR = 0x0001,
             MOTOR_STOP_100MS = 0x0002,
             MOTOR_STOP_SEC = 0x0003,
-            MOTOR_STOP_MIN = 0x0004
+            MOTOR_STOP_MIN = 0x0004,
+            MOTOR_ACTION_KEEP = 0x0005, MOTOR_ACTION_KEEP_100MS = 0x0006, MOTOR_ACTION_KEEP_MIN = 0x0007, MOTOR_ACTION_KEEP_10SEC = 0x0008, // (값 미상: 겹치지 않는 번호)
+            ACTION_ONLY_1SEC_2SEC = 0x0009, ACTION_ONLY_1SEC_3SEC = 0x000A, ACTION_ONLY_2SEC_3SEC = 0x000B
         }
 
 
@@ -1815,6 +1818,12 @@ namespace PelteLin
             LORA_GW = 8,     // LoRa S1130_GW5
             RESERVE5 = 9,
             GW_PC = 10
+        }
+
+        // INFO/CODE_SEQUENCE 의 code_type (새 키 발급)
+        public enum eCodeSequence
+        {
+            UNIT_SCHEDULE
         }
 
         public enum eCodeType

@@ -266,6 +266,7 @@ namespace PelteLin
                 AndroidX.AppCompat.Widget.PopupMenu popupMenu = new AndroidX.AppCompat.Widget.PopupMenu(this, mMenuLeft);
                 popupMenu.Inflate(Resource.Menu.menu_main);
                 popupMenu.Menu.FindItem(Resource.Id.menu_main_auto_refresh).SetTitle(BeanFactory.User.AutoRefresh ? "자동 새로고침 끄기" : "자동 새로고침 켜기");
+                popupMenu.Menu.FindItem(Resource.Id.menu_main_command_test).SetVisible(BeanFactory.User.Setup);
                 popupMenu.MenuItemClick += PopupMenu_MenuItemClick;
                 popupMenu.Show();
             }
@@ -300,6 +301,8 @@ namespace PelteLin
                     // ListMainGroup reloads the cards every 5 s while BeanFactory.User.AutoRefresh is on.
                     case Resource.Id.menu_main_auto_refresh: BeanFactory.User.AutoRefresh = !BeanFactory.User.AutoRefresh; BeanFactory.Current.listMainGroup.RefreshList(false); break;
                     case Resource.Id.menu_main_unit: intent = new Intent(this, typeof(SubActivity.Unit.List2)); break;
+                    case Resource.Id.menu_main_schedule485: intent = new Intent(this, typeof(SubActivity.Unit485.Schedule)); break;
+                    case Resource.Id.menu_main_command_test: intent = new Intent(this, typeof(SubActivity.Unit485.CommandTest)); break;
                     default:
                         break;
                 }

@@ -911,6 +911,7 @@ namespace PelteLin
 			public const int swManager = 0x7f0802f5;
 			public const int swManagerUse = 0x7f0802f6;
 			public const int swRegisterMode = 0x7f0802f7;
+			public const int txtRegisterMode = 0x7f200902;
 			public const int swSetupUse = 0x7f0802f8;
 			public const int swSirenUse = 0x7f0802f9;
 			public const int swUse = 0x7f0802fa;
@@ -1150,6 +1151,8 @@ namespace PelteLin
 			public const int 날짜_from = 0x7f0803e4;
 			public const int 날짜_to = 0x7f0803e5;
 			public const int menu_main_unit = 0x7f200700;
+			public const int menu_main_schedule485 = 0x7f200900;
+			public const int menu_main_command_test = 0x7f200901;
 		}
 
 		public partial class Drawable

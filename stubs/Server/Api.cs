@@ -202,14 +202,17 @@ public partial class Backend
             foreach (var k in IrKeys.Split(',')) r[k + "_name"] = CodeDesc(k.ToUpperInvariant(), q[k]);
             return Ok(new JArray(Insert("ir_info", r)), "IR 신호를 등록했습니다.");
         };
-        a["SCHEDULE/UNIT485_DATA_LIST/"] = q => Rows(T("sched_485_sub").Where(x => Pass(q, x, "schedule_key")).Select(x =>
+        // no key (a new schedule): one row for each 485 unit of the store, to pick commands for
+        a["SCHEDULE/UNIT485_DATA_LIST/"] = q => Rows((q["schedule_key"] != "" ? T("sched_485_sub").Where(x => Pass(q, x, "schedule_key")) : UnitsOf(q, null).Select((u, i) => Pick(u, "mac=mac_address,addr=device_id,func,req_reg_addr=reg_addr,reg_addr,ref_mac",
+            new JObject { ["schedule_key"] = "", ["pos"] = i.ToString(), ["ctrl_name"] = S(Gw(S(u, "mac_address")) ?? new JObject(), "controller_name"), ["reg_val"] = "", ["ref_mac_need_state"] = "0", ["comments"] = "" }))).Select(x =>
         {
             var u = T("units").FirstOrDefault(y => S(y, "mac_address") == S(x, "mac") && S(y, "device_id") == S(x, "addr") && S(y, "reg_addr") == S(x, "reg_addr"))
                 ?? T("units").FirstOrDefault(y => S(y, "mac_address") == S(x, "mac") && S(y, "device_id") == S(x, "addr")) ?? new JObject();
             var st = Code("UNIT_STATE_DESC", S(u, "unit_state_desc") != "" ? S(u, "unit_state_desc") : S(u, "relay_state_desc")) ?? new JObject();
-            var o = Pick(Find("sched_485", "schedule_key", S(x, "schedule_key")) ?? new JObject(), "create_time,day_of_week,action_time,schedule_ref_mac,schedule_ref_info,schedule_ref_value,schedule_ref_over,use_confirm,use_manager", View(x));
+            var o = Pick(Find("sched_485", "schedule_key", S(x, "schedule_key")) ?? new JObject(), "create_time,day_of_week,action_time,schedule_ref_mac,schedule_ref_info,schedule_ref_value,schedule_ref_over,use_confirm,use_manager,comments", View(x));
             return Pick(st, "on_desc=code_value,off_desc=code_value2,ex_desc=code_value3", Pick(u, "unit_type_key=unit_type,unit_name=device_name,unit_wait_time=unit485_wait_time,purpose,unit_state_desc,unit_correction_value,unit_ver", o));
         }));
+        a["SCHEDULE/UNIT485_ADD_SUB2/"] = q => q.Data.Count == 0 ? Ng("등록할 동작이 없습니다.") : Generic(Specs["SCHEDULE/UNIT485_ADD_SUB2/"], q);
         Histories(a);
         a["NOTICE/READ/"] = q => { foreach (var n in T("notices").Where(n => S(n, "notice_dttm") == q["notice_dttm"])) n["read_yn"] = "Y"; return Ok(); };
 

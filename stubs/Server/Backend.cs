@@ -281,7 +281,7 @@ public partial class Backend
         {
             if (!HasCol(s.Table, kv.Key) || kv.Key == "user_id" && r["user_id"] != null && S(r, "user_id") != "") continue;
             if (!keys && (s.Keys.Any(k => k.TrimEnd('?', '~') == kv.Key) || TimeKeys.Contains(kv.Key))) continue;
-            r[kv.Key] = kv.Value;
+            r[kv.Key] = kv.Key == "action_time" ? kv.Value.Replace(":", "") : kv.Value; // times are kept as HHmm (the lists read them so)
         }
         foreach (var key in s.Keys.Where(k => k.Contains('='))) r[key.Split('=')[0]] = key.Split('=')[1];
     }

@@ -11,7 +11,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using PelteLin.Common;
-using PelteLin.CustomView;
 using PelteLin.Models;
 using PelteLin.REST;
 
@@ -100,6 +99,7 @@ namespace PelteLin.SubActivity.Unit485
                 mMenuRight.Click += BtnMenuRight_Click;
 
                 swRegisterMode = FindViewById<Switch>(Resource.Id.swRegisterMode);
+                txtRegisterMode = FindViewById<TextView>(Resource.Id.txtRegisterMode);
                 swRegisterMode.CheckedChange += SwRegisterMode_CheckedChange;
 
                 tpActionTime = FindViewById<TimePicker>(Resource.Id.tpActionTime);
@@ -127,7 +127,7 @@ namespace PelteLin.SubActivity.Unit485
                 cboComparisonCondition = FindViewById<Spinner>(Resource.Id.cboComparisonCondition);
                 // The comparison choices are listed in the order 상태, 이하, 이상. Selection elsewhere
                 // in this class matches on each item's codeValue, not on its position in the list.
-                FuncControl.SpinnerNodeCodeText(ref cboComparisonCondition, this, sel: 0, value: new string[] { "상태", "이하", "이상" });
+                FuncControl.SpinnerNodeCodeText(ref cboComparisonCondition, this, pSelected: 0, pContent: new string[] { "상태", "이하", "이상" });
                 cboComparisonCondition.ItemSelected += CboComparisonCondition_ItemSelected;
 
                 // An empty MAC address or an empty key takes this branch whatever the mode, so the
@@ -813,7 +813,7 @@ namespace PelteLin.SubActivity.Unit485
                 List<NodeUnit> listRefMac = FuncNodeUnit.GetRefMac(listNodeUnit);
                 // The reference spinner is filled before the saved reference is matched. Selecting
                 // an item fires CboRelayRefMac_ItemSelected, which reads the loaded rows.
-                FuncControl.Spinner<NodeUnit>.ListValue(listRefMac, ref cboRelayRefMac, this, sel: 0, align: Const.eAlignH.Left);
+                FuncControl.Spinner<NodeUnit>.ListValue(listRefMac, ref cboRelayRefMac, this, pPosition: 0, pAlignH: Const.eAlignH.Left);
 
                 NodeScheduleUnit485 scheduleUnit485 = mNodeScheduleUnits.ToList().First();
                 if (scheduleUnit485 != null)

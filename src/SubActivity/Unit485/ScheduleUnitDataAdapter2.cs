@@ -99,7 +99,7 @@ namespace PelteLin.SubActivity.Unit485
                 // This is the full command list for the unit's type key. Every case below only
                 // narrows it or relabels entries. Types with no case here show the list as
                 // returned.
-                listNodeCommon = FuncDictionary.InfoCodeGroupList2(eCodeType.CTRL_485_TYPE, item.unitTypeKey, eCodeTypeGroup.COMMAND_SC, true);
+                listNodeCommon = FuncDictionary.InfoCodeGroupList(eCodeType.CTRL_485_TYPE, item.unitTypeKey, eCodeTypeGroup.COMMAND_SC, true);
 
                 switch (item.eUnitType)
                 {
@@ -369,7 +369,7 @@ namespace PelteLin.SubActivity.Unit485
                 {
                     if (node.subKey != string.Empty)
                     {
-                        switch (ParseEnum<eCodeTypeSubKey>(node.subKey))
+                        switch (ExternalMethod.ParseEnum<eCodeTypeSubKey>(node.subKey))
                         {
                             case eCodeTypeSubKey.ON:
                                 if (item.nodeStateDescription.groupKey == eUnitTypeGroup.ACTION.ToString()) { node.Description = "ON"; }
@@ -582,7 +582,7 @@ namespace PelteLin.SubActivity.Unit485
                         // matched. A plain MOTOR command matches on unitRegVal. A timed keep
                         // command matches on RegMethodValue and shows RegKeepValue as its
                         // duration.
-                        switch (ParseEnum<eValdanorMotorRegAddr>(item.unitRegAddr))
+                        switch (ExternalMethod.ParseEnum<eValdanorMotorRegAddr>(item.unitRegAddr))
                         {
                             case eValdanorMotorRegAddr.MOTOR:
                                 // codeValue, codeValue2 and codeValue4 must all equal the unit's
@@ -627,7 +627,7 @@ namespace PelteLin.SubActivity.Unit485
                             }
                             else
                             {
-                                switch (ParseEnum<eValdanorRM5C2RegAddr>(item.unitRegAddr))
+                                switch (ExternalMethod.ParseEnum<eValdanorRM5C2RegAddr>(item.unitRegAddr))
                                 {
                                     case eValdanorRM5C2RegAddr.TOGGLE:
                                     case eValdanorRM5C2RegAddr.TOGGLE_RELAY1:
@@ -709,7 +709,7 @@ namespace PelteLin.SubActivity.Unit485
                             // matches on the register value. Button registers match on method
                             // value with one duration. Repeat registers match on function and
                             // address alone and carry an on-time and an off-time.
-                            switch (ParseEnum<eValdanorRelayRegAddr>(item.unitRegAddr))
+                            switch (ExternalMethod.ParseEnum<eValdanorRelayRegAddr>(item.unitRegAddr))
                             {
                                 case eValdanorRelayRegAddr.TOGGLE:
 
@@ -818,7 +818,7 @@ namespace PelteLin.SubActivity.Unit485
                 // ACTION entry arrives here with subKey ACTION.
                 NodeCode nodeCode = (NodeCode)spinner.Adapter.GetItem(e.Position);
 
-                switch (ParseEnum<eCodeTypeSubKey>(nodeCode.subKey))
+                switch (ExternalMethod.ParseEnum<eCodeTypeSubKey>(nodeCode.subKey))
                 {
                     // ACTION stands for "keep the saved command". Both panels are hidden and the
                     // fields are filled from the unit's stored values instead of from defaults.
@@ -836,7 +836,7 @@ namespace PelteLin.SubActivity.Unit485
 
                                 // For relay button registers, the second field is replaced by
                                 // codeValue4 of the chosen code instead of unitCorrection.
-                                switch (ParseEnum<eValdanorRelayRegAddr>(ToInt(nodeCode.codeValue2)))
+                                switch (ExternalMethod.ParseEnum<eValdanorRelayRegAddr>(ExternalMethod.ToInt(nodeCode.codeValue2)))
                                 {
                                     case eValdanorRelayRegAddr.BUTTON_100MS:
                                     case eValdanorRelayRegAddr.BUTTON_SEC:
