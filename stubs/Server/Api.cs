@@ -50,7 +50,6 @@ public partial class Backend
         ["SCHEDULE/UNIT485_LIST/"] = "L sched_485 schedule_key,mac mac_address:mac", ["SCHEDULE/UNIT485_ADD/"] = "A sched_485 schedule_key mac_address:mac,manager:use_manager",
         ["SCHEDULE/UNIT485_DELETE/"] = "D sched_485 schedule_key",
         ["SCHEDULE/UNIT485_ADD_SUB/"] = "A sched_485_sub - mac_address:mac", ["SCHEDULE/UNIT485_ADD_SUB2/"] = "P sched_485_sub schedule_key,pos mac_address:mac",
-        ["SCHEDULE/UNIT485_UPDATE_FLAG_LIST/"] = "P sched_485_sub schedule_key,pos mac_address:mac",
         ["IR/LIST_IR_INFO/"] = "L ir_info ir_product,ir_maker,ir_remocon,ir_code", ["IR/LIST_IR_TEMPORARILY/"] = "L ir_temp mac mac_address:mac", ["IR/LIST_IR_ADC_TEMPORARILY/"] = "L ir_adc mac mac_address:mac",
         ["IR/DELETE_IR_ADC_TEMPORARILY/"] = "D ir_adc mac mac_address:mac",
         ["IR/UPDATE/"] = "U units mac_address,create_time ir_name:device_name,ir_name_font_size:font_size", ["IR/DELETE/"] = "D units mac_address,create_time",
@@ -212,6 +211,8 @@ public partial class Backend
             var o = Pick(Find("sched_485", "schedule_key", S(x, "schedule_key")) ?? new JObject(), "create_time,day_of_week,action_time,schedule_ref_mac,schedule_ref_info,schedule_ref_value,schedule_ref_over,use_confirm,use_manager,comments", View(x));
             return Pick(st, "on_desc=code_value,off_desc=code_value2,ex_desc=code_value3", Pick(u, "unit_type_key=unit_type,unit_name=device_name,unit_wait_time=unit485_wait_time,purpose,unit_state_desc,unit_correction_value,unit_ver", o));
         }));
+        // the list's dragged order: the schedules (one row per gateway) take the posted positions
+        a["SCHEDULE/UNIT485_UPDATE_FLAG_LIST/"] = q => { var t = T("sched_485"); Reorder(t, q.Data.OfType<JObject>().OrderBy(d => I(S(d, "pos"))).SelectMany(d => t.Where(r => S(r, "schedule_key") == S(d, "schedule_key") && S(r, "mac") == S(d, "mac_address"))).ToList()); return Ok(null, "저장했습니다."); };
         a["SCHEDULE/UNIT485_ADD_SUB2/"] = q => q.Data.Count == 0 ? Ng("등록할 동작이 없습니다.") : Generic(Specs["SCHEDULE/UNIT485_ADD_SUB2/"], q);
         Histories(a);
         a["NOTICE/READ/"] = q => { foreach (var n in T("notices").Where(n => S(n, "notice_dttm") == q["notice_dttm"])) n["read_yn"] = "Y"; return Ok(); };
