@@ -266,6 +266,7 @@ namespace PelteLin
                 AndroidX.AppCompat.Widget.PopupMenu popupMenu = new AndroidX.AppCompat.Widget.PopupMenu(this, mMenuLeft);
                 popupMenu.Inflate(Resource.Menu.menu_main);
                 popupMenu.Menu.FindItem(Resource.Id.menu_main_auto_refresh).SetTitle(BeanFactory.User.AutoRefresh ? "자동 새로고침 끄기" : "자동 새로고침 켜기");
+                popupMenu.Menu.FindItem(Resource.Id.menu_main_command_test).SetVisible(BeanFactory.User.Setup);
                 popupMenu.MenuItemClick += PopupMenu_MenuItemClick;
                 popupMenu.Show();
             }
@@ -305,6 +306,8 @@ namespace PelteLin
                     case Resource.Id.menu_main_ir_learning: intent = new Intent(this, typeof(SubActivity.IR.Learning)); break;
                     case Resource.Id.menu_main_cctv: intent = new Intent(this, typeof(SubActivity.CCTV.List)); break;
                     case Resource.Id.menu_main_auto_list2: intent = new Intent(this, typeof(SubActivity.Mode.AutoList2)); break;
+                    case Resource.Id.menu_main_schedule485: intent = new Intent(this, typeof(SubActivity.Unit485.Schedule)); break;
+                    case Resource.Id.menu_main_command_test: intent = new Intent(this, typeof(SubActivity.Unit485.CommandTest)); break;
                     default:
                         break;
                 }
