@@ -598,11 +598,109 @@ namespace PelteLin
         }
 
         /// <summary>
-        /// Gateway.ListUnit's long press opens the unit's edit screens (Unit.Add, Unit485.ScheduleData2,
-        /// Mode.AutoAdd); it is written here when those screens come into the build.
+        /// A long press opens the unit's edit menu as Gateway.ListUnit does for its cards (managers and
+        /// operators only): rules open AutoAdd, RS-485 schedules ScheduleData2, units Unit.Add.
         /// </summary>
         public void OnLongClick(RecyclerView.ViewHolder viewHolder)
         {
+            try
+            {
+                ListGroupUnitAdapter.DeviceViewHolder deviceHolder = (ListGroupUnitAdapter.DeviceViewHolder)viewHolder;
+                mSelectNodeUnit = deviceHolder.NodeItem;
+
+                if (mWorkMode == Const.eWorkMode.ACTION &&
+                    mSelectNodeUnit.eUnitType != Const.eUnitType.SA_IR1 &&
+                    mSelectNodeUnit.eUnitType != Const.eUnitType.SCHEDULE_IR &&
+                    mSelectNodeUnit.eUnitType != Const.eUnitType.SCHEDULE_RELAY &&
+                    mSelectNodeUnit.eUnitType != Const.eUnitType.EXT &&
+                    mSelectNodeUnit.eUnitType != Const.eUnitType.ADD &&
+                    mSelectNodeUnit.eUnitType != Const.eUnitType.BLANK)
+                {
+                    if (BeanFactory.User.UserAuth.Operation == true || BeanFactory.User.UserAuth.Manager == true)
+                    {
+                        AndroidX.AppCompat.Widget.PopupMenu popup = new AndroidX.AppCompat.Widget.PopupMenu(this, deviceHolder.cardView);
+                        popup.Inflate(Resource.Menu.unit_delete_edit_context);
+                        popup.Menu.FindItem(Resource.Id.action_unit_delete).SetVisible(false);
+                        popup.MenuItemClick += MenuLong_MenuItemClick;
+                        popup.Show();
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                FuncLog.LogWrite(ex);
+            }
+        }
+
+        private NodeUnit mSelectNodeUnit = new NodeUnit();
+
+        private async void MenuLong_MenuItemClick(object sender, AndroidX.AppCompat.Widget.PopupMenu.MenuItemClickEventArgs e)
+        {
+            FuncSystem.Vibrator(this, 30);
+
+            try
+            {
+                Intent intent = new Intent(this, typeof(SubActivity.Mode.AutoAdd));
+                intent.PutExtra("mode_classify", Const.eModeClassify.EVENT.ToString());
+
+                if (e.Item.ItemId != Resource.Id.action_unit_edit)
+                {
+                    return;
+                }
+
+                Task<List<NodeUnit>> task = DMLGroup.GetViewListUnitAsync();
+
+                if (mSelectNodeUnit.eUnitType == Const.eUnitType.AUTO_MODE ||
+                    mSelectNodeUnit.eUnitType == Const.eUnitType.AUTO_MODE_NEW)
+                {
+                    BeanFactory.Current.listNodeUnit = await task;
+
+                    intent.PutExtra("mac_address", mSelectNodeUnit.mac_address);
+                    intent.PutExtra("schedule_key", mSelectNodeUnit.unit_id);
+                    intent.PutExtra("mode", Const.eMode.UPDATE.ToString());
+
+                    FuncSystem.ShowActivity(this, intent);
+                }
+                else if (mSelectNodeUnit.eUnitType == Const.eUnitType.SCHEDULE_UNIT485)
+                {
+                    intent = new Intent(this, typeof(SubActivity.Unit485.ScheduleData2));
+                    intent.PutExtra("mac_address", mSelectNodeUnit.mac_address);
+                    intent.PutExtra("schedule_key", mSelectNodeUnit.unit_id);
+                    intent.PutExtra("mode", Const.eMode.UPDATE.ToString());
+
+                    FuncSystem.ShowActivity(this, intent);
+                }
+                else
+                {
+                    BeanFactory.Current.registerListUnit = await task;
+
+                    intent = new Intent(this, typeof(SubActivity.Unit.Add));
+                    intent.PutExtra("mode", Const.eMode.UPDATE.ToString());
+                    intent.PutExtra("mac_address", mSelectNodeUnit.mac_address);
+                    intent.PutExtra("unit_type", mSelectNodeUnit.unit_type);
+                    intent.PutExtra("unit_id", mSelectNodeUnit.unit_id);
+
+                    if (mSelectNodeUnit.eUnitType == Const.eUnitType.SENSOR ||
+                        mSelectNodeUnit.eUnitType == Const.eUnitType.ENVIRONMENT_SENSOR)
+                    {
+                        intent.PutExtra("reg_addr", "0");
+                        intent.PutExtra("func", "1");
+                    }
+                    else
+                    {
+                        intent.PutExtra("func", mSelectNodeUnit.function.ToString());
+                        intent.PutExtra("reg_addr", mSelectNodeUnit.req_start_address.ToString());
+                    }
+
+                    intent.PutExtra("create_time", mSelectNodeUnit.create_time);
+
+                    FuncSystem.ShowActivity(this, intent);
+                }
+            }
+            catch (Exception ex)
+            {
+                FuncLog.LogWrite(ex);
+            }
         }
 
         /// <summary>

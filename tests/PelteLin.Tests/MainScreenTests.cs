@@ -76,6 +76,21 @@ public class MainScreenTests
 	}
 
 	[Fact]
+	public void LongPressOpensTheEditorOfTheUnitOrTheSchedule()
+	{
+		Run(Start(), phone =>
+		{
+			phone.Send($"long {List} {Card(phone, "매장 조명").row}");
+			var unit = phone.Send("menu action_unit_edit");
+			Assert.Contains("[PelteLin.SubActivity.Unit.Add]", unit);
+			Assert.Contains("\"제어장치 수정\"", unit);
+			phone.Send("back");
+			phone.Send($"long {List} {Card(phone, "냉난방기 아침 가동").row}");
+			Assert.Contains("[PelteLin.SubActivity.Unit485.ScheduleData2]", phone.Send("menu action_unit_edit"));
+		});
+	}
+
+	[Fact]
 	public void RelayCardConfirmsSendsItsCommandAndShowsTheNewState()
 	{
 		var b = Start();
