@@ -1021,6 +1021,13 @@ namespace PelteLin
         #endregion
 
         #region Control485
+        // 측정 종류 (CODE_SUB subKeyAction)
+        public enum eCtrl485Action
+        {
+            TEMP,
+            HUMI
+        }
+
         // 기본 명령 정의 - pUnitType 종류에 따라서 "00" 이냐 "10" 이냐 결정된다. pUnitType 참조하는 값
         public enum eCtrl485Command // Device::GetDictionaryByCommand
         {

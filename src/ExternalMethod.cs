@@ -218,5 +218,17 @@ namespace PelteLin
             if (pTime == null || pTime.Length < 4) return pTime ?? "";
             return string.Format("{0}:{1}", pTime.Substring(0, 2), pTime.Substring(2, 2));
         }
-    }
+    
+        public static void LogWrite(this Exception pEx) { Common.FuncLog.LogWrite(pEx); }
+        public static bool IsRestartApp(this Android.Content.Context pContext) { return Common.FuncSystem.IsRestartApp(pContext); }
+        public static void Vibrator(this Android.Content.Context pContext, int pMiliseconds) { Common.FuncSystem.Vibrator(pContext, pMiliseconds); }
+        public static System.Threading.Tasks.Task<bool> CommandControlHoldingAsync(this string pMacAddress, string pUnitAddress, string pCmdNum, string pFunc, string pCmdValue, string pCmdValueData) { return Common.FuncCommand.CommandControlHoldingAsync(pMacAddress, pUnitAddress, pCmdNum, pFunc, pCmdValue, pCmdValueData); }
+        public static System.Threading.Tasks.Task<bool> CommandControlHoldingAsync(this string pMacAddress, string pUnitAddress, string pCmdNum, string pFunc, string pCmdValue, string pCmdValueData, string pCmdValueData2) { return Common.FuncCommand.CommandControlHoldingAsync(pMacAddress, pUnitAddress, pCmdNum, pFunc, pCmdValue, pCmdValueData, pCmdValueData2); }
+        public static System.Threading.Tasks.Task<bool> CommandControlHoldingFindAsync(this string pMacAddress, string pUnitAddress, string pCmdNum, string pFunc, string pCmdValue, string pCmdValueData) { return Common.FuncCommand.CommandControlHoldingFindAsync(pMacAddress, pUnitAddress, pCmdNum, pFunc, pCmdValue, pCmdValueData); }
+        public static System.Threading.Tasks.Task<bool> CommandControlHoldingFindAsync(this string pMacAddress, string pUnitAddress, string pCmdNum, string pFunc, string pCmdValue, string pCmdValueData, string pCmdValueData2) { return Common.FuncCommand.CommandControlHoldingFindAsync(pMacAddress, pUnitAddress, pCmdNum, pFunc, pCmdValue, pCmdValueData, pCmdValueData2); }
+        public static System.Threading.Tasks.Task<int> AlertNumberAsync(this Android.Content.Context pContext, string pTitle, string pMessage, int minValue, int maxValue, int value) { return Common.FuncWidgets.AlertNumberAsync(pContext, pTitle, pMessage, minValue, maxValue, value); }
+        public static System.Threading.Tasks.Task<double> AlertDoubleAsync(this Android.Content.Context pContext, string pTitle, string pMessage, double minValue, double maxValue, double value) { return Common.FuncWidgets.AlertDoubleAsync(pContext, pTitle, pMessage, minValue, maxValue, value); }
+        public static System.Threading.Tasks.Task<double[]> AlertDoubleAsync_Value2_ex(this Android.Content.Context pContext, string pTitle, string pMessage, string pTitleInput, string pTitleInput2, double minValue, double maxValue, double value, double value2) { return Common.FuncWidgets.AlertDoubleAsync_Value2_ex(pContext, pTitle, pMessage, pTitleInput, pTitleInput2, minValue, maxValue, value, value2); }
+        public static System.Threading.Tasks.Task<Models.NodeCode> AlertListNodeCodeAsync(this Android.Content.Context pContext, string pTitle, string pMessage, List<Models.NodeCode> lstNode, string value) { return Common.FuncWidgets.AlertListNodeCodeAsync(pContext, pTitle, pMessage, lstNode, value); }
+}
 }

@@ -804,7 +804,6 @@ namespace PelteLin.SubActivity.Unit
                     // Each type made visible by the check in ShowPopupMenu needs a case here. A
                     // type that is shown there but has no case keeps the generic Add intent and
                     // opens Add without a "mode" extra.
-#if UNIT485_SETTINGS // the Unit485 Setting* screens come into the build with their issue (8)
                     case Resource.Id.popup_setting_unit_485:
                         switch (myItemTag.eUnitType)
                         {
@@ -892,7 +891,6 @@ namespace PelteLin.SubActivity.Unit
 
                         myList.StartActivityForResult(newActivity1, 0);
                         break;
-#endif
                 }
 
                 // Returning false reports that the click was not consumed by this listener.

@@ -5,7 +5,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
-using PelteLin.Adapter;
+using PelteLin.Adapters;
 using PelteLin.Common;
 using PelteLin.Control;
 using PelteLin.Models;

@@ -25,7 +25,6 @@ using PelteLin.REST;
 using AndroidX.SwipeRefreshLayout.Widget;
 
 using static Android.Provider.Settings;
-using static Android.Print.PrintAttributes;
 
 namespace PelteLin.SubActivity.Unit485
 {

@@ -13,8 +13,6 @@ using PelteLin.REST;
 using PelteLin.Models;
 
 using System.Threading.Tasks;
-using PelteLin.ExpandView;
-using PelteLin.ExpandView.RecyclerGridView;
 
 namespace PelteLin.SubActivity.Unit485
 {

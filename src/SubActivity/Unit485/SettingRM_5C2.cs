@@ -1,8 +1,7 @@
 using AndroidX.SwipeRefreshLayout.Widget;
 using Android.Provider;
-using Android.Bluetooth.LE;
 using Android.Widget;
-using PelteLin.Adapter;
+using PelteLin.Adapters;
 using PelteLin.Common;
 using PelteLin.Control;
 using PelteLin.Models;
@@ -13,7 +12,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using ZXing.Net.Mobile.Android;
 using static PelteLin.Const;
 using static System.Net.Mime.MediaTypeNames;
 

@@ -19,8 +19,6 @@ using PelteLin.Models;
 using PelteLin.REST;
 
 using Xamarin.Essentials;
-using PelteLin.LogDataFactoryReference;
-using Android.Hardware.Display;
 using static Android.Graphics.ColorSpace;
 
 namespace PelteLin.SubActivity.Unit485
