@@ -148,6 +148,7 @@ namespace Android.Widget
 	public partial class Spinner : AdapterView
 	{
 		int mSelected = -1;
+		bool mLaidOut = true;
 		public Spinner(Context context) : base(context) { }
 		public Spinner(Context context, IAttributeSet attrs) : base(context) { }
 		public Spinner(Context context, IAttributeSet attrs, int style, SpinnerMode mode) : base(context) { }
@@ -155,16 +156,17 @@ namespace Android.Widget
 		protected override void Rebuild() { }
 		protected override void AdapterSet()
 		{
+			// As Android: the selection made before the first layout (the first item, or a SetSelection) is reported once, after it.
 			mSelected = Count > 0 ? 0 : -1;
-			int sel = mSelected;
+			mLaidOut = false;
 			var adapter = RawAdapter;
-			Device.Post(() => { if (RawAdapter == adapter && mSelected == sel && sel >= 0) RaiseSelected(sel); });
+			Device.Post(() => { if (RawAdapter != adapter) return; mLaidOut = true; if (mSelected >= 0) RaiseSelected(mSelected); });
 		}
 		public int SelectedItemPosition => mSelected;
 		public long SelectedItemId => mSelected;
 		public Java.Lang.Object SelectedItem => mSelected >= 0 && mSelected < Count ? RawAdapter.GetItem(mSelected) : null;
 		public View SelectedView => null;
-		public void SetSelection(int position) { if (position == mSelected || position >= Count) return; mSelected = position; if (position >= 0) RaiseSelected(position); }
+		public void SetSelection(int position) { if (position == mSelected || position >= Count) return; mSelected = position; if (position >= 0 && mLaidOut) RaiseSelected(position); }
 		public void SetSelection(int position, bool animate) => SetSelection(position);
 		public void Select(int position) { mSelected = -2; SetSelection(position); }
 		public void PerformSelect(int position) { mSelected = -2; SetSelection(position); }

@@ -47,7 +47,7 @@ public partial class Backend
                     var v = val.Split(',');
                     if (func == 3 || func == 4) { ReadVersion(mac, addr, reg); return null; }
                     if (func == 16 || func == 15) for (int i = 0; i < v.Length; i++) SetReg(mac, addr, reg + i, I(v[i]));
-                    else SetReg(mac, addr, reg, I(v[0]));
+                    else { SetReg(mac, addr, reg, I(v[0])); Readdress(mac, addr, reg, I(v[0])); }
                     return null;
                 }
             case "CTRL_485_FIND":
@@ -83,6 +83,15 @@ public partial class Backend
             if (T("code_groups").FirstOrDefault(c => S(c, "code_type") == "CTRL_485_TYPE" && S(c, "code_key") == S(u, "unit_type") && S(c, "sub_key") == "VERSION") is JObject c
                 && Target(mac, S(c, "value1").Replace("{0}", addr.ToString())).reg == reg)
                 u["unit_ver"] = (Reg(mac, addr, reg) / 100.0).ToString("0.00", System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>A write to the ADDR_CHANGE register of the unit's type moves the device (its units and registers) to the new bus address.</summary>
+    void Readdress(string mac, int addr, int reg, int to)
+    {
+        var us = T("units").Where(u => S(u, "mac_address") == mac && I(S(u, "device_id")) == addr && !Board485(S(u, "unit_type"))).ToList();
+        if (to == addr || to < 1 || !us.Any(u => T("code_groups").Any(c => S(c, "code_type") == "CTRL_485_TYPE" && S(c, "code_key") == S(u, "unit_type") && S(c, "sub_key") == "ADDR_CHANGE" && I(S(c, "value3")) == reg))) return;
+        foreach (var u in us) u["device_id"] = to.ToString();
+        foreach (var x in T("regs").Where(x => S(x, "mac") == mac && I(S(x, "addr")) == addr).ToList()) x["addr"] = to.ToString();
     }
 
     static void Flip(JObject u) => u["relay_state"] = S(u, "relay_state") == "1" ? "0" : "1";

@@ -251,8 +251,8 @@ namespace PelteLin.SubActivity.Unit485
         }
 
         /// <summary>
-        /// The address is sent with multiple 1. After the write, the read-back still goes to
-        /// mUnitAddr, which is the old address.
+        /// The address is sent with multiple 1. After the write, the address spinner moves to the
+        /// new address and the read-back goes there.
         /// </summary>
         private async void BtnAddr_Click(object sender, EventArgs e)
         {
@@ -389,6 +389,8 @@ namespace PelteLin.SubActivity.Unit485
                 // reading is deleted and re-requested. If it is shortened, the read-back can
                 // return the old value.
                 await Task.Delay(3000);
+                // 주소를 바꾼 경우 새 주소로 따라가서 확인한다 (the spinner sets mUnitAddr).
+                if (code.subKey == Const.eCodeTypeSubKey.ADDR_CHANGE.ToString()) cboUnitAddr.SetSelection(pData - 1);
                 // Deletes only this register's stored reading (codeValue3). That way the ReadData
                 // below cannot show a stale value as if the write had succeeded.
                 await DMLUnit485.GetFindAddrDeleteAsync(mNodeGateway.mac_address, mUnitAddr.ToString(), code.codeValue3);
@@ -517,6 +519,8 @@ namespace PelteLin.SubActivity.Unit485
                             edtCorrectionHumi.Text = value;
                             break;
                         case 1:
+                            if (node.errDescription == string.Empty)
+                                value = $"{node.unitValue}";
                             edtSensorHeating.Text = value; // 사용유무 YES: 0, NO: 1
                             break;
                         case 2:

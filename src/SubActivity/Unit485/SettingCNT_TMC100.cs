@@ -376,6 +376,8 @@ namespace PelteLin.SubActivity.Unit485
                 // it before reading back.
                 await FuncCommand.CommandControlHoldingAsync(mNodeGateway.mac_address, mUnitAddr.ToString(), item.codeValue, "6", item.codeValue2, intValue.ToString());
                 await Task.Delay(3000);
+                // 주소를 바꾼 경우 새 주소로 따라가서 확인한다 (the spinner sets mUnitAddr).
+                if (item.subKey == Const.eCodeTypeSubKey.ADDR_CHANGE.ToString()) cboUnitAddr.SetSelection(intValue - 1);
 
                 // 센서값 지우기
                 await DMLUnit485.GetFindAddrDeleteAsync(mNodeGateway.mac_address, mUnitAddr.ToString(), item.codeValue3);
@@ -518,6 +520,8 @@ namespace PelteLin.SubActivity.Unit485
                             edtCorrectionHumi.Text = strResult;       // 습도 보정
                             break;
                         case 1:
+                            if (item.errDescription == string.Empty)
+                                strResult = string.Format("{0}", item.unitValue);
                             edtSensorHeating.Text = strResult;        // 센서 히팅
                             break;
                         case 2:

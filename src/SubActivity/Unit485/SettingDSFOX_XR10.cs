@@ -437,6 +437,8 @@ namespace PelteLin.SubActivity.Unit485
                 await FuncCommand.CommandControlHoldingAsync(mNodeGateway.mac_address, mUnitAddr.ToString(), nodeCode.codeValue, "6", nodeCode.codeValue2, changeValue.ToString());
 
                 await Task.Delay(3000);
+                // 주소를 바꾼 경우 새 주소로 따라가서 확인한다 (the spinner sets mUnitAddr).
+                if (nodeCode.subKey == Const.eCodeTypeSubKey.ADDR_CHANGE.ToString()) cboUnitAddr.SetSelection(changeValue - 1);
 
                 // Unlike SetDataSetting, this passes codeValue3 directly as the cache key, without
                 // the measurement-type high byte.

@@ -561,6 +561,8 @@ namespace PelteLin.SubActivity.Unit485
                 // This waits 3 seconds so the write can reach the controller through the server
                 // and gateway before the register is queried again.
                 await Task.Delay(3000);
+                // 주소를 바꾼 경우 새 주소로 따라가서 확인한다 (the spinner sets mUnitAddr).
+                if (nodeCode.subKey == Const.eCodeTypeSubKey.ADDR_CHANGE.ToString()) cboUnitAddr.SetSelection(intRegisterValue - 1);
 
                 // The stored reading for this register (codeValue3) is deleted first, so the
                 // following ReadData cannot show the value from before the write.

@@ -255,6 +255,8 @@ namespace PelteLin.SubActivity.Unit485
                 // Waits 3 seconds after the write before clearing and re-reading, so the read
                 // request is not issued while the write is still being handled.
                 await Task.Delay(3000);
+                // 주소를 바꾼 경우 새 주소로 따라가서 확인한다 (the spinner sets mUnitAddr).
+                if (nodeCode.subKey == Const.eCodeTypeSubKey.ADDR_CHANGE.ToString()) cboUnitAddr.SetSelection(pValue - 1);
 
                 // Clears the stored row for this register (codeValue3) before the read request, so
                 // ReadData can show only the new reply and not the value from before the write.

@@ -474,11 +474,6 @@ namespace PelteLin.SubActivity.Unit485
                 {
                     switch (node.subKey)
                     {
-                        // btnAddr is never looked up in Init, so this case is reached with the
-                        // field unset and the exception ends the loop before ReadData runs.
-                        case "ADDR_CHANGE":
-                            btnAddr.Tag = node;
-                            break;
                         case "CORRECTION":
                             // Each correction entry is routed to its set button by subKeyAction;
                             // unmatched actions leave that button without a tag.

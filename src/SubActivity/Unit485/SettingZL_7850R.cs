@@ -545,6 +545,8 @@ namespace PelteLin.SubActivity.Unit485
 
                 await FuncCommand.CommandControlHoldingAsync(mNodeGateway.mac_address, $"{mUnitAddr}", nSelect.codeValue, "6", nSelect.codeValue2, $"{v1}", 0);
                 await Task.Delay(3000);
+                // 주소를 바꾼 경우 새 주소로 따라가서 확인한다 (the spinner sets mUnitAddr).
+                if (nSelect.subKey == Const.eCodeTypeSubKey.ADDR_CHANGE.ToString()) cboUnitAddr.SetSelection(v1 - 1);
                 // This method passes codeValue3 directly as the cache address, unlike
                 // SetDataSetting, which builds a packed address.
                 await DMLUnit485.GetFindAddrDeleteAsync(mNodeGateway.mac_address, $"{mUnitAddr}", nSelect.codeValue3);
