@@ -47,7 +47,7 @@ public partial class Backend
                     var v = val.Split(',');
                     if (func == 3 || func == 4) { ReadVersion(mac, addr, reg); return null; }
                     if (func == 16 || func == 15) for (int i = 0; i < v.Length; i++) SetReg(mac, addr, reg + i, I(v[i]));
-                    else { SetReg(mac, addr, reg, I(v[0])); Readdress(mac, addr, reg, I(v[0])); }
+                    else { SetReg(mac, addr, reg, v.Length == 2 ? I(v[0]) << 8 | I(v[1]) & 0xFF : I(v[0])); Readdress(mac, addr, reg, I(v[0])); } // two values: the high and low byte of one register
                     return null;
                 }
             case "CTRL_485_FIND":

@@ -455,15 +455,15 @@ namespace PelteLin.SubActivity.Unit485
                     // A single hold time is sent as the pair (value, "1") for type 10 and ("1",
                     // value) for type 11. SetDataSetting2 sends both halves, so the
                     // second-position value is carried in codeValue2 for type 11.
-                    var resultValue = new NodeCode("", iValue.ToString(), "1");
+                    var resultValue = new NodeCode("", iValue.ToString(), "1", "");
                     // The first assignment above already covers type 10 and every type other than
                     // 11. Only the type 11 branch gives a different result.
                     if (mNodeOutputType.subKey == "10")
-                        resultValue = new NodeCode("", iValue.ToString(), "1");
+                        resultValue = new NodeCode("", iValue.ToString(), "1", "");
                     else if (mNodeOutputType.subKey == "11")
-                        resultValue = new NodeCode("", "1", iValue.ToString());
+                        resultValue = new NodeCode("", "1", iValue.ToString(), "");
                     else
-                        resultValue = new NodeCode("", iValue.ToString(), "1");
+                        resultValue = new NodeCode("", iValue.ToString(), "1", "");
 
                     button.Tag = resultValue;
                 }
@@ -500,7 +500,7 @@ namespace PelteLin.SubActivity.Unit485
                     {
                         button.Text = $"On - {iValue[0]}, Off - {iValue[1]}";
 
-                        var resultValue = new NodeCode("", iValue[0].ToString(), iValue[1].ToString());
+                        var resultValue = new NodeCode("", iValue[0].ToString(), iValue[1].ToString(), "");
                         button.Tag = resultValue;
                     }
                     else
@@ -953,7 +953,7 @@ namespace PelteLin.SubActivity.Unit485
                                     var iValue = nodeUnit.unitValue >> 8;
                                     var iValue2 = nodeUnit.unitValue & 0xFF;
 
-                                    var resultValue = new NodeCode("", iValue.ToString(), iValue2.ToString());
+                                    var resultValue = new NodeCode("", iValue.ToString(), iValue2.ToString(), "");
                                     edtActionTime.Tag = resultValue;
 
                                     // Visibility here is decided by the output type that was

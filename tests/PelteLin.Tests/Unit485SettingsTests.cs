@@ -1,0 +1,130 @@
+using Newtonsoft.Json.Linq;
+using PelteLin.Stubs.Server;
+
+namespace PelteLin.Tests;
+
+/// <summary>The RS-485 device settings screens, each opened from the unit list's row menu "485 장치 설정" on a backend of its own.</summary>
+[Collection("phone")]
+public class Unit485SettingsTests
+{
+	/// <summary>Logs in as the Setup user, lists the warehouse gateway's units and opens the device settings of one.</summary>
+	static Phone Open(Backend b, string name, string screen)
+	{
+		var phone = new Phone(b);
+		phone.Send("dialog ok");
+		phone.Send("type edtLoginID setup01");
+		phone.Send("type edtLoginPassword 1234");
+		phone.Send("tap btnLogin");
+		phone.Send("tap menu_left");
+		phone.Send("dialog 제어 장치 관리");
+		var list = phone.Send("select groupunit_spinnerGateway 1");
+		var before = list[..list.IndexOf("txt_title_left TextView: \"" + name + "\"")];
+		phone.Send("item list2_recyclerView1 " + before[(before.LastIndexOf('#') + 1)..].Split('\n')[0] + " img_action_menu");
+		Assert.Contains("[PelteLin.SubActivity.Unit485." + screen + "]", phone.Send("menu popup_setting_unit_485"));
+		return phone;
+	}
+
+	static void On(Action<Backend> job, Action<Backend> edit = null)
+	{
+		var b = Backend.Start();
+		lock (b.Gate) edit?.Invoke(b);
+		try { job(b); } finally { b.Stop(); }
+	}
+
+	static List<string> Cmds(Backend b) { lock (b.Gate) return b.Commands.Select(c => $"{c["command"]} {c["command_num"]} {c["command_value"]}").ToList(); }
+	static string Field(string screen, string id) => System.Text.RegularExpressions.Regex.Match(screen, id + " Button: \"([^\"]*)\"").Groups[1].Value;
+
+	[Fact]
+	public void ReadsScaledValuesWritesOneAndFollowsTheNewAddress()
+	{
+		On(b =>
+		{
+			using var phone = Open(b, "환경 온습도", "SettingSHT20Modbus");
+			phone.Send("tap btnReadData");
+			var read = phone.Send("wait 10000");
+			Assert.Equal(("10", "1.5", "-1"), (Field(read, "edtAddr"), Field(read, "edtCorrectionTemp"), Field(read, "edtCorrectionHumi")));
+
+			phone.Send("tap edtCorrectionTemp");
+			phone.Send("type EditText -2.5");
+			phone.Send("dialog ok");
+			phone.Send("tap btnCorrectionTemp");
+			Assert.Equal("-2.5", Field(phone.Send("wait 5500"), "edtCorrectionTemp"));
+			Assert.Contains("CTRL_485 10,6,259 65511", Cmds(b));
+
+			phone.Send("tap edtAddr");
+			phone.Send("type EditText 21");
+			phone.Send("dialog ok");
+			phone.Send("tap btnAddr");
+			var moved = phone.Send("wait 5500");
+			Assert.Contains("spinner_numeric Spinner: \"21\"", moved);
+			Assert.Equal("21", Field(moved, "edtAddr"));
+			Assert.Contains("CTRL_485_FIND 21,3,257 1", Cmds(b));
+		});
+	}
+
+	[Fact]
+	public void ListValueIsWrittenAsItsCodeAndReadBack()
+	{
+		On(b =>
+		{
+			// SM_BCT binds its rows although its type has an address-change row it shows no field for.
+			using var phone = Open(b, "전류 센서", "SettingSM_BCT");
+			phone.Send("tap btnReadData");
+			var read = phone.Send("wait 13000");
+			Assert.Equal(("1.2", "3", "1"), (Field(read, "edtCorrectionTemp"), Field(read, "edtCorrectionCurr"), Field(read, "edtSensorCurr")));
+
+			phone.Send("tap edtSensorCurr");
+			phone.Send("dialog 200A");
+			phone.Send("tap btnSensorCurr");
+			Assert.Equal("2", Field(phone.Send("wait 5500"), "edtSensorCurr"));
+			Assert.Contains("CTRL_485 13,6,3 2", Cmds(b));
+		});
+	}
+
+	[Fact]
+	public void SaveAllWritesEveryModeRegisterWithBothHoldTimes()
+	{
+		On(b =>
+		{
+			using var phone = Open(b, "릴레이 모듈", "SettingRM_30L");
+			phone.Send("tap btnReadData");
+			Assert.Contains("edtActionTime Button: \"On - 5, Off - 3\"", phone.Send("wait 14000"));
+			phone.Send("tap edtActionTime");
+			phone.Send("type EditText 7");
+			phone.Send("dialog ok");
+			phone.Send("tap btnSave");
+			Assert.Contains("edtActionTime Button: \"On - 7, Off - 3\"", phone.Send("wait 20000"));
+			var cmds = Cmds(b);
+			Assert.Contains("CTRL_485 14,6,50 20", cmds);
+			Assert.Contains("CTRL_485 14,6,52 7,3", cmds);
+			Assert.Contains("CTRL_485 14,6,53 1", cmds);
+		});
+	}
+
+	[Fact]
+	public void RawHeatingAndTheRefusals()
+	{
+		// Without its command row the humidity correction button has no command.
+		On(b =>
+		{
+			using var phone = Open(b, "온습도 변환기", "SettingCNT_TM100");
+			Assert.Contains("toast: 적용할 데이터가 존재하지 않습니다.", phone.Send("tap btnSensorHeating"));
+			phone.Send("tap btnReadData");
+			var read = phone.Send("wait 25000");
+			Assert.Equal(("1", "-1", "11"), (Field(read, "edtSensorHeating"), Field(read, "edtCorrectionTemp"), Field(read, "edtAddr")));
+			Assert.Contains("toast: 명령어가 등록되지 않았습니다.", phone.Send("tap btnCorrectionHumi"));
+
+			// An address out of the dialog's range is refused there: the field keeps its value and nothing is sent.
+			int writes = Cmds(b).Count(c => c.StartsWith("CTRL_485 "));
+			phone.Send("tap edtAddr");
+			phone.Send("type EditText 40");
+			phone.Send("dialog ok");
+			Assert.Equal("11", Field(phone.Send("screen"), "edtAddr"));
+			Assert.Equal(writes, Cmds(b).Count(c => c.StartsWith("CTRL_485 ")));
+			// Heating is shown raw, so applying it again writes the same value.
+			phone.Send("tap btnSensorHeating");
+			phone.Send("wait 5500");
+			Assert.Contains("CTRL_485 11,6,1 1", Cmds(b));
+		}, b => b.Tables["code_groups"].RemoveAll(c => (string)c["code_key"] == "CNT_TM100" && (string)c["sub_key_action"] == "HUMI" && (string)c["sub_key"] == "CORRECTION"));
+	}
+}
