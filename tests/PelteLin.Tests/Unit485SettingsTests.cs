@@ -69,14 +69,15 @@ public class Unit485SettingsTests
 		{
 			// SM_BCT binds its rows although its type has an address-change row it shows no field for.
 			using var phone = Open(b, "전류 센서", "SettingSM_BCT");
-			phone.Send("tap btnReadData");
+			phone.Send("tap buttonDataRead");
 			var read = phone.Send("wait 13000");
-			Assert.Equal(("1.2", "3", "1"), (Field(read, "edtCorrectionTemp"), Field(read, "edtCorrectionCurr"), Field(read, "edtSensorCurr")));
+			Assert.Equal(("1.2", "3", "1"), (Field(read, "editTextCorrectionTemp"), Field(read, "editTextCorrectionCurr"), Field(read, "editTextSensorCurr")));
 
-			phone.Send("tap edtSensorCurr");
-			phone.Send("dialog 200A");
-			phone.Send("tap btnSensorCurr");
-			Assert.Equal("2", Field(phone.Send("wait 5500"), "edtSensorCurr"));
+			phone.Send("tap editTextSensorCurr");
+			phone.Send("select Spinner 2");
+			phone.Send("dialog ok");
+			phone.Send("tap buttonSensorCurrSet");
+			Assert.Equal("2", Field(phone.Send("wait 5500"), "editTextSensorCurr"));
 			Assert.Contains("CTRL_485 13,6,3 2", Cmds(b));
 		});
 	}
