@@ -103,6 +103,25 @@ public class Unit485SettingsTests
 	}
 
 	[Fact]
+	public void MeasurementTypeRebindsFieldsAndRegisters()
+	{
+		On(b =>
+		{
+			using var phone = Open(b, "온습도 조절기", "SettingZL_7850R");
+			Assert.Contains("(hint: 제습, 가습)", phone.Send("select cboMeasurementType 1"));
+			phone.Send("tap btnRead");
+			var read = phone.Send("wait 17000");
+			Assert.Equal(("60", "5"), (Field(read, "edtSetting"), Field(read, "edtHysteresis")));
+			phone.Send("tap edtSetting");
+			phone.Send("type EditText 55.5");
+			phone.Send("dialog ok");
+			phone.Send("tap btnSetting");
+			Assert.Equal("55.5", Field(phone.Send("wait 5500"), "edtSetting"));
+			Assert.Contains("CTRL_485 23,6,33 555", Cmds(b));
+		});
+	}
+
+	[Fact]
 	public void RawHeatingAndTheRefusals()
 	{
 		// Without its command row the humidity correction button has no command.
