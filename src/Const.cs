@@ -822,14 +822,16 @@ namespace PelteLin
             RADIO = 2,
             DELETE = 3,
             MORE = 4,
-            ACTION = 5
+            ACTION = 5,
+            Default = NONE
         }
         public enum eCardViewState
         {
             DATA = 0,
             ADD = 1,
             DELETE = 2,
-            BLANK = 3
+            BLANK = 3,
+            Default = DATA
         }
         #endregion
 
@@ -1082,6 +1084,8 @@ namespace PelteLin
             WIND_DIRECTION = 401,
             WIND_SPEED = 402,
             TX_R4_16 = 403, // PelteLin 5.2 2023.07.25 Millo WX202
+            TX_R4_0711 = 407,
+            TM_F_0711 = 408,
             FX_R4 = 404, // PelteLin 5.2 2023.07.25 Millo WX201
             PR_3000_FXJT_N01 = 405,  // PelteLin 5.2 2023.06.28 [FX-JT-N01] 태양광 센서
             PR_3000_FSJT_N01 = 406,  // PelteLin 5.2 2023.06.28 [FS-JT-N01] 태양광 센서
@@ -1103,6 +1107,10 @@ namespace PelteLin
             EC10_SOIL_C = 515, // EC10 Soil
             FS_600R = 516, // FS 600R 토양센서 
             GTX32C = 531,
+            SIEM_2000F3R = 532,
+            SIEM_2000FR = 533,
+            SAM_7001 = 534,
+            SDS_G411 = 535,
 
             JF_PRESSURE = 517, // 진흥정공 압력센서
             CWT_SAQ = 518, // 씨더블유티 토양센서

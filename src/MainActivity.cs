@@ -281,6 +281,7 @@ namespace PelteLin
                 Intent intent = null;
                 switch (e.Item.ItemId)
                 {
+                    case Resource.Id.menu_main_gateway: intent = new Intent(this, typeof(SubActivity.Gateway.List)); break;
                     default:
                         break;
                 }

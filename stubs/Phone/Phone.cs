@@ -71,7 +71,7 @@ namespace PelteLin.Phone
 				{
 					case "screen": mLastScreen = ""; return Settle();
 					case "tap": OnUi(() => View(Arg(1)).PerformClick()); break;
-					case "long": OnUi(() => View(Arg(1)).PerformLongClick()); break;
+					case "long": OnUi(() => (parts.Length > 2 ? ((ViewGroup)View(Arg(1))).GetChildAt(int.Parse(Arg(2))) : View(Arg(1))).PerformLongClick()); break; // long ID, or long LISTID INDEX (a row)
 					case "type": OnUi(() => ((TextView)View(Arg(1))).Text = parts.Length > 2 ? parts[2] : ""); break;
 					case "check": OnUi(() => ((CompoundButton)View(Arg(1))).PerformClick()); break;
 					case "select": OnUi(() => ((Spinner)View(Arg(1))).PerformSelect(int.Parse(Arg(2)))); break;
@@ -98,7 +98,10 @@ namespace PelteLin.Phone
 			m.Invoke(target, args);
 		}
 
-		static View View(string id) => Device.FindView(id) ?? throw new ArgumentException("no view " + id + " on the screen");
+		/// <summary>A view by id; in an open dialog also a view without an id by its class name ("- EditText" on the screen), "EditText#2" the second such.</summary>
+		static View View(string id) => Device.FindView(id) ?? Device.TopDialog?.ContentView?.Walk().Where(v => v.IdName == null && v.GetType().Name == id.Split('#')[0])
+			.Skip(id.Contains('#') ? int.Parse(id.Split('#')[1]) - 1 : 0).FirstOrDefault()
+			?? throw new ArgumentException("no view " + id + " on the screen");
 
 		/// <summary>Taps row INDEX of a list, or the view ID inside that row.</summary>
 		static void Item(string listId, string rest)

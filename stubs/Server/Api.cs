@@ -156,6 +156,12 @@ public partial class Backend
         a["GATEWAY/QRCODE_INFO/"] = q => Find("qrcodes", "reg_serial", q["reg_serial"]) is JObject r
             ? Ok(new JArray(r.DeepClone())) : new JObject { ["status"] = "null", ["description"] = "등록되지 않은 QR 코드입니다.", ["result"] = new JArray() };
         a["EXT_DEVICE/ADD_QRCODE/"] = AddQr;
+        a["GATEWAY/SALES_REGISTRATION/"] = q => // the dates come as yyyyMMdd[HHmmssfff] and are kept as date columns
+        {
+            foreach (var k in new[] { "sales_date", "install_date", "date_start", "date_expiration", "as_date" })
+                if (DateTime.TryParseExact(q[k], new[] { "yyyyMMdd", "yyyyMMddHHmmssfff" }, null, System.Globalization.DateTimeStyles.None, out var d)) q.P[k] = d.ToString(q[k].Length > 8 ? "yyyy-MM-dd HH:mm:ss" : "yyyy-MM-dd");
+            return Generic(Specs[q.Ep], q);
+        };
         a["GATEWAY/OPEN_API_KEY_CREATE/"] = q =>
         {
             if (Gw(q["mac_address"]) is not JObject g) return Ng("등록되지 않은 제어기입니다.");

@@ -15,6 +15,7 @@ public partial class Backend
         var g = Gw(q["mac_address"]);
         string err = g == null ? "등록되지 않은 제어기입니다." : S(g, "state") != "Y" ? "제어기가 연결되어 있지 않습니다." : null;
         if (err == null && q.Ep == "GATEWAY/COMMAND/") err = Apply(q["mac_address"], q["command"], q["command_num"], q["command_value"]);
+        if (err == null && q.Ep == "GATEWAY/UPDATE_FIRMWARE_STATE/") { g["update_flag"] = "0"; g["update_percent"] = "0"; }
         rec["result"] = err ?? "ok";
         if (err != null) return Ng(err);
         g["cmd_last_send_time"] = Now();
@@ -68,6 +69,18 @@ public partial class Backend
             case "IR_DETECT":
                 Insert("ir_temp", new JObject { ["mac"] = mac, ["ir_values"] = "9000,4500,560,560,560,1690,560,560,560,1690,560,40000" });
                 return null;
+            case "UPDATE": // the board downloads the firmware (type*100+version), reporting its progress, then runs it
+                {
+                    var g = Gw(mac);
+                    int v = I(num);
+                    g["update_flag"] = "1"; g["update_percent"] = "0";
+                    _ = Task.Run(async () =>
+                    {
+                        for (int p = 25; p <= 100; p += 25) { await Task.Delay(700); lock (Gate) g["update_percent"] = p.ToString(); }
+                        lock (Gate) { g["update_flag"] = "2"; if (v > 0) g["firm_ver"] = $"{v / 100}.{v % 100:00}"; }
+                    });
+                    return null;
+                }
             case "GET_ADC_VALUE":
                 for (int i = 0; i < 8; i++) Insert("ir_adc", new JObject { ["mac"] = mac, ["adc_value"] = (512 + i * 37 % 200).ToString() });
                 return null;

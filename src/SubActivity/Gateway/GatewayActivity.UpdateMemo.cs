@@ -10,7 +10,6 @@ using Android.Views;
 using Android.Widget;
 using PelteLin.Common;
 using PelteLin.REST;
-using InfoSystem.Android.PelteLin.SubActivity;
 using Newtonsoft.Json;
 
 namespace PelteLin.SubActivity.Gateway
@@ -141,9 +140,7 @@ namespace PelteLin.SubActivity.Gateway
                     alert.SetMessage("메모가 정상적으로 업데이트 되었습니다.");
                     alert.SetPositiveButton("확인", (senderAlert, args) =>
                     {
-                        // The saved memo also becomes the signed-in user's nickname, and the
-                        // result is set before finishing so the caller sees Ok.
-                        BeanFactory.User.UserAuth.NickName = edtMemo.Text;
+                        // The result is set before finishing so the caller sees Ok.
                         SetResult(Result.Ok);
                         Finish();
                     });

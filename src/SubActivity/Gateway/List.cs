@@ -7,13 +7,13 @@ using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
 using PelteLin.Simple;
+using PelteLin.SubActivity.Logic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using static System.Net.Mime.MediaTypeNames;
 using static PelteLin.Common.FuncControl;
-using static RemoteShop2.ListSimpleAdapter;
 using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 using AndroidX.RecyclerView.Widget;
@@ -21,7 +21,6 @@ using AndroidX.SwipeRefreshLayout.Widget;
 using Android.Content;
 using Android.Runtime;
 using Xamarin.Essentials;
-using static PelteLin.Common.FuncData;
 
 namespace PelteLin.SubActivity.Gateway
 {
@@ -452,7 +451,7 @@ namespace PelteLin.SubActivity.Gateway
                 {
                     await Task.Delay(2000);
                     tmp = DMLGateway.GetInformation(pMacAddress);
-                    if (tmp.eUpdate_flag != Const.eFirmUpdateFlag.NONE)
+                    if (tmp.eUpdate_flag != Const.eFirmUpdateFlag.None)
                     {
                         if (tmp.eUpdate_flag == Const.eFirmUpdateFlag.WorkInProgress)
                         {

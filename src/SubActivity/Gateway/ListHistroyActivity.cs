@@ -12,15 +12,8 @@ using System;
 using System.Collections.Generic;
 using Xamarin.Essentials;
 using AndroidX.AppCompat.App;
-using static Xamarin.Essentials.Permissions;
 
-using PelteLin.Controls;
-using OfflineSQL;
-using OfflineSQL.Processor;
-using OfflineSQL.Models;
 
-using ZXing;
-using ZXing.Mobile;
 
 using Android.Widget;
 using AndroidX.CardView.Widget;

@@ -21,10 +21,9 @@ using static Android.Widget.AdapterView;
 using PelteLin.Process;
 using System.Threading.Tasks;
 using static Android.Provider.Settings;
-using static Android.Net.Wifi.WifiEnterpriseConfig;
 using System.Data;
 using static PelteLin.Adapters.ListGroupUnitAdapter;
-using static PelteLin.Simple;
+using PelteLin.Simple;
 using Xamarin.Essentials;
 
 namespace PelteLin.SubActivity.Gateway

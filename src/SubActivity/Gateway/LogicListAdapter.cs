@@ -10,7 +10,7 @@ using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.Simple;
 
-namespace PelteLin.SubActivity.Gateway
+namespace PelteLin.SubActivity.Logic
 {
     /// <summary>
     /// Adapter for the logic rule list. Each row shows one NodeLogic2 rule as a title line

@@ -9,9 +9,6 @@ using PelteLin.Common;
 using System.Collections.Generic;
 using PelteLin.Models;
 using Android.Content.PM;
-using static Xamarin.Essentials.Permissions;
-using static Android.Provider.ContactsContract.CommonDataKinds;
-using Java.Nio.FileNio.Attributes;
 
 
 
