@@ -273,10 +273,13 @@ public class GatewayTests
 	{
 		With(b =>
 		{
+			lock (b.Gate) b.Tables["units"].Add(b.Complete("units", new JObject { ["mac_address"] = Mac1, ["unit_type"] = "FOX_2001FR", ["device_id"] = "7", ["device_name"] = "토양 센서", ["create_time"] = "2024-01-01 00:00:07" }));
 			using var phone = Gateways(b, "setup01");
 			var grid = Menu(phone, 0, "제어 장치 목록");
 			Assert.Contains("[PelteLin.SubActivity.Gateway.ListUnit]", grid);
-			Assert.Contains("recyclerView RecyclerView: 7 items", grid);
+			Assert.Contains("recyclerView RecyclerView: 8 items", grid);
+			Assert.Contains("* open SettingFOX_2001FR_Main", phone.Send("item recyclerView 7"));
+			phone.Send("back");
 			Assert.Contains("txtActionTitleLeft_grouplist TextView: \"간판\"", grid);
 			phone.Send("item recyclerView 1");
 			lock (b.Gate) Assert.Equal("1", (string)b.Tables["units"].First(u => (string)u["mac_address"] == Mac1 && (string)u["device_name"] == "간판")["relay_state"]);
