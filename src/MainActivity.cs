@@ -308,6 +308,7 @@ namespace PelteLin
                     case Resource.Id.menu_main_auto_list2: intent = new Intent(this, typeof(SubActivity.Mode.AutoList2)); break;
                     case Resource.Id.menu_main_schedule485: intent = new Intent(this, typeof(SubActivity.Unit485.Schedule)); break;
                     case Resource.Id.menu_main_command_test: intent = new Intent(this, typeof(SubActivity.Unit485.CommandTest)); break;
+                    case Resource.Id.menu_main_gateway: intent = new Intent(this, typeof(SubActivity.Gateway.List)); break;
                     default:
                         break;
                 }

@@ -100,8 +100,9 @@ namespace PelteLin.Phone
 			m.Invoke(target, args);
 		}
 
-		/// <summary>A view by id; in an open dialog also a view without an id by its class name ("- EditText" on the screen).</summary>
-		static View View(string id) => Device.FindView(id) ?? Device.TopDialog?.ContentView?.Walk().FirstOrDefault(v => v.IdName == null && v.GetType().Name == id)
+		/// <summary>A view by id; in an open dialog also a view without an id by its class name ("- EditText" on the screen), "EditText#2" the second such.</summary>
+		static View View(string id) => Device.FindView(id) ?? Device.TopDialog?.ContentView?.Walk().Where(v => v.IdName == null && v.GetType().Name == id.Split('#')[0])
+			.Skip(id.Contains('#') ? int.Parse(id.Split('#')[1]) - 1 : 0).FirstOrDefault()
 			?? throw new ArgumentException("no view " + id + " on the screen");
 
 		/// <summary>Taps row INDEX of a list, or the view ID inside that row.</summary>

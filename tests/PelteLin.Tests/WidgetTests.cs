@@ -22,7 +22,7 @@ public class WidgetTests
 	}
 
 	/// <summary>The index of the list row that shows NAME.</summary>
-	static int Row(string screen, string name)
+	internal static int Row(string screen, string name)
 	{
 		int row = -1;
 		foreach (var line in screen.Split('\n'))
