@@ -309,6 +309,7 @@ namespace PelteLin
                     case Resource.Id.menu_main_schedule485: intent = new Intent(this, typeof(SubActivity.Unit485.Schedule)); break;
                     case Resource.Id.menu_main_command_test: intent = new Intent(this, typeof(SubActivity.Unit485.CommandTest)); break;
                     case Resource.Id.menu_main_gateway: intent = new Intent(this, typeof(SubActivity.Gateway.List)); break;
+                    case Resource.Id.menu_main_network_setting: intent = new Intent(this, typeof(SubActivity.Gateway.NetworkSetting)); break;
                     default:
                         break;
                 }

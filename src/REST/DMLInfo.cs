@@ -45,8 +45,7 @@ namespace PelteLin.REST
         {
             try
             {
-                // Sends whatever mDicPara currently holds, because Initdic is not called here. Its
-                // contents depend on the last request made by this class.
+                Initdic();
                 string jsonData = FuncHttpUtilManager.http_build_query(mDicPara);
                 var status = FuncHttpUtilManager.PostWebRequstJSONConfirm("INFO/REMOTEIP/", jsonData, 3000);
                 var result = status["status"];

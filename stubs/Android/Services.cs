@@ -78,7 +78,7 @@ namespace Android.Net.Wifi
 	{
 		public const string ScanResultsAvailableAction = "android.net.wifi.SCAN_RESULTS", NetworkStateChangedAction = "android.net.wifi.STATE_CHANGE", RssiChangedAction = "android.net.wifi.RSSI_CHANGED", WifiStateChangedAction = "android.net.wifi.WIFI_STATE_CHANGED";
 		internal static readonly List<(BroadcastReceiver, IntentFilter)> Receivers = new List<(BroadcastReceiver, IntentFilter)>();
-		public static List<ScanResult> Networks() => Device.Setting("WIFI", "shop-wifi|11:22:33:44:55:66|2437|-45;RMPW-0A1B2C_7|66:55:44:33:22:11|2412|-40")
+		public static List<ScanResult> Networks() => Device.Setting("WIFI", "PelteLin-Shop|11:22:33:44:55:66|2437|-45;PelteLin-Shop-5G|11:22:33:44:55:67|5180|-50;RMPW-0A1B2C_7|66:55:44:33:22:11|2412|-40")
 			.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split('|')).Select(p => new ScanResult { Ssid = p[0], Bssid = p[1], Frequency = int.Parse(p[2]), Level = int.Parse(p[3]), Capabilities = "[WPA2-PSK-CCMP][ESS]" }).ToList();
 		public WifiState WifiState => WifiState.Enabled;
 		public bool IsWifiEnabled => true;

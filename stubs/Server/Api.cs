@@ -24,7 +24,7 @@ public partial class Backend
         ["EXT_DEVICE/UPDATE_ENTER_AUTH/"] = "U enter_auth mac,create_time", ["EXT_DEVICE/UPDATE_ENTER_AUTH_DELEGATE/"] = "U enter_auth mac,create_time",
         ["EXT_DEVICE/DELETE_ENTER_AUTH/"] = "D enter_auth mac,create_time", ["EXT_DEVICE/SET_ENTER_AUTH_LIST/"] = "O enter_auth mac,create_time mac_address:mac",
         ["GATEWAY/DELETE/"] = "D gateways mac mac_address:mac", ["GATEWAY/DEL_GATEWAY_LIST/"] = "X gateways mac mac_address:mac",
-        ["GATEWAY/SET_GATEWAY_LIST/"] = "O gateways mac mac_address:mac",
+        ["GATEWAY/SET_GATEWAY_LIST/"] = "O gateways mac mac_address:mac", ["GATEWAY/ADD/"] = "A gateways mac mac_address:mac,controller_addr:addr",
         ["GATEWAY/UPDATE/"] = "U gateways mac mac_address:mac,controller_addr:addr", ["GATEWAY/UPDATE_ENV_SENSOR/"] = "U gateways mac mac_address:mac",
         ["GATEWAY/UPDATE_MEMO/"] = "U gateways mac", ["GATEWAY/UPDATE_POWER_ON_CHECK_VALUE/"] = "U gateways mac mac_address:mac,power_on_check_value:ir_board_power_on_chk_value",
         ["GATEWAY/SALES_REGISTRATION/"] = "U gateways mac mac_address:mac,install_date:install_time,as_date:as_start",
@@ -161,6 +161,9 @@ public partial class Backend
                 .Select(t => (name: CodeDesc("UNIT_TYPE", t.Key), n: t.Count())).DefaultIfEmpty((name: "", n: 0))
                 .Select(t => Set(Set(Pick(g, "group_id,create_time,list_addr,group_name"), "device_name", t.name), "device_count", t.n.ToString()))));
         a["GATEWAY/LIST/"] = q => Rows(MyGateways(q).Where(g => Pass(q, g, "mac_address=mac")).Select(g => Set((JObject)g.DeepClone(), "relay_state", RelayBits(S(g, "mac")).ToString())));
+        // a board restarted after its set-up (Board) is found by its access point's MAC, and only such a board can be added
+        a["GATEWAY/SEARCH_CONTROLLER/"] = q => Rows(T("standby").Where(r => S(r, "mac").Equals(q["install_mac"], StringComparison.OrdinalIgnoreCase)).Select(r => Pick(r, "mac")));
+        a["GATEWAY/ADD/"] = q => Find("standby", "mac", q["mac_address"]) == null ? Ng("서버에 접속하지 않은 기기입니다.") : Generic(Specs[q.Ep], q);
         a["GATEWAY/INFO_DIC/"] = q => Gw(q["mac_address"]) is JObject g
             ? Ok(new JArray(Pick(g, "ctrl_name=controller_name,install_address,mac,memo,net_type,store_grp_id,store_id,wifi_ssid,wifi_password"))) : Ng("등록되지 않은 제어기입니다.");
         a["GATEWAY/QRCODE_INFO/"] = q => Find("qrcodes", "reg_serial", q["reg_serial"]) is JObject r

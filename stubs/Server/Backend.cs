@@ -50,7 +50,13 @@ public partial class Backend
         return b;
     }
 
-    public Board StartBoard(int port = 4000) => Board = Board.Start(port);
+    /// <summary>Starts the board stand-in; restarted by RSET it comes up on the network it was given and waits to be registered (GATEWAY/SEARCH_CONTROLLER finds it by its MAC).</summary>
+    public Board StartBoard(int port = 4000, string ip = "127.0.0.1")
+    {
+        Board = Board.Start(port, ip);
+        Board.Restarted = apif => { lock (Gate) (Find("standby", "mac", Board.Mac) ?? Insert("standby", new JObject { ["mac"] = Board.Mac }))["apif"] = apif; };
+        return Board;
+    }
     /// <summary>The camera stand-in when started with StartCamera.</summary>
     public Camera Camera { get; private set; }
 

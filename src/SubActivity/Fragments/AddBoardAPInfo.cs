@@ -692,8 +692,7 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
             int iSSID = BeanFactory.APConnect.BoardAP.SSID.IndexOf('_');
             double dSSID = ExternalMethod.ToDouble(BeanFactory.APConnect.BoardAP.SSID.Substring(iSSID + 1));
 
-            // Boards numbered 7 or higher get the extended command. In the non-fixed branch the
-            // literal text "SSID" is sent instead of the shop SSID. If eNetworkType is not APFixed
+            // Boards numbered 7 or higher get the extended command. If eNetworkType is not APFixed
             // and strDHCP were not "Y", RetMsg stays empty and an empty payload is sent.
             if (dSSID >= 7)
             {
@@ -701,7 +700,7 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
                     RetMsg = string.Format(@"APIF SSID={0} PWD={1} TARGET_DOMAIN={2} NET_TYPE={3} DHCP={4}" + "\r\n", BeanFactory.APConnect.SSID, BeanFactory.APConnect.Password, "remotecounter.example", BeanFactory.APConnect.eNetworkType.ToString(), strDHCP);
 
                 else if (strDHCP == "Y")
-                    RetMsg = string.Format(@"APIF SSID={0} PWD={1} TARGET_DOMAIN={2} NET_TYPE={3} DHCP={4}" + "\r\n", "SSID", BeanFactory.APConnect.Password, "remotecounter.example", BeanFactory.APConnect.eNetworkType.ToString(), strDHCP);
+                    RetMsg = string.Format(@"APIF SSID={0} PWD={1} TARGET_DOMAIN={2} NET_TYPE={3} DHCP={4}" + "\r\n", BeanFactory.APConnect.SSID, BeanFactory.APConnect.Password, "remotecounter.example", BeanFactory.APConnect.eNetworkType.ToString(), strDHCP);
             }
             else
             {

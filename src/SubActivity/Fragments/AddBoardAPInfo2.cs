@@ -844,7 +844,7 @@ public class AddBoardAPInfo2 : Fragment
                 builder.SetPositiveButton("확인", (senderAlert, args) =>
                 {
                     var mintent = new Intent(Settings.ActionLocationSourceSettings);
-                    ((Activity)BeanFactory.Current.add).StartActivityForResult(mintent, 0);
+                    ((Activity)BeanFactory.Current.add2).StartActivityForResult(mintent, 0);
                 });
                 dialog = builder.Create();
                 dialog.Show();

@@ -188,7 +188,7 @@ namespace PelteLin.SubActivity.Fragments
 
         private void Btn_next_Click(object sender, EventArgs e)
         {
-            FuncSystem.Vibrator(BeanFactory.Current.add, 30);
+            FuncSystem.Vibrator(BeanFactory.Current.add2, 30);
 
             try
             {
@@ -239,7 +239,7 @@ namespace PelteLin.SubActivity.Fragments
         {
             try
             {
-                FuncSystem.Vibrator(BeanFactory.Current.add, 30);
+                FuncSystem.Vibrator(BeanFactory.Current.add2, 30);
 
                 BeanFactory.Current.add2.MovePage(mCurrentPage-1);
             }

@@ -221,7 +221,7 @@ namespace PelteLin.SubActivity.Fragments
 
         private void Btn_next_Click(object sender, EventArgs e)
         {
-            PelteLin.Common.FuncSystem.Vibrator(BeanFactory.Current.add, 30);
+            PelteLin.Common.FuncSystem.Vibrator(BeanFactory.Current.add2, 30);
             try
             {
                 // Next is disabled while the step runs so a double tap cannot move the page twice.
@@ -243,7 +243,7 @@ namespace PelteLin.SubActivity.Fragments
                     if (wifi == null)
                     {
                         btn_next.Enabled = true;
-                        FuncLog.Alert(BeanFactory.Current.add, "연결 할 Wi-Fi를 선택하지 않았습니다.");
+                        FuncLog.Alert(BeanFactory.Current.add2, "연결 할 Wi-Fi를 선택하지 않았습니다.");
                         return;
                     }
 
@@ -280,7 +280,7 @@ namespace PelteLin.SubActivity.Fragments
         {
             try
             {
-                PelteLin.Common.FuncSystem.Vibrator(BeanFactory.Current.add, 30);
+                PelteLin.Common.FuncSystem.Vibrator(BeanFactory.Current.add2, 30);
                 BeanFactory.Current.add2.MovePage(mCurrent_page - 1);
             }
             catch (Exception ex)
@@ -354,7 +354,7 @@ namespace PelteLin.SubActivity.Fragments
                     builder1.SetPositiveButton("확인", (senderAlert, args) =>
                     {
                         var intent = new Intent(Android.Provider.Settings.ActionLocationSourceSettings);
-                        ((Android.App.Activity)BeanFactory.Current.add).StartActivityForResult(intent, 0);
+                        ((Android.App.Activity)BeanFactory.Current.add2).StartActivityForResult(intent, 0);
                     });
                     // The dialog is built again after the message and buttons are set. The dialog
                     // created earlier does not carry them and is never shown.

@@ -56,7 +56,7 @@ namespace Android.Host
 		public static string Model => Setting("MODEL", "SM-G991N");
 		public static double Latitude => double.Parse(Setting("LATITUDE", "37.5665"), System.Globalization.CultureInfo.InvariantCulture);
 		public static double Longitude => double.Parse(Setting("LONGITUDE", "126.9780"), System.Globalization.CultureInfo.InvariantCulture);
-		public static string ConnectedSsid = null;
+		public static string ConnectedSsid = Android.Net.Wifi.WifiManager.Networks().FirstOrDefault()?.Ssid; // the phone starts on the first network in range
 
 		public static bool IsUiThread => Thread.CurrentThread == mThread;
 		/// <summary>The activities below this index are behind the home screen (Home key, a HOME intent); Top is null while it shows.</summary>
@@ -172,7 +172,7 @@ namespace Android.Host
 			if (Killed) return;
 			var type = intent.ComponentType;
 			if (type == null && intent.Action == Intent.ActionMain) { GoHome(); return; }
-			if (type == null) { Log("start: " + intent); return; }
+			if (type == null) { Log("start: " + intent); Android.Net.Wifi.WifiManager.ShowSettings(from, intent); return; }
 			var act = (Activity)Activator.CreateInstance(type);
 			act.SetIntent(intent);
 			act.mRequestCode = requestCode;
