@@ -189,7 +189,6 @@ namespace Android.Provider
 			ActionIgnoreBatteryOptimizationSettings = "android.settings.IGNORE_BATTERY_OPTIMIZATION_SETTINGS", ActionRequestIgnoreBatteryOptimizations = "android.settings.REQUEST_IGNORE_BATTERY_OPTIMIZATIONS",
 			ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS", ActionSettings = "android.settings.SETTINGS", ActionWirelessSettings = "android.settings.WIRELESS_SETTINGS";
 		public static partial class Panel { public const string ActionInternetConnectivity = "android.settings.panel.action.INTERNET_CONNECTIVITY", ActionWifi = "android.settings.panel.action.WIFI"; }
-		public const string PanelActionInternetConnectivity = Panel.ActionInternetConnectivity;
 		public static partial class Secure
 		{
 			public const string AndroidId = "android_id";

@@ -166,6 +166,7 @@ namespace PelteLin.Phone
 				screen.Write(phone.Run(line));
 				screen.Flush();
 			}
+			Environment.Exit(0); // the app's process ends with the phone, whatever threads it still runs (a board socket's receive thread)
 		}
 	}
 }

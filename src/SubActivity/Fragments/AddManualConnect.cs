@@ -173,7 +173,7 @@ namespace PelteLin.SubActivity.Fragments
                         connectivityManager = Android.App.Application.Context.GetSystemService(Context.ConnectivityService) as ConnectivityManager;
 
                         FuncLog.ToastShort(mView.Context, "Wi-Fi를 설정을 해제하거나 기존 Wi-Fi로 변경해 주세요.");
-                        var intent = new Android.Content.Intent(Android.Provider.Settings.PanelActionInternetConnectivity);   
+                        var intent = new Android.Content.Intent(Android.Provider.Settings.Panel.ActionInternetConnectivity);   
                         ((Activity)BeanFactory.Current.add).StartActivityForResult(intent, 0);
                     }
                     else
@@ -321,7 +321,7 @@ namespace PelteLin.SubActivity.Fragments
 
                             FuncLog.ToastShort(mView.Context, "Wi-Fi를 설정을 해제하거나 기존 Wi-Fi로 변경해 주세요.");
 
-                            var intent = new Android.Content.Intent(Android.Provider.Settings.PanelActionInternetConnectivity);                            
+                            var intent = new Android.Content.Intent(Android.Provider.Settings.Panel.ActionInternetConnectivity);                            
                             ((Activity)BeanFactory.Current.add).StartActivityForResult(intent, 0);
                         }
                         else
@@ -349,7 +349,7 @@ namespace PelteLin.SubActivity.Fragments
                     connectivityManager = Android.App.Application.Context.GetSystemService(Context.ConnectivityService) as ConnectivityManager;
 
                     FuncLog.ToastShort(mView.Context, "Wi-Fi를 설정을 해제하거나 기존 Wi-Fi로 변경해 주세요.");
-                    var intent = new Android.Content.Intent(Android.Provider.Settings.PanelActionInternetConnectivity);  
+                    var intent = new Android.Content.Intent(Android.Provider.Settings.Panel.ActionInternetConnectivity);  
                     
                     ((Activity)BeanFactory.Current.add).StartActivityForResult(intent, 0);                
                 }
