@@ -88,6 +88,8 @@ public class RuleGroupTests
 			Assert.Contains("toast: 0 - 360 사이의 값만 입력 가능합니다.", cycle);
 			Assert.DoesNotContain("부터 분 마다", cycle);
 			phone.Send("select cboCycleMinute 0");
+			phone.Send("item recyclerViewAction 1 cboCommand");
+			phone.Send("dialog 켜짐");
 			phone.Send("item recyclerViewAction 3 cboCommand");
 			phone.Send("dialog 버튼 켜기");
 			Assert.Contains("toast: 1 - 250 사이의 값만 입력 가능합니다.", phone.Send("type edtUnitActionHowKeep 300"));
@@ -100,10 +102,13 @@ public class RuleGroupTests
 			Assert.Contains("3 items", list);
 			Assert.Contains("문 열리면 냉난방기", list);
 
-			// old firmware: SET_UPDATE_LIST; one JSON row for the one action, the group named by its first key
-			var row = (JObject)Assert.Single(Assert.Single(Calls(b, "EVENT/SET_UPDATE_LIST/"))["data"]);
+			// old firmware: SET_UPDATE_LIST; one JSON row per action (a plain relay: its unit number and state), the group named by its first key
+			var rows = Assert.Single(Calls(b, "EVENT/SET_UPDATE_LIST/"))["data"].Cast<JObject>().ToList();
+			Assert.Equal(2, rows.Count);
+			Assert.Equal(("2", "2", "1"), ((string)rows[0]["action_type"], (string)rows[0]["action_num"], (string)rows[0]["action_value"]));
+			var row = rows[1];
 			Assert.Equal(("3", "2", "1", "5", "ACTION"), ((string)row["action_type"], (string)row["action_num"], (string)row["order_type"], (string)row["order_keep_sec"], (string)row["event_group_section"]));
-			Assert.Equal((string)row["schedule_key"], (string)row["event_group_id"]);
+			Assert.All(rows, r => Assert.Equal((string)rows[0]["schedule_key"], (string)r["event_group_id"]));
 			Assert.Equal(30, (int.Parse((string)row["action_value2"]) >> 8) & 0xff);
 			Assert.Empty(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/"));
 			lock (b.Gate) Assert.Contains(b.Commands, c => (string)c["command"] == "RECONNECT" && (string)c["mac_address"] == Mac);
@@ -122,6 +127,7 @@ public class RuleGroupTests
 			var copy = phone.Send("dialog 복사");
 			Assert.Contains("edtModeName EditText: \"환풍기 그룹\"", copy);
 			Assert.Contains("cboCommand Spinner: \"버튼 켜기\"", copy);
+			Assert.Contains("edtUnitActionHowKeep EditText: \"30\"", copy);
 			phone.Send("type edtModeName 환풍기 그룹 사본");
 			phone.Send("tap imgViewMode");
 			phone.Send("dialog ok");
@@ -129,6 +135,7 @@ public class RuleGroupTests
 			var saved = (JObject)Assert.Single(Assert.Single(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/"))["data"]);
 			Assert.NotEqual("701", (string)saved["schedule_key"]);
 			Assert.Equal((string)saved["schedule_key"], (string)saved["event_group_id"]);
+			Assert.Equal(30, (int.Parse((string)saved["action_value2"]) >> 8) & 0xff);
 			lock (b.Gate) Assert.Equal("환풍기 그룹", (string)b.Tables["events"].First(r => (string)r["schedule_key"] == "701")["action_name"]);
 
 			phone.Send("item mRecyclerView 1 imgActionMenu");
@@ -139,7 +146,7 @@ public class RuleGroupTests
 			phone.Send("dialog ok");
 			phone.Send("wait 4500");
 			var edit = (JObject)Assert.Single(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/").Last()["data"]);
-			Assert.Equal(("701", "700", "환풍기 그룹 2"), ((string)edit["schedule_key"], (string)edit["event_group_id"], (string)edit["action_name"]));
+			Assert.Equal(("701", "700", "환풍기 그룹 2", 30), ((string)edit["schedule_key"], (string)edit["event_group_id"], (string)edit["action_name"], (int.Parse((string)edit["action_value2"]) >> 8) & 0xff));
 
 			phone.Send("item mRecyclerView 1 imgActionMenu");
 			phone.Send("dialog 삭제");

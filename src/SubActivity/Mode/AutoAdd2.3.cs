@@ -766,6 +766,13 @@ using PelteLin.Simple;
                                     clsNodeAutoModeUnitTemp.actionValue2 = 0;
                                     break;
 
+                                case Const.eScheduleActionType.Relay:
+                                    // 릴레이는 AutoAdd와 같이 유닛 번호와 고른 상태값을 보낸다.
+                                    clsNodeAutoModeUnitTemp.actionNum = itemNode.unitNum;
+                                    clsNodeAutoModeUnitTemp.actionValue = ExternalMethod.ToInt(itemNode.nodePurposeNew.codeValue);
+                                    clsNodeAutoModeUnitTemp.actionValue2 = 0;
+                                    break;
+
                                 default:
 
                                     // Other action types always clear the second action value.
