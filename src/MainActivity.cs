@@ -230,6 +230,9 @@ namespace PelteLin
                 }
 
                 ListMainGroup listMainGroup = (ListMainGroup)mViewPager2Adapter.GetItem(pPosition);
+                // The pager and the spinner both report the first page after layout: it loads once
+                // (a second load would undo the camera a notification jumped to).
+                if (BeanFactory.Current.listMainGroup == listMainGroup) return;
                 BeanFactory.Current.listMainGroup = listMainGroup;
                 listMainGroup.PageSelected();
 

@@ -40,7 +40,7 @@ namespace AndroidX.RecyclerView.Widget
 		public void AddItemDecoration(ItemDecoration d) => mDecorations.Add(d);
 		public void AddOnScrollListener(OnScrollListener l) => mScrollListeners.Add(l);
 		public void AddOnItemTouchListener(IOnItemTouchListener l) => mTouchListeners.Add(l);
-		public void ScrollToPosition(int position) { if (position >= 0 && position < mHolders.Count) mScrollPosition = position; }
+		public void ScrollToPosition(int position) { if (position >= 0 && (position < mHolders.Count || mLayoutPending)) mScrollPosition = position; } // before layout: taken at layout, as Android does
 		public ViewHolder FindViewHolderForLayoutPosition(int position) => position >= 0 && position < mHolders.Count ? mHolders[position] : null;
 		public int GetChildAdapterPosition(View child) => mHolders.FirstOrDefault(h => h.ItemView == child)?.AdapterPosition ?? NoPosition;
 
@@ -116,7 +116,7 @@ namespace AndroidX.RecyclerView.Widget
 		public override void Describe(StringBuilder sb, int depth)
 		{
 			if (Visibility != ViewStates.Visible) return;
-			sb.Append(new string(' ', depth * 2)).Append(IdName ?? "-").Append(' ').Append(GetType().Name).Append(": ").Append(mHolders.Count).AppendLine(" items");
+			sb.Append(new string(' ', depth * 2)).Append(IdName ?? "-").Append(' ').Append(GetType().Name).Append(": ").Append(mHolders.Count).Append(" items").AppendLine(mScrollPosition > 0 ? ", at #" + mScrollPosition : "");
 			for (int i = 0; i < ChildCount; i++) { sb.Append(new string(' ', (depth + 1) * 2)).Append('#').Append(i).AppendLine(); GetChildAt(i).Describe(sb, depth + 2); }
 		}
 

@@ -18,6 +18,7 @@ namespace PelteLin.Phone
 	public class PhoneHost
 	{
 		string mLastScreen = "";
+		Type mLauncher;
 
 		/// <summary>Reads the manifest, points the host at the app's resources and data folder, and launches the app.</summary>
 		public string Start(string dataDir = null)
@@ -33,7 +34,7 @@ namespace PelteLin.Phone
 			Device.VersionName = (string)manifest.Attribute(a + "versionName");
 			Device.Killed = false;
 			Device.Start();
-			var launcher = Device.AppAssembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+			var launcher = mLauncher = Device.AppAssembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 			Device.Invoke(() => Device.StartActivity(null, new Intent(null, launcher)));
 			return Settle();
 		}
@@ -84,6 +85,8 @@ namespace PelteLin.Phone
 					case "pull": OnUi(() => Call(View(Arg(1)), "PerformRefresh")); break;
 					case "home": OnUi(Device.GoHome); break;
 					case "widget": OnUi(Device.GoHome); Widget(Arg(1), parts.Length > 2 ? parts[2].Split(' ') : new string[0]); break;
+					case "fling": OnUi(() => Call(View(Arg(1)), "Fling", int.Parse(Arg(2)))); break;
+					case "push": { var i = new Intent(null, mLauncher); foreach (var kv in line.Trim().Substring(4).Trim().Split('&')) i.PutExtra(kv.Split('=', 2)[0], kv.Split('=', 2)[1]); Device.Log("notification tapped: " + line.Trim().Substring(4).Trim()); OnUi(() => Device.StartActivity(null, i)); break; } // as Android starts an app without its own messaging service from a tapped push: the launcher, the data as extras
 					case "drag": { var p = Arg(2).Split(' '); OnUi(() => Call(View(Arg(1)), "Drag", int.Parse(p[0]), int.Parse(p[1]))); break; }
 					default: return "unknown command: " + parts[0] + "\n";
 				}

@@ -37,7 +37,7 @@ public class Camera
             {
                 HttpListenerContext x;
                 try { x = await c.listener.GetContextAsync(); } catch (Exception) { return; }
-                _ = Task.Run(() => c.Serve(x));
+                new Thread(() => c.Serve(x)) { IsBackground = true }.Start(); // a stream holds its thread for minutes: not the pool's
             }
         });
         return c;

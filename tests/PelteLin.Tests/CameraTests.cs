@@ -95,6 +95,31 @@ public class CameraTests(BackendFixture fixture)
 	});
 
 	[Fact]
+	public void SwipingTheStripRestartsItsStreamsAndATappedNotificationJumpsToItsCamera() => Own((b, cam) =>
+	{
+		lock (b.Gate)
+		{
+			var third = (JObject)b.Tables["cctvs"][1].DeepClone();
+			third["cr_time"] = "2024-03-01 11:00:03"; third["cctv_name"] = "창고 출구"; third["cctv_address"] = $"http://{cam.Host}/ISAPI/Streaming/channels/202";
+			b.Tables["cctvs"].Add(third);
+			foreach (var (t, seq) in new[] { ("2024-03-01 11:00:02", "2"), ("2024-03-01 11:00:03", "3") })
+				b.Tables["group_cctvs"].Add(new JObject { ["group_id"] = "1", ["cr_time"] = t, ["addr"] = "0", ["cctv_seq"] = seq, ["cctv_name"] = "" });
+		}
+		int Served() { lock (cam.Gate) return cam.Streams.Count(s => s.EndsWith("channels/202")); }
+		using var phone = StartTests.LogIn(b, keep: true);
+		Assert.Contains("home_recyclerview_cctv_group RecyclerView: 3 items" + Environment.NewLine, Later(phone, 2000));
+		int before = Served();
+		phone.Send("fling home_recyclerview_cctv_group 2");
+		var swiped = Later(phone, 2000);
+		Assert.Contains("home_recyclerview_cctv_group RecyclerView: 3 items, at #2", swiped);
+		Assert.Contains($"cctv_Video_view VideoView: playing http://{cam.Host}/ISAPI/Streaming/channels/202", swiped);
+		Assert.True(Served() > before);
+
+		Assert.Contains("[PelteLin.MainActivity]", phone.Send("push notify_user_id=test01&notify_cctv_id=2024-03-01 11:00:02"));
+		Assert.Contains("home_recyclerview_cctv_group RecyclerView: 3 items, at #1", Later(phone, 2000));
+	});
+
+	[Fact]
 	public void FullScreenButtonOpensThePagerAndADoubleTapOpensTheDisplay() => Own((b, cam) =>
 	{
 		using var phone = StartTests.LogIn(b);
