@@ -259,6 +259,9 @@ namespace PelteLin.Models
                         case Const.eUnitType.IR:
                             // An IR action key is just the IR button number.
                             return this.actionNum.ToString();
+                        case Const.eUnitType.RELAY:
+                            // A plain relay's state key is its state value (AutoAdd2 getUnitActionList).
+                            return this.actionValue.ToString();
                     }
                 }
                 catch (Exception ex)

@@ -9,7 +9,7 @@ public class RuleGroupTests
 {
 	const string Mac = "00.1A.2B.3C.4D.01";
 
-	/// <summary>A backend of its own on the given firmware, with group 700: two rows (the air conditioner's button for 3 s, the light).</summary>
+	/// <summary>A backend of its own on the given firmware, with group 700: two rows (the air conditioner's button for 3 s, the sign on: relay 2, the number of the air conditioner's unit too).</summary>
 	static Backend Own(string firmware, Action<Backend> edit = null)
 	{
 		var b = Backend.Start();
@@ -20,7 +20,6 @@ public class RuleGroupTests
 			{
 				var r = (JObject)b.Tables["events"][0].DeepClone();
 				r["pos"] = r["schedule_key"] = key; r["action_name"] = "환풍기 그룹"; r["event_group_id"] = "700"; r["event_group_section"] = "ACTION";
-				r["action_num"] = "1";
 				if (key == "701") { r["action_type"] = "3"; r["action_num"] = "2"; r["action_value"] = "6"; r["action_value2"] = "794113"; r["action_reg_addr"] = "12"; r["action_reg_len"] = "1"; r["action_reg_value"] = "7681"; }
 				b.Tables["events"].Add(r);
 			}
@@ -128,13 +127,17 @@ public class RuleGroupTests
 			Assert.Contains("edtModeName EditText: \"환풍기 그룹\"", copy);
 			Assert.Contains("cboCommand Spinner: \"버튼 켜기\"", copy);
 			Assert.Contains("edtUnitActionHowKeep EditText: \"30\"", copy);
+			Assert.Contains("cboCommand Spinner: \"켜짐\"", copy);
 			phone.Send("type edtModeName 환풍기 그룹 사본");
 			phone.Send("tap imgViewMode");
 			phone.Send("dialog ok");
 			Assert.Contains("3 items", phone.Send("wait 4500"));
-			var saved = (JObject)Assert.Single(Assert.Single(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/"))["data"]);
+			// both actions come back: the relay (its unit number and state) and the button with its hold time
+			var copied = Assert.Single(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/"))["data"].Cast<JObject>().ToList();
+			Assert.Equal(("2", "2", "1"), ((string)copied[0]["action_type"], (string)copied[0]["action_num"], (string)copied[0]["action_value"]));
+			var saved = copied[1];
 			Assert.NotEqual("701", (string)saved["schedule_key"]);
-			Assert.Equal((string)saved["schedule_key"], (string)saved["event_group_id"]);
+			Assert.All(copied, r => Assert.Equal((string)copied[0]["schedule_key"], (string)r["event_group_id"]));
 			Assert.Equal(30, (int.Parse((string)saved["action_value2"]) >> 8) & 0xff);
 			lock (b.Gate) Assert.Equal("환풍기 그룹", (string)b.Tables["events"].First(r => (string)r["schedule_key"] == "701")["action_name"]);
 
@@ -145,7 +148,9 @@ public class RuleGroupTests
 			phone.Send("tap imgViewMode");
 			phone.Send("dialog ok");
 			phone.Send("wait 4500");
-			var edit = (JObject)Assert.Single(Calls(b, "EVENT/SET_UPDATE_NEW_LIST/").Last()["data"]);
+			var edits = Calls(b, "EVENT/SET_UPDATE_NEW_LIST/").Last()["data"].Cast<JObject>().ToList();
+			Assert.Equal(("702", "700", "2", "1"), ((string)edits[0]["schedule_key"], (string)edits[0]["event_group_id"], (string)edits[0]["action_num"], (string)edits[0]["action_value"]));
+			var edit = edits[1];
 			Assert.Equal(("701", "700", "환풍기 그룹 2", 30), ((string)edit["schedule_key"], (string)edit["event_group_id"], (string)edit["action_name"], (int.Parse((string)edit["action_value2"]) >> 8) & 0xff));
 
 			phone.Send("item mRecyclerView 1 imgActionMenu");
@@ -154,7 +159,7 @@ public class RuleGroupTests
 			Assert.Contains("이벤트가 정상적으로 삭제 되었습니다.", phone.Send("dialog ok"));
 			Assert.Equal("700", (string)Assert.Single(Calls(b, "EVENT/DELETE_NEW_GROUP/"))["params"]["event_group_id"]);
 			lock (b.Gate) Assert.DoesNotContain(b.Tables["events"], r => (string)r["event_group_id"] == "700");
-			lock (b.Gate) Assert.Equal(2, b.Tables["events"].Count);
+			lock (b.Gate) Assert.Equal(3, b.Tables["events"].Count);
 		}
 		finally { b.Stop(); }
 	}

@@ -469,9 +469,9 @@ namespace PelteLin.SubActivity.Mode
                     {
 
                         // A row matches on actionNum plus actionRegAddr2, or, for IR entries, on
-                        // the IR code stored in unitNum. Find takes the first match, so when
+                        // the IR code stored in unitNum (a relay row: on its unit number). Find takes the first match, so when
                         // several rows qualify only the first receives the setting.
-                        var lst = mAutoModeAdd2ActionAdapter.mListUnitData.Find(n => (n.actionNum == mp.actionNum && n.actionRegAddr2 == mp.actionRegAddr2) || (n.eActionType == eScheduleActionType.IR && n.unitNum == mp.actionNum));
+                        var lst = mAutoModeAdd2ActionAdapter.mListUnitData.Find(n => (n.actionNum == mp.actionNum && n.actionRegAddr2 == mp.actionRegAddr2) || (n.eActionType == eScheduleActionType.IR && n.unitNum == mp.actionNum) || (mp.eActionType == eScheduleActionType.Relay && n.eActionType == eScheduleActionType.Relay && n.unitNum == mp.actionNum));
                         if (lst != null)
                         {
                             lst.eventKey = mp.eventKey;
@@ -486,9 +486,9 @@ namespace PelteLin.SubActivity.Mode
                 }
                 else if (mNodeAutoModeUnit != null)
                 {
-                    // This fallback matches only on actionNum and actionRegAddr2. An IR entry
-                    // therefore cannot be preselected through this path.
-                    var lst = mAutoModeAdd2ActionAdapter.mListUnitData.Find(n => (n.actionNum == mNodeAutoModeUnit.actionNum && n.actionRegAddr2 == mNodeAutoModeUnit.actionRegAddr2));
+                    // This fallback matches on actionNum and actionRegAddr2 (a relay on its unit
+                    // number). An IR entry therefore cannot be preselected through this path.
+                    var lst = mAutoModeAdd2ActionAdapter.mListUnitData.Find(n => (n.actionNum == mNodeAutoModeUnit.actionNum && n.actionRegAddr2 == mNodeAutoModeUnit.actionRegAddr2) || (mNodeAutoModeUnit.eActionType == eScheduleActionType.Relay && n.eActionType == eScheduleActionType.Relay && n.unitNum == mNodeAutoModeUnit.actionNum));
                     if (lst != null)
                     {
                         lst.eventKey = mNodeAutoModeUnit.eventKey;

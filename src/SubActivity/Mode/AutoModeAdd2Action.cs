@@ -78,9 +78,6 @@ namespace PelteLin.SubActivity.Mode
 
                 switch (item.eUnitType)
                 {
-                    case eUnitType.RELAY:
-                        FuncControl.SpinnerCode(item.lstState, ref waitFor.cboCommand, myParent);
-                        break;
                     case eUnitType.MOTOR_CONTROL:
                     case eUnitType.MOTOR_MTC485_DC:
                     case eUnitType.MOTOR_MTC485_AC:
@@ -135,6 +132,7 @@ namespace PelteLin.SubActivity.Mode
                     case eUnitType.WANGJO_RELAY8:
                         FuncControl.SpinnerCode(item.lstState, ref waitFor.cboCommand, myParent);
                         break;
+                    case eUnitType.RELAY:
                     case eUnitType.IR:
                         FuncControl.SpinnerCode(item.lstState, ref waitFor.cboCommand, myParent);
 
