@@ -132,11 +132,12 @@ public partial class Backend
 
     static void Flip(JObject u) => u["relay_state"] = S(u, "relay_state") == "1" ? "0" : "1";
 
-    /// <summary>command_num "addr,func,reg" (decimal or 0x..); with no register, the first register of the unit at that address.</summary>
+    /// <summary>command_num "addr,func,reg" or "addr,func,type,reg" (decimal or 0x..); with no register, the first register of the unit at that address.</summary>
     (int addr, int func, int reg) Target(string mac, string num)
     {
         var n = num.Split(',');
         int addr = I(n[0]), func = n.Length > 1 ? I(n[1]) : 3, reg = n.Length > 2 ? I(n[2]) : -1;
+        if (n.Length > 3) reg = reg << 8 | I(n[3]); // the FOX pair (87 write, 82 read) "addr,func,type,reg": the register is (type<<8)|reg
         if (reg < 0) reg = I(S(T("units").FirstOrDefault(u => S(u, "mac_address") == mac && I(S(u, "device_id")) == addr), "reg_addr"));
         return (addr, func, reg);
     }

@@ -7,8 +7,8 @@ namespace PelteLin.Tests;
 [Collection("phone")]
 public class Unit485SettingsTests
 {
-	/// <summary>Logs in as the Setup user, lists the warehouse gateway's units and opens the device settings of one.</summary>
-	static Phone Open(Backend b, string name, string screen)
+	/// <summary>Logs in as the Setup user, lists a gateway's units (the warehouse's, else the cold room's with firmware 8.61) and opens the device settings of one.</summary>
+	static Phone Open(Backend b, string name, string screen, int gateway = 1)
 	{
 		var phone = new Phone(b);
 		phone.Send("dialog ok");
@@ -17,11 +17,17 @@ public class Unit485SettingsTests
 		phone.Send("tap btnLogin");
 		phone.Send("tap menu_left");
 		phone.Send("dialog 제어 장치 관리");
-		var list = phone.Send("select groupunit_spinnerGateway 1");
+		OpenRow(phone, name, screen, gateway);
+		return phone;
+	}
+
+	static void OpenRow(Phone phone, string name, string screen, int gateway)
+	{
+		var list = phone.Send("select groupunit_spinnerGateway " + gateway);
+		if (!list.Contains("\"" + name + "\"")) list = phone.Send("screen"); // already selected: nothing changed
 		var before = list[..list.IndexOf("txt_title_left TextView: \"" + name + "\"")];
 		phone.Send("item list2_recyclerView1 " + before[(before.LastIndexOf('#') + 1)..].Split('\n')[0] + " img_action_menu");
 		Assert.Contains("[PelteLin.SubActivity.Unit485." + screen + "]", phone.Send("menu popup_setting_unit_485"));
-		return phone;
 	}
 
 	static void On(Action<Backend> job, Action<Backend> edit = null)
@@ -118,6 +124,49 @@ public class Unit485SettingsTests
 			phone.Send("tap btnSetting");
 			Assert.Equal("55.5", Field(phone.Send("wait 5500"), "edtSetting"));
 			Assert.Contains("CTRL_485 23,6,33 555", Cmds(b));
+
+			// DSFOX_XR10 binds plain registers; its measurement type picks the control modes offered.
+			phone.Send("back");
+			OpenRow(phone, "디지털 온도 조절기", "SettingDSFOX_XR10", 1);
+			phone.Send("select cboMeasurementType 1");
+			var modes = phone.Send("tap edtControl");
+			Assert.Contains("가습", modes);
+			Assert.DoesNotContain("가열", modes);
+		});
+	}
+
+	[Fact]
+	public void FoxPairWritesAndReadsByMeasurementType()
+	{
+		const string Mac = "00.1A.2B.3C.4D.03";
+		On(b =>
+		{
+			// Offered only on a gateway with firmware 8.61 or later; registers go as (type<<8)|reg with functions 87 (write) and 82 (read).
+			using var phone = Open(b, "쇼케이스 온도 조절기", "SettingFOX_2001CC", 2);
+			var temp = phone.Send("screen");
+			Assert.Equal(("-18", "3분 20초", "쿨링"), (Field(temp, "edtSetting"), Field(temp, "edtOutDelay"), Field(temp, "edtControl")));
+			var humi = phone.Send("select cboMeasurementType 1");
+			Assert.Equal(("70", "2분 0초", "가습"), (Field(humi, "edtSetting"), Field(humi, "edtOutDelay"), Field(humi, "edtControl")));
+			// The humidity delay goes as packed minutes and seconds, as the temperature one does.
+			phone.Send("tap btnOutDelay");
+			Assert.Equal("2분 0초", Field(phone.Send("wait 7500"), "edtOutDelay"));
+			Assert.Contains("CTRL_485 31,87,2,55 512", Cmds(b));
+			Assert.Contains("CTRL_485_FIND 31,82,2,55 1", Cmds(b));
+
+			phone.Send("back");
+			OpenRow(phone, "냉장 온습도 조절기", "SettingFOX_8300R1", 2);
+			phone.Send("tap edtSetting");
+			phone.Send("type EditText 4.5");
+			phone.Send("dialog ok");
+			phone.Send("tap btnSetting");
+			Assert.Equal("4.5", Field(phone.Send("wait 7500"), "edtSetting"));
+			Assert.Contains("CTRL_485 30,87,1,48 45", Cmds(b));
+		}, b =>
+		{
+			// what an earlier read left in the mailbox
+			foreach (var r in b.T("regs").Where(r => (string)r["mac"] == Mac).ToList())
+				b.Handle("POST", "GATEWAY/COMMAND/", $"user_id=setup01&mac_address={Mac}&command=CTRL_485_FIND&command_num={r["addr"]},82,{(int)r["reg_addr"] >> 8},{(int)r["reg_addr"] & 0xFF}&command_value=1");
+			b.Commands.Clear();
 		});
 	}
 

@@ -301,7 +301,7 @@ namespace PelteLin.SubActivity.Unit485
         {
             // The register behind this field sets the humidity value that maps to 4 mA output.
             // Input is limited to 0 to 20 and sent as tenths.
-            await InputDataDouble("PV전송 20mA 습도 설정", "4mA에 설정할 습의 값을 입력하세요. [ 0 ~ 20％ ]",
+            await InputDataDouble("PV전송 4mA 습도 설정", "4mA에 설정할 습의 값을 입력하세요. [ 0 ~ 20％ ]",
                                   0, 20, edtPVHumi04mA);
         }
 
@@ -315,7 +315,7 @@ namespace PelteLin.SubActivity.Unit485
         {
             // This sets the temperature mapped to 4 mA output, limited to -20 to 20 and sent as
             // tenths, so -20 becomes -200 before the unsigned conversion.
-            await InputDataDouble("PV전송 20mA 온도 설정", "4mA에 설정할 온도의 값을 입력하세요. [ -20 ~ 20℃ ]",
+            await InputDataDouble("PV전송 4mA 온도 설정", "4mA에 설정할 온도의 값을 입력하세요. [ -20 ~ 20℃ ]",
                                   -20, 20, edtPVTemp04ma);
         }
 

@@ -307,7 +307,7 @@ namespace PelteLin.SubActivity.Unit485
         }
         private async void EdtPVTemp04ma_Click(object sender, EventArgs e)
         {
-            await InputDataDouble("PV전송 20mA 온도 설정", "4mA에 설정할 온도의 값을 입력하세요. [ -20 ~ 20℃ ]", -20, 20, edtPVTemp04ma);
+            await InputDataDouble("PV전송 4mA 온도 설정", "4mA에 설정할 온도의 값을 입력하세요. [ -20 ~ 20℃ ]", -20, 20, edtPVTemp04ma);
         }
         private async void BtnPVHumi20mA_Click(object sender, EventArgs e)
         {
@@ -323,7 +323,7 @@ namespace PelteLin.SubActivity.Unit485
         }
         private async void EdtPVHumi04mA_Click(object sender, EventArgs e)
         {
-            await InputDataDouble("PV전송 20mA 습도 설정", "4mA에 설정할 습의 값을 입력하세요. [ 0 ~ 20％ ]", 0, 20, edtPVHumi04mA);
+            await InputDataDouble("PV전송 4mA 습도 설정", "4mA에 설정할 습의 값을 입력하세요. [ 0 ~ 20％ ]", 0, 20, edtPVHumi04mA);
         }
 
         // 보정

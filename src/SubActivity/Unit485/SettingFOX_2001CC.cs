@@ -306,13 +306,12 @@ namespace PelteLin.SubActivity.Unit485
             {
                 if (mNodeMeasurementType.subKeyAction == "TEMP")
                 {
-                    // Temperature delay is written as packed minutes and seconds, while humidity
-                    // delay goes through the plain path with a multiplier of 10.
+                    // The delay is written as packed minutes and seconds for both measurements.
                     await SetDataDouble_2001CC(sender, edtOutDelay);
                 }
                 else if (mNodeMeasurementType.subKeyAction == "HUMI")
                 {
-                    await SetDataDouble(sender, edtOutDelay, 10);
+                    await SetDataDouble_2001CC(sender, edtOutDelay);
                 }
             }
             catch (Exception ex)

@@ -476,12 +476,12 @@ namespace PelteLin.SubActivity.Unit485
         #region * 단설정
         private async void EdtSetting4_Click(object sender, EventArgs e)
         {
-            await InputDataDouble("4단 온도 설정", "2단에 설정할 온도의 값을 입력하세요. [ -55.0 ~ 99.9℃ ]", -55, 99.9, edtSetting4);
+            await InputDataDouble("4단 온도 설정", "4단에 설정할 온도의 값을 입력하세요. [ -55.0 ~ 99.9℃ ]", -55, 99.9, edtSetting4);
         }
 
         private async void EdtSetting3_Click(object sender, EventArgs e)
         {
-            await InputDataDouble("3단 온도 설정", "2단에 설정할 온도의 값을 입력하세요. [ -55.0 ~ 99.9℃ ]", -55, 99.9, edtSetting3);
+            await InputDataDouble("3단 온도 설정", "3단에 설정할 온도의 값을 입력하세요. [ -55.0 ~ 99.9℃ ]", -55, 99.9, edtSetting3);
         }
 
         private async void EdtSetting2_Click(object sender, EventArgs e)

@@ -403,7 +403,7 @@ namespace PelteLin.SubActivity.Unit485
             {
                 if (mNodeMeasurementType.subKeyAction == "TEMP")
                 {
-                    await InputDataDouble("출력 편차온도", "온도 편차 설정 [ 0.0 ~ 19.9(도) ]", 0.1, 19.9, edtOutDiviation);
+                    await InputDataDouble("출력 편차온도", "온도 편차 설정 [ 0.1 ~ 19.9(도) ]", 0.1, 19.9, edtOutDiviation);
                 }
                 else if (mNodeMeasurementType.subKeyAction == "HUMI")
                 {
