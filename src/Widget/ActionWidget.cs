@@ -422,7 +422,7 @@ namespace PelteLin.Widget
             {
                 // The user id is restored from preferences only when it is empty in memory, for
                 // example after the process was restarted by the system.
-                if (BeanFactory.User.UserID == string.Empty)
+                if (string.IsNullOrEmpty(BeanFactory.User.UserID))
                 {
                     BeanFactory.User.UserID = FuncSystem.getPreferencesString(context, Const.eSaveKey.USER_ID.ToString());
                 }

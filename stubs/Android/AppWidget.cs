@@ -143,14 +143,29 @@ namespace Android.Host
 				{
 					while (!act.IsFinishing && !Device.Killed) Thread.Sleep(10);
 					if (act.mResultCode == Result.Ok) Update(w);
-					else { lock (Widgets) Widgets.Remove(w); Device.Log("widget " + w.Id + " not placed"); }
+					else { lock (Widgets) Widgets.Remove(w); Device.Log("widget " + w.Id + " not placed"); Save(); }
 				}) { IsBackground = true }.Start();
 			});
 			return w.Id;
 		}
 
 		/// <summary>Sends the update broadcast for one widget to a new instance of its provider.</summary>
-		public static void Update(Widget w) => Deliver(new Intent(Ctx, w.Provider).SetAction(AppWidgetManager.ActionAppwidgetUpdate).PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { w.Id }));
+		public static void Update(Widget w) { Save(); Deliver(new Intent(Ctx, w.Provider).SetAction(AppWidgetManager.ActionAppwidgetUpdate).PutExtra(AppWidgetManager.ExtraAppwidgetIds, new[] { w.Id })); }
+
+		/// <summary>The launcher keeps the placed widgets (id, provider) in the phone's data folder.</summary>
+		static string SavePath => Path.Combine(Device.DataDir, "widgets.txt");
+		static void Save() { lock (Widgets) File.WriteAllLines(SavePath, Widgets.Select(w => w.Id + " " + w.Provider.FullName).Prepend(mNextId.ToString())); }
+
+		/// <summary>At the phone's start: the widgets placed before, each sent the update broadcast, as Android does after a restart.</summary>
+		public static void Restore()
+		{
+			if (!File.Exists(SavePath)) return;
+			var lines = File.ReadAllLines(SavePath);
+			mNextId = int.Parse(lines[0]);
+			foreach (var p in lines.Skip(1).Select(l => l.Split(' ')))
+				if (Device.AppAssembly.GetType(p[1]) is Type t) lock (Widgets) Widgets.Add(new Widget { Id = int.Parse(p[0]), Provider = t });
+			foreach (var w in Widgets.ToList()) Update(w);
+		}
 
 		static void Deliver(Intent intent) => Device.Post(() => ((BroadcastReceiver)Activator.CreateInstance(intent.ComponentType)).OnReceive(Ctx, intent));
 

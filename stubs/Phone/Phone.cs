@@ -33,8 +33,9 @@ namespace PelteLin.Phone
 			Device.VersionName = (string)manifest.Attribute(a + "versionName");
 			Device.Killed = false;
 			Device.Start();
+			HomeScreen.Restore();
 			var launcher = Device.AppAssembly.GetTypes().First(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-			Device.Invoke(() => Device.StartActivity(null, new Intent(null, launcher)));
+			if (Environment.GetEnvironmentVariable("PHONE_BOOT") != "home") Device.Invoke(() => Device.StartActivity(null, new Intent(null, launcher))); // PHONE_BOOT=home: a restart, the home screen shows and the app is not launched
 			return Settle();
 		}
 

@@ -155,7 +155,8 @@ public partial class Backend
         a["STORE/LIST/"] = q => Rows(MyStores(q).Where(s => Pass(q, s, "store_id")).Select(s => Set(Set((JObject)s.DeepClone(),
             "mac_count", T("gateways").Count(g => S(g, "store_id") == S(s, "store_id")).ToString()), "cctv_count", T("cctvs").Count(c => S(c, "user_id") == q["user_id"]).ToString())));
         a["GROUP/VIEW_LIST_UNIT_CURRENT/"] = q => Ok(Units(q, true));
-        a["STORE/LIST_UNIT/"] = a["GATEWAY/VIEW_LIST_CURRENT/"] = a["GROUP/VIEW_LIST_UNIT/"] = a["GROUP/VIEW_LIST_UNIT2/"] = q => Ok(Units(q, false));
+        a["STORE/LIST_UNIT/"] = a["GROUP/VIEW_LIST_UNIT2/"] = q => Ok(Units(q, false));
+        a["GATEWAY/VIEW_LIST_CURRENT/"] = a["GROUP/VIEW_LIST_UNIT/"] = q => Ok(Units(q, false, true));
         a["GROUP/LIST_DEVICE_TYPE_COUNT/"] = q => Rows(T("groups").Where(g => S(g, "user_id") == q["user_id"]).SelectMany(g =>
             T("group_units").Where(m => S(m, "group_id") == S(g, "group_id")).GroupBy(m => S(UnitOf(m), "unit_type"))
                 .Select(t => (name: CodeDesc("UNIT_TYPE", t.Key), n: t.Count())).DefaultIfEmpty((name: "", n: 0))
@@ -342,11 +343,20 @@ public partial class Backend
     /// <summary>A group member as a unit: the unit itself, or for cards that are not units (schedules, rules) the stored member row.</summary>
     JObject UnitOf(JObject m) => Find("units", "create_time", S(m, "create_time")) ?? Complete("units", (JObject)m.DeepClone());
 
-    JArray Units(Req q, bool byGroup)
+    JArray Units(Req q, bool byGroup, bool schedules = false)
     {
         var src = byGroup && q["group_id"] != ""
-            ? T("group_units").Where(m => S(m, "group_id") == q["group_id"]).Select(UnitOf) : UnitsOf(q, "", true);
+            ? T("group_units").Where(m => S(m, "group_id") == q["group_id"]).Select(UnitOf) : UnitsOf(q, "", true).Concat(schedules ? Schedules(q) : []);
         return new JArray(src.Where(u => S(u, "use_flag") != "N" && Pass(q, u, "mac_address,unit_type,unit_id=device_id,create_time,func,reg_addr")).Select((u, i) => Cur(u, byGroup ? q["group_id"] : "", i)));
+    }
+
+    /// <summary>The user's relay and 485 schedules as cards (their days and time), as a group holds them: device_id is the key the run-now call posts (create_time, schedule_key).</summary>
+    IEnumerable<JObject> Schedules(Req q)
+    {
+        var macs = MyGateways(q).Select(g => S(g, "mac")).ToHashSet();
+        JObject Card(JObject s, string type, string key, string name) => Complete("units", Pick(s, "create_time,mac_address=mac,day_of_week,action_time", new JObject { ["device_id"] = key, ["unit_type"] = type, ["device_name"] = name }));
+        return T("sched_relay").Select(s => Card(s, "SCHEDULE_RELAY", S(s, "create_time"), S(s, "schedule_name")))
+            .Concat(T("sched_485").Select(s => Card(s, "SCHEDULE_UNIT485", S(s, "schedule_key"), S(s, "comments")))).Where(u => macs.Contains(S(u, "mac_address")));
     }
 
     /// <summary>Units of a type ("" any, null RS-485) on the gateways the user may see, narrowed by the posted mac_address and group_id.</summary>

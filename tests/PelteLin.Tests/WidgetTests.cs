@@ -113,6 +113,45 @@ public class WidgetTests
 	}
 
 	[Fact]
+	public void ScheduleWidgetRunsItNowAfterTheConfirmation()
+	{
+		var b = Backend.Start();
+		try
+		{
+			using var phone = Place(b, "냉난방기 아침 가동");
+			Assert.Contains("widget_body_unit485: 냉난방기 아침 가동 [tap]", phone.Send("screen"));
+			Assert.Contains("message: 냉난방기 아침 가동의 실행 하시겠습니까?", phone.Send("widget tap widget_body_unit485"));
+			phone.Send("dialog ok");
+			Assert.Contains("(home screen)", phone.Send("wait 2500"));
+			Assert.Equal(["SCHED_485 5001"], Sent(b));
+			lock (b.Gate) Assert.Equal(1, b.Reg("00.1A.2B.3C.4D.01", "2", 1));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void AfterARestartATapActsForTheKeptUser()
+	{
+		var b = Backend.Start();
+		try
+		{
+			string data;
+			using (var phone = StartTests.LogIn(b, keep: true))
+			{
+				phone.Send("home");
+				phone.Send("long mListRecyclerView " + Row(phone.Send("widget add"), "매장 조명"));
+				data = phone.DataDir;
+			}
+			// The phone restarts to its home screen: the widget gets its update broadcast in a fresh process; nobody logs in.
+			using var restarted = new Phone(b, data, new() { ["PHONE_BOOT"] = "home" });
+			Assert.Contains("widget_title_refresh: 매장 조명 [tap]", restarted.Send("screen"));
+			restarted.Send("widget tap widget_body_unit485");
+			lock (b.Gate) Assert.Equal(("SET_IO", "test01"), ((string)b.Commands.Last()["command"], (string)b.Commands.Last()["user_id"]));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
 	public void MotorPopupSendsUpAndLeavingRedrawsEveryWidget()
 	{
 		var b = Backend.Start();
