@@ -833,7 +833,8 @@ namespace PelteLin
             DELETE = 3,
             MORE = 4,
             ACTION = 5,
-            Default = NONE
+            Default = NONE,
+            NORMAL = NONE
         }
         public enum eCardViewState
         {
@@ -841,7 +842,8 @@ namespace PelteLin
             ADD = 1,
             DELETE = 2,
             BLANK = 3,
-            Default = DATA
+            Default = DATA,
+            GATEWAY_LIST = DATA
         }
         #endregion
 

@@ -178,6 +178,8 @@ namespace PelteLin
                 {
                     position = Math.Max(0, listGroup.FindIndex(n => n.groupID == BeanFactory.Current.nodeGroup.groupID));
                 }
+                // The pager's first layout would report page 0 and turn the spinner back to it.
+                mViewPager.CurrentItem = position;
 
                 ArrayAdapter<NodeGroup> adapter = new ArrayAdapter<NodeGroup>(this, Android.Resource.Layout.SimpleSpinnerItem, listGroup);
                 adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
@@ -309,6 +311,7 @@ namespace PelteLin
                     case Resource.Id.menu_main_schedule485: intent = new Intent(this, typeof(SubActivity.Unit485.Schedule)); break;
                     case Resource.Id.menu_main_command_test: intent = new Intent(this, typeof(SubActivity.Unit485.CommandTest)); break;
                     case Resource.Id.menu_main_gateway: intent = new Intent(this, typeof(SubActivity.Gateway.List)); break;
+                    case Resource.Id.menu_main_ext_device: intent = new Intent(this, typeof(SubActivity.ExtDevice.List)); break;
                     default:
                         break;
                 }

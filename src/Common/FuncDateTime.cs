@@ -15,14 +15,15 @@ namespace PelteLin.Common
         static readonly string[] mCompactFormats = { "yyyyMMddHHmmss", "yyyyMMddHHmm", "yyyyMMddHH", "yyyyMMdd", "yyMMddHHmmss", "yyMMddHHmm", "yyMMddHH", "yyMMdd" };
 
         /// <summary>
-        /// Server time text, "yyyy-MM-dd HH:mm:ss" (other invariant forms such as "yyyy-MM-dd"
-        /// are accepted too).
+        /// Server time text, "yyyy-MM-dd HH:mm:ss" (other invariant forms such as "yyyy-MM-dd",
+        /// and "yyyyMMddHHmmss", are accepted too).
         /// </summary>
         public static DateTime getDateTime(this string pDateTime)
         {
             DateTime dt;
             if (string.IsNullOrWhiteSpace(pDateTime)) return default(DateTime);
             if (DateTime.TryParseExact(pDateTime.Trim(), DATE_TIME_FORMAT, CultureInfo.InvariantCulture, DateTimeStyles.None, out dt)) return dt;
+            if (DateTime.TryParseExact(pDateTime.Trim(), "yyyyMMddHHmmss", CultureInfo.InvariantCulture, DateTimeStyles.None, out dt)) return dt; // the entry codes' extras (EnterManagement)
             if (DateTime.TryParse(pDateTime.Trim(), CultureInfo.InvariantCulture, DateTimeStyles.None, out dt)) return dt;
             return default(DateTime);
         }

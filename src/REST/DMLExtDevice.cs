@@ -305,8 +305,7 @@ namespace PelteLin.REST
                 Initdic();
 
                 List<Dictionary<string, string>> ListData = new List<Dictionary<string, string>>();
-                // The boolean passed to GetJSON is true here, while SetEnterAuthList passes false.
-                ListData = FuncDictionary<NodeGateway>.GetJSON(pNodeGateways, true);
+                ListData = FuncDictionary<NodeGateway>.GetJSON(pNodeGateways, false);
                 mListDic.Add("data", ListData);
 
                 string strPara = JsonConvert.SerializeObject(mListDic, Formatting.Indented);

@@ -161,6 +161,7 @@ namespace PelteLin
 			public const int ab_icon_menu_left = 0x7f080000;
 			public const int ab_icon_menu_right = 0x7f080001;
 			public const int menu_main_gateway = 0x7f200500;
+			public const int menu_main_ext_device = 0x7f200f00;
 			public const int ab_txt_title = 0x7f080002;
 			public const int act_apply = 0x7f080003;
 			public const int action_add = 0x7f080004;

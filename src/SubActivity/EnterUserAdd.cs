@@ -6,7 +6,6 @@ using Android.Text;
 using Android.Util;
 using Android.Widget;
 using PelteLin.Common;
-using PelteLin.Adapter;
 using Newtonsoft.Json.Linq;
 using PelteLin.Models;
 using PelteLin.REST;
@@ -419,6 +418,10 @@ namespace PelteLin.SubActivity
                         edtPassword.FocusableInTouchMode = true;
                         edtPassword.RequestFocus();
                         imm.ShowSoftInput(edtPassword, ShowFlags.Forced);
+
+                        // The dialog's button does the rest; the result check below is not for it.
+                        mProgress.Dismiss();
+                        return;
                     }
                     else if (eMode == Const.eMode.SET_DELEGATE)
                     {

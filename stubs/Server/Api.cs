@@ -21,7 +21,7 @@ public partial class Backend
         ["EVENT/UPDATE_USE_FLAG/"] = "O events mac,schedule_key " + Ev, ["EVENT/UPDATE_USE_FLAG_NEW/"] = "O events mac,schedule_key " + Ev,
         ["EXT_DEVICE/LIST/"] = "L ext_devices mac mac_address:mac", ["EXT_DEVICE/SET_GATEWAY_LIST/"] = "O ext_devices mac mac_address:mac",
         ["EXT_DEVICE/LIST_ENTER_AUTH/"] = "L enter_auth mac mac_address:mac", ["EXT_DEVICE/INSERT_ENTER_AUTH/"] = "A enter_auth mac,auth_code",
-        ["EXT_DEVICE/UPDATE_ENTER_AUTH/"] = "U enter_auth mac,create_time", ["EXT_DEVICE/UPDATE_ENTER_AUTH_DELEGATE/"] = "U enter_auth mac,create_time",
+        ["EXT_DEVICE/UPDATE_ENTER_AUTH/"] = "U enter_auth mac,create_time", ["EXT_DEVICE/UPDATE_ENTER_AUTH_DELEGATE/"] = "U enter_auth mac,create_time delegate:manager",
         ["EXT_DEVICE/DELETE_ENTER_AUTH/"] = "D enter_auth mac,create_time", ["EXT_DEVICE/SET_ENTER_AUTH_LIST/"] = "O enter_auth mac,create_time mac_address:mac",
         ["GATEWAY/DELETE/"] = "D gateways mac mac_address:mac", ["GATEWAY/DEL_GATEWAY_LIST/"] = "X gateways mac mac_address:mac",
         ["GATEWAY/SET_GATEWAY_LIST/"] = "O gateways mac mac_address:mac",
@@ -160,12 +160,19 @@ public partial class Backend
             T("group_units").Where(m => S(m, "group_id") == S(g, "group_id")).GroupBy(m => S(UnitOf(m), "unit_type"))
                 .Select(t => (name: CodeDesc("UNIT_TYPE", t.Key), n: t.Count())).DefaultIfEmpty((name: "", n: 0))
                 .Select(t => Set(Set(Pick(g, "group_id,create_time,list_addr,group_name"), "device_name", t.name), "device_count", t.n.ToString()))));
-        a["GATEWAY/LIST/"] = q => Rows(MyGateways(q).Where(g => Pass(q, g, "mac_address=mac")).Select(g => Set((JObject)g.DeepClone(), "relay_state", RelayBits(S(g, "mac")).ToString())));
+        a["GATEWAY/LIST/"] = q => Rows(MyGateways(q).Concat(T("ext_devices").Where(e => S(e, "mac") == q["mac_address"]).Select(e => Complete("gateways", (JObject)e.DeepClone()))).Where(g => Pass(q, g, "mac_address=mac")).Select(g => Set((JObject)g.DeepClone(), "relay_state", RelayBits(S(g, "mac")).ToString())));
         a["GATEWAY/INFO_DIC/"] = q => Gw(q["mac_address"]) is JObject g
             ? Ok(new JArray(Pick(g, "ctrl_name=controller_name,install_address,mac,memo,net_type,store_grp_id,store_id,wifi_ssid,wifi_password"))) : Ng("등록되지 않은 제어기입니다.");
         a["GATEWAY/QRCODE_INFO/"] = q => Find("qrcodes", "reg_serial", q["reg_serial"]) is JObject r
             ? Ok(new JArray(r.DeepClone())) : new JObject { ["status"] = "null", ["description"] = "등록되지 않은 QR 코드입니다.", ["result"] = new JArray() };
         a["EXT_DEVICE/ADD_QRCODE/"] = AddQr;
+        // an entry code's period comes as yyyyMMddHHmmss and more digits; kept as a date-time, as the list gives it
+        a["EXT_DEVICE/INSERT_ENTER_AUTH/"] = a["EXT_DEVICE/UPDATE_ENTER_AUTH/"] = q =>
+        {
+            foreach (var k in new[] { "start_dttm", "end_dttm" })
+                if (q[k].Length >= 14 && DateTime.TryParseExact(q[k][..14], "yyyyMMddHHmmss", null, System.Globalization.DateTimeStyles.None, out var d)) q.P[k] = d.ToString("yyyy-MM-dd HH:mm:ss");
+            return Generic(Specs[q.Ep], q);
+        };
         a["GATEWAY/SALES_REGISTRATION/"] = q => // the dates come as yyyyMMdd[HHmmssfff] and are kept as date columns
         {
             foreach (var k in new[] { "sales_date", "install_date", "date_start", "date_expiration", "as_date" })

@@ -300,13 +300,14 @@ public partial class Backend
 
     JObject Generic(Spec s, Req q)
     {
-        var t = T(s.Table);
         var v = In(s, q.P);
+        // a door-code device (ext_devices) answers the gateway calls that name it (ExtDevice.List opens the gateway screens)
+        var t = T(s.Table == "gateways" && v.TryGetValue("mac", out var em) && Find("ext_devices", "mac", em) != null ? "ext_devices" : s.Table);
         string user = q["user_id"];
         switch (s.Op)
         {
             case "L":
-                return Ok(new JArray(t.Where(r => Match(s, r, v, user, true)).Select(View)));
+                return Ok(new JArray(t.Where(r => Match(s, r, v, user, true)).Select(r => Complete(s.Table, View(r)))));
             case "A":
                 {
                     if (s.Keys.Length > 0 && s.Keys.All(k => k.Contains('=') || v.ContainsKey(k.TrimEnd('?', '~')) && v[k.TrimEnd('?', '~')] != "") && t.Any(r => Match(s, r, v, user, false)))

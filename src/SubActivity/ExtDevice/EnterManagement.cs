@@ -9,9 +9,8 @@ using AndroidX.RecyclerView.Widget;
 using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
-using PelteLin.SubActivity.How2;
 using PelteLin.Simple;
-using static PelteLin.Simple.ExternalMethod;
+using static PelteLin.ExternalMethod;
 
 using Android.App;
 using Android.Graphics;
@@ -246,14 +245,14 @@ namespace PelteLin.SubActivity.ExtDevice
                     {
                         for (int ii = fromPosition; ii < toPosition; ii++)
                         {
-                            Swap(mListNodeEnterAuth, ii, ii + 1);
+                            ExternalMethod.Swap(mListNodeEnterAuth, ii, ii + 1);
                         }
                     }
                     else
                     {
                         for (int ii = fromPosition; ii > toPosition; ii--)
                         {
-                            Swap(mListNodeEnterAuth, ii, ii - 1);
+                            ExternalMethod.Swap(mListNodeEnterAuth, ii, ii - 1);
                         }
                     }
                     //set position
@@ -390,7 +389,7 @@ namespace PelteLin.SubActivity.ExtDevice
                 // so the layout is set and the first resume has passed before the list is built.
                 // Because of this, any field set in Init can still be null in an early OnResume.
                 Handler handler = new Handler(Looper.MainLooper);
-                handler.PostDelayed(new Runnable(() =>
+                handler.PostDelayed(new Java.Lang.Runnable(() =>
                 {
                     Init();
                 }), (long)200);
@@ -486,7 +485,7 @@ namespace PelteLin.SubActivity.ExtDevice
             if (e <= mListUserAuthAdapter.ItemCount - 1)
             {
                 Handler handler = new Handler(Looper.MainLooper);
-                handler.PostDelayed(new Runnable(() =>
+                handler.PostDelayed(new Java.Lang.Runnable(() =>
                 {
                     FuncLog.AlertProgressEnd("잠시만 기다려 주십시요.");
                 }), (long)500);
@@ -784,7 +783,7 @@ namespace PelteLin.SubActivity.ExtDevice
                         intent.PutExtra("auth_action", myItemTag.authAction);
                         intent.PutExtra("start_dttm", myItemTag.startDTTM.ToString("yyyyMMddHHmmss"));
                         intent.PutExtra("end_dttm", myItemTag.endDTTM.ToString("yyyyMMddHHmmss"));
-                        intent.PutExtra("manager", ToStringYN(myItemTag.Manager));
+                        intent.PutExtra("manager", ExternalMethod.ToStringYN(myItemTag.Manager));
 
                         myList.StartActivityForResult(intent, 0);
                         break;
@@ -798,7 +797,7 @@ namespace PelteLin.SubActivity.ExtDevice
                         intent.PutExtra("auth_action", myItemTag.authAction);
                         intent.PutExtra("start_dttm", myItemTag.startDTTM.ToString("yyyyMMddHHmmss"));
                         intent.PutExtra("end_dttm", myItemTag.endDTTM.ToString("yyyyMMddHHmmss"));
-                        intent.PutExtra("manager", ToStringYN(myItemTag.Manager));
+                        intent.PutExtra("manager", ExternalMethod.ToStringYN(myItemTag.Manager));
 
                         myList.StartActivityForResult(intent, 0);
                         break;
@@ -811,7 +810,7 @@ namespace PelteLin.SubActivity.ExtDevice
                         intent.PutExtra("auth_action", myItemTag.authAction);
                         intent.PutExtra("start_dttm", myItemTag.startDTTM.ToString("yyyyMMddHHmmss"));
                         intent.PutExtra("end_dttm", myItemTag.endDTTM.ToString("yyyyMMddHHmmss"));
-                        intent.PutExtra("manager", ToStringYN(myItemTag.Manager));
+                        intent.PutExtra("manager", ExternalMethod.ToStringYN(myItemTag.Manager));
 
                         myList.StartActivityForResult(intent, 0);
                         break;
@@ -825,7 +824,7 @@ namespace PelteLin.SubActivity.ExtDevice
                         intent.PutExtra("auth_action", myItemTag.authAction);
                         intent.PutExtra("start_dttm", myItemTag.startDTTM.ToString("yyyyMMddHHmmss"));
                         intent.PutExtra("end_dttm", myItemTag.endDTTM.ToString("yyyyMMddHHmmss"));
-                        intent.PutExtra("manager", ToStringYN(myItemTag.Manager));
+                        intent.PutExtra("manager", ExternalMethod.ToStringYN(myItemTag.Manager));
 
                         myList.StartActivityForResult(intent, 0);
                         break;

@@ -26,7 +26,6 @@ using PelteLin.Common;
 using PelteLin.Models;
 using PelteLin.REST;
 using PelteLin.Simple;
-using PelteLin.Visitor_Face;
 
 namespace PelteLin.SubActivity.ExtDevice
 {
@@ -398,7 +397,7 @@ namespace PelteLin.SubActivity.ExtDevice
                 // even if the list is never refreshed.
                 if (mGatewayAdapter.positionChange)
                 {
-                    DMLGateway.SetGatewayList(mGatewayAdapter.mListGateway);
+                    DMLExtDevice.SetGatewayList(mGatewayAdapter.mListGateway);
                 }
             }
             catch(Exception ex)
