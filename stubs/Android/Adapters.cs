@@ -277,9 +277,9 @@ namespace Android.Widget
 		public static void Show(object owner, IMenu menu, Action<IMenuItem> pick) => new PopupHost(Android.App.Application.Context, owner, menu, pick).Show();
 		public static void Dismiss(object owner) { foreach (var d in Device.Dialogs.OfType<PopupHost>().Where(p => p.mOwner == owner).ToList()) d.Dismiss(); }
 		List<IMenuItem> Visible => Enumerable.Range(0, mMenu.Size()).Select(mMenu.GetItem).Where(i => i.IsVisible).ToList();
-		public override bool Pick(int index) { var items = Visible; if (index < 0 || index >= items.Count) return false; Dismiss(); mPick(items[index]); return true; }
+		public override bool Pick(int index) { var items = Visible; if (index < 0 || index >= items.Count) return false; if (items[index] is MenuItem { IsEnabled: false }) { Device.Log("(disabled)"); return true; } Dismiss(); mPick(items[index]); return true; }
 		public bool PickId(int itemId) => Pick(Visible.FindIndex(i => i.ItemId == itemId));
 		public override bool PressText(string text) => Pick(Visible.FindIndex(i => i.Title == text));
-		public override void Describe(StringBuilder sb, int depth) { var items = Visible; for (int i = 0; i < items.Count; i++) sb.AppendLine(new string(' ', depth * 2) + i + ": " + items[i].Title); }
+		public override void Describe(StringBuilder sb, int depth) { var items = Visible; for (int i = 0; i < items.Count; i++) sb.AppendLine(new string(' ', depth * 2) + i + ": " + items[i].Title + (items[i] is MenuItem { IsEnabled: false } ? " (disabled)" : "")); }
 	}
 }

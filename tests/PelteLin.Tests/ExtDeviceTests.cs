@@ -128,6 +128,10 @@ public class ExtDeviceTests
 			var codes = phone.Send("menu menu_ExitProgram");
 			Assert.Contains("textView TextView: \"1004(잠시 열기)\"", codes);
 			Assert.Contains("txtTitleLeft TextView: \"2024/03/01 ~ 2099/12/31\"", codes);
+			var main = phone.Send("item cardView 0 imgActionMenu"); // the main code: no delete, no delegate entry
+			Assert.Contains("1: 삭제 (disabled)", main);
+			Assert.DoesNotContain("대리인", main);
+			phone.Send("back");
 			Assert.Contains("txtTitle TextView: \"사용자 등록\"", phone.Send("item cardView 2 imgActionAdd"));
 			phone.Send("type edtAuthName 매니저");
 			phone.Send("type edtAuthCode 7777");
