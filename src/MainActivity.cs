@@ -179,7 +179,10 @@ namespace PelteLin
                     position = Math.Max(0, listGroup.FindIndex(n => n.groupID == BeanFactory.Current.nodeGroup.groupID));
                 }
                 // The pager's first layout would report page 0 and turn the spinner back to it.
-                mViewPager.CurrentItem = position;
+                if (mViewPager.CurrentItem != position)
+                {
+                    mViewPager.CurrentItem = position;
+                }
 
                 ArrayAdapter<NodeGroup> adapter = new ArrayAdapter<NodeGroup>(this, Android.Resource.Layout.SimpleSpinnerItem, listGroup);
                 adapter.SetDropDownViewResource(Android.Resource.Layout.SimpleSpinnerDropDownItem);
