@@ -18,14 +18,7 @@ public class ExtDeviceTests
 	/// <summary>Logs in and opens ExtDevice.List from the main screen's menu.</summary>
 	static Phone Devices(Backend b, string user = "test01")
 	{
-		var phone = new Phone(b);
-		phone.Send("dialog ok");
-		phone.Send("type edtLoginID " + user);
-		phone.Send("type edtLoginPassword 1234");
-		Assert.Contains("[PelteLin.MainActivity]", phone.Send("tap btnLogin"));
-		phone.Send("tap menu_left");
-		Assert.Contains("[PelteLin.SubActivity.ExtDevice.List]", phone.Send("dialog 출입통제기 관리"));
-		return phone;
+		return StartTests.Open(b, "출입통제기 관리", user);
 	}
 
 	static List<JObject> Sent(Backend b, string ep) { lock (b.Gate) return b.Requests.Where(r => (string)r["path"] == ep).ToList(); }

@@ -19,14 +19,7 @@ public class GatewayTests
 	/// <summary>Logs in and opens Gateway.List from the main screen's menu.</summary>
 	static Phone Gateways(Backend b, string user = "test01")
 	{
-		var phone = new Phone(b);
-		phone.Send("dialog ok");
-		phone.Send("type edtLoginID " + user);
-		phone.Send("type edtLoginPassword 1234");
-		Assert.Contains("[PelteLin.MainActivity]", phone.Send("tap btnLogin"));
-		phone.Send("tap menu_left");
-		Assert.Contains("[PelteLin.SubActivity.Gateway.List]", phone.Send("dialog 게이트웨이 관리"));
-		return phone;
+		return StartTests.Open(b, "게이트웨이 관리", user);
 	}
 
 	/// <summary>Opens the card menu of row ROW and picks ITEM.</summary>

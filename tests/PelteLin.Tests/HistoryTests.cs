@@ -12,14 +12,7 @@ public class HistoryTests(BackendFixture fixture)
 
 	static Phone Open(Backend backend, string entry, string user = "test01")
 	{
-		var phone = new Phone(backend);
-		phone.Send("dialog ok");
-		phone.Send("type edtLoginID " + user);
-		phone.Send("type edtLoginPassword 1234");
-		Assert.Contains("[PelteLin.MainActivity]", phone.Send("tap btnLogin"));
-		phone.Send("tap menu_left");
-		phone.Send("dialog " + entry);
-		return phone;
+		return StartTests.Open(backend, entry, user);
 	}
 
 	static string Range(Phone phone, string from, string to, string fromId = "btn_dtp_from", string toId = "btn_dtp_to")

@@ -34,14 +34,7 @@ public class ModeTests
 	/// <summary>Logs in (on another phone number when given) and opens the main menu's entry.</summary>
 	static Phone Open(Backend b, string entry, string number = null)
 	{
-		var phone = number == null ? StartTests.LogIn(b) : new Phone(b, settings: new() { ["PHONE_NUMBER"] = number });
-		if (number != null)
-		{
-			phone.Send("dialog ok"); phone.Send("type edtLoginID test01"); phone.Send("type edtLoginPassword 1234"); phone.Send("tap btnLogin");
-		}
-		phone.Send("tap menu_left");
-		phone.Send("dialog " + entry);
-		return phone;
+		return StartTests.Open(b, entry, settings: number == null ? null : new() { ["PHONE_NUMBER"] = number });
 	}
 
 	[Fact]

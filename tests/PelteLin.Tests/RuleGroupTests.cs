@@ -37,12 +37,7 @@ public class RuleGroupTests
 
 	static Phone Open(Backend b, string user = "test01", string number = null)
 	{
-		var phone = new Phone(b, settings: number == null ? null : new() { ["PHONE_NUMBER"] = number });
-		phone.Send("dialog ok"); phone.Send("type edtLoginID " + user); phone.Send("type edtLoginPassword 1234");
-		Assert.Contains("[PelteLin.MainActivity]", phone.Send("tap btnLogin"));
-		phone.Send("tap menu_left");
-		phone.Send("dialog 자동 동작 설정2");
-		return phone;
+		return StartTests.Open(b, "자동 동작 설정2", user, number == null ? null : new() { ["PHONE_NUMBER"] = number });
 	}
 
 	[Fact]

@@ -10,11 +10,7 @@ public class Schedule485Tests
 	/// <summary>Logs in and opens a main-menu entry by its title; returns the phone and what the main menu listed.</summary>
 	static Phone Open(Backend b, string user, string entry, out string menu, string phoneNumber = null)
 	{
-		var phone = new Phone(b, null, phoneNumber == null ? null : new() { ["PHONE_NUMBER"] = phoneNumber });
-		phone.Send("dialog ok");
-		phone.Send("type edtLoginID " + user);
-		phone.Send("type edtLoginPassword 1234");
-		phone.Send("tap btnLogin");
+		var phone = StartTests.LogIn(b, user: user, settings: phoneNumber == null ? null : new() { ["PHONE_NUMBER"] = phoneNumber });
 		menu = phone.Send("tap menu_left");
 		Assert.Contains("* open ", phone.Send("dialog " + entry));
 		return phone;

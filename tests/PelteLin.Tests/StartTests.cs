@@ -10,15 +10,24 @@ public class StartTests(BackendFixture fixture)
 	readonly Backend mBackend = fixture.Backend;
 
 	/// <summary>Consents and logs in as test01; returns the phone on the main screen.</summary>
-	public static Phone LogIn(Backend backend, bool keep = false, string dataDir = null)
+	public static Phone LogIn(Backend backend, bool keep = false, string dataDir = null, string user = "test01", Dictionary<string, string> settings = null)
 	{
-		var phone = new Phone(backend, dataDir);
+		var phone = new Phone(backend, dataDir, settings);
 		phone.Send("dialog ok");
-		phone.Send("type edtLoginID test01");
+		phone.Send("type edtLoginID " + user);
 		phone.Send("type edtLoginPassword 1234");
 		if (keep) phone.Send("check chkLoginKeep");
 		var main = phone.Send("tap btnLogin");
 		Assert.Contains("[PelteLin.MainActivity]", main);
+		return phone;
+	}
+
+	/// <summary>Logs in (as LogIn) and opens the main menu's entry titled ENTRY.</summary>
+	public static Phone Open(Backend backend, string entry, string user = "test01", Dictionary<string, string> settings = null)
+	{
+		var phone = LogIn(backend, user: user, settings: settings);
+		phone.Send("tap menu_left");
+		Assert.Contains("* open ", phone.Send("dialog " + entry));
 		return phone;
 	}
 

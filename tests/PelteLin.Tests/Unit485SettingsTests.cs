@@ -10,13 +10,7 @@ public class Unit485SettingsTests
 	/// <summary>Logs in as the Setup user, lists a gateway's units (the warehouse's, else the cold room's with firmware 8.61) and opens the device settings of one.</summary>
 	static Phone Open(Backend b, string name, string screen, int gateway = 1)
 	{
-		var phone = new Phone(b);
-		phone.Send("dialog ok");
-		phone.Send("type edtLoginID setup01");
-		phone.Send("type edtLoginPassword 1234");
-		phone.Send("tap btnLogin");
-		phone.Send("tap menu_left");
-		phone.Send("dialog 제어 장치 관리");
+		var phone = StartTests.Open(b, "제어 장치 관리", "setup01");
 		OpenRow(phone, name, screen, gateway);
 		return phone;
 	}

@@ -10,11 +10,7 @@ public class UnitsTests
 	/// <summary>Logs in and opens the unit list from the main menu.</summary>
 	static Phone OpenList(Backend backend, string user = "test01", string dataDir = null)
 	{
-		var phone = new Phone(backend, dataDir);
-		phone.Send("dialog ok");
-		phone.Send("type edtLoginID " + user);
-		phone.Send("type edtLoginPassword 1234");
-		phone.Send("tap btnLogin");
+		var phone = StartTests.LogIn(backend, dataDir: dataDir, user: user);
 		phone.Send("tap menu_left");
 		Assert.Contains("[PelteLin.SubActivity.Unit.List2]", phone.Send("dialog 제어 장치 관리"));
 		return phone;

@@ -23,14 +23,7 @@ public class WizardTests
 	{
 		var settings = new Dictionary<string, string> { ["REMOTESHOP_BOARD_IP"] = BoardIp };
 		if (wifi != null) settings["PHONE_WIFI"] = wifi;
-		var phone = new Phone(b, settings: settings);
-		phone.Send("dialog ok");
-		phone.Send("type edtLoginID test01");
-		phone.Send("type edtLoginPassword 1234");
-		Assert.Contains("[PelteLin.MainActivity]", phone.Send("tap btnLogin"));
-		phone.Send("tap menu_left");
-		phone.Send("dialog " + entry);
-		return phone;
+		return StartTests.Open(b, entry, settings: settings);
 	}
 
 	/// <summary>Waits until the phone has printed TEXT (scans and the board's pauses run off the UI queue); returns what it printed.</summary>
