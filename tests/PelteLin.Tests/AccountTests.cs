@@ -4,7 +4,7 @@ using PelteLin.Stubs.Server;
 
 namespace PelteLin.Tests;
 
-/// <summary>Accounts, settings, phone permissions, app history and notices (issue 4), each from the phone's start.
+/// <summary>Accounts, settings, phone permissions, app history and notices, each from the phone's start.
 /// The jobs that change accounts run on a backend of their own.</summary>
 [Collection("phone")]
 public class AccountTests(BackendFixture fixture)

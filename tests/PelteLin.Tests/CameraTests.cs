@@ -3,7 +3,7 @@ using PelteLin.Stubs.Server;
 
 namespace PelteLin.Tests;
 
-/// <summary>Cameras (issue 14): the list, add / test / edit / copy / delete, the main screen's strip, full screen and
+/// <summary>Cameras: the list, add / test / edit / copy / delete, the main screen's strip, full screen and
 /// pan/tilt/zoom, against the backend and the camera stand-ins.</summary>
 [Collection("phone")]
 public class CameraTests(BackendFixture fixture)

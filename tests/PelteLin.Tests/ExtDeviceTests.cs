@@ -3,7 +3,7 @@ using PelteLin.Stubs.Server;
 
 namespace PelteLin.Tests;
 
-/// <summary>Door-code devices (issue 15): the list, QR registration, the device menu and the entry codes, each from the phone's start on its own backend.</summary>
+/// <summary>Door-code devices: the list, QR registration, the device menu and the entry codes, each from the phone's start on its own backend.</summary>
 [Collection("phone")]
 public class ExtDeviceTests
 {

@@ -3,7 +3,7 @@ using PelteLin.Stubs.Server;
 
 namespace PelteLin.Tests;
 
-/// <summary>Gateways (issue 5): the list and its card menu, each job from the phone's start on its own backend.</summary>
+/// <summary>Gateways: the list and its card menu, each job from the phone's start on its own backend.</summary>
 [Collection("phone")]
 public class GatewayTests
 {

@@ -8,12 +8,6 @@ namespace PelteLin.Tests;
 public class HistoryTests(BackendFixture fixture)
 {
 	readonly Backend mBackend = fixture.Backend;
-	/// <summary>ListHistoryData is out of the build until NodeAutoModeUnit comes in (issue 12); drop the Skips with its csproj lines.</summary>
-
-	static Phone Open(Backend backend, string entry, string user = "test01")
-	{
-		return StartTests.Open(backend, entry, user);
-	}
 
 	static string Range(Phone phone, string from, string to, string fromId = "btn_dtp_from", string toId = "btn_dtp_to")
 	{
@@ -39,7 +33,7 @@ public class HistoryTests(BackendFixture fixture)
 	public void WorkHistoryShowsTheCommandsSentFiltersByWorkTypeAndMailsThem()
 	{
 		mBackend.Handle("POST", "GATEWAY/COMMAND/", "user_id=test01&mac_address=00.1A.2B.3C.4D.01&command=SET_IO&command_num=4&command_value=1");
-		using var phone = Open(mBackend, "동작 내역 조회");
+		using var phone = StartTests.Open(mBackend, "동작 내역 조회");
 		var today = phone.Send("tap btn_Search");
 		Assert.Contains("history_txtWork TextView: \"SET_IO 4 1\"", today);
 		Assert.Contains("history_txtName TextView: \"test01\"", today);
@@ -62,7 +56,7 @@ public class HistoryTests(BackendFixture fixture)
 	[Fact]
 	public void AlarmHistoryListsTheStoresAlarmsOfTheRange()
 	{
-		using var phone = Open(mBackend, "스마트폰 알림 내역");
+		using var phone = StartTests.Open(mBackend, "스마트폰 알림 내역");
 		Range(phone, "2024-03-01", "2024-03-01", "날짜_from", "날짜_to");
 		var list = phone.Send("tap btn_Search");
 		Assert.Contains("recyclerView RecyclerView: 1 items", list);
@@ -74,7 +68,7 @@ public class HistoryTests(BackendFixture fixture)
 	[Fact]
 	public void SensorDataChartsReadingsListsEventsAndMailsBoth()
 	{
-		using var phone = Open(mBackend, "데이터 이력 조회");
+		using var phone = StartTests.Open(mBackend, "데이터 이력 조회");
 		Range(phone, "2024-03-01", "2024-03-03");
 		Assert.Contains("line_chart LineChart: 평균: 03/01=50, 03/02=51, 03/03=52", phone.Send("tap btn_search"));
 		Assert.Contains("최고: 03/01=55, 03/02=56, 03/03=57; 평균:", phone.Send("check chk_max"));
@@ -97,7 +91,7 @@ public class HistoryTests(BackendFixture fixture)
 	[Fact]
 	public void SetupUserGetsTheWholeGatewayEntriesAndAnOverLongRangeIsTrimmedBeforeTheQuery()
 	{
-		using var phone = Open(mBackend, "데이터 이력 조회", "setup01");
+		using var phone = StartTests.Open(mBackend, "데이터 이력 조회", "setup01");
 		var screen = Range(phone, "2024-02-20", "2024-03-03");
 		Assert.Contains("cbo_unit Spinner: \"전체(출력)\"", screen);
 		Assert.Contains("( ) 0: 전체", screen);

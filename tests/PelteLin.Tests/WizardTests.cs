@@ -4,7 +4,7 @@ using PelteLin.Stubs.Server;
 
 namespace PelteLin.Tests;
 
-/// <summary>The gateway set-up wizards (issue 6) against the board and backend stand-ins, each from the phone's start on its own backend.</summary>
+/// <summary>The gateway set-up wizards against the board and backend stand-ins, each from the phone's start on its own backend.</summary>
 [Collection("phone")]
 public class WizardTests
 {
