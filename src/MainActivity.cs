@@ -89,33 +89,33 @@ namespace PelteLin
         }
 
         /// <summary>
-        /// A tapped push notification carries its ids as extras; its group becomes the shown one.
+        /// A tapped push notification carries its ids as extras, or LoadingActivity kept them in
+        /// BeanFactory.NotificationInfo; its group becomes the shown one.
         /// </summary>
         private void ReadNotifyExtras()
         {
             try
             {
-                if (this.Intent == null || this.Intent.Extras == null)
+                if (this.Intent != null && this.Intent.Extras != null)
                 {
-                    return;
-                }
+                    string notify_group_id = this.Intent.Extras.GetString("notify_group_id");
+                    string notify_cctv_id = this.Intent.Extras.GetString("notify_cctv_id");
 
-                string notify_group_id = this.Intent.Extras.GetString("notify_group_id");
-                string notify_cctv_id = this.Intent.Extras.GetString("notify_cctv_id");
-
-                if (notify_cctv_id != null && notify_cctv_id != string.Empty)
-                {
-                    BeanFactory.NotificationInfo.cctv_id = notify_cctv_id;
-                }
-                if (notify_group_id != null && notify_group_id != string.Empty)
-                {
-                    BeanFactory.NotificationInfo.group_id = notify_group_id;
-
-                    if (BeanFactory.Current.nodeGroup == null)
+                    if (notify_cctv_id != null && notify_cctv_id != string.Empty)
                     {
-                        BeanFactory.Current.nodeGroup = new NodeGroup();
+                        BeanFactory.NotificationInfo.cctv_id = notify_cctv_id;
                     }
-                    BeanFactory.Current.nodeGroup.groupID = notify_group_id;
+                    if (notify_group_id != null && notify_group_id != string.Empty)
+                    {
+                        BeanFactory.NotificationInfo.group_id = notify_group_id;
+                    }
+                }
+
+                if (BeanFactory.NotificationInfo.group_id != string.Empty)
+                {
+                    BeanFactory.Current.nodeGroup = new NodeGroup();
+                    BeanFactory.Current.nodeGroup.groupID = BeanFactory.NotificationInfo.group_id;
+                    BeanFactory.NotificationInfo.group_id = string.Empty;
                 }
             }
             catch (Exception ex)

@@ -68,6 +68,9 @@ namespace PelteLin.Common
 
             try
             {
+                // AutoAdd keeps times unpadded ("705" for 07:05).
+                string startTime = nodeTimer.startTime.PadLeft(4, '0');
+                string endTime = nodeTimer.endTime.PadLeft(4, '0');
 
                 // When start and end are equal, the text is a single start time or 항상. Which one
                 // depends on the cycle length and on the user's Setup flag.
@@ -79,7 +82,7 @@ namespace PelteLin.Common
                     {
                         if (BeanFactory.User.Setup)
                         {
-                            rtnString = string.Format("{0}:{1}부터", nodeTimer.startTime.Substring(0, 2), nodeTimer.startTime.Substring(2, 2));
+                            rtnString = string.Format("{0}:{1}부터", startTime.Substring(0, 2), startTime.Substring(2, 2));
                         }
                         else
                         {
@@ -88,7 +91,7 @@ namespace PelteLin.Common
                     }
                     else if (nodeTimer.cycleMinute >= 10000)
                     {
-                        rtnString = string.Format("{0}:{1}", nodeTimer.startTime.Substring(0, 2), nodeTimer.startTime.Substring(2, 2));
+                        rtnString = string.Format("{0}:{1}", startTime.Substring(0, 2), startTime.Substring(2, 2));
                     }
                     else
                     {
@@ -97,16 +100,15 @@ namespace PelteLin.Common
                 }
                 else if (nodeTimer.cycleMinute >= 10000)
                 {
-                    rtnString = string.Format("{0}:{1}", nodeTimer.startTime.Substring(0, 2), nodeTimer.startTime.Substring(2, 2));
+                    rtnString = string.Format("{0}:{1}", startTime.Substring(0, 2), startTime.Substring(2, 2));
                 }
                 else
                 {
-                    // Times are expected as four characters, "HHmm". For example, "0830" and
-                    // "1800" give "08:30 ~ 18:00". Shorter strings throw, and the catch returns
-                    // whatever text was built so far.
+                    // Times are "HHmm", padded to four characters: "830" or "0830" and "1800"
+                    // give "08:30 ~ 18:00".
                     rtnString = string.Format("{0}:{1} ~ {2}:{3}", 
-                        nodeTimer.startTime.Substring(0,2), nodeTimer.startTime.Substring(2, 2),
-                        nodeTimer.endTime.Substring(0, 2), nodeTimer.endTime.Substring(2, 2));
+                        startTime.Substring(0,2), startTime.Substring(2, 2),
+                        endTime.Substring(0, 2), endTime.Substring(2, 2));
                 }
 
                 // Only cycles shorter than a day, 1 to 1439 minutes, get a repeat suffix. The
@@ -2384,14 +2386,14 @@ namespace PelteLin.Common
             string actionStateString = string.Empty;
             try
             {
-                //현재 동작 상태
+                //현재 동작 상태: 수동 only for a manual method
                 if (pNodeUnit.eUnitActionMethod == Const.eUnitActionMethod.Manual)
                 {
-                    actionMethodString = "";
+                    actionMethodString = "수동";
                 }
                 else
                 {
-                    actionMethodString = "수동";
+                    actionMethodString = "";
                 }
                 // Only STOP, UP and DOWN are described. Other states leave the state text empty.
                 switch (pNodeUnit.eUnitActionState)

@@ -120,6 +120,15 @@ public class CameraTests(BackendFixture fixture)
 	});
 
 	[Fact]
+	public void ATappedNotificationOpensItsGroupOnItsCamera() => Own((b, cam) =>
+	{
+		using var phone = StartTests.LogIn(b, keep: true);
+		var group = phone.Send("push notify_user_id=test01&notify_group_id=2&notify_cctv_id=2024-03-01 11:00:02");
+		Assert.Contains("cboGroup Spinner: \"창고\"", group);
+		Assert.Contains($"cctv_Video_view VideoView: playing http://{cam.Host}/ISAPI/Streaming/channels/102", Later(phone, 2000));
+	});
+
+	[Fact]
 	public void FullScreenButtonOpensThePagerAndADoubleTapOpensTheDisplay() => Own((b, cam) =>
 	{
 		using var phone = StartTests.LogIn(b);

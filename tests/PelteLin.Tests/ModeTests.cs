@@ -100,7 +100,12 @@ public class ModeTests
 			using var phone = Open(b, "자동 동작 설정");
 			phone.Send("tap btn_menu_right");
 			FillDoorRule(phone);
+			phone.Send("check toggle_day_of_week_all");
+			phone.Send("check rad_service_time");
+			phone.Send("type timepicker_start_time 07:05");
+			phone.Send("type timepicker_end_time 20:15");
 			var confirm = phone.Send("tap menu_right");
+			Assert.Contains("매일 07:05 ~ 20:15", confirm);
 			Assert.Contains("출입문(센서)가 열림 상태로 5초간 유지되면 간판 켜짐", confirm);
 			phone.Send("dialog ok");
 			var list = phone.Send("wait 4500");
@@ -110,6 +115,7 @@ public class ModeTests
 			var add = (JObject)Assert.Single(Calls(b, "EVENT/ADD/"))["params"];
 			Assert.Equal(("간판 켜짐", "1", "1", "5", "2", "1", "N"), ((string)add["action_name"], (string)add["order_num"], (string)add["order_value"],
 				(string)add["order_keep_sec"], (string)add["action_num"], (string)add["action_value"], (string)add["alarm_only"]));
+			Assert.StartsWith("매일 07:05 ~ 20:15", (string)add["comment"]);
 			lock (b.Gate) Assert.Contains(b.Commands, c => (string)c["command"] == "RECONNECT" && (string)c["mac_address"] == Mac);
 		}
 		finally { b.Stop(); }

@@ -169,6 +169,7 @@ public class WidgetTests
 			Assert.Contains("(home screen)", home);
 			Assert.Contains("* widget 1 updated", home);
 			Assert.Contains("widget_body_unit485: 0.32 m/s [tap]", home);
+			Assert.Contains("widget_body_unit485:  정지 [tap]", home);
 		}
 		finally { b.Stop(); }
 	}
