@@ -16,7 +16,7 @@ public partial class Backend
         ["INFO/CODE_SUB/"] = "L code_subs code_type,code_key", ["EVENT/LIST/"] = "L events mac,schedule_key,alarm_only,event_group_id~ " + Ev, ["EVENT/LIST2/"] = "L events mac,schedule_key,alarm_only " + Ev,
         ["EVENT/ADD/"] = "A events - " + Ev, ["EVENT/ADD_NEW/"] = "A events - " + Ev,
         ["EVENT/UPDATE/"] = "U events pos " + Ev, ["EVENT/UPDATE_NEW/"] = "U events pos " + Ev,
-        ["EVENT/DELETE/"] = "D events mac,schedule_key " + Ev, ["EVENT/DELETE_NEW/"] = "D events mac,schedule_key " + Ev,
+        ["EVENT/DELETE_NEW/"] = "D events mac,schedule_key " + Ev,
         ["EVENT/SET_UPDATE_LIST/"] = "P events mac,schedule_key " + Ev, ["EVENT/SET_UPDATE_NEW_LIST/"] = "P events mac,schedule_key " + Ev,
         ["EVENT/UPDATE_USE_FLAG/"] = "O events mac,schedule_key " + Ev, ["EVENT/UPDATE_USE_FLAG_NEW/"] = "O events mac,schedule_key " + Ev,
         ["EXT_DEVICE/LIST/"] = "L ext_devices mac mac_address:mac", ["EXT_DEVICE/SET_GATEWAY_LIST/"] = "O ext_devices mac mac_address:mac",
@@ -143,6 +143,16 @@ public partial class Backend
         // rule groups (event_group_id; a rule without one is a group of its own): LIST2 gives one card per group, the group calls act on all its rows
         bool InGroup(JObject r, string mac, string grp, string key) => S(r, "mac") == mac && (grp != "" && grp != "0" ? S(r, "event_group_id") == grp : S(r, "schedule_key") == key);
         a["EVENT/LIST2/"] = q => { var o = Generic(Specs[q.Ep], q); o["result"] = new JArray(o["result"].GroupBy(r => S((JObject)r, "event_group_id") is var g && g != "0" && g != "" ? g : "-" + S((JObject)r, "schedule_key")).Select(x => x.First())); return o; };
+        // old firmware deletes a group by its first row's key, and posts the condition's register packed in order_value2 (address << 16 | value)
+        a["EVENT/DELETE/"] = q => { var g = S(T("events").FirstOrDefault(r => S(r, "mac") == q["mac_address"] && S(r, "schedule_key") == q["schedule_key"]), "event_group_id"); T("events").RemoveAll(r => InGroup(r, q["mac_address"], g, q["schedule_key"])); return Ok(null, "삭제했습니다."); };
+        a["EVENT/ADD/"] = a["EVENT/UPDATE/"] = q => { int v = I(q["order_value2"]); q.P["order_reg_addr"] = (v >> 16 & 0xffff).ToString(); q.P["order_reg_val"] = (v & 0xffff).ToString(); return Generic(Specs[q.Ep], q); };
+        // the rows posted are the whole group: its rows not posted are dropped
+        a["EVENT/SET_UPDATE_LIST/"] = a["EVENT/SET_UPDATE_NEW_LIST/"] = q =>
+        {
+            var d = q.Data.OfType<JObject>().ToList();
+            T("events").RemoveAll(r => d.Any(x => InGroup(r, S(x, "mac_address"), S(x, "event_group_id"), S(x, "schedule_key"))) && !d.Any(x => S(x, "schedule_key") == S(r, "schedule_key")));
+            return Generic(Specs[q.Ep], q);
+        };
         a["EVENT/DELETE_NEW_GROUP/"] = q => { T("events").RemoveAll(r => InGroup(r, q["mac_address"], q["event_group_id"], q["schedule_key"])); return Ok(null, "삭제했습니다."); };
         a["EVENT/UPDATE_USE_FLAG_GROUP/"] = a["EVENT/UPDATE_USE_FLAG_NEW_GROUP/"] = q =>
         {
@@ -155,8 +165,8 @@ public partial class Backend
         a["STORE/LIST/"] = q => Rows(MyStores(q).Where(s => Pass(q, s, "store_id")).Select(s => Set(Set((JObject)s.DeepClone(),
             "mac_count", T("gateways").Count(g => S(g, "store_id") == S(s, "store_id")).ToString()), "cctv_count", T("cctvs").Count(c => S(c, "user_id") == q["user_id"]).ToString())));
         a["GROUP/VIEW_LIST_UNIT_CURRENT/"] = q => Ok(Units(q, true));
-        a["STORE/LIST_UNIT/"] = a["GROUP/VIEW_LIST_UNIT2/"] = q => Ok(Units(q, false));
-        a["GATEWAY/VIEW_LIST_CURRENT/"] = a["GROUP/VIEW_LIST_UNIT/"] = q => Ok(Units(q, false, true));
+        a["STORE/LIST_UNIT/"] = q => Ok(Units(q, false));
+        a["GATEWAY/VIEW_LIST_CURRENT/"] = a["GROUP/VIEW_LIST_UNIT/"] = a["GROUP/VIEW_LIST_UNIT2/"] = q => Ok(Units(q, false, true));
         a["GROUP/LIST_DEVICE_TYPE_COUNT/"] = q => Rows(T("groups").Where(g => S(g, "user_id") == q["user_id"]).SelectMany(g =>
             T("group_units").Where(m => S(m, "group_id") == S(g, "group_id")).GroupBy(m => S(UnitOf(m), "unit_type"))
                 .Select(t => (name: CodeDesc("UNIT_TYPE", t.Key), n: t.Count())).DefaultIfEmpty((name: "", n: 0))
@@ -164,7 +174,8 @@ public partial class Backend
         // a board restarted after its set-up (Board) is found by its access point's MAC, and only such a board can be added
         a["GATEWAY/SEARCH_CONTROLLER/"] = q => Rows(T("standby").Where(r => S(r, "mac").Equals(q["install_mac"], StringComparison.OrdinalIgnoreCase)).Select(r => Pick(r, "mac")));
         a["GATEWAY/ADD/"] = q => Find("standby", "mac", q["mac_address"]) == null ? Ng("서버에 접속하지 않은 기기입니다.") : Generic(Specs[q.Ep], q);
-        a["GATEWAY/LIST/"] = q => Rows(MyGateways(q).Concat(T("ext_devices").Where(e => S(e, "mac") == q["mac_address"]).Select(e => Complete("gateways", (JObject)e.DeepClone()))).Where(g => Pass(q, g, "mac_address=mac")).Select(g => Set((JObject)g.DeepClone(), "relay_state", RelayBits(S(g, "mac")).ToString())));
+        a["GATEWAY/LIST/"] = q => Rows(MyGateways(q).Concat(T("ext_devices").Where(e => S(e, "mac") == q["mac_address"]).Select(e => Complete("gateways", (JObject)e.DeepClone()))).Where(g => Pass(q, g, "mac_address=mac")).Select(g => Set(Set((JObject)g.DeepClone(), "relay_state", RelayBits(S(g, "mac")).ToString()),
+            "is_validation_expiration", DateTime.TryParse(S(g, "date_expiration"), out var e) && e.Date < DateTime.Today ? "N" : "Y"))); // valid through its expiry date
         a["GATEWAY/INFO_DIC/"] = q => Gw(q["mac_address"]) is JObject g
             ? Ok(new JArray(Pick(g, "ctrl_name=controller_name,install_address,mac,memo,net_type,store_grp_id,store_id,wifi_ssid,wifi_password"))) : Ng("등록되지 않은 제어기입니다.");
         a["GATEWAY/QRCODE_INFO/"] = q => Find("qrcodes", "reg_serial", q["reg_serial"]) is JObject r
@@ -205,8 +216,8 @@ public partial class Backend
         };
         a["UNIT485/UPDATE/"] = q =>
         {
-            var rows = T("units").Where(u => S(u, "mac_address") == q["mac_address"] && S(u, "device_id") == q["unit_id"] && !Board485(S(u, "unit_type"))).ToList();
-            var u = rows.FirstOrDefault(x => S(x, "reg_addr") == q["reg_addr"]) ?? rows.FirstOrDefault();
+            // the unit as the app keys it: its gateway, address (unit_id), function and register
+            var u = T("units").FirstOrDefault(x => S(x, "mac_address") == q["mac_address"] && S(x, "device_id") == q["unit_id"] && S(x, "func") == q["func"] && S(x, "reg_addr") == q["reg_addr"] && !Board485(S(x, "unit_type")));
             if (u == null) return Ng("수정할 기기를 찾을 수 없습니다.");
             var s = new Spec("U units - " + U485);
             Put(s, u, In(s, q.P), true);
@@ -269,7 +280,6 @@ public partial class Backend
         }));
         // the list's dragged order: the schedules (one row per gateway) take the posted positions
         a["SCHEDULE/UNIT485_UPDATE_FLAG_LIST/"] = q => { var t = T("sched_485"); Reorder(t, q.Data.OfType<JObject>().OrderBy(d => I(S(d, "pos"))).SelectMany(d => t.Where(r => S(r, "schedule_key") == S(d, "schedule_key") && S(r, "mac") == S(d, "mac_address"))).ToList()); return Ok(null, "저장했습니다."); };
-        a["SCHEDULE/UNIT485_ADD_SUB2/"] = q => q.Data.Count == 0 ? Ng("등록할 동작이 없습니다.") : Generic(Specs["SCHEDULE/UNIT485_ADD_SUB2/"], q);
         Histories(a);
         a["NOTICE/READ/"] = q => { foreach (var n in T("notices").Where(n => S(n, "notice_dttm") == q["notice_dttm"])) n["read_yn"] = "Y"; return Ok(); };
 

@@ -39,7 +39,7 @@ public partial class Backend
                 var r = relays.FirstOrDefault(u => I(S(u, "device_id")) == I(num));
                 if (r == null) return "릴레이가 없습니다: " + num;
                 Flip(r);
-                int ms = Math.Clamp(I(val), 0, 600) * 100;
+                int ms = I(val); // milliseconds, as the unit editor saves them
                 if (ms > 0) _ = Task.Delay(ms).ContinueWith(_ => { lock (Gate) Flip(r); });
                 return null;
             case "CTRL_485":

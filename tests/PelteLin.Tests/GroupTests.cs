@@ -117,13 +117,13 @@ public class GroupTests(BackendFixture fixture)
 		Assert.Contains("1: CCTV 배치", phone.Send("item home_recyclerview_group_list 7 imgActionAdd"));
 		var pick = phone.Send("dialog 0");
 		Assert.Contains("[매장]에 배치할 제어 장치 선택", pick);
-		Assert.Contains("recycler_control RecyclerView: 2 items", pick);
+		Assert.Contains("recycler_control RecyclerView: 4 items", pick); // and the gateway's two schedules
 		Assert.True(pick.IndexOf("\"간판\"") < pick.IndexOf("\"환풍기\""));
 		phone.Send("tap btnSortMenu");
 		var sorted = phone.Send("menu itemSortNameDesc");
 		Assert.True(sorted.IndexOf("\"환풍기\"") < sorted.IndexOf("\"간판\""));
 		phone.Send("item recycler_control 0 chk_selected");
-		phone.Send("item recycler_control 1 chk_selected");
+		phone.Send("item recycler_control 3 chk_selected");
 		var main = phone.Send("tap menu_right");
 		Assert.Contains("[PelteLin.MainActivity]", main);
 		Assert.Contains("RecyclerView: 7 items", main);
@@ -133,6 +133,23 @@ public class GroupTests(BackendFixture fixture)
 		Assert.Equal(5, set.Count());
 		var add = Posted(b, "GROUP/ADD_GROUP_UNIT_LIST/").Single()["data"];
 		Assert.Equal(["환풍기:1", "간판:1"], add.Select(r => $"{r["device_name"]}:{r["group_id"]}"));
+	});
+
+	[Fact]
+	public void EditModePlacesAScheduleWhoseCardRunsIt() => Own(b =>
+	{
+		using var phone = StartTests.LogIn(b);
+		phone.Send("select cboGroup 1");
+		phone.Send("tap menu_left");
+		var edit = phone.Send("menu menu_main_edit");
+		phone.Send("item home_recyclerview_group_list " + System.Text.RegularExpressions.Regex.Matches(edit[..edit.LastIndexOf("imgActionAdd")], @"#(\d+)").Last().Groups[1].Value + " imgActionAdd");
+		var pick = phone.Send("dialog 0");
+		Assert.Contains("text_view TextView: \"매일 18:00\"", pick);
+		phone.Send("item recycler_control " + WidgetTests.Row(pick, "간판 켜기") + " chk_selected");
+		phone.Send("item home_recyclerview_group_list " + WidgetTests.Row(phone.Send("tap menu_right"), "간판 켜기"));
+		phone.Send("wait 2500");
+		Assert.Equal("2024-03-01 12:10:01", (string)Posted(b, "SCHEDULE/RELAY_IMMEDIATELY/").Single()["params"]["create_time"]);
+		Assert.Equal(["1"], Rows(b, "units", "relay_state", u => Backend.S(u, "device_name") == "간판"));
 	});
 
 	[Fact]

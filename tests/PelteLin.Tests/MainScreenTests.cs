@@ -213,7 +213,7 @@ public class MainScreenTests
 		var b = Start(b =>
 		{
 			b.Find("gateways", "mac", Gw2)["state"] = "N";
-			b.Find("gateways", "mac", Gw1)["is_validation_expiration"] = "N";
+			b.Find("gateways", "mac", Gw1)["date_expiration"] = "2020-01-01 00:00:00";
 			b.Find("units", "device_name", "냉난방기")["is_timeout"] = "Y";
 		});
 		Run(b, phone =>

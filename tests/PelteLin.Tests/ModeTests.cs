@@ -163,6 +163,34 @@ public class ModeTests
 	}
 
 	[Fact]
+	public void ASensorThresholdOnOldFirmwareShowsItsConditionAndReopensWithIt()
+	{
+		var b = Own();
+		try
+		{
+			using var phone = Open(b, "자동 동작 설정");
+			var add = phone.Send("tap btn_menu_right");
+			phone.Send("select cbo_unit_condition " + System.Text.RegularExpressions.Regex.Match(add, @"\( \) (\d+): 매장 온도\(온도\)").Groups[1].Value);
+			phone.Send("select cbo_inequality_sign 2");
+			phone.Send("type edt_unit_condition_how 28");
+			phone.Send("type edt_keep_second 30");
+			phone.Send("select cbo_unit_action 2");
+			phone.Send("select cbo_action_how 1");
+			phone.Send("tap txt_action_name");
+			phone.Send("tap menu_right");
+			phone.Send("dialog ok");
+			const string Condition = "매장 온도(온도)가 28도 이상 상태로 30초간 유지되면";
+			phone.Send("item recyclerView " + WidgetTests.Row(phone.Send("wait 4500"), Condition) + " imgActionMenu");
+			var edit = phone.Send("dialog 수정");
+			Assert.Contains("edt_unit_condition_how EditText: \"28\"", edit);
+			Assert.Contains("cbo_inequality_sign Spinner: \"이상\"", edit);
+			Assert.Contains("edt_keep_second EditText: \"30\"", edit);
+			Assert.NotEmpty(Calls(b, "EVENT/ADD/"));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
 	public void EditingLoadsAMorningRuleAndDeleteAsksThePhoneDigits()
 	{
 		// AutoAdd saves times unpadded ("905"); the rule model pads them, so such a rule loads and saves back unchanged.

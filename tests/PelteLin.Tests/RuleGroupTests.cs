@@ -160,6 +160,42 @@ public class RuleGroupTests
 	}
 
 	[Fact]
+	public void OnOldFirmwareDeletingAGroupTakesAllItsRows()
+	{
+		var b = Own("7.52");
+		try
+		{
+			using var phone = Open(b);
+			phone.Send("item mRecyclerView 1 imgActionMenu");
+			phone.Send("dialog 삭제");
+			phone.Send("type EditText 5678");
+			Assert.DoesNotContain("환풍기 그룹", phone.Send("dialog ok"));
+			Assert.Equal("701", (string)Assert.Single(Calls(b, "EVENT/DELETE/"))["params"]["schedule_key"]);
+			lock (b.Gate) Assert.DoesNotContain(b.Tables["events"], r => (string)r["event_group_id"] == "700");
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
+	public void AnActionClearedInAnEditIsGone()
+	{
+		var b = Own("7.52");
+		try
+		{
+			using var phone = Open(b);
+			phone.Send("item mRecyclerView 1 imgActionMenu");
+			phone.Send("dialog 수정");
+			phone.Send("item recyclerViewAction 3 cboCommand");
+			phone.Send("dialog 0");
+			phone.Send("tap imgViewMode");
+			phone.Send("dialog ok");
+			phone.Send("wait 4500");
+			lock (b.Gate) Assert.Equal(["702"], b.Tables["events"].Where(r => (string)r["event_group_id"] == "700").Select(r => (string)r["schedule_key"]));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
 	public void AManagersGroupOpensReadOnlyForOthers()
 	{
 		var b = Own("7.52", x => { foreach (var r in x.Tables["events"]) r["manager"] = "Y"; });

@@ -137,17 +137,19 @@ public class Schedule485Tests
 	}
 
 	[Fact]
-	public void SaveRefusesWrongPhoneDigitsAndAScheduleWithoutCommands()
+	public void SaveRefusesWrongPhoneDigitsAndAnEditToNoCommandGetsTheAppsAnswer()
 	{
 		On(b =>
 		{
 			using var phone = Open(b, "test01", "그룹 스케줄 설정", out _);
-			phone.Send("tap Menu_Right");
-			Assert.Contains("동작 스케줄이 등록하는데 실패하였습니다.", Save(phone, "5678")); // no row has a command
-			phone.Send("dialog ok");
-			phone.Send("select cboCommand 1");
+			phone.Send("item recyclerview 0 img_schedule_unit_action_menu");
+			phone.Send("menu menu_item_edit");
+			phone.Send("select cboCommand 0");
 			Assert.Contains("전화번호가 틀립니다.", Save(phone, "1111"));
-			Assert.Empty(Sent(b, "SCHEDULE/UNIT485_ADD/"));
+			phone.Send("dialog ok");
+			Assert.Empty(Sent(b, "SCHEDULE/UNIT485_DELETE/"));
+			// no row has a command: the backend takes the empty list and the app gives its own answer
+			Assert.Contains("* toast: 동작 스케줄이 정상적으로 전달되었습니다.", Save(phone, "5678"));
 			Assert.Empty(((JArray)Sent(b, "SCHEDULE/UNIT485_ADD_SUB2/").Single()["data"]));
 		});
 	}

@@ -208,6 +208,40 @@ public class UnitsTests
 		});
 	}
 
+	[Fact]
+	public void EditingOneOfTwoSensorsAtAnAddressChangesOnlyIt()
+	{
+		On(b =>
+		{
+			using var phone = OpenList(b);
+			phone.Send("item list2_recyclerView1 " + Row(phone.Send("screen"), "매장 습도") + " img_action_menu");
+			Assert.Contains("cboRequestAction Spinner: \"습도\"", phone.Send("dialog 설정"));
+			phone.Send("type edtUnitName 매장 습도 B");
+			phone.Send("tap act_apply");
+			phone.Send("wait 4500");
+			Assert.Equal(("72", "84"), ((string)Unit(b, "매장 습도 B")["reg_addr"], (string)Unit(b, "매장 온도")["reg_addr"]));
+		});
+	}
+
+	[Fact]
+	public void AButtonRelaySavedAsFiveTenthsFlipsBackAfterHalfASecond()
+	{
+		On(b =>
+		{
+			using var phone = OpenList(b);
+			phone.Send("item list2_recyclerView1 " + Row(phone.Send("screen"), "환풍기") + " img_action_menu");
+			phone.Send("dialog 설정");
+			phone.Send("select cboRelayAction 1"); // 버튼 켜기, 5 x 0.1초
+			phone.Send("tap act_apply");
+			phone.Send("wait 4500");
+			phone.Send("back");
+			phone.Send("item home_recyclerview_group_list " + WidgetTests.Row(phone.Send("screen"), "환풍기"));
+			phone.Send("wait 1000");
+			Assert.Contains("IO_TOGGLE_TO_TOGGLE 3 500", Cmds(b));
+			Assert.Equal("0", (string)Unit(b, "환풍기")["relay_state"]);
+		});
+	}
+
 	/// <summary>The row number of the card titled name.</summary>
 	static int Row(string screen, string name)
 	{

@@ -610,10 +610,11 @@ namespace PelteLin.SubActivity.Mode
                 }
 
                 // 기기상태이면 비교식과 유지시간은 고정된 값이다.
-                if (mNodeUnitCondition.eConditionType == Const.eScheduleConditionType.Unit485)
+                if (mNodeUnitCondition.eConditionType == Const.eScheduleConditionType.Unit485 && cboInequalitySign.Visibility != ViewStates.Visible)
                 {
-                    // A device-state condition is always an equality test with no hold time, so
-                    // the comparison and keep-seconds inputs are ignored.
+                    // A device-state condition (its sign hidden; a 485 sensor's threshold shows
+                    // it) is always an equality test with no hold time, so the comparison and
+                    // keep-seconds inputs are ignored.
                     mNodeAutoModeUnit.inequaltySign = Const.eComparisonCondtion.Equal;
                     mNodeAutoModeUnit.orderKeepSecond = 0;
                 }
