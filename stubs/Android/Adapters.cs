@@ -175,6 +175,13 @@ namespace Android.Widget
 		public void SetGravity(GravityFlags g) { }
 		public string Prompt { get; set; }
 		public override bool HasClickHandler => true;
+		/// <summary>A tap opens the list of choices (as a dialog-mode Spinner does); a pick selects it.</summary>
+		public override bool PerformClick()
+		{
+			if (!Enabled || Count == 0) return false;
+			new Android.App.AlertDialog.Builder(Context).SetItems(Enumerable.Range(0, Count).Select(i => RawAdapter.GetItem(i)?.ToString() ?? "").ToArray(), (s, e) => PerformSelect(e.Which)).Show();
+			return true;
+		}
 		protected override void DescribeRows(StringBuilder sb, int depth)
 		{
 			for (int i = 0; i < Count; i++) sb.Append(new string(' ', depth * 2)).Append(i == mSelected ? "(*) " : "( ) ").Append(i).Append(": ").AppendLine(RawAdapter.GetItem(i)?.ToString());

@@ -1,4 +1,4 @@
-// Stand-in for the host's system services (Android.Net, Net.Wifi, Telephony, Locations, Provider, Media, Animation): the phone's data.
+// Stand-in for the host's system services (Android.Net, Net.Wifi, Telephony, Locations, Provider, Media, Animation): the phone's data, and the Wi-Fi settings screen where the user joins a network in range.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,6 +99,16 @@ namespace Android.Net.Wifi
 		public bool RemoveNetwork(int id) => true;
 		public bool SaveConfiguration() => true;
 		public DhcpInfo DhcpInfo => new DhcpInfo();
+		/// <summary>Shows the system's Wi-Fi list for the Wi-Fi settings or internet panel intent (false for others): the networks in range, the joined one checked; picking one joins it.</summary>
+		public static bool ShowSettings(Context from, Intent intent)
+		{
+			if (intent.Action != Android.Provider.Settings.ActionWifiSettings && intent.Action != Android.Provider.Settings.Panel.ActionInternetConnectivity) return false;
+			var ssids = Networks().Select(n => n.Ssid).ToArray();
+			Android.App.AlertDialog dlg = null;
+			dlg = new Android.App.AlertDialog.Builder(from ?? Device.Top).SetTitle("Wi-Fi").SetNegativeButton("닫기", (s, e) => { })
+				.SetSingleChoiceItems(ssids, Array.IndexOf(ssids, Device.ConnectedSsid), (s, e) => { Device.ConnectedSsid = ssids[e.Which]; Device.Log("wifi: joined " + ssids[e.Which]); dlg.Dismiss(); }).Show();
+			return true;
+		}
 		public static int CalculateSignalLevel(int rssi, int numLevels) { if (rssi <= -100) return 0; if (rssi >= -55) return numLevels - 1; return (int)((rssi + 100) * (numLevels - 1) / 45.0); }
 	}
 	public partial class DhcpInfo : Java.Lang.Object { public int Gateway = 0x0100007f, IpAddress = 0x0100007f, Netmask = 0x00ffffff, Dns1 = 0x0100007f; }

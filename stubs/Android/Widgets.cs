@@ -63,6 +63,16 @@ namespace Android.Widget
 		public int CheckedRadioButtonId => Walk().OfType<RadioButton>().FirstOrDefault(r => r.Checked)?.Id ?? -1;
 		public void Check(int id) { foreach (var r in Walk().OfType<RadioButton>()) r.Checked = r.Id == id; CheckedChange?.Invoke(this, new CheckedChangeEventArgs(this, id)); }
 		public void ClearCheck() { foreach (var r in Walk().OfType<RadioButton>()) r.Checked = false; }
+		bool mChecking;
+		/// <summary>A button of the group was checked: the others are unchecked and the change is reported, as Android does.</summary>
+		internal void ChildChecked(RadioButton pButton)
+		{
+			if (mChecking) return;
+			mChecking = true;
+			foreach (var r in Walk().OfType<RadioButton>()) if (r != pButton) r.Checked = false;
+			mChecking = false;
+			CheckedChange?.Invoke(this, new CheckedChangeEventArgs(this, pButton.Id));
+		}
 		public partial class CheckedChangeEventArgs : EventArgs { public int CheckedId { get; } public RadioGroup Group { get; } public CheckedChangeEventArgs(RadioGroup g, int id) { Group = g; CheckedId = id; } }
 	}
 
@@ -160,7 +170,23 @@ namespace Android.Widget
 		public interface IOnCheckedChangeListener { void OnCheckedChanged(CompoundButton buttonView, bool isChecked); }
 	}
 	public partial class CheckBox : CompoundButton { public CheckBox(Context context) : base(context) { } public CheckBox(Context context, IAttributeSet attrs) : base(context) { } }
-	public partial class RadioButton : CompoundButton { public RadioButton(Context context) : base(context) { } public RadioButton(Context context, IAttributeSet attrs) : base(context) { } }
+	public partial class RadioButton : CompoundButton
+	{
+		public RadioButton(Context context) : base(context) { } public RadioButton(Context context, IAttributeSet attrs) : base(context) { }
+		/// <summary>Checking a button tells its RadioGroup, which keeps one button checked.</summary>
+		public override bool Checked
+		{
+			get => base.Checked;
+			set
+			{
+				if (base.Checked == value) return;
+				base.Checked = value;
+				if (!value) return;
+				for (var p = ParentView; p != null; p = p.ParentView)
+					if (p is RadioGroup g) { g.ChildChecked(this); break; }
+			}
+		}
+	}
 	public partial class Switch : CompoundButton { public Switch(Context context) : base(context) { } public Switch(Context context, IAttributeSet attrs) : base(context) { } public string TextOn { get; set; } public string TextOff { get; set; } }
 	public partial class ToggleButton : CompoundButton { public ToggleButton(Context context) : base(context) { } public ToggleButton(Context context, IAttributeSet attrs) : base(context) { } public string TextOn { get; set; } public string TextOff { get; set; } }
 	public partial class CheckedTextView : TextView { public CheckedTextView(Context context) : base(context) { } public CheckedTextView(Context context, IAttributeSet attrs) : base(context) { } public bool Checked { get; set; } }
@@ -213,7 +239,11 @@ namespace Android.Widget
 		public override string State() => Progress + "/" + Max;
 	}
 	public partial class DatePicker : FrameLayout { public DatePicker(Context context) : base(context) { } public DatePicker(Context context, IAttributeSet attrs) : base(context) { } public long MinDate { get; set; } public long MaxDate { get; set; } public DateTime DateTime { get; set; } = DateTime.Now; public int Year => DateTime.Year; public int Month => DateTime.Month - 1; public int DayOfMonth => DateTime.Day; public void UpdateDate(int y, int m, int d) => DateTime = new DateTime(y, m + 1, d); }
-	public partial class TimePicker : FrameLayout { public TimePicker(Context context) : base(context) { } public TimePicker(Context context, IAttributeSet attrs) : base(context) { } public int Hour { get; set; } public int Minute { get; set; } public Java.Lang.Integer CurrentHour { get => new Java.Lang.Integer(Hour); set => Hour = value.Value; } public Java.Lang.Integer CurrentMinute { get => new Java.Lang.Integer(Minute); set => Minute = value.Value; } public void SetIs24HourView(Java.Lang.Boolean b) { } }
+	public partial class TimePicker : FrameLayout { public TimePicker(Context context) : base(context) { } public TimePicker(Context context, IAttributeSet attrs) : base(context) { } public int Hour { get; set; } public int Minute { get; set; } public Java.Lang.Integer CurrentHour { get => new Java.Lang.Integer(Hour); set => Hour = value.Value; } public Java.Lang.Integer CurrentMinute { get => new Java.Lang.Integer(Minute); set => Minute = value.Value; } public void SetIs24HourView(Java.Lang.Boolean b) { }
+		/// <summary>The time it is turned to; the phone types one as "HH:mm" ("type timePicker 18:30").</summary>
+		public override string State() => $"{Hour:00}:{Minute:00}";
+		public void Type(string text) { var t = text.Split(':'); Hour = int.Parse(t[0]); Minute = int.Parse(t[1]); }
+	}
 	public partial class NumberPicker : LinearLayout { public NumberPicker(Context context) : base(context) { } public NumberPicker(Context context, IAttributeSet attrs) : base(context) { } public int MinValue { get; set; } public int MaxValue { get; set; } public int Value { get; set; } public bool WrapSelectorWheel { get; set; } public void SetDisplayedValues(string[] v) { } public event EventHandler<ValueChangeEventArgs> ValueChanged; public class ValueChangeEventArgs : EventArgs { public int NewVal { get; set; } public int OldVal { get; set; } } public override string State() => Value.ToString(); }
 	public partial class VideoView : View { public VideoView(Context context) : base(context) { } public VideoView(Context context, IAttributeSet attrs) : base(context) { } }
 
