@@ -130,6 +130,9 @@ namespace Android.Views
 			foreach (var c in Shown()) { var v = c.FindShown(id); if (v != null) return v; }
 			return null;
 		}
+		/// <summary>Whether the view is on the screen: it and every view above it visible, and reached through the shown children (a pager's current page).</summary>
+		public bool IsShown => RootView.ShownTree().Contains(this);
+		IEnumerable<View> ShownTree() { if (Visibility != ViewStates.Visible) yield break; yield return this; foreach (var c in Shown()) foreach (var v in c.ShownTree()) yield return v; }
 		public Java.Lang.Object GetTag(int key) => mTags.TryGetValue(key, out var v) ? v : null;
 		public void SetTag(int key, Java.Lang.Object value) => mTags[key] = value;
 

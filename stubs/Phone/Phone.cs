@@ -73,7 +73,7 @@ namespace PelteLin.Phone
 				{
 					case "screen": mLastScreen = ""; return Settle();
 					case "tap": OnUi(() => View(Arg(1)).PerformClick()); break;
-					case "long": OnUi(() => (parts.Length > 2 ? ((ViewGroup)View(Arg(1))).GetChildAt(int.Parse(Arg(2))) : View(Arg(1))).PerformLongClick()); break; // long ID, or long LISTID INDEX (a row)
+					case "long": OnUi(() => (parts.Length > 2 ? Row((ViewGroup)View(Arg(1)), Arg(1), int.Parse(Arg(2))) : View(Arg(1))).PerformLongClick()); break; // long ID, or long LISTID INDEX (a row)
 					case "type": OnUi(() => { var v = View(Arg(1)); if (v is TimePicker p) p.Type(Arg(2)); else ((TextView)v).Text = parts.Length > 2 ? parts[2] : ""; }); break;
 					case "check": OnUi(() => ((CompoundButton)View(Arg(1))).PerformClick()); break;
 					case "select": OnUi(() => ((Spinner)View(Arg(1))).PerformSelect(int.Parse(Arg(2)))); break;
@@ -92,7 +92,7 @@ namespace PelteLin.Phone
 					default: return "unknown command: " + parts[0] + "\n";
 				}
 			}
-			catch (System.Exception ex) { return "! " + (ex is TargetInvocationException t && t.InnerException != null ? t.InnerException.Message : ex.Message) + "\n"; }
+			catch (System.Exception ex) { var e = ex is TargetInvocationException t && t.InnerException != null ? t.InnerException : ex; return (e is NotShownException ? "* " : "! ") + e.Message + "\n"; }
 			return Settle();
 		}
 
@@ -104,10 +104,21 @@ namespace PelteLin.Phone
 			m.Invoke(target, args);
 		}
 
-		/// <summary>A view by id; in an open dialog also a view without an id by its class name ("- EditText" on the screen), "EditText#2" the second such.</summary>
-		static View View(string id) => Device.FindView(id) ?? Device.TopDialog?.ContentView?.Walk().Where(v => v.IdName == null && v.GetType().Name == id.Split('#')[0])
+		/// <summary>A view that is there but not shown (hidden, or in a hidden parent): a touch on it does nothing.</summary>
+		class NotShownException : System.Exception { public NotShownException(string what) : base(what + " is not shown") { } }
+
+		/// <summary>A shown view by id; in an open dialog also a view without an id by its class name ("- EditText" on the screen), "EditText#2" the second such.</summary>
+		static View View(string id) => Device.FindView(id) ?? Device.TopDialog?.ContentView?.Walk().Where(v => v.IdName == null && v.GetType().Name == id.Split('#')[0] && v.IsShown)
 			.Skip(id.Contains('#') ? int.Parse(id.Split('#')[1]) - 1 : 0).FirstOrDefault()
-			?? throw new ArgumentException("no view " + id + " on the screen");
+			?? throw (Device.ResourceId("Id", id) is int rid && rid != 0 && (Device.TopDialog?.ContentView?.FindViewById(rid) ?? Device.Top?.Window?.DecorView?.FindViewById(rid)) != null
+				? new NotShownException(id) : new ArgumentException("no view " + id + " on the screen"));
+
+		/// <summary>Row INDEX of a list, when shown.</summary>
+		static View Row(ViewGroup list, string listId, int index)
+		{
+			var row = list.GetChildAt(index) ?? throw new ArgumentException("no row " + index);
+			return row.IsShown ? row : throw new NotShownException(listId + " row " + index);
+		}
 
 		/// <summary>Taps row INDEX of a list, or the view ID inside that row.</summary>
 		static void Item(string listId, string rest)
@@ -115,11 +126,12 @@ namespace PelteLin.Phone
 			var p = rest.Split(' ');
 			int index = int.Parse(p[0]);
 			var list = (ViewGroup)View(listId);
-			var row = list.GetChildAt(index) ?? throw new ArgumentException("no row " + index);
+			var row = Row(list, listId, index);
 			if (p.Length > 1)
 			{
 				var id = Device.ResourceId("Id", p[1]);
 				var v = row.FindViewById(id) ?? throw new ArgumentException("no view " + p[1] + " in row " + index);
+				if (!v.IsShown) throw new NotShownException(p[1]);
 				v.PerformClick();
 			}
 			else if (list is AdapterView av) av.PerformItemClick(row, index, index);

@@ -25,7 +25,7 @@ public class ExtDeviceTests
 	static List<JObject> Rows(Backend b, string table) { lock (b.Gate) return b.T(table).Select(r => (JObject)r.DeepClone()).ToList(); }
 
 	[Fact]
-	public void ListShowsTheDevicesOpensTheAddWizardAndSavesTheDraggedOrder()
+	public void ListShowsTheDevicesAndSavesTheDraggedOrder()
 	{
 		With(b =>
 		{
@@ -33,8 +33,6 @@ public class ExtDeviceTests
 			var list = phone.Send("screen");
 			Assert.Contains("txtGatewayName TextView: \"정문 출입통제기\"", list);
 			Assert.Contains("txtGatewayValue TextView: \"SYVEDOR - v1.20\"", list);
-			Assert.Contains("[PelteLin.SubActivity.Gateway.Add]", phone.Send("item recyclerViewGateway 0 imgActionAdd"));
-			phone.Send("back");
 			phone.Send("drag recyclerViewGateway 0 1");
 			phone.Send("back");
 			Assert.Equal(new[] { Mac3, Mac1 }, Sent(b, "EXT_DEVICE/SET_GATEWAY_LIST/").Single()["data"].Select(d => (string)d["mac_address"]));
