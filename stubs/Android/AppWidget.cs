@@ -91,7 +91,7 @@ namespace Android.Host
 {
 	/// <summary>
 	/// The launcher's home screen with the app's widgets. The phone uses: Add() (`widget add`: runs the configure activity named
-	/// by the provider info XML, then, when it returns Ok, the provider's update), Tap(viewIdName) (`widget tap ID`: sends that
+	/// by the provider info XML and keeps the widget when it returns Ok; without one, sends the provider's update), Tap(viewIdName) (`widget tap ID`: sends that
 	/// view's pending intent), Describe() (the widgets as text), Widgets (id, provider, latest RemoteViews) and Send(pendingIntent).
 	/// </summary>
 	public static partial class HomeScreen
@@ -142,7 +142,7 @@ namespace Android.Host
 				new Thread(() =>
 				{
 					while (!act.IsFinishing && !Device.Killed) Thread.Sleep(10);
-					if (act.mResultCode == Result.Ok) Update(w);
+					if (act.mResultCode == Result.Ok) Save(); // placed; its first draw is the configure activity's own update broadcast, as on Android
 					else { lock (Widgets) Widgets.Remove(w); Device.Log("widget " + w.Id + " not placed"); Save(); }
 				}) { IsBackground = true }.Start();
 			});
@@ -167,7 +167,7 @@ namespace Android.Host
 			foreach (var w in Widgets.ToList()) Update(w);
 		}
 
-		static void Deliver(Intent intent) => Device.Post(() => ((BroadcastReceiver)Activator.CreateInstance(intent.ComponentType)).OnReceive(Ctx, intent));
+		internal static void Deliver(Intent intent) => Device.Post(() => ((BroadcastReceiver)Activator.CreateInstance(intent.ComponentType)).OnReceive(Ctx, intent));
 
 		/// <summary>Sends a pending intent: a broadcast goes to a new instance of its receiver (on the UI thread), an activity intent starts it.</summary>
 		public static void Send(PendingIntent pi)

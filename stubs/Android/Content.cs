@@ -39,7 +39,13 @@ namespace Android.Content
 			}
 		}
 		public virtual void StartActivity(Intent intent) => Device.StartActivity(this, intent);
-		public virtual void SendBroadcast(Intent intent) => Device.Log("broadcast: " + intent.Action);
+		/// <summary>Delivers the broadcast, as Android does, to each receiver the app declares whose intent filter names its action.</summary>
+		public virtual void SendBroadcast(Intent intent)
+		{
+			Device.Log("broadcast: " + intent.Action);
+			foreach (var t in Device.AppAssembly.GetTypes().Where(t => typeof(BroadcastReceiver).IsAssignableFrom(t) && t.GetCustomAttributes(typeof(IntentFilterAttribute), false).Cast<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action))))
+				HomeScreen.Deliver(new Intent(intent) { ComponentType = t });
+		}
 		public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter) { Android.Net.Wifi.WifiManager.Receivers.Add((receiver, filter)); return null; }
 		public virtual void UnregisterReceiver(BroadcastReceiver receiver) => Android.Net.Wifi.WifiManager.Receivers.RemoveAll(r => r.Item1 == receiver);
 		public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Get(name);
@@ -134,7 +140,7 @@ namespace Android.Content
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public partial class IntentFilterAttribute : Attribute { public IntentFilterAttribute(string[] actions) { } public string[] Categories { get; set; } public string DataScheme { get; set; } public int Priority { get; set; } }
+	public partial class IntentFilterAttribute : Attribute { public readonly string[] Actions; public IntentFilterAttribute(string[] actions) { Actions = actions; } public string[] Categories { get; set; } public string DataScheme { get; set; } public int Priority { get; set; } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public partial class MetaDataAttribute : Attribute { public MetaDataAttribute(string name) { } public string Resource { get; set; } public string Value { get; set; } }
 	[AttributeUsage(AttributeTargets.Class)]
