@@ -142,18 +142,18 @@ public partial class Backend
         return (addr, func, reg);
     }
 
-    /// <summary>A device register: the unit showing it, else the stored register map, else 0.</summary>
+    /// <summary>A device register: the unit showing it, else the stored register map, else 0 (a unit read with function 4 shows an input register, not a holding one).</summary>
     public int Reg(string mac, string addr, int reg) => Reg(mac, I(addr), reg);
     int Reg(string mac, int addr, int reg)
     {
-        var u = T("units").FirstOrDefault(x => S(x, "mac_address") == mac && I(S(x, "device_id")) == addr && I(S(x, "reg_addr")) == reg && !Board485(S(x, "unit_type")));
+        var u = T("units").FirstOrDefault(x => S(x, "mac_address") == mac && I(S(x, "device_id")) == addr && I(S(x, "reg_addr")) == reg && !Board485(S(x, "unit_type")) && S(x, "func") != "4");
         if (u != null) return I(S(u, "reg_val"));
         return I(S(T("regs").FirstOrDefault(x => S(x, "mac") == mac && I(S(x, "addr")) == addr && I(S(x, "reg_addr")) == reg), "reg_val"));
     }
 
     void SetReg(string mac, int addr, int reg, int value)
     {
-        foreach (var u in T("units").Where(x => S(x, "mac_address") == mac && I(S(x, "device_id")) == addr && !Board485(S(x, "unit_type"))))
+        foreach (var u in T("units").Where(x => S(x, "mac_address") == mac && I(S(x, "device_id")) == addr && !Board485(S(x, "unit_type")) && S(x, "func") != "4"))
         {
             if (I(S(u, "reg_addr")) == reg) { u["reg_val"] = value.ToString(); u["unit485_send_time"] = u["unit485_update_time"] = Now(); }
             if (I(S(u, "reg_addr")) == reg - 1) u["reg_val2"] = value.ToString();

@@ -266,15 +266,16 @@ public class GatewayTests
 	{
 		With(b =>
 		{
-			lock (b.Gate) b.Tables["units"].Add(b.Complete("units", new JObject { ["mac_address"] = Mac1, ["unit_type"] = "FOX_2001FR", ["device_id"] = "7", ["device_name"] = "토양 센서", ["create_time"] = "2024-01-01 00:00:07" }));
 			using var phone = Gateways(b, "setup01");
-			var grid = Menu(phone, 0, "제어 장치 목록");
+			var grid = Menu(phone, 1, "제어 장치 목록");
 			Assert.Contains("[PelteLin.SubActivity.Gateway.ListUnit]", grid);
-			Assert.Contains("* open SettingFOX_2001FR_Main", phone.Send("item recyclerView " + WidgetTests.Row(grid, "토양 센서")));
+			// each sensor card shows its own reading
+			string Caption(string name) => System.Text.RegularExpressions.Regex.Match(grid, "\"" + name + "\"[^#]*?txtActionView_grouplist TextView: \"([^\"]*)\"").Groups[1].Value;
+			Assert.Equal(("23.1℃", "35.2％", "5.2A", "-5.5℃", "24.5℃"), (Caption("환경 온습도"), Caption("토양 센서"), Caption("전류 센서"), Caption("디지털 온도 조절기"), Caption("온습도 조절기")));
+			Assert.Contains("* open SettingFOX_2001FR_Main", phone.Send("item recyclerView " + WidgetTests.Row(grid, "냉동 온도 조절기")));
 			phone.Send("back");
-			Assert.Contains("txtActionTitleLeft_grouplist TextView: \"간판\"", grid);
-			phone.Send("item recyclerView " + WidgetTests.Row(grid, "간판"));
-			lock (b.Gate) Assert.Equal("1", (string)b.Tables["units"].First(u => (string)u["mac_address"] == Mac1 && (string)u["device_name"] == "간판")["relay_state"]);
+			phone.Send("item recyclerView " + WidgetTests.Row(grid, "창고 조명"));
+			lock (b.Gate) Assert.Equal("1", (string)b.Tables["units"].First(u => (string)u["mac_address"] == Mac2 && (string)u["device_name"] == "창고 조명")["relay_state"]);
 			phone.Send("long recyclerView 0");
 			Assert.Contains("* open Add", phone.Send("dialog 수정"));
 			Assert.NotEmpty(Sent(b, "GROUP/VIEW_LIST_UNIT/"));

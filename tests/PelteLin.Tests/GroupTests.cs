@@ -107,7 +107,7 @@ public class GroupTests(BackendFixture fixture)
 		lock (b.Gate)
 		{
 			b.Tables["group_units"].RemoveAll(m => Backend.S(m, "group_id") == "1" && Backend.S(m, "device_name") is "간판" or "환풍기");
-			b.Tables["units"].RemoveAll(u => Backend.S(u, "device_name") is "창문 모터" or "풍향계");
+			b.Tables["units"].RemoveAll(u => Backend.S(u, "device_name") is "창문 모터" or "풍향계" or "에어컨 전원");
 		}
 		using var phone = StartTests.LogIn(b);
 		phone.Send("tap menu_left");

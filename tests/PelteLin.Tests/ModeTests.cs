@@ -253,7 +253,7 @@ public class ModeTests
 			phone.Send("tap btn_menu_right");
 			var range = phone.Send("type edt_keep_second 40000");
 			Assert.Contains("toast: 0 - 32400 사이의 값만 입력 가능합니다.", range);
-			phone.Send("select cbo_unit_action 4");
+			phone.Send("select cbo_unit_action 5");
 			phone.Send("select cbo_action_how 2");
 			Assert.Contains("toast: 1 - 250 사이의 값만 입력 가능합니다.", phone.Send("type edt_action_how_keep 0"));
 			phone.Send("select cbo_cycle_minute 1");

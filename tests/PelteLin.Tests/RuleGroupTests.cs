@@ -84,7 +84,7 @@ public class RuleGroupTests
 			phone.Send("select cboCycleMinute 0");
 			phone.Send("item recyclerViewAction 1 cboCommand");
 			phone.Send("dialog 켜짐");
-			phone.Send("item recyclerViewAction 3 cboCommand");
+			phone.Send("item recyclerViewAction 4 cboCommand");
 			phone.Send("dialog 버튼 켜기");
 			Assert.Contains("toast: 1 - 250 사이의 값만 입력 가능합니다.", phone.Send("type edtUnitActionHowKeep 300"));
 			phone.Send("type edtUnitActionHowKeep 30");

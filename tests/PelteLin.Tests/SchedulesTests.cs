@@ -83,7 +83,7 @@ public class SchedulesTests
 		{
 			using var phone = Open(b, "리모컨 스케줄 설정");
 			var rows = phone.Send("tap mMenuRight");
-			Assert.Contains("txt_title_1 TextView: \"창고 제어기 / 에어컨 전원\"", rows);
+			Assert.Contains("txt_title_1 TextView: \"매장 제어기 / 에어컨 전원\"", rows);
 			Assert.Contains("sw_useflag_schedule_ir_list Switch: [ ]", rows);
 			phone.Send("item recyclerview_list_ir_update 0 sw_useflag_schedule_ir_list");
 			phone.Send("type timePicker 21:30");
@@ -93,7 +93,7 @@ public class SchedulesTests
 			Assert.Contains("toast: IR 스케줄이 정상적으로 등록 되었습니다.", list);
 			Assert.Contains("mActionTime TextView: \"21 : 30\"", list);
 			var first = Post(b, "SCHEDULE/IR_ADD/");
-			Assert.Equal(("00.1A.2B.3C.4D.02", "1", "1001", "0000010"), ((string)first["mac_address"], (string)first["ir_seq"], (string)first["ir_code"], (string)first["day_of_week"]));
+			Assert.Equal(("00.1A.2B.3C.4D.01", "1", "1001", "0000010"), ((string)first["mac_address"], (string)first["ir_seq"], (string)first["ir_code"], (string)first["day_of_week"]));
 
 			// A card opens the schedule; saving deletes the old one (by its gateway and time) and adds it anew.
 			var edit = phone.Send("item recyclerView 0 cardView");
@@ -104,7 +104,7 @@ public class SchedulesTests
 			Assert.Contains("recyclerView RecyclerView: 1 items", updated);
 			Assert.Contains("mActionTime TextView: \"22 : 15\"", updated);
 			var deleted = Post(b, "SCHEDULE/IR_DELETE/");
-			Assert.Equal(("00.1A.2B.3C.4D.02", (string)first["create_time"]), ((string)deleted["mac_address"], (string)deleted["create_time"]));
+			Assert.Equal(("00.1A.2B.3C.4D.01", (string)first["create_time"]), ((string)deleted["mac_address"], (string)deleted["create_time"]));
 
 			phone.Send("long cardView");
 			phone.Send("menu item_yet_delete");
@@ -112,7 +112,7 @@ public class SchedulesTests
 			var gone = phone.Send("dialog ok");
 			Assert.Contains("toast: IR 스케줄이 정상적으로 삭제 되었습니다.", gone);
 			Assert.Contains("recyclerView RecyclerView: 0 items", gone);
-			Assert.True(Sent(b, "00.1A.2B.3C.4D.02", "IR_SCHEDULE"));
+			Assert.True(Sent(b, "00.1A.2B.3C.4D.01", "IR_SCHEDULE"));
 		}
 		finally { b.Stop(); }
 	}

@@ -165,6 +165,27 @@ public class Unit485SettingsTests
 	}
 
 	[Fact]
+	public void WindVaneAddressIsReadAndMoved()
+	{
+		On(b =>
+		{
+			using var phone = Open(b, "풍향계", "SettingAddress", 0);
+			phone.Send("tap btnReadData");
+			Assert.Equal("5", Field(phone.Send("wait 5000"), "edtAddr"));
+			phone.Send("tap edtAddr");
+			phone.Send("type EditText 7");
+			phone.Send("dialog ok");
+			phone.Send("tap btnAddr");
+			var moved = phone.Send("wait 10000");
+			Assert.Contains("cboUnitAddr Spinner: \"7\"", moved);
+			Assert.Equal("7", Field(moved, "edtAddr"));
+			Assert.Contains("CTRL_485 5,0x06,2000 7", Cmds(b));
+			Assert.Contains("CTRL_485_FIND 7,0x03,2000 1", Cmds(b));
+			lock (b.Gate) Assert.Equal("7", (string)b.Find("units", "device_name", "풍향계")["device_id"]);
+		});
+	}
+
+	[Fact]
 	public void RawHeatingAndTheRefusals()
 	{
 		// Without its command row the humidity correction button has no command.

@@ -124,14 +124,15 @@ public class UnitsTests
 			phone.Send("tap actionbar_menuRight");
 			phone.Send("select cboUnitType 2");
 			Assert.Contains("edtUnitName EditText: \"#4 온도\"", phone.Send("tap txtUnitName"));
-			phone.Send("select cboUnitType 5");
-			phone.Send("tap btnAddressPlus");
-			Assert.Contains("edtUnitName EditText: \"#6 PC 전원 제어기\"", phone.Send("tap txtUnitName"));
+			// A climate meter asking humidity is stored with that request's function and register, and listed as humidity.
+			phone.Send("select cboUnitType 3");
+			phone.Send("select cboRequestAction 1");
+			Assert.Contains("edtUnitName EditText: \"#4 습도\"", phone.Send("tap txtUnitName"));
 			phone.Send("tap act_apply");
 			var list = phone.Send("wait 4500");
-			Assert.Contains("\"#6 PC 전원 제어기\"", list);
-			var u = Unit(b, "#6 PC 전원 제어기");
-			Assert.Equal(("PC_CONTROL", "6", "3", "1"), ((string)u["unit_type"], (string)u["device_id"], (string)u["func"], (string)u["reg_addr"]));
+			Assert.Contains("text_view TextView: \"485 기기#4/온습도계/습도\"", list);
+			var u = Unit(b, "#4 습도");
+			Assert.Equal(("CONOTEC_TEMP_HUMI", "4", "3", "72", "1"), ((string)u["unit_type"], (string)u["device_id"], (string)u["func"], (string)u["reg_addr"], (string)u["reg_len"]));
 
 			// The wind vane points east (900 / 225 = 4); "북향설정" reads it and makes that north.
 			phone.Send("item list2_recyclerView1 " + Row(list, "풍향계") + " img_action_menu");
@@ -181,22 +182,25 @@ public class UnitsTests
 	{
 		On(b =>
 		{
-			// An IR remote on the GW-485 controller (the MB-10A offers no IR).
-			lock (b.Gate) b.Tables["units"].Add(b.Complete("units", new JObject { ["create_time"] = "2024-03-02 10:00:00", ["mac_address"] = "00.1A.2B.3C.4D.01", ["device_id"] = "1", ["unit_type"] = "IR", ["device_name"] = "매장 TV", ["device_group"] = "IR", ["ir_code"] = "1001" }));
+			// The seeded IR remote opens as IR; saving changes it alone.
 			using var phone = OpenList(b);
-			phone.Send("item list2_recyclerView1 " + Row(phone.Send("screen"), "매장 TV") + " img_action_menu");
-			Assert.Contains("cboIRSignal Spinner: \"에어컨 전원\"", phone.Send("dialog 설정"));
-			phone.Send("type edtUnitName 매장 TV 2");
+			phone.Send("item list2_recyclerView1 " + Row(phone.Send("screen"), "에어컨 전원") + " img_action_menu");
+			var form = phone.Send("dialog 설정");
+			Assert.Contains("cboUnitType Spinner: \"적외선 리모컨\"", form);
+			Assert.Contains("cboIRSignal Spinner: \"에어컨 전원\"", form);
+			phone.Send("type edtUnitName 에어컨 2");
 			phone.Send("tap act_apply");
 			var list = phone.Send("wait 4500");
-			Assert.Contains("\"매장 TV 2\"", list);
+			Assert.Contains("\"에어컨 2\"", list);
 			Assert.Single(Sent(b, "IR/UPDATE/"));
+			Assert.Empty(Sent(b, "RELAY/UPDATE/"));
+			Assert.NotNull(Unit(b, "매장 조명"));
 
-			phone.Send("item list2_recyclerView1 " + Row(list, "매장 TV 2") + " img_action_menu");
+			phone.Send("item list2_recyclerView1 " + Row(list, "에어컨 2") + " img_action_menu");
 			phone.Send("dialog 삭제");
 			phone.Send("tap act_apply");
-			Assert.DoesNotContain("\"매장 TV 2\"", phone.Send("wait 4500"));
-			Assert.Null(Unit(b, "매장 TV 2"));
+			Assert.DoesNotContain("\"에어컨 2\"", phone.Send("wait 4500"));
+			Assert.Null(Unit(b, "에어컨 2"));
 
 			// A relay is not removed: its slot is kept with use flag N and leaves the lists.
 			phone.Send("item list2_recyclerView1 1 img_action_menu");
