@@ -185,7 +185,7 @@ public class RuleGroupTests
 			using var phone = Open(b);
 			phone.Send("item mRecyclerView 1 imgActionMenu");
 			phone.Send("dialog 수정");
-			phone.Send("item recyclerViewAction 3 cboCommand");
+			phone.Send("item recyclerViewAction 4 cboCommand");
 			phone.Send("dialog 0");
 			phone.Send("tap imgViewMode");
 			phone.Send("dialog ok");
