@@ -7,7 +7,7 @@ namespace PelteLin.Tests;
 [Collection("phone")]
 public class GatewayTests
 {
-	const string Mac1 = "00.1A.2B.3C.4D.01", Mac2 = "00.1A.2B.3C.4D.02";
+	const string Mac1 = "00.1A.2B.3C.4D.01", Mac2 = "00.1A.2B.3C.4D.02", IrMac = "00.1A.2B.3C.4D.04";
 
 	/// <summary>Runs a job against a fresh backend (the jobs change gateways the other tests read).</summary>
 	static void With(Action<Backend> job)
@@ -225,9 +225,8 @@ public class GatewayTests
 	{
 		With(b =>
 		{
-			lock (b.Gate) b.Gw(Mac2)["firm_ver"] = "3.10";
 			using var phone = Gateways(b);
-			Menu(phone, 1, "전류 감지");
+			Menu(phone, 3, "전류 감지");
 			phone.Send("dialog 다음");
 			var stop = phone.Send("wait 12500");
 			Assert.Contains("측정 대상 기기를 중지 시킨 후", stop);
@@ -236,12 +235,12 @@ public class GatewayTests
 			Assert.Contains("RUN : 512, STOP : 697", result);
 			Assert.Contains("EditText: \"604\"", result);
 			phone.Send("dialog ok");
-			Assert.Equal("604", (string)Gw(b, Mac2)["ir_board_power_on_chk_value"]);
+			Assert.Equal("604", (string)Gw(b, IrMac)["ir_board_power_on_chk_value"]);
 			Assert.Equal(22, Sent(b, "IR/LIST_IR_ADC_TEMPORARILY/").Count);
-			Menu(phone, 1, "Run 전류 값 등록");
+			Menu(phone, 3, "Run 전류 값 등록");
 			phone.Send("type EditText 650");
 			Assert.Contains("toast: 전류 값 등록 성공", phone.Send("dialog ok"));
-			Assert.Equal("650", (string)Gw(b, Mac2)["ir_board_power_on_chk_value"]);
+			Assert.Equal("650", (string)Gw(b, IrMac)["ir_board_power_on_chk_value"]);
 		});
 	}
 
@@ -266,15 +265,14 @@ public class GatewayTests
 	{
 		With(b =>
 		{
-			lock (b.Gate) b.Tables["units"].Add(b.Complete("units", new JObject { ["mac_address"] = Mac1, ["unit_type"] = "FOX_2001FR", ["device_id"] = "7", ["device_name"] = "토양 센서", ["create_time"] = "2024-01-01 00:00:07" }));
 			using var phone = Gateways(b, "setup01");
-			var grid = Menu(phone, 0, "제어 장치 목록");
+			var grid = Menu(phone, 1, "제어 장치 목록");
 			Assert.Contains("[PelteLin.SubActivity.Gateway.ListUnit]", grid);
-			Assert.Contains("* open SettingFOX_2001FR_Main", phone.Send("item recyclerView " + WidgetTests.Row(grid, "토양 센서")));
+			Assert.Contains("* open SettingFOX_2001FR_Main", phone.Send("item recyclerView " + WidgetTests.Row(grid, "냉동 온도 조절기")));
 			phone.Send("back");
-			Assert.Contains("txtActionTitleLeft_grouplist TextView: \"간판\"", grid);
-			phone.Send("item recyclerView " + WidgetTests.Row(grid, "간판"));
-			lock (b.Gate) Assert.Equal("1", (string)b.Tables["units"].First(u => (string)u["mac_address"] == Mac1 && (string)u["device_name"] == "간판")["relay_state"]);
+			Assert.Contains("txtActionTitleLeft_grouplist TextView: \"창고 조명\"", grid);
+			phone.Send("item recyclerView " + WidgetTests.Row(grid, "창고 조명"));
+			lock (b.Gate) Assert.Equal("1", (string)b.Tables["units"].First(u => (string)u["mac_address"] == Mac2 && (string)u["device_name"] == "창고 조명")["relay_state"]);
 			phone.Send("long recyclerView 0");
 			Assert.Contains("* open Add", phone.Send("dialog 수정"));
 			Assert.NotEmpty(Sent(b, "GROUP/VIEW_LIST_UNIT/"));

@@ -113,8 +113,8 @@ public class GroupTests(BackendFixture fixture)
 		phone.Send("tap menu_left");
 		var edit = phone.Send("menu menu_main_edit");
 		Assert.Contains("빈 공간", edit);
-		Assert.Contains("RecyclerView: 8 items", edit);
-		Assert.Contains("1: CCTV 배치", phone.Send("item home_recyclerview_group_list 7 imgActionAdd"));
+		int items = int.Parse(System.Text.RegularExpressions.Regex.Match(edit, @"home_recyclerview_group_list RecyclerView: (\d+) items").Groups[1].Value);
+		Assert.Contains("1: CCTV 배치", phone.Send($"item home_recyclerview_group_list {items - 1} imgActionAdd"));
 		var pick = phone.Send("dialog 0");
 		Assert.Contains("[매장]에 배치할 제어 장치 선택", pick);
 		Assert.Contains("recycler_control RecyclerView: 2 items", pick);
@@ -126,11 +126,11 @@ public class GroupTests(BackendFixture fixture)
 		phone.Send("item recycler_control 1 chk_selected");
 		var main = phone.Send("tap menu_right");
 		Assert.Contains("[PelteLin.MainActivity]", main);
-		Assert.Contains("RecyclerView: 7 items", main);
+		Assert.Contains("RecyclerView: 19 items", main);
 		Assert.True(main.IndexOf("\"냉난방기\"") < main.IndexOf("\"환풍기\"") && main.IndexOf("\"환풍기\"") < main.IndexOf("\"간판\""));
 		Assert.DoesNotContain("빈 공간", main);
 		var set = Posted(b, "GROUP/SET_GROUP_UNIT_LIST/").Single()["data"];
-		Assert.Equal(5, set.Count());
+		Assert.Equal(17, set.Count());
 		var add = Posted(b, "GROUP/ADD_GROUP_UNIT_LIST/").Single()["data"];
 		Assert.Equal(["환풍기:1", "간판:1"], add.Select(r => $"{r["device_name"]}:{r["group_id"]}"));
 	});

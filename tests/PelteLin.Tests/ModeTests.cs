@@ -118,10 +118,11 @@ public class ModeTests
 	[Fact]
 	public void NewFirmwareSavesThroughTheNewEndpoint()
 	{
-		var b = Own(x => x.Tables["gateways"][0]["firm_ver"] = "10.1");
+		var b = Own();
 		try
 		{
 			using var phone = Open(b, "자동 동작 설정");
+			phone.Send("select spn_gateway 2"); // 신형 제어기, firmware 10.1
 			phone.Send("tap btn_menu_right");
 			FillDoorRule(phone);
 			phone.Send("tap menu_right");
@@ -136,19 +137,11 @@ public class ModeTests
 	[Fact]
 	public void ACo2ThresholdIsSavedAsTyped()
 	{
-		var b = Own(x =>
-		{
-			x.Tables["gateways"][0]["firm_ver"] = "10.1";
-			var u = (JObject)x.Tables["units"].First(r => (string)r["unit_type"] == "CONOTEC_TEMP_HUMI").DeepClone();
-			u["unit_type"] = "KD5870B"; u["device_name"] = "이산화탄소"; u["device_id"] = "5"; u["reg_addr"] = "0"; u["create_time"] = "2024-03-02 10:00:00";
-			x.Tables["units"].Add(u);
-			var c = (JObject)x.Tables["codes"].First(r => (string)r["code_type"] == "UNIT_TYPE" && (string)r["code_key"] == "108").DeepClone();
-			c["code_key"] = "510"; c["code_value"] = "KD5870B";
-			x.Tables["codes"].Add(c);
-		});
+		var b = Own();
 		try
 		{
 			using var phone = Open(b, "자동 동작 설정");
+			phone.Send("select spn_gateway 2");
 			var add = phone.Send("tap btn_menu_right");
 			var index = System.Text.RegularExpressions.Regex.Match(add, @"\( \) (\d+): 이산화탄소\(CO2\)").Groups[1].Value;
 			Assert.Contains("ppm", phone.Send("select cbo_unit_condition " + index));

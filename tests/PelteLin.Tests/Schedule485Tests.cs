@@ -39,15 +39,6 @@ public class Schedule485Tests
 	{
 		On(b =>
 		{
-			lock (b.Gate)
-			{
-				var s = (JObject)b.Find("sched_485", "schedule_key", "5001").DeepClone();
-				s["schedule_key"] = "5002"; s["comments"] = "관리자 정지"; s["use_manager"] = "Y"; s["action_time"] = "1830"; s["day_of_week"] = "0100010";
-				b.T("sched_485").Add(s);
-				var x = (JObject)b.Find("sched_485_sub", "schedule_key", "5001").DeepClone();
-				x["schedule_key"] = "5002"; x["reg_val"] = "0";
-				b.T("sched_485_sub").Add(x);
-			}
 			using (var phone = Open(b, "test01", "그룹 스케줄 설정", out var menu))
 			{
 				Assert.DoesNotContain("485 명령 테스트", menu); // Setup users only
@@ -113,19 +104,20 @@ public class Schedule485Tests
 			Assert.Equal("5001", P(Sent(b, "SCHEDULE/UNIT485_ADD/").Single(), "schedule_key"));
 			Assert.Empty(Sent(b, "INFO/CODE_SEQUENCE/"));
 
-			phone.Send("item recyclerview 0 img_schedule_unit_action_menu");
+			// saved anew, the schedule follows the seeded manager schedule
+			phone.Send("item recyclerview 1 img_schedule_unit_action_menu");
 			Assert.Contains("\"그룹 스케줄 추가\"", phone.Send("menu menu_item_copy"));
 			Save(phone, "5678");
 			Assert.Equal(3, phone.Send("screen").Split("\"아침 켜기\"").Length);
 			Assert.Equal("1001", P(Sent(b, "SCHEDULE/UNIT485_ADD/").Last(), "schedule_key"));
 
-			phone.Send("item recyclerview 0 img_schedule_unit_action_menu");
+			phone.Send("item recyclerview 1 img_schedule_unit_action_menu");
 			phone.Send("menu menu_item_setting");
 			phone.Send("dialog ok");
 			Assert.Equal("5001", P(Sent(b, "SCHEDULE/UNIT485_IMMEDIATELY/").Single(), "schedule_key"));
 			Assert.Contains("SCHED_485 5001 ", Cmds(b));
 
-			phone.Send("item recyclerview 1 img_schedule_unit_action_menu");
+			phone.Send("item recyclerview 2 img_schedule_unit_action_menu");
 			phone.Send("menu menu_item_delete");
 			phone.Send("type EditText 5678");
 			var deleted = phone.Send("dialog ok");

@@ -82,6 +82,10 @@ public class SchedulesTests
 		try
 		{
 			using var phone = Open(b, "리모컨 스케줄 설정");
+			// The seeded schedule sends two remotes of the IR board.
+			var seeded = phone.Send("item recyclerView 0 cardView");
+			Assert.Matches("IR 제어기 / TV 전원\"[^#]+Switch: \\[x\\][\\s\\S]+IR 제어기 / 벽걸이 에어컨\"[^#]+Switch: \\[x\\]", seeded);
+			phone.Send("back");
 			var rows = phone.Send("tap mMenuRight");
 			Assert.Contains("txt_title_1 TextView: \"창고 제어기 / 에어컨 전원\"", rows);
 			Assert.Contains("sw_useflag_schedule_ir_list Switch: [ ]", rows);
@@ -96,12 +100,12 @@ public class SchedulesTests
 			Assert.Equal(("00.1A.2B.3C.4D.02", "1", "1001", "0000010"), ((string)first["mac_address"], (string)first["ir_seq"], (string)first["ir_code"], (string)first["day_of_week"]));
 
 			// A card opens the schedule; saving deletes the old one (by its gateway and time) and adds it anew.
-			var edit = phone.Send("item recyclerView 0 cardView");
+			var edit = phone.Send("item recyclerView 1 cardView");
 			Assert.Contains("timePicker TimePicker: 21:30", edit);
 			Assert.Contains("sw_useflag_schedule_ir_list Switch: [x]", edit);
 			phone.Send("type timePicker 22:15");
 			var updated = Save(phone);
-			Assert.Contains("recyclerView RecyclerView: 1 items", updated);
+			Assert.Contains("recyclerView RecyclerView: 2 items", updated);
 			Assert.Contains("mActionTime TextView: \"22 : 15\"", updated);
 			var deleted = Post(b, "SCHEDULE/IR_DELETE/");
 			Assert.Equal(("00.1A.2B.3C.4D.02", (string)first["create_time"]), ((string)deleted["mac_address"], (string)deleted["create_time"]));
@@ -111,8 +115,8 @@ public class SchedulesTests
 			phone.Send("type EditText 5678");
 			var gone = phone.Send("dialog ok");
 			Assert.Contains("toast: IR 스케줄이 정상적으로 삭제 되었습니다.", gone);
-			Assert.Contains("recyclerView RecyclerView: 0 items", gone);
-			Assert.True(Sent(b, "00.1A.2B.3C.4D.02", "IR_SCHEDULE"));
+			Assert.Contains("recyclerView RecyclerView: 1 items", gone);
+			Assert.True(Sent(b, "00.1A.2B.3C.4D.04", "IR_SCHEDULE"));
 		}
 		finally { b.Stop(); }
 	}

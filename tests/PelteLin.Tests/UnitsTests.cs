@@ -50,7 +50,7 @@ public class UnitsTests
 				Assert.True(dragged.IndexOf("\"풍향계\"") < dragged.IndexOf("\"환풍기\""));
 				Assert.Contains("[PelteLin.MainActivity]", phone.Send("back"));
 				var order = Sent(b, "GROUP/SET_GROUP_UNIT_LIST/").Last()["data"].Select(r => (string)r["create_time"]).ToList();
-				Assert.Equal(["2024-03-01 10:00:15", "2024-03-01 10:00:04", "2024-03-01 10:00:03"], order.Take(3));
+				Assert.Equal(["2024-03-01 10:00:15", "2024-03-03 10:00:09", "2024-03-01 10:00:03"], order.Take(3));
 
 				phone.Send("tap menu_left");
 				phone.Send("dialog 제어 장치 관리");
@@ -230,7 +230,7 @@ public class UnitsTests
 			Assert.Contains("edtRelayActionTime EditText: \"\"", time);
 
 			phone.Send("select cboUnitType 1");
-			Assert.Contains("cboIRSignal Spinner: \"\"", phone.Send("select cboIRProduct 1"));
+			Assert.Contains("cboIRSignal Spinner: \"\"", phone.Send("select cboIRProduct 2"));
 			phone.Send("tap btnIRTest");
 			var refused = phone.Send("tap act_apply");
 			Assert.Contains("제어장치 추가에 실패하였습니다.", refused);

@@ -43,8 +43,6 @@ public class WidgetTests
 		var b = Backend.Start();
 		try
 		{
-			foreach (var n in new[] { 9, 10 })
-				b.Handle("POST", "UNIT485/ADD/", $"user_id=test01&mac_address=00.1A.2B.3C.4D.02&unit_addr={n}&unit_type=RELAY&unit_name=릴레이{n}");
 			using var phone = StartTests.LogIn(b);
 			phone.Send("home");
 			var list = phone.Send("widget add");
@@ -52,7 +50,7 @@ public class WidgetTests
 			Assert.Contains("txt_title_left TextView: \"매장 조명\"", list);
 			phone.Send("tap mSortBtnLayout");
 			var desc = phone.Send("menu menu_sort_addr_desc");
-			Assert.Matches("릴레이10[\\s\\S]*릴레이9[\\s\\S]*환풍기[\\s\\S]*매장 조명", desc);
+			Assert.Matches("IR 수신기[\\s\\S]*릴레이 모듈 2[\\s\\S]*환풍기[\\s\\S]*매장 조명", desc);
 			phone.Send("tap mSortBtnLayout");
 			phone.Send("menu menu_sort_addr_asc");
 			Assert.Contains("toast: 추가할 위젯을 길게 누르세요.", phone.Send("item mListRecyclerView 0"));
@@ -75,8 +73,6 @@ public class WidgetTests
 		var b = Backend.Start();
 		try
 		{
-			b.Handle("POST", "UNIT485/ADD/", "user_id=test01&mac_address=00.1A.2B.3C.4D.02&unit_addr=71&unit_type=EXT&unit_name=위치이동기");
-			b.Handle("POST", "GATEWAY/UPDATE/", "user_id=test01&mac_address=00.1A.2B.3C.4D.02&board_name=SYVEDOR");
 			using var phone = Place(b, "매장 조명", "에어컨 전원", "냉난방기", "위치이동기");
 			Assert.Contains("widget_waitprogress_bar", phone.Send("widget tap widget_body_unit485 1"));
 			for (int i = 2; i <= 4; i++) phone.Send("widget tap widget_body_unit485 " + i);
@@ -157,18 +153,16 @@ public class WidgetTests
 		var b = Backend.Start();
 		try
 		{
-			b.Handle("POST", "UNIT485/ADD/", "user_id=test01&mac_address=00.1A.2B.3C.4D.01&unit_addr=5&unit_type=MOTOR_CONTROL&unit_name=천막&unit_func=3&unit_reg_addr=6");
-			b.Handle("POST", "UNIT485/ADD/", "user_id=test01&mac_address=00.1A.2B.3C.4D.01&unit_addr=6&unit_type=WIND_SPEED&unit_name=풍속&unit_func=3&reg_val=32");
-			using var phone = Place(b, "풍속", "천막");
+			using var phone = Place(b, "풍속", "창문 모터");
 			var motor = phone.Send("widget tap widget_body_unit485 2");
-			Assert.Contains("txt_title TextView: \"천막 기기 제어\"", motor);
+			Assert.Contains("txt_title TextView: \"창문 모터 기기 제어\"", motor);
 			phone.Send("tap btn_up");
-			Assert.Equal(["CTRL_485 5,6,1 1"], Sent(b));
+			Assert.Equal(["CTRL_485 3,6,1 1"], Sent(b));
 			Assert.Contains("cbo_waittime Spinner: \"5\"", phone.Send("select cbo_waittime 5"));
 			var home = phone.Send("tap menu_left");
 			Assert.Contains("(home screen)", home);
 			Assert.Contains("* widget 1 updated", home);
-			Assert.Contains("widget_body_unit485: 0.32 m/s [tap]", home);
+			Assert.Contains("widget_body_unit485: 3.5 m/s [tap]", home);
 		}
 		finally { b.Stop(); }
 	}
