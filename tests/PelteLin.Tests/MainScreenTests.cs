@@ -178,7 +178,7 @@ public class MainScreenTests
 		var b = Start(b => b.Find("units", "device_name", "냉난방기")["ref_mac"] = Gw2);
 		Run(b, phone =>
 		{
-			foreach (var (title, text) in new[] { ("매장 온도", "23.5℃"), ("매장 습도", "55％"), ("CO2", "850ppm"), ("풍향계", "동"), ("풍속", "3.5 m/s"), ("출입문", "닫힘") })
+			foreach (var (title, text) in new[] { ("매장 온도", "23.5℃"), ("매장 습도", "55％"), ("환기 CO2", "850ppm"), ("풍향계", "동"), ("풍속", "3.5 m/s"), ("출입문", "닫힘") })
 				Assert.Contains($"TextView: \"{text}\"", Card(phone, title).text);
 		});
 	}
@@ -243,11 +243,11 @@ public class MainScreenTests
 			phone.Send("menu menu_main_auto_refresh");
 			phone.Send("pull home_swipe_group");
 			phone.Send("pull home_swipe_group");
-			Set(b, "units", "device_name", "CO2", "reg_val", "900");
+			Set(b, "units", "device_name", "환기 CO2", "reg_val", "900");
 			int before = Count(b, "GROUP/VIEW_LIST_UNIT_CURRENT/");
 			phone.Send("wait 10500");
 			Assert.InRange(Count(b, "GROUP/VIEW_LIST_UNIT_CURRENT/") - before, 2, 3);
-			Assert.Contains("TextView: \"900ppm\"", Card(phone, "CO2").text);
+			Assert.Contains("TextView: \"900ppm\"", Card(phone, "환기 CO2").text);
 			Assert.Contains("자동 새로고침 끄기", phone.Send("tap menu_left"));
 		});
 	}

@@ -50,7 +50,7 @@ public class UnitsTests
 				Assert.True(dragged.IndexOf("\"풍향계\"") < dragged.IndexOf("\"환풍기\""));
 				Assert.Contains("[PelteLin.MainActivity]", phone.Send("back"));
 				var order = Sent(b, "GROUP/SET_GROUP_UNIT_LIST/").Last()["data"].Select(r => (string)r["create_time"]).ToList();
-				Assert.Equal(["2024-03-01 10:00:15", "2024-03-03 10:00:09", "2024-03-01 10:00:03"], order.Take(3));
+				Assert.Equal(["2024-03-03 10:00:08", "2024-03-01 10:00:15", "2024-03-01 10:00:03"], order.Take(3));
 
 				phone.Send("tap menu_left");
 				phone.Send("dialog 제어 장치 관리");
@@ -140,6 +140,23 @@ public class UnitsTests
 			phone.Send("tap act_apply");
 			phone.Send("wait 4500");
 			Assert.Equal("4", (string)Unit(b, "풍향계")["unit_correction_value"]);
+		});
+	}
+
+	[Fact]
+	public void AddA485IrSenderWithTheChosenSignal()
+	{
+		On(b =>
+		{
+			using var phone = OpenList(b);
+			phone.Send("select groupunit_spinnerGateway 2"); // 냉장 제어기 (LoRa) offers the 485 IR sender
+			var form = phone.Send("tap actionbar_menuRight");
+			phone.Send("select cboUnitType " + System.Text.RegularExpressions.Regex.Match(form, @"\( \) (\d+): 485 IR 송신기").Groups[1].Value);
+			phone.Send("select cboIRProduct 1");
+			phone.Send("type edtUnitName 쇼케이스 TV");
+			Assert.Contains("toast: 통신UNIT 등록 완료", phone.Send("tap act_apply"));
+			var u = Unit(b, "쇼케이스 TV");
+			Assert.Equal(("IR_1CH", "00.1A.2B.3C.4D.03", "1002"), ((string)u["unit_type"], (string)u["mac_address"], (string)u["ir_code"]));
 		});
 	}
 
