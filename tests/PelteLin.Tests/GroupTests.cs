@@ -126,11 +126,11 @@ public class GroupTests(BackendFixture fixture)
 		phone.Send("item recycler_control 1 chk_selected");
 		var main = phone.Send("tap menu_right");
 		Assert.Contains("[PelteLin.MainActivity]", main);
-		Assert.Contains("RecyclerView: 19 items", main);
+		Assert.Contains("RecyclerView: 20 items", main);
 		Assert.True(main.IndexOf("\"냉난방기\"") < main.IndexOf("\"환풍기\"") && main.IndexOf("\"환풍기\"") < main.IndexOf("\"간판\""));
 		Assert.DoesNotContain("빈 공간", main);
 		var set = Posted(b, "GROUP/SET_GROUP_UNIT_LIST/").Single()["data"];
-		Assert.Equal(17, set.Count());
+		Assert.Equal(18, set.Count());
 		var add = Posted(b, "GROUP/ADD_GROUP_UNIT_LIST/").Single()["data"];
 		Assert.Equal(["환풍기:1", "간판:1"], add.Select(r => $"{r["device_name"]}:{r["group_id"]}"));
 	});

@@ -68,10 +68,12 @@ public class MainScreenTests
 			Assert.Contains("message: 매장 조명의 꺼짐 하시겠습니까?", confirm);
 			Assert.Contains("message: 처리 중입니다.", phone.Send("dialog ok"));
 			Assert.Contains("TextView: \"꺼짐\"", Card(phone, "매장 조명").text);
+			Tap(phone, "자동문");
+			phone.Send("dialog ok");
 			Tap(phone, "간판");
 			Assert.Contains("TextView: \"켜짐\"", Card(phone, "간판").text);
 			var sent = Commands(b).Select(c => $"{c["command"]} {c["command_num"]} {c["command_value"]} {c["result"]}");
-			Assert.Equal(["SET_IO 1 0 ok", "SET_IO 2 1 ok"], sent);
+			Assert.Equal(["SET_IO 1 0 ok", "IO_TOGGLE_TO_TOGGLE 3 5 ok", "SET_IO 2 1 ok"], sent);
 
 			Set(b, "gateways", "mac", Gw1, "state", "N");
 			Assert.Contains("toast: 차단기 제어 실패", Tap(phone, "간판"));
