@@ -7,7 +7,7 @@ namespace PelteLin.Tests;
 [Collection("phone")]
 public class GatewayTests
 {
-	const string Mac1 = "00.1A.2B.3C.4D.01", Mac2 = "00.1A.2B.3C.4D.02";
+	const string Mac1 = "00.1A.2B.3C.4D.01", Mac2 = "00.1A.2B.3C.4D.02", IrMac = "00.1A.2B.3C.4D.04";
 
 	/// <summary>Runs a job against a fresh backend (the jobs change gateways the other tests read).</summary>
 	static void With(Action<Backend> job)
@@ -225,9 +225,8 @@ public class GatewayTests
 	{
 		With(b =>
 		{
-			lock (b.Gate) b.Gw(Mac2)["firm_ver"] = "3.10";
 			using var phone = Gateways(b);
-			Menu(phone, 1, "전류 감지");
+			Menu(phone, 3, "전류 감지");
 			phone.Send("dialog 다음");
 			var stop = phone.Send("wait 12500");
 			Assert.Contains("측정 대상 기기를 중지 시킨 후", stop);
@@ -236,12 +235,12 @@ public class GatewayTests
 			Assert.Contains("RUN : 512, STOP : 697", result);
 			Assert.Contains("EditText: \"604\"", result);
 			phone.Send("dialog ok");
-			Assert.Equal("604", (string)Gw(b, Mac2)["ir_board_power_on_chk_value"]);
+			Assert.Equal("604", (string)Gw(b, IrMac)["ir_board_power_on_chk_value"]);
 			Assert.Equal(22, Sent(b, "IR/LIST_IR_ADC_TEMPORARILY/").Count);
-			Menu(phone, 1, "Run 전류 값 등록");
+			Menu(phone, 3, "Run 전류 값 등록");
 			phone.Send("type EditText 650");
 			Assert.Contains("toast: 전류 값 등록 성공", phone.Send("dialog ok"));
-			Assert.Equal("650", (string)Gw(b, Mac2)["ir_board_power_on_chk_value"]);
+			Assert.Equal("650", (string)Gw(b, IrMac)["ir_board_power_on_chk_value"]);
 		});
 	}
 
