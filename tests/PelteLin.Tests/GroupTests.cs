@@ -117,13 +117,13 @@ public class GroupTests(BackendFixture fixture)
 		Assert.Contains("1: CCTV 배치", phone.Send($"item home_recyclerview_group_list {items - 1} imgActionAdd"));
 		var pick = phone.Send("dialog 0");
 		Assert.Contains("[매장]에 배치할 제어 장치 선택", pick);
-		Assert.Contains("recycler_control RecyclerView: 4 items", pick); // and the gateway's two schedules
+		Assert.Contains("recycler_control RecyclerView: 3 items", pick); // and the gateway's schedule not in the group
 		Assert.True(pick.IndexOf("\"간판\"") < pick.IndexOf("\"환풍기\""));
 		phone.Send("tap btnSortMenu");
 		var sorted = phone.Send("menu itemSortNameDesc");
 		Assert.True(sorted.IndexOf("\"환풍기\"") < sorted.IndexOf("\"간판\""));
 		phone.Send("item recycler_control 0 chk_selected");
-		phone.Send("item recycler_control 3 chk_selected");
+		phone.Send("item recycler_control 2 chk_selected");
 		var main = phone.Send("tap menu_right");
 		Assert.Contains("[PelteLin.MainActivity]", main);
 		Assert.Contains("RecyclerView: 20 items", main);
@@ -157,8 +157,9 @@ public class GroupTests(BackendFixture fixture)
 	{
 		using var phone = StartTests.LogIn(b);
 		phone.Send("tap menu_left");
-		phone.Send("menu menu_main_edit");
-		phone.Send("item home_recyclerview_group_list 9 imgActionAdd");
+		var edit = phone.Send("menu menu_main_edit");
+		int items = int.Parse(System.Text.RegularExpressions.Regex.Match(edit, @"home_recyclerview_group_list RecyclerView: (\d+) items").Groups[1].Value);
+		phone.Send($"item home_recyclerview_group_list {items - 1} imgActionAdd");
 		var pick = phone.Send("dialog 1");
 		Assert.Contains("[매장]에 보여줄 CCTV 선택", pick);
 		Assert.Contains("checkSelected CheckBox: [x]\n        txtOrder TextView: \"1\"\n        txtCCTVName TextView: \"매장 입구\"", pick);

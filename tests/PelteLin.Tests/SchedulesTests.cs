@@ -116,7 +116,7 @@ public class SchedulesTests
 			var gone = phone.Send("dialog ok");
 			Assert.Contains("toast: IR 스케줄이 정상적으로 삭제 되었습니다.", gone);
 			Assert.Contains("recyclerView RecyclerView: 1 items", gone);
-			Assert.True(Sent(b, "00.1A.2B.3C.4D.01", "IR_SCHEDULE"));
+			Assert.True(Sent(b, "00.1A.2B.3C.4D.04", "IR_SCHEDULE"));
 		}
 		finally { b.Stop(); }
 	}

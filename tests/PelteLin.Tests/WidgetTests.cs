@@ -163,7 +163,7 @@ public class WidgetTests
 			Assert.Contains("(home screen)", home);
 			Assert.Contains("* widget 1 updated", home);
 			Assert.Contains("widget_body_unit485: 3.5 m/s [tap]", home);
-			Assert.Contains("widget_body_unit485:  정지 [tap]", home);
+			Assert.Contains("widget_body_unit485:  상승 동작 중 [tap]", home);
 		}
 		finally { b.Stop(); }
 	}
