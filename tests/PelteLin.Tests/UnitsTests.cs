@@ -195,6 +195,24 @@ public class UnitsTests
 	}
 
 	[Fact]
+	public void ChangeAPcControllerAskedForItsVersion()
+	{
+		On(b =>
+		{
+			// Its form asks the controller's version (its VERSION command); saved, it keeps its register and version.
+			using var phone = OpenList(b);
+			phone.Send("item list2_recyclerView1 " + Row(phone.Send("screen"), "카운터 PC") + " img_action_menu");
+			Assert.Contains("cboUnitType Spinner: \"PC 전원 제어기\"", phone.Send("dialog 설정"));
+			Assert.Equal("CTRL_485 11,3,100 1", Assert.Single(Cmds(b)));
+			phone.Send("type edtUnitName 카운터 PC 2");
+			phone.Send("tap act_apply");
+			Assert.Contains("\"카운터 PC 2\"", phone.Send("wait 4500"));
+			var u = Unit(b, "카운터 PC 2");
+			Assert.Equal(("PC_CONTROL", "11", "1", "1.00"), ((string)u["unit_type"], (string)u["device_id"], (string)u["reg_addr"], (string)u["unit_ver"]));
+		});
+	}
+
+	[Fact]
 	public void ChangeIRThenDeleteItAndARelay()
 	{
 		On(b =>
