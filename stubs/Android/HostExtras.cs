@@ -64,13 +64,6 @@ namespace Android.App
 namespace Android.Widget
 {
 	public partial class ArrayAdapter { public virtual void Remove(Java.Lang.Object o) { if (mSource != null) mSource.Remove(o); else mItems.Remove(o); NotifyDataSetChanged(); } }
-	public partial class TimePicker
-	{
-		public event EventHandler<TimeChangedEventArgs> TimeChanged;
-		public partial class TimeChangedEventArgs : EventArgs { public int HourOfDay { get; } public int Minute { get; } public TimeChangedEventArgs(int h, int m) { HourOfDay = h; Minute = m; } }
-		/// <summary>The phone sets the time (as the user turning the dials): Hour/Minute change and TimeChanged is raised.</summary>
-		public void SetTimeByUser(int hour, int minute) { Hour = hour; Minute = minute; TimeChanged?.Invoke(this, new TimeChangedEventArgs(hour, minute)); }
-	}
 }
 
 namespace Android.Net.Wifi

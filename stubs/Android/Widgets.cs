@@ -242,7 +242,10 @@ namespace Android.Widget
 	public partial class TimePicker : FrameLayout { public TimePicker(Context context) : base(context) { } public TimePicker(Context context, IAttributeSet attrs) : base(context) { } public int Hour { get; set; } public int Minute { get; set; } public Java.Lang.Integer CurrentHour { get => new Java.Lang.Integer(Hour); set => Hour = value.Value; } public Java.Lang.Integer CurrentMinute { get => new Java.Lang.Integer(Minute); set => Minute = value.Value; } public void SetIs24HourView(Java.Lang.Boolean b) { }
 		/// <summary>The time it is turned to; the phone types one as "HH:mm" ("type timePicker 18:30").</summary>
 		public override string State() => $"{Hour:00}:{Minute:00}";
-		public void Type(string text) { var t = text.Split(':'); Hour = int.Parse(t[0]); Minute = int.Parse(t[1]); }
+		public event EventHandler<TimeChangedEventArgs> TimeChanged;
+		public partial class TimeChangedEventArgs : EventArgs { public int HourOfDay { get; } public int Minute { get; } public TimeChangedEventArgs(int h, int m) { HourOfDay = h; Minute = m; } }
+		/// <summary>The phone turns the dials: Hour/Minute change and TimeChanged is raised, as a user's turn raises it.</summary>
+		public void Type(string text) { var t = text.Split(':'); Hour = int.Parse(t[0]); Minute = int.Parse(t[1]); TimeChanged?.Invoke(this, new TimeChangedEventArgs(Hour, Minute)); }
 	}
 	public partial class NumberPicker : LinearLayout { public NumberPicker(Context context) : base(context) { } public NumberPicker(Context context, IAttributeSet attrs) : base(context) { } public int MinValue { get; set; } public int MaxValue { get; set; } public int Value { get; set; } public bool WrapSelectorWheel { get; set; } public void SetDisplayedValues(string[] v) { } public event EventHandler<ValueChangeEventArgs> ValueChanged; public class ValueChangeEventArgs : EventArgs { public int NewVal { get; set; } public int OldVal { get; set; } } public override string State() => Value.ToString(); }
 	public partial class VideoView : View { public VideoView(Context context) : base(context) { } public VideoView(Context context, IAttributeSet attrs) : base(context) { } }

@@ -122,6 +122,21 @@ public class ModeTests
 	}
 
 	[Fact]
+	public void ATypedStartTimeIsInTheCycleComment()
+	{
+		var b = Own();
+		try
+		{
+			using var phone = Open(b, "자동 동작 설정");
+			phone.Send("tap btn_menu_right");
+			phone.Send("check rad_service_time");
+			phone.Send("select cbo_cycle_minute 1");
+			Assert.Contains("txt_cycle_comment TextView: \"09:05 부터 30분 마다 비교합니다.\"", phone.Send("type timepicker_start_time 09:05"));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
 	public void NewFirmwareSavesThroughTheNewEndpoint()
 	{
 		var b = Own();
