@@ -73,7 +73,7 @@ namespace PelteLin.Phone
 				{
 					case "screen": mLastScreen = ""; return Settle();
 					case "tap": OnUi(() => View(Arg(1)).PerformClick()); break;
-					case "long": OnUi(() => (parts.Length > 2 ? Row((ViewGroup)View(Arg(1)), Arg(1), int.Parse(Arg(2))) : View(Arg(1))).PerformLongClick()); break; // long ID, or long LISTID INDEX (a row)
+					case "long": OnUi(() => { if (parts.Length > 2) Item(Arg(1), Arg(2), true); else View(Arg(1)).PerformLongClick(); }); break; // long ID, long LISTID INDEX (a row) or long LISTID INDEX ID (a view in it)
 					case "type": OnUi(() => { var v = View(Arg(1)); if (v is TimePicker p) p.Type(Arg(2)); else ((TextView)v).Text = parts.Length > 2 ? parts[2] : ""; }); break;
 					case "check": OnUi(() => ((CompoundButton)View(Arg(1))).PerformClick()); break;
 					case "select": OnUi(() => ((Spinner)View(Arg(1))).PerformSelect(int.Parse(Arg(2)))); break;
@@ -120,8 +120,8 @@ namespace PelteLin.Phone
 			return row.IsShown ? row : throw new NotShownException(listId + " row " + index);
 		}
 
-		/// <summary>Taps row INDEX of a list, or the view ID inside that row.</summary>
-		static void Item(string listId, string rest)
+		/// <summary>Taps (or long-presses) row INDEX of a list, or the view ID inside that row.</summary>
+		static void Item(string listId, string rest, bool longPress = false)
 		{
 			var p = rest.Split(' ');
 			int index = int.Parse(p[0]);
@@ -132,8 +132,9 @@ namespace PelteLin.Phone
 				var id = Device.ResourceId("Id", p[1]);
 				var v = row.FindViewById(id) ?? throw new ArgumentException("no view " + p[1] + " in row " + index);
 				if (!v.IsShown) throw new NotShownException(p[1]);
-				v.PerformClick();
+				if (longPress) v.PerformLongClick(); else v.PerformClick();
 			}
+			else if (longPress) row.PerformLongClick();
 			else if (list is AdapterView av) av.PerformItemClick(row, index, index);
 			else row.PerformClick();
 		}
