@@ -130,6 +130,7 @@ public class ModeTests
 			using var phone = Open(b, "자동 동작 설정");
 			phone.Send("tap btn_menu_right");
 			phone.Send("check rad_service_time");
+			phone.Send("check toggle_day_of_week_all");
 			phone.Send("select cbo_cycle_minute 1");
 			Assert.Contains("txt_cycle_comment TextView: \"09:05 부터 30분 마다 비교합니다.\"", phone.Send("type timepicker_start_time 09:05"));
 		}
