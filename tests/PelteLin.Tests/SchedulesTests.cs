@@ -59,18 +59,19 @@ public class SchedulesTests
 			Assert.Contains("tv_toobar_title TextView: \"창고 아침 준비\"", Save(phone));
 			Assert.Equal((string)add["create_time"], (string)Post(b, "SCHEDULE/RELAY_UPDATE/")["create_time"]);
 
-			// Long-press on the first card (the seeded one, relay 2 of the shop gateway on): run it now, then delete it.
+			// Long-press on the first card (the seeded one, relay 2 of the shop gateway on) runs it now; on the second card deletes the one added.
 			phone.Send("long card_view");
 			phone.Send("menu action_schedule_gateway_shop_execute");
 			Assert.Contains("toast: 매일 저녁 6시 요청", phone.Send("dialog ok"));
 			Assert.Equal("1", Unit(b, "간판", "relay_state"));
-			phone.Send("long card_view");
+			phone.Send("long my_recycler_view 1 card_view");
 			phone.Send("menu action_schedule_gateway_shop_delete");
 			phone.Send("type EditText 5678");
 			var left = phone.Send("dialog ok");
 			Assert.Contains("toast: 차단기 스케줄이 정상적으로 삭제 되었습니다.", left);
-			Assert.Contains("my_recycler_view RecyclerView: 1 items", left);
-			Assert.True(Sent(b, "00.1A.2B.3C.4D.01", "RELAY_SCHEDULE"));
+			Assert.Matches("my_recycler_view RecyclerView: 1 items[^#]+#0[^#]+\"매일 저녁 6시\"", left);
+			Assert.Equal((string)add["create_time"], (string)Post(b, "SCHEDULE/RELAY_DELETE/")["create_time"]);
+			Assert.True(Sent(b, "00.1A.2B.3C.4D.02", "RELAY_SCHEDULE"));
 		}
 		finally { b.Stop(); }
 	}
