@@ -7,7 +7,7 @@ public partial class Backend
 {
     const string Ev = "mac_address:mac,order_reg_val:order_reg_value,action_reg_val:action_reg_value";
     const string Relay = "relay_seq:device_id,relay_name:device_name,relay_type:io_type,relay_toggle_time:io_toggle_time,relay_name_font_size:font_size";
-    const string U485 = "unit_addr:device_id,unit_name:device_name,unit_group:device_group,unit_func:func,unit_reg_addr:reg_addr";
+    const string U485 = "unit_addr:device_id,unit_name:device_name,unit_group:device_group,unit_func:func,unit_reg_addr:reg_addr,unit_wait_time:io_toggle_time";
 
     /// <summary>Endpoints served by the generic table path (see Spec).</summary>
     public static readonly Dictionary<string, Spec> Specs = new Dictionary<string, string>
@@ -276,7 +276,7 @@ public partial class Backend
                 ?? T("units").FirstOrDefault(y => S(y, "mac_address") == S(x, "mac") && S(y, "device_id") == S(x, "addr")) ?? new JObject();
             var st = Code("UNIT_STATE_DESC", S(u, "unit_state_desc") != "" ? S(u, "unit_state_desc") : S(u, "relay_state_desc")) ?? new JObject();
             var o = Pick(Find("sched_485", "schedule_key", S(x, "schedule_key")) ?? new JObject(), "create_time,day_of_week,action_time,schedule_ref_mac,schedule_ref_info,schedule_ref_value,schedule_ref_over,use_confirm,use_manager,comments", View(x));
-            return Pick(st, "on_desc=code_value,off_desc=code_value2,ex_desc=code_value3", Pick(u, "unit_type_key=unit_type,unit_name=device_name,unit_wait_time=unit485_wait_time,purpose,unit_state_desc,unit_correction_value,unit_ver", o));
+            return Pick(st, "on_desc=code_value,off_desc=code_value2,ex_desc=code_value3", Pick(u, "unit_type_key=unit_type,unit_name=device_name,unit_wait_time=io_toggle_time,purpose,unit_state_desc,unit_correction_value,unit_ver", o));
         }));
         // the list's dragged order: the schedules (one row per gateway) take the posted positions
         a["SCHEDULE/UNIT485_UPDATE_FLAG_LIST/"] = q => { var t = T("sched_485"); Reorder(t, q.Data.OfType<JObject>().OrderBy(d => I(S(d, "pos"))).SelectMany(d => t.Where(r => S(r, "schedule_key") == S(d, "schedule_key") && S(r, "mac") == S(d, "mac_address"))).ToList()); return Ok(null, "저장했습니다."); };
@@ -417,7 +417,7 @@ public partial class Backend
         var g = Gw(S(u, "mac_address")) ?? new JObject();
         var o = Pick(u, "create_time,addr=device_id,mac=mac_address,unit_name=device_name,unit_type_key=unit_type,unit_address=device_id,unit_function=func,unit_start_address=reg_addr,reg_addr,"
             + "unit_start_address_length=reg_len,unit_value=reg_val,wait_time=unit485_wait_time,next_command=unit485_next_reg_val,cmd_num,cmd_value,send_time=unit485_send_time,"
-            + "update_time=unit485_update_time,unit_wait_time,unit_correction_value,unit_state_desc,purpose,use_confirm", Pick(g, "ctrl_name=controller_name,state"));
+            + "update_time=unit485_update_time,unit_wait_time=io_toggle_time,unit_correction_value,unit_state_desc,purpose,use_confirm", Pick(g, "ctrl_name=controller_name,state"));
         o["unit_type_name"] = CodeDesc("UNIT_TYPE", S(u, "unit_type"));
         o["server_time"] = Now();
         o["is_timeout"] = S(g, "state") == "Y" ? "N" : "Y";

@@ -263,6 +263,38 @@ public class UnitsTests
 		});
 	}
 
+	[Fact]
+	public void APcUnitMadeInTheFormKeepsItsOnIntervalOnItsCardAndInTheForm()
+	{
+		On(b =>
+		{
+			using var phone = OpenList(b);
+			phone.Send("tap actionbar_menuRight");
+			phone.Send("select cboUnitType 5"); // PC 전원 제어기: On 2, Off 70
+			phone.Send("type edtUnitName 계산대 PC");
+			phone.Send("tap act_apply");
+			var list = phone.Send("wait 4500");
+			Assert.Contains("PC 전원 제어기/초 단위 동작(On:0.2초 Off:7초)", list);
+			// the form opened on the unit (as a copy) holds its On interval
+			phone.Send("item list2_recyclerView1 " + Row(list, "계산대 PC") + " img_action_menu");
+			phone.Send("dialog 복사");
+			phone.Send("select cboAddress 5"); // 6
+			phone.Send("tap act_apply");
+			phone.Send("wait 4500");
+			Assert.Equal("2", P(Sent(b, "UNIT485/ADD/").Last(), "unit_wait_time"));
+
+			// placed in 매장, its On sends the On interval
+			phone.Send("back");
+			phone.Send("tap menu_left");
+			var edit = phone.Send("menu menu_main_edit");
+			phone.Send("item home_recyclerview_group_list " + System.Text.RegularExpressions.Regex.Matches(edit[..edit.LastIndexOf("imgActionAdd")], @"#(\d+)").Last().Groups[1].Value + " imgActionAdd");
+			phone.Send("item recycler_control " + Row(phone.Send("dialog 0"), "계산대 PC") + " chk_selected");
+			phone.Send("item home_recyclerview_group_list " + WidgetTests.Row(phone.Send("tap menu_right"), "계산대 PC") + " buttonON_grouplist");
+			phone.Send("dialog ok");
+			Assert.Contains("CTRL_485 4,6,3 2", Cmds(b));
+		});
+	}
+
 	/// <summary>The row number of the card titled name.</summary>
 	static int Row(string screen, string name)
 	{
