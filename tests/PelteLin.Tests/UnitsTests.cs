@@ -293,13 +293,12 @@ public class UnitsTests
 			phone.Send("tap act_apply");
 			var list = phone.Send("wait 4500");
 			Assert.Contains("PC 전원 제어기/초 단위 동작(On:0.2초 Off:7초)", list);
-			// the form opened on the unit (as a copy) holds its On interval
+			// its edit form reopens on its On interval (a hidden field for a user who is no developer), and saves it again
 			phone.Send("item list2_recyclerView1 " + Row(list, "계산대 PC") + " img_action_menu");
-			phone.Send("dialog 복사");
-			phone.Send("select cboAddress 5"); // 6
+			phone.Send("dialog 설정");
 			phone.Send("tap act_apply");
 			phone.Send("wait 4500");
-			Assert.Equal("2", P(Sent(b, "UNIT485/ADD/").Last(), "unit_wait_time"));
+			Assert.Equal("2", P(Sent(b, "UNIT485/UPDATE/").Last(), "unit_wait_time"));
 
 			// placed in 매장, its On sends the On interval
 			phone.Send("back");
