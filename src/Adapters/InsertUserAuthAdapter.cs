@@ -64,6 +64,7 @@ namespace PelteLin.Adapters
             }
             else
             {
+                ImgRight.Visibility = ViewStates.Visible;
                 if (groupViewModel.Key == "A")
                 {
                     txtKey.Text = "+";
