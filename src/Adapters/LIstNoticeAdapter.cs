@@ -28,6 +28,7 @@ namespace PelteLin.Adapters
 
         private readonly Activity Context;
         private List<NodeNotice> _groupList { get; set; }
+        private readonly HashSet<int> _pendingLaunch = new HashSet<int>();
 
         public ListNoticeAdapter(Activity newContext, List<NodeNotice> pGroupList)
         {
@@ -52,6 +53,12 @@ namespace PelteLin.Adapters
         public override long GetGroupId(int groupPosition)
         {
             return groupPosition;
+        }
+
+        public override void OnGroupExpanded(int groupPosition)
+        {
+            base.OnGroupExpanded(groupPosition);
+            _pendingLaunch.Add(groupPosition);
         }
 
         public override View GetGroupView(int groupPosition, bool isExpanded, View convertView, ViewGroup parent)
@@ -140,13 +147,16 @@ namespace PelteLin.Adapters
                 wb.SetWebViewClient(new WebViewClient());
 
                 // A URL containing "rtsp" anywhere, not only as its scheme, is handed to an
-                // outside player instead of the WebView. This runs each time the list rebuilds the
-                // child view, so a redraw can launch the player again.
+                // outside player instead of the WebView. The player is launched once per expansion
+                // of the group, not on every rebuild of the child view.
                 if (_groupList[groupPosition].url.Contains("rtsp"))
                 {
-                    var uri = Android.Net.Uri.Parse(_groupList[groupPosition].url);
-                    var intent = new Intent(Intent.ActionView, uri);
-                    Context.StartActivityForResult(intent, 0);
+                    if (_pendingLaunch.Remove(groupPosition))
+                    {
+                        var uri = Android.Net.Uri.Parse(_groupList[groupPosition].url);
+                        var intent = new Intent(Intent.ActionView, uri);
+                        Context.StartActivityForResult(intent, 0);
+                    }
                 }
                 else
                 {

@@ -82,8 +82,9 @@ namespace Android.Widget
 		public abstract View GetChildView(int groupPosition, int childPosition, bool isLastChild, View convertView, ViewGroup parent);
 		public abstract bool IsChildSelectable(int groupPosition, int childPosition);
 		public virtual void NotifyDataSetChanged() => Changed?.Invoke(this, EventArgs.Empty);
+		public virtual void OnGroupExpanded(int groupPosition) { }
 	}
-	public interface IExpandableListAdapter { int GroupCount { get; } int GetChildrenCount(int g); View GetGroupView(int g, bool e, View c, ViewGroup p); View GetChildView(int g, int c, bool l, View cv, ViewGroup p); event EventHandler Changed; }
+	public interface IExpandableListAdapter { void OnGroupExpanded(int g); int GroupCount { get; } int GetChildrenCount(int g); View GetGroupView(int g, bool e, View c, ViewGroup p); View GetChildView(int g, int c, bool l, View cv, ViewGroup p); event EventHandler Changed; }
 
 	public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
 
@@ -238,7 +239,7 @@ namespace Android.Widget
 				if (mExpanded.Contains(g)) for (int c = 0; c < mAdapter.GetChildrenCount(g); c++) AddView(mAdapter.GetChildView(g, c, c == mAdapter.GetChildrenCount(g) - 1, null, this));
 			}
 		}
-		public bool ExpandGroup(int g) { mExpanded.Add(g); Build(); GroupExpand?.Invoke(this, new GroupExpandEventArgs(g)); return true; }
+		public bool ExpandGroup(int g) { mExpanded.Add(g); mAdapter?.OnGroupExpanded(g); Build(); GroupExpand?.Invoke(this, new GroupExpandEventArgs(g)); return true; }
 		public bool CollapseGroup(int g) { mExpanded.Remove(g); Build(); GroupCollapse?.Invoke(this, new GroupCollapseEventArgs(g)); return true; }
 		public bool IsGroupExpanded(int g) => mExpanded.Contains(g);
 		public void SetGroupIndicator(Android.Graphics.Drawables.Drawable d) { }
