@@ -723,13 +723,32 @@ namespace PelteLin.Adapters
                         vh.videoView = vh.ItemView.FindViewById<VideoView>(Resource.Id.cctv_Video_view);
                         vh.videoView.Visibility = ViewStates.Visible;
                         vh.progressBar.Visibility = ViewStates.Visible;
+                        // A player still attached from an earlier start of this holder is released
+                        // before the new one is created.
+                        if (vh.videoView.MediaPlayer != null)
+                        {
+                            var oldPlayer = vh.videoView.MediaPlayer;
+                            var oldMedia = vh.media;
+                            var oldLibVLC = vh.mLibVLC;
+                            if (oldPlayer.IsPlaying)
+                            {
+                                oldPlayer.Stop();
+                            }
+                            vh.videoView.MediaPlayer = null;
+                            Task.Run(() =>
+                            {
+                                oldPlayer.Dispose();
+                                oldMedia?.Dispose();
+                                oldLibVLC?.Dispose();
+                            });
+                        }
                         // Initialize LibVLC
                         vh.mLibVLC = new LibVLC();
                         vh.mMediaPlayer = new MediaPlayer(vh.mLibVLC);
                         vh.videoView.MediaPlayer = vh.mMediaPlayer;
                         // The stream URL is cctvAddressSub of the bound node. Each play creates
                         // its own LibVLC, player and media, and this holder owns all three until
-                        // CCTVStopSub releases them.
+                        // CCTVStopSub or the next play of this holder releases them.
                         vh.media = new Media(vh.mLibVLC, it.cctvAddressSub, FromType.FromLocation);
 
                         if (it.cctvTypeNode.groupKey != "NOAUDIO")
