@@ -401,13 +401,23 @@ namespace PelteLin.Adapters
                         // Each start creates its own LibVLC and MediaPlayer for this holder.
                         // CCTVStopSub disposes the LibVLC and the player, so a later start has to
                         // build new ones.
+                        var oldPlayer = vh.videoView.MediaPlayer;
+                        if (oldPlayer != null)
+                        {
+                            vh.videoView.MediaPlayer = null;
+                            Task.Run(() => oldPlayer.Dispose());
+                        }
+                        vh.media?.Dispose();
+                        vh.media = null;
+                        vh.mLibVLC?.Dispose();
+
                         vh.mLibVLC = new LibVLC();
                         vh.mMediaPlayer = new MediaPlayer(vh.mLibVLC);
                         vh.videoView.MediaPlayer = vh.mMediaPlayer;
 
                         // The main stream address takes priority. The sub address is used only
-                        // when the main one is empty. When both are empty, vh.media is not
-                        // assigned here, and the option and Play calls below depend on vh.media.
+                        // when the main one is empty. When both are empty, vh.media stays null
+                        // and nothing is played.
                         if (nodeCCTV.cctvAddressMain == string.Empty)
                         {
                             if (nodeCCTV.cctvAddressSub != string.Empty)
@@ -418,6 +428,11 @@ namespace PelteLin.Adapters
                         else
                         {
                             vh.media = new Media(vh.mLibVLC, nodeCCTV.cctvAddressMain, FromType.FromLocation);
+                        }
+
+                        if (vh.media == null)
+                        {
+                            return;
                         }
 
                         var conf = new MediaConfiguration();
