@@ -76,9 +76,8 @@ namespace PelteLin.Adapters
                 // The CCTV type list is reloaded each time a holder is created. Binding looks
                 // types up in it, so it has to be filled before the first bind.
                 mListCCTVType = DMLInfo.CodeDictionary(eCodeType.CCTV_TYPE);
-                // Creating holders clears the reorder flag, so positionChange only reports drags
-                // made since the list was last laid out afresh.
-                positionChange = false;
+                // Creating holders leaves the reorder flag alone, so positionChange keeps reporting
+                // drags until the owner clears it.
                 return holder;
             }
             catch (System.Exception ex)
@@ -105,6 +104,7 @@ namespace PelteLin.Adapters
                 item.position = position;
                 item.view = viewHolder.imgActionMenu;
                 viewHolder.checkSelected.Tag = viewHolder;
+                viewHolder.checkSelected.CheckedChange -= CheckSelected_CheckedChange;
                 // A positive rank means the entry is in the ordered selection and shows its
                 // number; 0 means not selected.
                 if (item.cctvSEQ > 0)
@@ -511,7 +511,7 @@ namespace PelteLin.Adapters
         {
             try
             {
-                NodeCCTV nodeCCTV = (NodeCCTV)((CheckBox)sender).Tag;
+                NodeCCTV nodeCCTV = NodeItem;
                 nodeCCTV.selected = e.IsChecked;
 
                 
