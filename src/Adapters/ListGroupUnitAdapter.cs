@@ -194,6 +194,7 @@ namespace PelteLin.Adapters
                 // The checkbox handler reads the unit back from this Tag. It must be set before
                 // the checkbox can change.
                 _holder.checkSelected.Tag = tNodeGroupUnit;
+                _holder.checkSelected.Checked = tNodeGroupUnit.selected;
                 _holder.cardView.SetOnTouchListener(new TouchListenerHelper(_holder, mDragStartListener));
 
                 if (eWorkMode == Const.eWorkMode.NONE)
@@ -244,6 +245,11 @@ namespace PelteLin.Adapters
                 // isLock marks sensor-type cards. Like units that need confirmation, they show the
                 // open-lock icon instead of the password icon.
                 var isLock = false;
+
+                // The text fields are shared too, so each bind starts from this unit's name and
+                // an empty caption.
+                mTitleLeftText = tNodeGroupUnit.unit_name;
+                mCaptionText = string.Empty;
 
                 // Each Display method only fills mTitleLeftText, mCaptionText and the colour
                 // fields, apart from a few direct view changes. Those values are applied to the
