@@ -126,9 +126,9 @@ namespace PelteLin.Common
                             ""
                         ) == false)
                         {
-                            // Unlike the other methods, a failed send here only toasts and falls
-                            // through to return true. Only an exception returns false.
+                            // Like the other methods, a failed send here toasts and returns false.
                             FuncLog.ToastLong(pContext, "제어 실패");
+                            return false;
                         }
                         break;
                     case "72":
@@ -140,6 +140,7 @@ namespace PelteLin.Common
                         ) == false)
                         {
                             FuncLog.ToastLong(pContext, "제어 실패");
+                            return false;
                         }
                         break;
                     case "73":
@@ -151,6 +152,7 @@ namespace PelteLin.Common
                         ) == false)
                         {
                             FuncLog.ToastLong(pContext, "제어 실패");
+                            return false;
                         }
                         break;
                     case "74":
@@ -162,6 +164,7 @@ namespace PelteLin.Common
                         ) == false)
                         {
                             FuncLog.ToastLong(pContext, "제어 실패");
+                            return false;
                         }
                         break;
                     case "75":
