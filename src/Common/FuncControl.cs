@@ -29,8 +29,8 @@ namespace PelteLin.Common
 
                 if (pAll)
                 {
-                    // Inserting "전체" at index 0 does not renumber the other entries. Their stored
-                    // position values are used as they are for the selection below.
+                    // Inserting "전체" at index 0 does not renumber the other entries, so the
+                    // selection below adds one to their stored position values.
                     lstCode.Insert(0, new NodeCode("", "", "전체"));
                 }
 
@@ -45,7 +45,7 @@ namespace PelteLin.Common
                     NodeCode nodeCode = lstCode.Find((n) => { return n.defaultSet; });
                     if (nodeCode != null)
                     {
-                        pSpinner.SetSelection(nodeCode.position);
+                        pSpinner.SetSelection(nodeCode.position + (pAll ? 1 : 0));
                     }
                 }
                 else
@@ -53,7 +53,7 @@ namespace PelteLin.Common
                     NodeCode nodeCode = lstCode.Find((n) => { return n.Key == pCodeKey; });
                     if (nodeCode != null)
                     {
-                        pSpinner.SetSelection(nodeCode.position);
+                        pSpinner.SetSelection(nodeCode.position + (pAll ? 1 : 0));
                     }
                 }
             }
@@ -470,7 +470,7 @@ namespace PelteLin.Common
                     {
                         int stackIndex = para.FindIndex((n) => { return n.SSID == pSSID; });
 
-                        if (para.Count > stackIndex)
+                        if (stackIndex >= 0 && para.Count > stackIndex)
                         {
                             pSpinner.SetSelection(stackIndex);
                         }
