@@ -20,17 +20,18 @@ namespace PelteLin.Common
             // On any failure, including no location fix (a null location), the method logs and
             // returns an empty string.
             string currentLocation;
+            GpsTracker gpsTracker = null;
             try
             {
-                GpsTracker gpsTracker = new GpsTracker(c);
+                gpsTracker = new GpsTracker(c);
                 Location tempLocation = gpsTracker.getLocation();
                 double latitude = tempLocation.Latitude;
                 double longitude = tempLocation.Longitude;
                 currentLocation = gpsTracker.getCurrentAddress(latitude, longitude);
                 // Newlines are removed so the address fits on one line.
                 currentLocation = currentLocation.Replace("\n", "");
-                // The tracker is stopped only on success. If an exception is thrown, stopUsingGPS
-                // is never reached.
+                // The tracker is stopped here on success, and in the catch block if an exception
+                // is thrown.
                 gpsTracker.stopUsingGPS();
 
                 return currentLocation;
@@ -38,6 +39,7 @@ namespace PelteLin.Common
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                gpsTracker?.stopUsingGPS();
             }
 
             return string.Empty;
@@ -53,9 +55,10 @@ namespace PelteLin.Common
         {
             // The address is passed back through pAddress. On failure it keeps whatever the caller
             // passed in.
+            GpsTracker gpsTracker = null;
             try
             {
-                GpsTracker gpsTracker = new GpsTracker(c);
+                gpsTracker = new GpsTracker(c);
                 Location tempLocation = gpsTracker.getLocation();
                 double latitude = tempLocation.Latitude;
                 double longitude = tempLocation.Longitude;
@@ -70,6 +73,7 @@ namespace PelteLin.Common
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                gpsTracker?.stopUsingGPS();
             }
             
             // On failure this returns a Location with an empty provider name and default
