@@ -131,10 +131,12 @@ namespace PelteLin.Common
         {
             try
             {
-                WebClient wc = new WebClient();
-                Stream stream = wc.OpenRead(url_prex + "/" + url);
-                Android.Graphics.Bitmap bitmap = Android.Graphics.BitmapFactory.DecodeStream(stream);
-                return bitmap;
+                using (WebClient wc = new WebClient())
+                using (Stream stream = wc.OpenRead(url_prex + "/" + url))
+                {
+                    Android.Graphics.Bitmap bitmap = Android.Graphics.BitmapFactory.DecodeStream(stream);
+                    return bitmap;
+                }
             }
             catch (Exception ex)
             {
@@ -351,9 +353,9 @@ namespace PelteLin.Common
                 duration = endDateTime - startDateTime;
 
                 FuncLog.LogWrite(string.Format("PostWebRequstJSONAsync {0} - Start {1} End {2} / {3}", url, startDateTime.ToString("HHmmss.ff"), endDateTime.ToString("HHmmss.ff"), duration.TotalMilliseconds));
-                // Reaching this line clears the error flag even when result1 is empty. That is
-                // because PostWebRequstAsync returns an empty string instead of throwing.
-                BeanFactory.NetworkState.isNetworkError = false;
+                // The error flag is set when result1 is empty. That is because
+                // PostWebRequstAsync returns an empty string instead of throwing.
+                BeanFactory.NetworkState.isNetworkError = result1 == string.Empty;
                 if (pResponseTime)
                 {
                     // Only calls that opt in with pResponseTime overwrite the stored response
