@@ -26,7 +26,8 @@ namespace PelteLin.Common
                 if (Value is long) { return Convert.ToInt64(Value); }
                 if (Value is double) { return Convert.ToInt64(Value); }
                 if (Value is float) { return Convert.ToInt64(Value); }
-                if ((String)Value == "") { return 0; }
+                if (Value is decimal) { return Convert.ToInt64(Value); }
+                if ((Value as String) == "") { return 0; }
 
                 // Thousands separators are removed before parsing, so "1,234" becomes 1234.
                 Value = Value.ToString().Replace(",", "");
@@ -183,7 +184,7 @@ namespace PelteLin.Common
                 if (Value is float) { return Convert.ToSingle(Convert.ToDouble(Value)); }
 
                 if (Value is string) { return Convert.ToSingle(Convert.ToDouble(Value)); }
-                if ((String)Value == "") { return 0; }
+                if ((Value as String) == "") { return 0; }
 
                 Value = Value.ToString().Replace(",", "");
                 return Convert.ToSingle(Convert.ToDouble(Value?.ToString()));
@@ -307,7 +308,14 @@ namespace PelteLin.Common
             catch
             {
             }
-            return Convert.ToInt16(pBinaryReverse, 2);
+            try
+            {
+                return Convert.ToInt16(pBinaryReverse, 2);
+            }
+            catch
+            {
+            }
+            return 0;
 
         }
 
@@ -374,7 +382,7 @@ namespace PelteLin.Common
 
         public static int convertPixelsToDp(float px, Context context)
         {
-            int value = (int)Android.Util.TypedValue.ApplyDimension(Android.Util.ComplexUnitType.Dip, px, context.Resources.DisplayMetrics);
+            int value = (int)(px / ((float)context.Resources.DisplayMetrics.DensityDpi / 160f));
             return value;
         }
     }
