@@ -25,13 +25,15 @@ namespace PelteLin.Common
     class FuncNetwork
     {
         private static WifiManager mWifiManager;
+        private static WifiReceiver mWifiReceiver;
+        private static WiFiSignalChanged mWiFiSignalChanged;
         public static bool GetWifiNetworks(View view)
         {
             try
             {
                 // Both result lists are cleared before the receivers are registered, so a scan
-                // fills them from empty; each call registers two new receivers and none are
-                // unregistered here.
+                // fills them from empty; each call replaces the two receivers registered by the
+                // previous call.
                 mWifiManager = (WifiManager)view.Context.GetSystemService(Context.WifiService);
                 BeanFactory.APConnect.lstWifiResult.Clear();
                 BeanFactory.APConnect.lstWifiResultRMCT.Clear();
@@ -44,11 +46,21 @@ namespace PelteLin.Common
                 // on network state changes.
                 filter.AddAction("android.net.wifi.STATE_CHANGE");
 
+                Context appContext = view.Context.ApplicationContext;
+                if (mWifiReceiver != null)
+                    appContext.UnregisterReceiver(mWifiReceiver);
+                if (mWiFiSignalChanged != null)
+                    appContext.UnregisterReceiver(mWiFiSignalChanged);
+                mWifiReceiver = null;
+                mWiFiSignalChanged = null;
+
                 WifiReceiver wifiReceiver = new WifiReceiver();
                 WiFiSignalChanged wifiSignalChanged = new WiFiSignalChanged();
 
-                view.Context.RegisterReceiver(wifiReceiver, filter);
-                view.Context.RegisterReceiver(wifiSignalChanged, filter);
+                appContext.RegisterReceiver(wifiReceiver, filter);
+                mWifiReceiver = wifiReceiver;
+                appContext.RegisterReceiver(wifiSignalChanged, filter);
+                mWiFiSignalChanged = wifiSignalChanged;
 
                 // Results arrive asynchronously through the receivers, so true means only that the
                 // scan was requested, not that the lists have been filled.
@@ -356,11 +368,9 @@ namespace PelteLin.Common
 
                     int nLevel = WifiManager.CalculateSignalLevel(network.Level, 100 + 1);
 
-                    // CalculateSignalLevel returns 0..100 here, while network.Level is a negative
-                    // dBm value, so the quotient is zero or negative; with a level of -60 and
-                    // nLevel 70 this gives -1, and none of the branches below change
-                    // SignalStrength.
-                    int percent = nLevel * 100 / network.Level;
+                    // CalculateSignalLevel returns 0..100 here, which is used directly as the
+                    // percent.
+                    int percent = nLevel;
 
                     if (percent >= 100) wifiNetwork.SignalStrength = 4;
                     else if (percent >= 75) wifiNetwork.SignalStrength = 3;
