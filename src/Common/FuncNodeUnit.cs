@@ -386,9 +386,7 @@ namespace PelteLin.Common {
 				if (pNodeUnitRef != null) {
 					// The input is text, so it is parsed before any scaling.
 					double mDouble = PelteLin.ExternalMethod.ToDouble(pRefValue);
-					// Fills the ref_info fields in the same way as GetRefValueDivide. This must
-					// run before the type switch, because the SUPPLY branch reads
-					// ref_info_function.
+					// Fills the ref_info fields in the same way as GetRefValueDivide.
 					switch (pNodeUnitRef.eUnitLocation) {
 						case PelteLin.Const.eUnitLocation.IN:
 							pNodeUnitRef.ref_info_address = pNodeUnitRef.iUnit_id;
@@ -431,15 +429,14 @@ namespace PelteLin.Common {
 									   pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.WATERLEVEL.ToString()) {
 
 							} else if (pNodeUnitRef.nodePurpose.codeValue == PelteLin.Const.eEnvironmentSensor.SUPPLY.ToString()) {
-								// Branches on ref_info_function rather than function, and only the
-								// UNIT485 case above sets that field.
-								switch (pNodeUnitRef.ref_info_function) {
+								// Branches on function, in the same way as GetRefValueDivide.
+								switch (pNodeUnitRef.function) {
 									case 1:
 										// For example, 10 × io_toggle_time 60 gives 600.
 										mDouble = mDouble * pNodeUnitRef.io_toggle_time;
 										break;
 									case 2:
-										mDouble = (mDouble * pNodeUnitRef.io_toggle_time) / 1000;
+										mDouble = (mDouble * pNodeUnitRef.io_toggle_time) * 1000;
 										break;
 								}
 							}
@@ -587,7 +584,7 @@ namespace PelteLin.Common {
 									break;
 								case 2:// CO₂ 경보 상태 1/2=정상/경보(CO₂ ppm)
 								case 3:// PM 2.5 경보 상태 1/2=정상/경보(PM 2.5 ㎍/㎥)
-									mDouble /= 10;
+									mDouble *= 10;
 									break;
 							}
 							break;
