@@ -35,9 +35,9 @@ namespace PelteLin.Common
 
 		public static int getCountHangul(string pData)
 		{
-			// Counts single jamo as well as whole syllables, because the range starts at the first
-			// consonant jamo.
-			var hangul = new Regex("[ㄱ-힗]");
+			// Counts single jamo as well as whole syllables, because the class covers the
+			// compatibility jamo as well as the syllable block.
+			var hangul = new Regex("[ㄱ-ㅣ가-힣]");
 			MatchCollection results = hangul.Matches(pData);
 			return results.Count;
 		}
