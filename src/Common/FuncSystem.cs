@@ -284,8 +284,8 @@ namespace PelteLin.Common
 				ConnectivityManager connectivityManager = (ConnectivityManager)
 					c.GetSystemService(Context.ConnectivityService);
 
-				var networkCallback = new ConnectivityManager.NetworkCallback();
-				connectivityManager.UnregisterNetworkCallback(networkCallback);
+				var wifiManager = (Android.Net.Wifi.WifiManager)c.ApplicationContext.GetSystemService(Context.WifiService);
+				return wifiManager.SetWifiEnabled(false);
 			}
 			catch (Exception ex)
 			{
