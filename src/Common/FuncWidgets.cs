@@ -391,9 +391,9 @@ namespace PelteLin.Common
         public static async System.Threading.Tasks.Task<int> AlertNumber(Context pContext, string pTitle, string pMessage, int minValue, int maxValue, int value)
         {
             // The result holder is written inside the OK handler, which runs on a later button
-            // press, while this method continues to the return statement right after the dialog is
-            // shown.
+            // press, and the method waits on the completion source until that handler has run.
             var ret = 0;
+            var tcs = new TaskCompletionSource<int>();
 
             try
             {
@@ -421,9 +421,10 @@ namespace PelteLin.Common
                     {
                         var strInputData = edtManualInput.Text;
 
-                        // This assignment happens when OK is pressed, after the awaiting caller
-                        // may already have received the value held in ret.
+                        // This assignment happens when OK is pressed, and completing the source
+                        // hands the value to the awaiting caller.
                         ret = strInputData.ToInt();
+                        tcs.TrySetResult(ret);
 
                         // 입력 없애기
                         imm.ToggleSoftInput(Android.Views.InputMethods.ShowFlags.Implicit, Android.Views.InputMethods.HideSoftInputFlags.None);
@@ -447,9 +448,10 @@ namespace PelteLin.Common
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                tcs.TrySetResult(ret);
             }
 
-            return ret;
+            return await tcs.Task;
         }
 
         /// <summary>
