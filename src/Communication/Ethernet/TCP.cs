@@ -249,6 +249,7 @@ namespace Communication.Ethernet
 					}
 					catch { }
 
+					lock (mUsers)
 					try
 					{
 						AcceptUser i = mUsers.Find(delegate (AcceptUser _user)
@@ -348,6 +349,14 @@ namespace Communication.Ethernet
 
 						IsConnected = false;
 
+						if (OnDisConnected != null)
+							try
+							{
+								OnDisConnected(this);
+							}
+							catch
+							{
+							}
 						break;
 					}
 				}
@@ -562,7 +571,10 @@ namespace Communication.Ethernet
 				}
 				else
 				{
-					foreach (AcceptUser user in mUsers)
+					AcceptUser[] users;
+					lock (mUsers)
+						users = mUsers.ToArray();
+					foreach (AcceptUser user in users)
 					{
 						try
 						{
