@@ -33,11 +33,17 @@ namespace Communication.Ethernet
 		{
 			try
 			{
+				// A second Start closes the previous socket and waits for its receive loop to end,
+				// then binds a new socket and starts a new receive thread.
+				Thread oldThread = mThdDataBring;
+				if (mSocket != null)
+					mSocket.Close();
+				if (oldThread != null && oldThread != Thread.CurrentThread)
+					oldThread.Join();
+
 				clientPoint = new IPEndPoint(IPAddress.Any, 0);
 				mSocket = new UdpClient(clientPoint);
 
-				// The receive thread starts only once. A second Start replaces the socket, and the
-				// running loop then reads from the new one.
 				if (mThdDataBring == null)
 				{
 					mThdDataBring = new Thread(new ThreadStart(DataRecving));
@@ -67,6 +73,12 @@ namespace Communication.Ethernet
 				TxBufferSize = (Int32)((Object[])parms)[2];
 				RxBufferSize = (Int32)((Object[])parms)[3];
 				Sleep = (Int32)((Object[])parms)[4];
+
+				Thread oldThread = mThdDataBring;
+				if (mSocket != null)
+					mSocket.Close();
+				if (oldThread != null && oldThread != Thread.CurrentThread)
+					oldThread.Join();
 
 				clientPoint = new IPEndPoint(IPAddress.Any, 0);
 				mSocket = new UdpClient(clientPoint);
