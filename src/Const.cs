@@ -282,8 +282,11 @@ namespace PelteLin
                             case 2:
                                 result = 83;
                                 break;
+                            case 3:
+                                result = 84;
+                                break;
                             default:
-                                // Offset from 80 for units above 2. For example, unit 4→84.
+                                // Offset from 80 for units above 3. For example, unit 4→84.
                                 result = pUnitNum + 80;
                                 break;
                         }
