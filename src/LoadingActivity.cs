@@ -265,6 +265,8 @@ namespace PelteLin
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                await FuncLog.AlertAsync(this, "에러", "ICT서버와 통신이 원활하지 않습니다. 잠시 후 다시 시도해 주세요.");
+                this.Finish();
             }
             return false;
 
