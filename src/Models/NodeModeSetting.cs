@@ -494,12 +494,12 @@ namespace PelteLin.Models
                         );
                         // A Unit485 condition counts as an Action division when its unit_type is
                         // listed as ACTION or ACTION_ONLY. Otherwise it counts as a Sensor. If
-                        // nodeUnitCondition is null, this throws and the constructor stops here.
+                        // nodeUnitCondition is null, it counts as a Sensor.
                         List<NodeCode> listActionUnitType = BeanFactory.Info.listCode.Where(i =>
                             i.codeType == Const.eCodeType.UNIT_TYPE.ToString() &&
                             (i.codeValue2 == Const.eUnitTypeGroup.ACTION.ToString() || i.codeValue2 == "ACTION_ONLY")
                         ).ToList();
-                        List<NodeCode> listcode = (from n in listActionUnitType where n.codeValue == this.nodeUnitCondition.unit_type select n).ToList<NodeCode>();
+                        List<NodeCode> listcode = (from n in listActionUnitType where this.nodeUnitCondition != null && n.codeValue == this.nodeUnitCondition.unit_type select n).ToList<NodeCode>();
                         if (listcode.Count > 0) this.eConditionUnitDivision = Const.eUnitDivision.Action;
                         else this.eConditionUnitDivision = Const.eUnitDivision.Sensor;
                         break;
