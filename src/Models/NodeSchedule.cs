@@ -651,6 +651,10 @@ namespace PelteLin.Models
             commandRight = pCmdRight;
             commandUp = pCmdUP;
             commandDown = pCmdDown;
+            commandLeftStop = pCmdLeftStop;
+            commandRightStop = pCmdRightStop;
+            commandUpStop = pCmdUPStop;
+            commandDownStop = pCmdDownStop;
 
             // Each newly built camera starts in the loading state.
             Loading = true;
