@@ -110,19 +110,25 @@ namespace PelteLin.Process
                 // Any failure is only logged, and the cached location is still returned.
                 Log.Debug("@@@", ex.ToString());
             }
-            // Once a fix is cached, later calls skip both provider blocks and keep returning that
-            // same object.
+            // Once a fix is cached, later calls skip both provider blocks and return the cached
+            // fix, which OnLocationChanged keeps current.
             return location;
         }
 
         public event EventHandler OnChanged;
 
         /// <summary>
-        /// Listeners receive no coordinates, and the incoming fix is not stored; they must call
+        /// Listeners receive no coordinates; the incoming fix is stored, so they must call
         /// getLocation or the getters again.
         /// </summary>
         public void OnLocationChanged(Android.Locations.Location location)
         {
+            if (location != null)
+            {
+                this.location = location;
+                latitude = location.Latitude;
+                longitude = location.Longitude;
+            }
             if (OnChanged != null)
             {
                 OnChanged(this, new EventArgs());
