@@ -696,6 +696,7 @@ namespace PelteLin.REST
                     // "result" is read here, but the method returns true whatever that value
                     // contains.
                     jToken1 = result["result"];
+                    return true;
                 }
                 else if (jToken1.ToString() == "ng")
                 {
@@ -707,12 +708,12 @@ namespace PelteLin.REST
                 FuncLog.LogWrite(ex, null);
             }
 
-            return true;
+            return false;
         }
         /// <summary>
-        /// Same contract as UpdateFlagList, posting to EVENT/UPDATE_USE_FLAG_NEW/ with 3000 as the
-        /// third argument. It returns false only when the status is "ng"; anything else, including
-        /// an exception, returns true.
+        /// Same request layout as UpdateFlagList, posting to EVENT/UPDATE_USE_FLAG_NEW/ with 3000 as the
+        /// third argument. It returns false when the status is "ng" or on an exception; any other
+        /// status returns true.
         /// </summary>
         public static bool UpdateFlagList_New(List<NodeModeSetting> pListNodeTimer)
         {
@@ -739,6 +740,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex, null);
+                return false;
             }
 
             return true;
@@ -788,6 +790,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex, null);
+                return false;
             }
 
             return true;
@@ -837,6 +840,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex, null);
+                return false;
             }
 
             return true;
