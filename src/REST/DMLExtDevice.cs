@@ -295,7 +295,7 @@ namespace PelteLin.REST
 
         /// <summary>
         /// Sends the whole list as a JSON body under "data", next to the "auth" block. It returns
-        /// false only on an explicit "ng". Any other status, or an exception, still returns true.
+        /// false on an explicit "ng" or an exception. Any other status still returns true.
         /// </summary>
         public static bool SetGatewayList(List<NodeGateway> pNodeGateways)
         {
@@ -328,6 +328,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
 
             return true;
@@ -428,7 +429,7 @@ namespace PelteLin.REST
         /// <summary>
         /// The last list item is treated as the placeholder "add" card. If its state is ADD, it is
         /// removed from the caller's list before sending. An empty list throws here, which the
-        /// catch turns into a true result.
+        /// catch turns into a false result.
         /// </summary>
         public static async Task<bool> SetEnterAuthList(List<NodeEnterAuth> pListNode)
         {
@@ -469,9 +470,10 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
 
-            // Like SetGatewayList, only "ng" yields false. Exceptions and unknown statuses return
+            // Like SetGatewayList, "ng" and exceptions yield false. Unknown statuses return
             // true.
             return true;
         }
