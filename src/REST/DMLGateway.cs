@@ -1289,6 +1289,7 @@ namespace PelteLin.REST
                 if (node.ToString() == "ok")
                 {
                     node = jo["result"];
+                    return true;
                 }
                 else if (node.ToString() == "ng")
                 {
@@ -1299,7 +1300,7 @@ namespace PelteLin.REST
             {
                 FuncLog.LogWrite(ex);
             }
-            return true;
+            return false;
         }
 
         /// <summary>
