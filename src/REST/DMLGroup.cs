@@ -316,8 +316,8 @@ namespace PelteLin.REST
         }
 
         /// <summary>
-        /// Posts the whole camera list as JSON: {"auth": {...}, "data": [...]}. Only status "ng"
-        /// returns false.
+        /// Posts the whole camera list as JSON: {"auth": {...}, "data": [...]}. Status "ng" or an
+        /// exception returns false.
         /// </summary>
         public static bool SetCCTVList(List<NodeCCTV> pNodeGroups)
         {
@@ -344,6 +344,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
             return true;
         }
@@ -374,6 +375,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
             return true;
         }
@@ -390,7 +392,7 @@ namespace PelteLin.REST
             {
                 Initdic();
                 string stringPostData = FuncHttpUtilManager.http_build_query(mDicPara);
-                // An empty list makes this index -1. That throws, and the catch then returns true.
+                // An empty list makes this index -1. That throws, and the catch then returns false.
                 NodeUnit node = pNodeGroupUnits[pNodeGroupUnits.Count - 1];
                 // At most two trailing placeholders are trimmed, whether BLANK or BLANK_LINE. A
                 // third one further back stays in the list and is sent.
@@ -431,6 +433,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
             return true;
         }
@@ -446,7 +449,7 @@ namespace PelteLin.REST
             try
             {
                 Initdic();
-                // An empty list throws here and ends with true from the catch path.
+                // An empty list throws here and ends with false from the catch path.
                 NodeUnit node = pNodeGroupUnits[pNodeGroupUnits.Count - 1];
                 if (node.eUnitType == Const.eUnitType.BLANK)
                 {
@@ -478,6 +481,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
             return true;
         }
@@ -512,6 +516,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
             return true;
         }
@@ -545,6 +550,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
             return true;
         }
@@ -575,6 +581,7 @@ namespace PelteLin.REST
             catch (Exception ex)
             {
                 FuncLog.LogWrite(ex);
+                return false;
             }
             return true;
         }
