@@ -75,8 +75,9 @@ namespace PelteLin.REST
                     int cntLogic2 = 0;
                     // Starts at -1 so the first row always counts as a new rule.
                     int curLogic2SEQ = -1;
+                    string curLogic2Mac = null;
 
-                    // The first pass counts rules by changes in seq between adjacent rows. Rows of
+                    // The first pass counts rules by changes in mac or seq between adjacent rows. Rows of
                     // one rule must therefore arrive together: seqs 1,1,2 count as 2 rules, but
                     // 1,2,1 count as 3.
                     for (int i = 0; i < jToken.Count<JToken>(); i++)
@@ -106,9 +107,10 @@ namespace PelteLin.REST
                                                      );
 
                         lstLogic.Add(data);
-                        if (data.seq != curLogic2SEQ)
+                        if (data.seq != curLogic2SEQ || data.macAddress != curLogic2Mac)
                         {
                             curLogic2SEQ = data.seq;
+                            curLogic2Mac = data.macAddress;
                             cntLogic2++;
                         }
                     }
