@@ -190,7 +190,7 @@ namespace PelteLin.REST
                 {
                     var token_result = objJson["result"];
                 }
-                else if (token_status.ToString() == ProjectConst.REST_RESULT_NG)
+                else
                 {
                     return false;
                 }
@@ -198,6 +198,7 @@ namespace PelteLin.REST
             catch (Exception ec)
             {
                 FuncLog.LogWrite(ec);
+                return false;
             }
             return true;
         }
@@ -1158,6 +1159,7 @@ namespace PelteLin.REST
             catch (Exception ec)
             {
                 FuncLog.LogWrite(ec);
+                return false;
             }
             return true;
         }
@@ -1319,6 +1321,7 @@ namespace PelteLin.REST
             catch (Exception ec)
             {
                 FuncLog.LogWrite(ec);
+                return false;
             }
             return true;
         }
