@@ -20,15 +20,17 @@ namespace PelteLin.REST
     public class DMLStore
     {
         /// <summary>
-        /// These are shared static state for every request method. They are rebuilt by Initdic at
-        /// the start of each call, so a request's parameters stay correct only while no other call
-        /// runs in between.
+        /// These are per-thread static state for every request method. They are rebuilt by Initdic at
+        /// the start of each call, so each thread builds its request's parameters in its own
+        /// dictionary.
         /// </summary>
+        [ThreadStatic]
         private static Dictionary<string, string> mDicPara = new Dictionary<string, string>();
         /// <summary>
         /// Holds the auth block under the key "auth". No method shown here sends it; requests are
         /// built from mDicPara alone.
         /// </summary>
+        [ThreadStatic]
         private static Dictionary<string, object> mListDic = new Dictionary<string, object>();
         /// <summary>
         /// Resets mDicPara to the common identity and session fields that every request carries.
@@ -38,7 +40,7 @@ namespace PelteLin.REST
         /// </summary>
         private static void Initdic()
         {
-            mDicPara.Clear();
+            mDicPara = new Dictionary<string, string>();
             mDicPara.Add("phone_number", BeanFactory.PhoneInfo.PhoneNumber);
             mDicPara.Add("phone_manufacturer", BeanFactory.PhoneInfo.Manufacturer);
             mDicPara.Add("phone_model", BeanFactory.PhoneInfo.Model);
@@ -53,7 +55,7 @@ namespace PelteLin.REST
             mDicPara.Add("phone_sdk_level", BeanFactory.PhoneInfo.OSVersion);
             mDicPara.Add("phone_os_version", BeanFactory.PhoneInfo.SDKLevel);
                 
-            mListDic.Clear();
+            mListDic = new Dictionary<string, object>();
             mListDic.Add("auth", mDicPara);
         }
 
@@ -177,11 +179,9 @@ namespace PelteLin.REST
                             jResult[i]["comments2"].ToString()
                             ));
 
-                        // Initdic clears and refills the shared static dictionaries on every call,
-                        // and each method then adds its own keys. Two calls that overlap, such as
-                        // the async methods or calls made from different threads, can mix each
-                        // other's parameters. They can also throw a duplicate-key
-                        // ArgumentException.
+                        // Initdic creates fresh per-thread dictionaries on every call, and each
+                        // method then adds its own keys before the request is sent. Calls made
+                        // from different threads each fill their own dictionaries.
                         if (i > 500) break;
                     }
                 }
