@@ -161,9 +161,17 @@ namespace PelteLin.REST
                     // Every later Initdic sends it as "session_id".
                     BeanFactory.SessionID = token[0]["session_id"].ToString();
 
-                    // In this method the "setup" flag sets Developer. The async login below maps
-                    // "setup" to Setup and "development" to Developer.
+                    // As in the async login below, "setup" maps to Setup and "development" to
+                    // Developer.
                     if (token[0]["setup"].ToString() == "Y")
+                    {
+                        BeanFactory.User.Setup = true;
+                    }
+                    else
+                    {
+                        BeanFactory.User.Setup = false;
+                    }
+                    if (token[0]["development"].ToString() == "Y")
                     {
                         BeanFactory.User.Developer = true;
                     }
@@ -790,7 +798,7 @@ namespace PelteLin.REST
                 Initdic();
 
                 // The list must not be empty, since reading the last element of an empty list
-                // throws. That throw is caught below and the method returns true.
+                // throws. That throw is caught below and the method returns false.
                 NodeUserAuth nodeUserAuth = pListNodeUserAuth[pListNodeUserAuth.Count - 1];
                 if (nodeUserAuth.eCardViewState == Const.eCardViewState.ADD)
                 {
@@ -811,11 +819,12 @@ namespace PelteLin.REST
                 JObject jarry = await FuncHttpUtilManager.PostWebRequstJSONAsync("USER/SET_USER_LIST/", str_value, 20000, false);
                 JToken token = jarry["status"];
 
-                // Only "ng" returns false. "ok", any other status and a caught exception all fall
-                // through to return true.
+                // Only "ok" returns true. "ng", any other status and a caught exception all
+                // return false.
                 if (token.ToString() == "ok")
                 {
                     token = jarry["result"];
+                    return true;
                 }
                 else if (token.ToString() == "ng")
                 {
@@ -827,7 +836,7 @@ namespace PelteLin.REST
                 FuncLog.LogWrite(ex);
             }
 
-            return true;
+            return false;
         }
 
         public static Const.Result InsertUserAuthStore(string pAuthPhone, string pStoreID, bool pStoreAuthView, bool pStoreAuthManager)
