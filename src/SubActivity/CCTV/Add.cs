@@ -63,6 +63,7 @@ namespace PelteLin.SubActivity.CCTV
         private LibVLC mLibVLC2 = new LibVLC();
         private Media mMedia;
         private Media mMedia2;
+        private bool mPlayOnResume;
         private string mMode = string.Empty;
         private Const.eMode mEnumMode = Const.eMode.ADD;
         private string mStoreID = string.Empty;
@@ -445,6 +446,8 @@ namespace PelteLin.SubActivity.CCTV
 
             try
             {
+                // Streams that were playing start again when the screen comes back.
+                mPlayOnResume = mVideoView?.MediaPlayer?.IsPlaying == true || mVideoView2?.MediaPlayer?.IsPlaying == true;
                 await CCTVStop();
 
                 if (mVideoView != null)
@@ -599,6 +602,9 @@ namespace PelteLin.SubActivity.CCTV
                 mVideoView = FindViewById<VideoView>(Resource.Id.videoView);
                 mVideoView2 = FindViewById<VideoView>(Resource.Id.videoView2);
 
+                mLibVLC = new LibVLC();
+                mLibVLC2 = new LibVLC();
+
                 await CCTVStartSub(mVideoView, mLibVLC, mMedia, cctvAddressSub);
                 await CCTVStartSub(mVideoView2, mLibVLC2, mMedia2, cctvAddressMain);
             }
@@ -620,8 +626,6 @@ namespace PelteLin.SubActivity.CCTV
                 Action myAction = () =>
                 {
                     videoView.Visibility = ViewStates.Visible;
-
-                    mLibVLC = new LibVLC();
 
                     MediaPlayer mediaPlayer = new MediaPlayer(libVLC);
                     videoView.MediaPlayer = mediaPlayer;
@@ -679,16 +683,17 @@ namespace PelteLin.SubActivity.CCTV
                 {
                     if (videoView.MediaPlayer != null)
                     {
+                        MediaPlayer player = videoView.MediaPlayer;
                         Handler handler = new Handler(Looper.MainLooper);
                         Action myAction = () =>
                         {
                             if (videoView != null)
                             {
-                                if (videoView.MediaPlayer != null)
+                                if (player != null)
                                 {
-                                    if (videoView.MediaPlayer.IsPlaying)
+                                    if (player.IsPlaying)
                                     {
-                                        videoView.MediaPlayer.Stop();
+                                        player.Stop();
                                     }
                                 }
 
@@ -702,12 +707,12 @@ namespace PelteLin.SubActivity.CCTV
                                     media.Dispose();
                                 }
 
-                                if (videoView.MediaPlayer != null)
+                                if (player != null)
                                 {
-                                    videoView.MediaPlayer.PositionChanged -= MediaPlayer_PositionChanged;
-                                    videoView.MediaPlayer.Pause();
+                                    player.PositionChanged -= MediaPlayer_PositionChanged;
+                                    player.Pause();
 
-                                    MediaPlayer toDispose = videoView.MediaPlayer;
+                                    MediaPlayer toDispose = player;
 
                                     videoView.MediaPlayer = null;
 
@@ -829,6 +834,12 @@ namespace PelteLin.SubActivity.CCTV
                 if (FuncSystem.IsRestartApp(this))
                 {
                     Finish();
+                }
+
+                if (mPlayOnResume)
+                {
+                    mPlayOnResume = false;
+                    _ = CCTVStart();
                 }
             }
             catch (Exception ex)
