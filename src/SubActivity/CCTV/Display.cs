@@ -482,6 +482,12 @@ namespace PelteLin.SubActivity.CCTV
                 mVideoView = FindViewById<LibVLCSharp.Platforms.Android.VideoView>(Resource.Id.mVideoView);
                 mVideoView.Visibility = ViewStates.Visible;
 
+                if (this.mLibVLC != null)
+                {
+                    this.mMediaPlayer?.Dispose();
+                    this.mLibVLC.Dispose();
+                }
+
                 this.mLibVLC = new LibVLC();
 
                 this.mMediaPlayer = new MediaPlayer(this.mLibVLC);
@@ -550,7 +556,7 @@ namespace PelteLin.SubActivity.CCTV
         /// </summary>
         private void MediaPlayer_PositionChanged(object sender, MediaPlayerPositionChangedEventArgs e)
         {
-            this.progressBar.Visibility = ViewStates.Invisible;
+            RunOnUiThread(() => this.progressBar.Visibility = ViewStates.Invisible);
         }
 
         public class MyWebViewClient : WebViewClient
