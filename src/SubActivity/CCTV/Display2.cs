@@ -187,6 +187,11 @@ namespace PelteLin.SubActivity.CCTV
                 FuncLog.LogWrite(ex);
             }
 
+            if (mListCCTVAdapter != null)
+            {
+                _ = this.RefreshCCTV(BeanFactory.Current.nodeGroup.cctvCurrentPosition);
+            }
+
             base.OnResume();
         }
 
@@ -197,6 +202,7 @@ namespace PelteLin.SubActivity.CCTV
 
         protected override void OnPause()
         {
+            _ = this.CCTVStop(false);
             base.OnPause();
         }
 
@@ -244,8 +250,8 @@ namespace PelteLin.SubActivity.CCTV
         }
 
         /// <summary>
-        /// Starts playback on a background task without waiting for it, so this returns before any
-        /// stream is playing.
+        /// Starts playback on a background task and waits for it, so this returns after the
+        /// streams have been started.
         /// </summary>
         public async Task CCTVPlay(bool pShowProgress = true)
         {
@@ -253,7 +259,8 @@ namespace PelteLin.SubActivity.CCTV
             {
                 if (mListCCTVAdapter != null)
                 {
-                    _ = Task.Run(() => mListCCTVAdapter.CCTVPlay());
+                    var adapter = mListCCTVAdapter;
+                    await Task.Run(() => adapter.CCTVPlay());
                 }
             }
             catch (Exception ex)
