@@ -195,6 +195,7 @@ namespace PelteLin.SubActivity
                         case Const.eMode.SET_DELEGATE:
                         case Const.eMode.SET_MANAGER:
                         case Const.eMode.UNSET_MANAGER:
+                        case Const.eMode.UNSET_DELEGATE:
                             {
                                 dtpFrom.Text = dtpStart.ToString("yyyy-MM-dd");
                                 dtpTo.Text = dtpEnd.ToString("yyyy-MM-dd");
@@ -451,7 +452,7 @@ namespace PelteLin.SubActivity
                     mProgress.Dismiss();
                     Finish();
                 }
-                catch (Exception ex) { FuncLog.LogWrite(ex); }
+                catch (Exception ex) { mProgress.Dismiss(); FuncLog.LogWrite(ex); }
             }
 
             private void BtnMenuLeft_Click(object sender, System.EventArgs e)
