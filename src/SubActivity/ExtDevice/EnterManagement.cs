@@ -63,10 +63,6 @@ namespace PelteLin.SubActivity.ExtDevice
                 View itemLView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.enter_card_single_view, parent, false);
                 ListUserAuthViewHolder leftList = new ListUserAuthViewHolder(itemLView, mClickListener, mLongClickListener, OnClick, OnDeleteClick, OnMenuClick);
 
-                // positionChange is reset whenever a new holder is created, so a pending reorder
-                // flag can be cleared by list inflation, not only by an upload.
-                positionChange = false;
-
                 return leftList;
             }
 
