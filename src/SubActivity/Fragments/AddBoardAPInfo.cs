@@ -564,9 +564,8 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
         {
             int retry = 0;
 
-            // The two waits share one counter. The first allows about 31 s for any network; the
-            // second then usually has no extra time left once retry passes 10, so RemoteIP gets at
-            // most one retry after a long first wait.
+            // Each wait has its own count. The first allows about 31 s for any network; the
+            // second then allows about 11 s for RemoteIP.
             while (!FuncNetwork.isNetworkAvailableRegister(BeanFactory.Current.add))
             {
                 if (retry <= 30)
@@ -581,10 +580,13 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
             }
 
             string strRemoteIP = DMLInfo.RemoteIP();
+            retry = 0;
 
             while (strRemoteIP == string.Empty)
             {
                 strRemoteIP = DMLInfo.RemoteIP();
+                if (strRemoteIP != string.Empty)
+                    break;
 
                 if (retry <= 10)
                     await Task.Delay(1000);
