@@ -562,14 +562,15 @@ public class AddBoardAPInfo2 : Fragment
                 retry++;
             }
 
-            // This loop shares the retry counter with the first one. If the first loop used more
-            // than ten tries, the second gets one read before giving up.
+            // This loop starts its own retry count and gives up only while the address is still
+            // empty.
+            retry = 0;
             string remoteIP = DMLInfo.RemoteIP();
             while (remoteIP == string.Empty)
             {
                 remoteIP = DMLInfo.RemoteIP();
 
-                if (retry > 10)
+                if (remoteIP == string.Empty && retry > 10)
                 {
                     FuncLog.ToastShort(BeanFactory.Current.add2,
                         "스마트폰의 네트워크가 불가능한 상태입니다.");
