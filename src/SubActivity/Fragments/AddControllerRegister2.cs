@@ -38,15 +38,28 @@ namespace PelteLin.SubActivity.Fragments
         private string mURL = string.Empty;
         int mCurrentPage = 1;
 
+        public AddControllerRegister2()
+        {
+        }
+
         public AddControllerRegister2(string pURL, int pPage)
         {
             mURL = pURL;
             mCurrentPage = pPage;
+            var args = new Bundle();
+            args.PutString("url", pURL);
+            args.PutInt("page", pPage);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null)
+            {
+                mURL = Arguments.GetString("url", mURL);
+                mCurrentPage = Arguments.GetInt("page", mCurrentPage);
+            }
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
