@@ -55,15 +55,28 @@ namespace PelteLin.SubActivity.Fragments
         /// pPage is this page's index in the wizard. Next and previous move to pPage+1 and pPage-1
         /// through BeanFactory.Current.add2.
         /// </summary>
+        public AddIPSetting2()
+        {
+        }
+
         public AddIPSetting2(string pURL, int pPage)
         {
             this.mURL = pURL;
             this.mCurrentPage = pPage;
+            Bundle args = new Bundle();
+            args.PutString("url", pURL);
+            args.PutInt("page", pPage);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null)
+            {
+                mURL = Arguments.GetString("url", string.Empty);
+                mCurrentPage = Arguments.GetInt("page", 1);
+            }
         }
 
     
