@@ -48,15 +48,27 @@ namespace PelteLin.SubActivity.Fragments
         /// Holds pPage so that next and previous can move to pPage + 1 and pPage - 1. pURL is
         /// stored, but nothing in this class reads it.
         /// </summary>
+        public AddInternetInfo()
+        {
+        }
+
         public AddInternetInfo(string pURL, int pPage)
         {
             this.mURL = pURL;
             mCurrentPage = pPage;
+            Arguments = new Bundle();
+            Arguments.PutString("url", pURL);
+            Arguments.PutInt("page", pPage);
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null)
+            {
+                mURL = Arguments.GetString("url", string.Empty);
+                mCurrentPage = Arguments.GetInt("page", mCurrentPage);
+            }
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -178,7 +190,7 @@ namespace PelteLin.SubActivity.Fragments
         {
             if (e.IsChecked)
             {
-                edtWifiPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+                edtWifiPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
             }
             else
             {
