@@ -57,15 +57,28 @@ namespace PelteLin.SubActivity.Fragments
         /// pPage is the wizard index used for next and previous. pURL is stored but not read in
         /// this class.
         /// </summary>
+        public AddInternetInfo2()
+        {
+        }
+
         public AddInternetInfo2(string pURL, int pPage)
         {
             this.mURL = pURL;
             mCurrentPage = pPage;
+            Bundle args = new Bundle();
+            args.PutString("pURL", pURL);
+            args.PutInt("pPage", pPage);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null)
+            {
+                mURL = Arguments.GetString("pURL", string.Empty);
+                mCurrentPage = Arguments.GetInt("pPage", mCurrentPage);
+            }
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
