@@ -170,7 +170,7 @@ namespace PelteLin.SubActivity.Fragments
         private void ToggleViewPassword_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             if (e.IsChecked)
-                edtWifiPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+                edtWifiPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword | Android.Text.InputTypes.ClassText;
             else
                 edtWifiPassword.InputType = Android.Text.InputTypes.TextVariationPassword | Android.Text.InputTypes.ClassText;
             // Changing InputType can move the cursor, so it is put back at the end of the text.
