@@ -379,8 +379,7 @@ namespace PelteLin.SubActivity.Fragments
             {
                 int retry = 0;
 
-                // retry is not reset between the loops. If the first loop used more than 10 tries,
-                // the second fails on its first empty result.
+                // retry is reset between the loops, so each wait has its own limit.
                 while (!FuncNetwork.isNetworkAvailableRegister(BeanFactory.Current.add))
                 {
                     if (retry > 30)
@@ -397,6 +396,7 @@ namespace PelteLin.SubActivity.Fragments
                 }
 
 
+                retry = 0;
                 var remoteIP = PelteLin.REST.DMLInfo.RemoteIP();
                 while (remoteIP == string.Empty)
                 {
