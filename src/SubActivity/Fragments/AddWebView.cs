@@ -28,15 +28,30 @@ namespace PelteLin.SubActivity.Fragments
 
         private bool isSetupBoard = false;
 
+        public AddWebView()
+        {
+        }
+
         public AddWebView(string pURL, int pPage)
         {
             this.mURL = pURL;
             this.mCurrentPage = pPage;
+
+            Bundle args = new Bundle();
+            args.PutString("url", pURL);
+            args.PutInt("page", pPage);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+
+            if (Arguments != null)
+            {
+                mURL = Arguments.GetString("url", string.Empty);
+                mCurrentPage = Arguments.GetInt("page", 1);
+            }
         }
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
