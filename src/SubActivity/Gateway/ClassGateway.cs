@@ -60,8 +60,9 @@ namespace PelteLin.SubActivity.Gateway
                 var item = mList[position];
                 // Keeps the item's stored position equal to its current index on every bind.
                 item.position = position;
-                // Setting Checked here can fire CheckedChange before the Tag below is reassigned,
-                // so the handler can see the Tag from the item this holder showed before.
+                // Setting Checked here can fire CheckedChange, so the checkbox Tag is assigned
+                // first and the handler sees the item being bound.
+                recyclerViewHolder.checkSelected.Tag = item;
                 recyclerViewHolder.checkSelected.Checked = item.selected;
                 if (item.eCardViewState == Const.eCardViewState.ADD)
                 {
@@ -169,7 +170,7 @@ namespace PelteLin.SubActivity.Gateway
                     // Other work-mode values leave the checkbox and menu as the earlier state
                     // branches set them.
                     recyclerViewHolder.checkSelected.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Gone;
-                    recyclerViewHolder.imgActionMenu.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Visible;
+                    recyclerViewHolder.imgActionMenu.Visibility = item.eCardViewState == eCardViewState.ADD ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
                 }
                 else if (eWorkMode == eWorkMode.DELETE)
                 {
@@ -334,9 +335,8 @@ namespace PelteLin.SubActivity.Gateway
         private void CheckSelected_CheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             // Reads the item from the Tag that OnBindViewHolder sets. Setting Checked during bind
-            // fires this handler too, which also needs the Tag. That can reach a null Tag on first
-            // bind or an old item on a recycled holder, because the Tag is assigned only after
-            // Checked.
+            // fires this handler too; the Tag is assigned before Checked, so it is the item being
+            // bound.
             var item = (NodeGateway)((CheckBox)sender).Tag;
             item.selected = e.IsChecked;
         }
