@@ -186,28 +186,17 @@ namespace PelteLin.SubActivity.IR
                                 bool ok = false;
                                 mProgress.Show();
 
-                                if (mMode == Const.eMode.UPDATE.ToString())
-                                {
-                                    // An update is done as delete-then-add. If the old schedule
-                                    // cannot be removed, the method stops before anything new is
-                                    // added, so the old entry is left as it was.
-                                    ok = DMLSchedule.DeleteIR(mMacAddress, mCreateTime);
-                                    if (ok == false)
-                                    {
-                                        FuncLog.Alert(this, "기존 IR 스케줄을 삭제하는데 실패하였습니다.");
-                                        mProgress.Dismiss();
-                                        return;
-                                    }
-                                }
-
+                                // An update is done as add-then-delete. mCreateTime keeps the old
+                                // create time, so the old schedule is removed only after the new
+                                // one is fully stored.
                                 // A fresh create time is generated once, so every row added below
                                 // shares it. That shared value is the key later used to load or
                                 // delete this schedule as a group.
-                                mCreateTime = FuncDateTime.DateTimeNow();
+                                string newCreateTime = FuncDateTime.DateTimeNow();
 
                                 // Only rows whose switch is on are stored. If none are on, ok
                                 // stays false and the failure alert below is shown. On an update,
-                                // the old schedule has already been deleted at that point.
+                                // the old schedule is then left in place.
                                 foreach (NodeScheduleIR row in mListScheduleIRData)
                                 {
                                     if (row.scheduleUseFlag == true)
@@ -215,7 +204,7 @@ namespace PelteLin.SubActivity.IR
                                         // The fixed argument 1 is passed for every row. Each row
                                         // keeps its own MAC address, sequence, code and number,
                                         // while time, weekdays and comment are shared.
-                                        ok = DMLSchedule.AddIR(mCreateTime, row.MacAddress, row.ir_seq, row.ir_code, day_of_week, actionTime, row.ir_num, 1, comment);
+                                        ok = DMLSchedule.AddIR(newCreateTime, row.MacAddress, row.ir_seq, row.ir_code, day_of_week, actionTime, row.ir_num, 1, comment);
                                         // Adding stops at the first failure. Rows added before it
                                         // stay stored under the new create time.
                                         if (ok == false)
@@ -224,6 +213,17 @@ namespace PelteLin.SubActivity.IR
                                             mProgress.Dismiss();
                                             return;
                                         }
+                                    }
+                                }
+
+                                if (ok == true && mMode == Const.eMode.UPDATE.ToString())
+                                {
+                                    ok = DMLSchedule.DeleteIR(mMacAddress, mCreateTime);
+                                    if (ok == false)
+                                    {
+                                        FuncLog.Alert(this, "기존 IR 스케줄을 삭제하는데 실패하였습니다.");
+                                        mProgress.Dismiss();
+                                        return;
                                     }
                                 }
 
