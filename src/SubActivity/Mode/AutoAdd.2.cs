@@ -81,11 +81,11 @@ namespace PelteLin.SubActivity.Mode
                 // set. This covers LORA_GW from 8.3, GW_485_AI from 7.49, and any GW_PC or NONE
                 // gateway. The same test appears in EdtCycleMinute_TextChanged, so the limit
                 // checked here and the hint set there must be changed together.
-                if (
+                if (mNodeGateway != null && (
                     (mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.LORA_GW && mNodeGateway.firm_verF >= 8.3) || 
                     (mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.GW_485_AI && mNodeGateway.firm_verF >= 7.49) ||
                     (mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.GW_PC || mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.NONE)
-                    )
+                    ))
                 {
                     //32400초 이상일 수 없다.
                     if (ExternalMethod.ToInt(edtKeepSecond.Text) > 32400)
