@@ -223,11 +223,10 @@ namespace PelteLin.SubActivity.Mode
                 else if (radTimeInterval.Checked == true)
                 {
                     // An interval whose start and end share the same hour moves the end one hour
-                    // later, so 09:10 to 09:40 becomes 09:10 to 10:40. A start hour of 23 would
-                    // give an end hour of 24, which is not a valid picker hour.
+                    // later, so 09:10 to 09:40 becomes 09:10 to 10:40. At 23 this wraps to 0.
                     if (tpStartTime.Hour == tpEndTime.Hour)
                     {
-                        tpEndTime.Hour = tpStartTime.Hour + 1;
+                        tpEndTime.Hour = (tpStartTime.Hour + 1) % 24;
                     }
                     tpEndTime.Visibility = ViewStates.Visible;
                     txtFromTo.Visibility = ViewStates.Visible;
