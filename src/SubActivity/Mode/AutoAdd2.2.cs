@@ -34,8 +34,10 @@ namespace PelteLin.SubActivity.Mode
                     double dEValue = ExternalMethod.ToDouble(arrData[1]);
 
                     // The low and high checks are separate, so a value below the start is reset to
-                    // the start and the text change re-enters this handler with the clamped value.
-                    if (ExternalMethod.ToDouble(edtUnitConditionHow.Text) < dSValue)
+                    // the start and the text change re-enters this handler with the clamped value,
+                    // unless more digits can still bring it into range (1 of "4,20" may become 12).
+                    if (ExternalMethod.ToDouble(edtUnitConditionHow.Text) < dSValue
+                        && !(ExternalMethod.ToDouble(edtUnitConditionHow.Text) > 0 && ExternalMethod.ToDouble(edtUnitConditionHow.Text) * 10 <= dEValue))
                     {
                         FuncLog.ToastShort(this, string.Format("{0} ~ {1} 사이의 값만 입력 가능합니다.", dSValue, dEValue));
                         edtUnitConditionHow.Text = dSValue.ToString();
