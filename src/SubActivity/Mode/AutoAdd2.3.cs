@@ -160,13 +160,13 @@ using PelteLin.Simple;
                                 clsNodeAutoModeUnit.orderRegValue = ExternalMethod.ToInt((ExternalMethod.ToDouble(edtUnitConditionHow.Text) * 10d).ToString()); break;
 
                             case Const.eUnitType.KD5870B:
-                                edtUnitConditionHow.Text = clsNodeAutoModeUnit.orderRegValue.ToString(); break;
+                                clsNodeAutoModeUnit.orderRegValue = ExternalMethod.ToInt(edtUnitConditionHow.Text); break;
 
                             case Const.eUnitType.RS_CO2_N01_2:
-                                edtUnitConditionHow.Text = clsNodeAutoModeUnit.orderRegValue.ToString(); break;
+                                clsNodeAutoModeUnit.orderRegValue = ExternalMethod.ToInt(edtUnitConditionHow.Text); break;
 
                             case Const.eUnitType.SM7870B:
-                                edtUnitConditionHow.Text = clsNodeAutoModeUnit.orderRegValue.ToString(); break;
+                                clsNodeAutoModeUnit.orderRegValue = ExternalMethod.ToInt(edtUnitConditionHow.Text); break;
 
                             // 압력
                             case Const.eUnitType.JF_PRESSURE:
