@@ -53,9 +53,8 @@ namespace PelteLin.SubActivity.Mode
                     if (tpStartTime.Hour == tpEndTime.Hour)
                     {
                         // Start and end must not share an hour when a range is first shown, so the
-                        // end is pushed one hour later. At 23 this gives 24, which the picker may
-                        // reject; any exception is logged and the rest of the handler is skipped.
-                        tpEndTime.Hour = tpStartTime.Hour + 1;
+                        // end is pushed one hour later. At 23 this wraps to 0.
+                        tpEndTime.Hour = (tpStartTime.Hour + 1) % 24;
                     }
 
                     tpEndTime.Visibility = Android.Views.ViewStates.Visible;
