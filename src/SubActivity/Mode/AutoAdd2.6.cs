@@ -533,8 +533,7 @@ namespace PelteLin.SubActivity.Mode
                         case Const.eUnitType.ALS20:
                             edtUnitConditionHow.Text = mNodeAutoModeUnit.orderRegValue.ToString();
                             break;
-                        // Register 3 is divided by the integer 10, not 10f, so if orderRegValue is
-                        // an integer the result shows no decimal places.
+                        // Register 3 is divided by 10f, so the result keeps its decimal place.
                         case Const.eUnitType.PE_300:
                             switch (mNodeAutoModeUnit.orderRegAddr2Byte)
                             {
@@ -545,7 +544,7 @@ namespace PelteLin.SubActivity.Mode
                                     edtUnitConditionHow.Text = (mNodeAutoModeUnit.orderRegValue / 100f).ToString();
                                     break;
                                 case 3://유전율
-                                    edtUnitConditionHow.Text = (mNodeAutoModeUnit.orderRegValue / 10).ToString();
+                                    edtUnitConditionHow.Text = (mNodeAutoModeUnit.orderRegValue / 10f).ToString();
                                     break;
                                 default:
                                     edtUnitConditionHow.Text = mNodeAutoModeUnit.orderRegValue.ToString();
