@@ -649,7 +649,7 @@ namespace PelteLin.SubActivity.Mode
                     // cycle in minutes the hold time must stay within 0 to 59 seconds, presumably
                     // so it fits inside one minute. With no cycle ("상시", or an empty or zero
                     // field) the 32400-second limit applies again.
-                    if (edtCycleMinute.Text.ToInt() > 0)
+                    if ((mNodeCycleMinute == null || mNodeCycleMinute.Key != "0") && edtCycleMinute.Text.ToInt() > 0)
                     {
                         // 최대 59초
                         if (edtKeepSecond.Text.ToInt() > 59)
