@@ -323,9 +323,9 @@ namespace PelteLin.SubActivity.Unit
                                   , pNodeUnitRelayRefMac.ref_calc
                                   , pRelayRefValue))
                 {
-                    // Slots numbered 90 and up also own one character of the gateway's
+                    // Slots numbered 91 and up also own one character of the gateway's
                     // tempHumiType string.
-                    if (pNodeGatewayRelay.relaySeq >= 90)
+                    if (pNodeGatewayRelay.relaySeq >= 91)
                     {
                         // For example, relaySeq 93 gives index 2. With "ABCDE" and codeValue2 "x",
                         // the result is "AB" + "x" + "DE", which is "ABxDE". The index must lie
