@@ -832,6 +832,7 @@ namespace PelteLin.SubActivity.Unit
                             case Const.eUnitType.RS_CO2_N01_2:
                             case Const.eUnitType.SM7870B:
                             case Const.eUnitType.ZTS_300AL_RA_N01:
+                            case Const.eUnitType.XKC_Y25_RS485:
                                 newActivity1 = new Intent(myList, typeof(SettingAddress));
                                 break;
                             case Const.eUnitType.FND_4DIGIT:
