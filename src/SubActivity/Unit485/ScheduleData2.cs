@@ -194,10 +194,9 @@ namespace PelteLin.SubActivity.Unit485
                 layRelayRefMac2.Visibility = ViewStates.Gone;
                 mNodeUnitRef = (NodeUnit)((Spinner)sender).SelectedItem;
 
-                // First throws if the loaded list is empty. The catch below then logs the error
-                // and leaves the reference field as it was.
-                NodeScheduleUnit485 scheduleUnit485 = mNodeScheduleUnits.ToList().First();
-                double res = FuncNodeUnit.GetRefValueDivide(scheduleUnit485.schedule_ref_value, mNodeUnitRef);
+                // With no loaded rows there is no stored reference value, so it counts as 0.
+                NodeScheduleUnit485 scheduleUnit485 = mNodeScheduleUnits.ToList().FirstOrDefault();
+                double res = scheduleUnit485 == null ? 0 : FuncNodeUnit.GetRefValueDivide(scheduleUnit485.schedule_ref_value, mNodeUnitRef);
 
                 switch (mNodeUnitRef.eUnitType)
                 {
@@ -815,7 +814,7 @@ namespace PelteLin.SubActivity.Unit485
                 // an item fires CboRelayRefMac_ItemSelected, which reads the loaded rows.
                 FuncControl.Spinner<NodeUnit>.ListValue(listRefMac, ref cboRelayRefMac, this, pPosition: 0, pAlignH: Const.eAlignH.Left);
 
-                NodeScheduleUnit485 scheduleUnit485 = mNodeScheduleUnits.ToList().First();
+                NodeScheduleUnit485 scheduleUnit485 = mNodeScheduleUnits.ToList().FirstOrDefault();
                 if (scheduleUnit485 != null)
                 {
                     //참조 맥 설정
@@ -839,7 +838,7 @@ namespace PelteLin.SubActivity.Unit485
                     NodeCode item = (NodeCode)cboComparisonCondition.Adapter.GetItem(i);
                     // Restores the saved comparison by matching each item's codeValue against
                     // schedule_ref_over of the first row.
-                    if (ExternalMethod.ToInt(item.codeValue) == mNodeScheduleUnits[0].schedule_ref_over)
+                    if (scheduleUnit485 != null && ExternalMethod.ToInt(item.codeValue) == scheduleUnit485.schedule_ref_over)
                     {
                         cboComparisonCondition.SetSelection(i);
                         break;
