@@ -207,7 +207,9 @@ namespace PelteLin.SubActivity.Unit485
                             // subKey next to the ACTION copy. This differs from the RELAY_CONTROL,
                             // MC_220 and RM_5C2 branches, which rewrite in place and drop every
                             // other command.
-                            NodeCode itemSelectedPurpose = listNodeCommon.Find(n => n.subKey == item.nodeCodePurpose.codeValue).DeepCopy();
+                            NodeCode itemSelectedPurpose = listNodeCommon.Find(n => n.subKey == item.nodeCodePurpose.codeValue)?.DeepCopy();
+                            if (itemSelectedPurpose != null)
+                            {
                             itemSelectedPurpose.subKey = eCodeTypeSubKey.ACTION.ToString();
                             itemSelectedPurpose.Description = "동작";
 
@@ -216,6 +218,7 @@ namespace PelteLin.SubActivity.Unit485
                             // one entry already in the list, or it throws
                             // ArgumentOutOfRangeException.
                             listNodeCommon.Insert(1, itemSelectedPurpose);
+                            }
                         }
 
 
@@ -910,6 +913,7 @@ namespace PelteLin.SubActivity.Unit485
 
                     case eCodeTypeSubKey.ACTION_KEEP_MIN_SEC:
                     case eCodeTypeSubKey.ACTION_KEEP_MIN_100MS:
+                    case eCodeTypeSubKey.ACTION_KEEP_MIN_10SEC:
 
                     case eCodeTypeSubKey.ACTION_KEEP_10SEC_SEC:
                     case eCodeTypeSubKey.ACTION_KEEP_10SEC_100MS:
@@ -972,7 +976,7 @@ namespace PelteLin.SubActivity.Unit485
 
 
                     // This also covers subKeys that have no case here, such as
-                    // ACTION_KEEP_MIN_10SEC, SETTING_ACTION and the UP_STOP/DOWN_STOP variants not
+                    // SETTING_ACTION and the UP_STOP/DOWN_STOP variants not
                     // listed. Those hide both panels and zero the fields.
                     default:
                         item.deviceViewHolder.layMore.Visibility = ViewStates.Gone;
