@@ -436,7 +436,7 @@ namespace PelteLin.SubActivity.Unit485
                             edtDecimalPoint.Text = item.unitValue.ToString();
                             break;
                         case 0x134:
-                            edtFndValue.Text = item.unitValue.ToString();
+                            edtFndValue.Text = item.unitValueSigned.ToString();
                             break;
                         case 0x138:
                             edtFndValue.Text = item.unitValue_2word.ToString();
