@@ -686,6 +686,7 @@ namespace PelteLin.SubActivity.Unit485
                 // instead of the previous measurement's value.
                 edtSetting.Text = string.Empty;
                 edtControl.Text = string.Empty;
+                edtControl.Tag = null;
                 edtOutDelay.Text = string.Empty;
                 edtOutDiviation.Text = string.Empty;
                 edtCorrection.Text = string.Empty;
@@ -740,7 +741,7 @@ namespace PelteLin.SubActivity.Unit485
                                     {
                                         // The raw unsigned value is matched as text against
                                         // codeValue. If no code matches, the control field stays
-                                        // empty and its Tag keeps whatever it held before.
+                                        // empty and its Tag stays cleared.
                                         if (node.codeValue == unitNode.unitValue.ToString())
                                         {
                                             edtControl.Text = node.Description;
