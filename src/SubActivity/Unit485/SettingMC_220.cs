@@ -596,7 +596,9 @@ namespace PelteLin.SubActivity.Unit485
         {
             try
             {
-                NodeCode nodeCode = (NodeCode)button.Tag;
+                // When nothing has been read or entered yet, the register descriptor on
+                // btnActionTime stands in for the dialog's defaults without becoming the value.
+                NodeCode nodeCode = (NodeCode)button.Tag ?? (NodeCode)btnActionTime.Tag;
                 double[] values = await this.AlertDoubleAsync_Value2_ex(pTitle, pMessage, "On 유지시간", "Off 유지시간", minValue, maxValue, nodeCode.codeValue.ToDouble(), nodeCode.codeValue2.ToDouble());
 
                 if (values.Length >= 2)
@@ -710,15 +712,6 @@ namespace PelteLin.SubActivity.Unit485
         {
             try
             {
-                NodeCode nodeCode = (NodeCode)edtActionTime.Tag;
-                if (nodeCode == null)
-                {
-                    // When nothing has been read or entered yet, the register descriptor on
-                    // btnActionTime stands in as the starting value. Its codeValue/codeValue2 fill
-                    // the dialog's defaults.
-                    edtActionTime.Tag = (NodeCode)btnActionTime.Tag;
-                }
-
                 if (mNodeSwitchInputType.subKey == "0")
                 {
 
