@@ -289,12 +289,13 @@ namespace PelteLin.SubActivity.Unit485
                 // filled from whatever values are stored by then.
                 await ReadData();
                 
-                // Unlike the other handlers, the catch below does not dismiss the progress dialog.
+                // Like the other handlers, the catch below also dismisses the progress dialog.
                 mProgress.Dismiss();
             }
             catch (Exception exx)
             {
                 FuncLog.LogWrite(exx); 
+                mProgress.Dismiss();
             }
         }
 
@@ -482,11 +483,10 @@ namespace PelteLin.SubActivity.Unit485
         {
             try
             {
-                var tagValue = (NodeCode)button.Tag;
-
-                // This reads tagValue without a null check. EdtActionTime_Click fills the Tag from
-                // btnActionTime only when it was empty, so the Tag may still be null when neither
-                // has one.
+                // When the field has no value yet, btnActionTime's register NodeCode gives the
+                // defaults; it does not become the field's value. This reads tagValue without a
+                // null check, so the Tag may still be null when neither has one.
+                var tagValue = (NodeCode)button.Tag ?? (NodeCode)btnActionTime.Tag;
                 var ret = await FuncWidgets.AlertDoubleAsync_Value2_ex(this, pTitle, pMessage, "On 유지시간", "Off 유지시간", minValue, maxValue, tagValue.codeValue.ToDouble(), tagValue.codeValue2.ToDouble());
                 var iValue = ret;
 
@@ -633,14 +633,6 @@ namespace PelteLin.SubActivity.Unit485
         {
             try
             {
-                NodeCode tagValue = (NodeCode)edtActionTime.Tag;
-                if (tagValue == null)
-                {
-                    // When the field has no value yet, it borrows btnActionTime's register
-                    // NodeCode so that InputDataDouble2 has a non-null Tag to read defaults from.
-                    edtActionTime.Tag = (NodeCode)btnActionTime.Tag; 
-                }
-
                 // Type 1 matches none of these branches and also opens no dialog.
                 if (mNodeOutputType.subKey == "0")
                 {
