@@ -511,7 +511,7 @@ namespace PelteLin.SubActivity.Unit485
                 foreach (NodeUnit485 nodeUnit in listData)
                 {
                     // The value variable is computed from unitValueSigned / 10 but is never used
-                    // below. Each field shows the raw unitValue or errDescription instead.
+                    // below. Each field shows the register value itself or errDescription instead.
                     value = nodeUnit.errDescription;
 
                     if (nodeUnit.errDescription == string.Empty)
@@ -525,7 +525,7 @@ namespace PelteLin.SubActivity.Unit485
                     switch (nodeUnit.unitStartAddress)
                     {
                         case 1:
-                            edtDC420Min.Text = nodeUnit.unitValue.ToString();
+                            edtDC420Min.Text = nodeUnit.unitValueSigned.ToString();
                             break;
                         case 2:
                             edtDC420Max.Text = nodeUnit.unitValue.ToString();
