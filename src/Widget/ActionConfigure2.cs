@@ -448,10 +448,13 @@ namespace PelteLin.Widget
                 // Broadcasts an update so the new widget draws with the saved settings straight
                 // away instead of waiting for its next scheduled update.
                 Intent intent = new Intent("android.appwidget.action.APPWIDGET_UPDATE");
-                int[] ids = AppWidgetManager.GetInstance(this).GetAppWidgetIds(new ComponentName(this, Class.Name));
+                int[] ids = new int[] { mAppWidgetId };
+                appWidgetManager.UpdateAppWidget(mAppWidgetId, remoteView);
 
                 intent.SetAction("android.appwidget.action.APPWIDGET_UPDATE");
+                intent.SetPackage(this.PackageName);
                 intent.PutExtra("appWidgetId", mAppWidgetId);
+                intent.PutExtra(AppWidgetManager.ExtraAppwidgetIds, ids);
                 SendBroadcast(intent);
 
 
