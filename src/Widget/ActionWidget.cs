@@ -333,8 +333,8 @@ namespace PelteLin.Widget
         }
 
         // A negative id redraws every widget this provider owns. Zero or a positive id shows the
-        // progress view and then redraws that one widget. If the server time check fails, nothing
-        // is redrawn at all, so a progress view stays visible.
+        // progress view and then redraws that one widget. If the server time check fails, the
+        // affected widgets are redrawn with every area bound to refresh.
         public async void RefreshAppWidget(int pAppWidgetID = 0)
         {
             try
@@ -342,6 +342,11 @@ namespace PelteLin.Widget
                 bool isGetDateTime = await FuncNetwork.isGetDateTimeAsync();
                 if (!isGetDateTime)
                 {
+                    int[] ids = pAppWidgetID < 0 ? AppWidgetManager.GetInstance(this.mContext).GetAppWidgetIds(new ComponentName(this.mContext, this.Class)) : new int[] { pAppWidgetID };
+                    foreach (int id in ids)
+                    {
+                        this.UpdateAppWidget_NetworkUnavailable(this.mContext, id);
+                    }
                     return;
                 }
 
@@ -452,7 +457,7 @@ namespace PelteLin.Widget
 
                 Const.eUnitType eUnitType = Const.eUnitType.BLANK;
                 // An empty unit type means no settings were stored for this widget id. An error
-                // view is shown, and the method returns before the refresh buttons are bound.
+                // view is shown with the refresh buttons bound, and the method returns.
                 if (strUnitType != string.Empty)
                 {
                     eUnitType = (Const.eUnitType)Enum.Parse(typeof(Const.eUnitType), strUnitType);
@@ -460,6 +465,10 @@ namespace PelteLin.Widget
                 else
                 {
                     this.DisplayError(ref updateView, "네트워크 상태를 확인해 주세요.");
+                    updateView.SetOnClickPendingIntent(Resource.Id.widget_title_refresh, this.getPendingSelfIntent(context, CLICK_REFRESH, appWidgetId));
+                    updateView.SetOnClickPendingIntent(Resource.Id.widget_footer_refresh, this.getPendingSelfIntent(context, CLICK_REFRESH, appWidgetId));
+                    updateView.SetOnClickPendingIntent(Resource.Id.widget_error_refresh, this.getPendingSelfIntent(context, CLICK_REFRESH, appWidgetId));
+                    appWidgetManager.UpdateAppWidget(appWidgetId, updateView);
                     return;
                 }
 
@@ -568,7 +577,7 @@ namespace PelteLin.Widget
             }
 
             // The refresh buttons are bound after the try block, so they are set even when drawing
-            // failed with an exception. They are not set when an earlier return was taken.
+            // failed with an exception. They are not set when the null-view return was taken.
             updateView.SetOnClickPendingIntent(Resource.Id.widget_title_refresh, this.getPendingSelfIntent(context, CLICK_REFRESH, appWidgetId));
             updateView.SetOnClickPendingIntent(Resource.Id.widget_footer_refresh, this.getPendingSelfIntent(context, CLICK_REFRESH, appWidgetId));
             updateView.SetOnClickPendingIntent(Resource.Id.widget_error_refresh, this.getPendingSelfIntent(context, CLICK_REFRESH, appWidgetId));
