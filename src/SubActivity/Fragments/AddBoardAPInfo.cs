@@ -47,16 +47,29 @@ public class AddBoardAPInfo : AndroidX.Fragment.App.Fragment
 
     #endregion
 
+    public AddBoardAPInfo()
+    {
+    }
+
     public AddBoardAPInfo(string pURL, int pPage)
     {
         mURL = pURL;
         mCurrentPage = pPage;
+        var args = new Bundle();
+        args.PutString("url", pURL);
+        args.PutInt("page", pPage);
+        Arguments = args;
     }
 
     #region Activity Override
     public override void OnCreate(Bundle savedInstanceState)
     {
         base.OnCreate(savedInstanceState);
+        if (Arguments != null)
+        {
+            mURL = Arguments.GetString("url", mURL);
+            mCurrentPage = Arguments.GetInt("page", mCurrentPage);
+        }
     }
 
     public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
