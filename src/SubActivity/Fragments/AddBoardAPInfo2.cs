@@ -66,16 +66,29 @@ public class AddBoardAPInfo2 : Fragment
     /// pURL is only stored here. pPage is this page's index and is used to move one page back or
     /// forward.
     /// </summary>
+    public AddBoardAPInfo2()
+    {
+    }
+
     public AddBoardAPInfo2(string pURL, int pPage)
     {
         mURL = pURL;
         mCurrentPage = pPage;
+        var args = new Bundle();
+        args.PutString("url", pURL);
+        args.PutInt("page", pPage);
+        Arguments = args;
     }
 
 
     public override void OnCreate(Bundle savedInstanceState)
     {
         base.OnCreate(savedInstanceState);
+        if (Arguments != null)
+        {
+            mURL = Arguments.GetString("url", mURL);
+            mCurrentPage = Arguments.GetInt("page", mCurrentPage);
+        }
     }
 
     public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
