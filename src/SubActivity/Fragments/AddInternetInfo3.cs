@@ -49,15 +49,28 @@ namespace PelteLin.SubActivity.Fragments
         Button btn_next = null;
         Button btn_prev = null;
 
+        public AddInternetInfo3()
+        {
+        }
+
         public AddInternetInfo3(string pURL, int pPage)
         {
             mURL = pURL;
             mCurrent_page = pPage;
+            Bundle args = new Bundle();
+            args.PutString("url", pURL);
+            args.PutInt("page", pPage);
+            Arguments = args;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null)
+            {
+                mURL = Arguments.GetString("url", mURL);
+                mCurrent_page = Arguments.GetInt("page", mCurrent_page);
+            }
         }
         /// <summary>
         /// This static field holds the most recently created view instance and is reassigned in
