@@ -29,19 +29,32 @@ namespace PelteLin.SubActivity.Fragments
         string mURL = string.Empty;
         int mCurrentPage =1;
         
+        public AddWebView2()
+        {
+        }
+
         /// <summary>
-        /// The URL and page index are kept only in fields, so a fragment recreated by the system
-        /// without these arguments starts with an empty URL and page 1.
+        /// The URL and page index are also kept in the arguments, so a fragment recreated by the
+        /// system gets them back in OnCreate.
         /// </summary>
         public AddWebView2(string pURL , int pPage)
         {
             mURL = pURL;
             mCurrentPage = pPage;
+            Bundle args = new Bundle();
+            args.PutString("url", pURL);
+            args.PutInt("page", pPage);
+            Arguments = args;
         }
         #region Live Cycle
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null)
+            {
+                mURL = Arguments.GetString("url", mURL);
+                mCurrentPage = Arguments.GetInt("page", mCurrentPage);
+            }
 
         }
 
