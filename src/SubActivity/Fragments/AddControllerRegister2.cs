@@ -198,6 +198,8 @@ namespace PelteLin.SubActivity.Fragments
                 while (lstSearch.Count <= 0)
                 {
                     lstSearch = await GetSearchControllerAsync(BeanFactory.APConnect.BoardAP.macAddress());
+                    if (lstSearch.Count > 0)
+                        break;
                     if (retry <= 60)
                     {
                         await Task.Delay(1000);
