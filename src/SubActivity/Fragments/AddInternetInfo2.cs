@@ -154,7 +154,7 @@ namespace PelteLin.SubActivity.Fragments
         {
             if (e.IsChecked)
             {
-                edtWifiPassword.InputType = Android.Text.InputTypes.TextVariationVisiblePassword;
+                edtWifiPassword.InputType = Android.Text.InputTypes.ClassText | Android.Text.InputTypes.TextVariationVisiblePassword;
             }
             else
             {
