@@ -402,7 +402,7 @@ namespace PelteLin.SubActivity.Fragments
                 {
                     remoteIP = PelteLin.REST.DMLInfo.RemoteIP();
 
-                    if (retry > 10)
+                    if (remoteIP == string.Empty && retry > 10)
                     {
                         FuncLog.ToastShort(BeanFactory.Current.add, "스마트폰의 네트워크가 불가능한 상태입니다.");
                         return false;
