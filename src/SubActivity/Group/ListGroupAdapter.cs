@@ -63,9 +63,9 @@ namespace PelteLin.SubActivity.Group
                 // is sent to Add as "group_addr".
                 lNode.position = position;
 
-                // Checked is set before Tag is reassigned further down. On a recycled holder, the
-                // CheckedChange handler can write this value onto the node the holder previously
-                // showed.
+                // Setting Checked raises CheckedChange, so the Tag is assigned first and the
+                // handler writes this value onto the node being bound.
+                vh.checkSelected.Tag = lNode;
                 vh.checkSelected.Checked = lNode.selected;
 
                 // An ADD card is a placeholder row with no menu and no name. It can never be
