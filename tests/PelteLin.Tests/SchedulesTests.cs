@@ -104,6 +104,12 @@ public class SchedulesTests
 			var edit = phone.Send("item recyclerView 1 cardView");
 			Assert.Contains("timePicker TimePicker: 21:30", edit);
 			Assert.Contains("sw_useflag_schedule_ir_list Switch: [x]", edit);
+			// Saved with no remote on, the schedule stays as it was.
+			phone.Send("item recyclerview_list_ir_update 0 sw_useflag_schedule_ir_list");
+			Assert.Contains("message: IR 스케줄이 정상적으로 등록 되지 않았습니다.", Save(phone));
+			phone.Send("dialog ok");
+			Assert.Null(Post(b, "SCHEDULE/IR_DELETE/"));
+			phone.Send("item recyclerview_list_ir_update 0 sw_useflag_schedule_ir_list");
 			phone.Send("type timePicker 22:15");
 			var updated = Save(phone);
 			Assert.Contains("recyclerView RecyclerView: 2 items", updated);
