@@ -111,6 +111,28 @@ public class RuleGroupTests
 	}
 
 	[Fact]
+	public void ACo2ThresholdIsSavedAsTyped()
+	{
+		var b = Own("7.52");
+		try
+		{
+			using var phone = Open(b);
+			phone.Send("tap btnMenuRight");
+			Assert.Contains("ppm", phone.Send("select cboUnitCondition 5"));
+			phone.Send("type edtUnitConditionHow 1200");
+			phone.Send("item recyclerViewAction 1 cboCommand");
+			phone.Send("dialog 켜짐");
+			phone.Send("type edtModeName 환기");
+			phone.Send("tap imgViewMode");
+			phone.Send("dialog ok");
+			phone.Send("wait 4500");
+			var row = (JObject)Assert.Single(Calls(b, "EVENT/SET_UPDATE_LIST/"))["data"][0];
+			Assert.Equal("1200", (string)row["order_reg_val"]);
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
 	public void CopyMakesANewGroupEditKeepsItsKeysAndDeleteTakesTheWholeGroup()
 	{
 		var b = Own("8.30");
