@@ -627,11 +627,11 @@ namespace PelteLin.SubActivity.Mode
                 // Devices in this branch accept a hold time of up to 32400 seconds, which is 540
                 // minutes (32400 / 60). This covers LoRa gateways from firmware 8.30, 485 AI
                 // boards from 7.49, and every PC controller or status board whatever its version.
-                // Boards below those versions fall to the else branch.
-                if ( (mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.LORA_GW && mNodeGateway.firm_verF >= 8.30) ||
+                // Boards below those versions, or no gateway yet, fall to the else branch.
+                if (mNodeGateway != null && ( (mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.LORA_GW && mNodeGateway.firm_verF >= 8.30) ||
                     (mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.GW_485_AI && mNodeGateway.firm_verF >= 7.49) ||
                     (mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.GW_PC) ||
-                     mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.NONE)
+                     mNodeGateway.eFirmwareVersionType == Const.eFirmwareType.NONE))
                 {
                     // 최대 540분
                     if (edtKeepSecond.Text.ToInt() > 32400)
