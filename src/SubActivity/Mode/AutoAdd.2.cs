@@ -100,7 +100,7 @@ namespace PelteLin.SubActivity.Mode
                     // Older gateways tie the keep limit to the cycle. With a cycle above zero,
                     // keep time must fit inside one minute (0-59). With no cycle it may run up to
                     // 540 minutes, which is 32400 seconds.
-                    if (ExternalMethod.ToInt(edtCycleMinute.Text) > 0)
+                    if ((mNodeCycleMinute == null || mNodeCycleMinute.Key != "0") && ExternalMethod.ToInt(edtCycleMinute.Text) > 0)
                     {
                         //사이클 조건이 있는 경우 (60초 보다 클 수 없다)
                         if (ExternalMethod.ToInt(edtKeepSecond.Text) > 59)
