@@ -69,6 +69,24 @@ public class ModeTests
 	}
 
 	[Fact]
+	public void ARuleOnTheThirdSensorShowsThatSensor()
+	{
+		var b = Own(x =>
+		{
+			var sensor = (JObject)x.Find("units", "device_name", "출입문").DeepClone();
+			sensor["device_id"] = "84"; sensor["device_name"] = "창고문"; sensor["create_time"] = "2024-03-01 10:00:30";
+			x.Tables["units"].Add(sensor);
+			Rule(x, "2", "창고문 알림", r => { r["order_type"] = "1"; r["order_num"] = "3"; });
+		});
+		try
+		{
+			using var phone = Open(b, "자동 동작 설정");
+			Assert.Contains("txtConditionValue TextView: \"창고문(센서)가", phone.Send("screen"));
+		}
+		finally { b.Stop(); }
+	}
+
+	[Fact]
 	public void RuleListWithoutAFittingBoardSaysSoAndCloses()
 	{
 		var b = Own(x => { foreach (var g in x.Tables["gateways"]) g["firm_ver"] = "2.41"; });
