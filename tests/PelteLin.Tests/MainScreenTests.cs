@@ -95,6 +95,13 @@ public class MainScreenTests
 			Set(b, "gateways", "mac", Gw3, "state", "N");
 			Assert.Contains("toast: IR 송신 실패", Tap(phone, "IR 수신기"));
 			Assert.DoesNotContain("progressBar", phone.Send("screen"));
+
+			// A position mover's failed command stops there too: no wait, no reload.
+			Set(b, "gateways", "mac", "00.1A.2B.3C.4D.05", "state", "N");
+			var reloads = Count(b, "GROUP/VIEW_LIST_UNIT_CURRENT/");
+			Assert.Contains("toast: 제어 실패", Tap(phone, "위치이동기"));
+			Assert.DoesNotContain("progressBar", phone.Send("wait 1500"));
+			Assert.Equal(reloads, Count(b, "GROUP/VIEW_LIST_UNIT_CURRENT/"));
 		});
 	}
 
