@@ -68,14 +68,24 @@ public class UnitsTests
 	{
 		On(b =>
 		{
+			lock (b.Gate)
+			{
+				var alarm = (JObject)Unit(b, "매장 습도").DeepClone();
+				alarm["device_id"] = "5"; alarm["unit_type"] = "CWT_SAQ"; alarm["device_name"] = "공기질 경보"; alarm["reg_addr"] = "2"; alarm["create_time"] = "2024-03-01 10:00:30";
+				b.Tables["units"].Add(alarm);
+			}
 			using var phone = OpenList(b);
 			phone.Send("tap actionbar_menuRight");
 			phone.Send("select cboUnitLocation 0");
-			phone.Send("select cboRelayAction 1");
+			var form = phone.Send("select cboRelayAction 1");
+			// A CO2 alarm state is read as a tenth of its register, so the typed reference value is stored ten times over.
+			phone.Send("select cboRelayRefMac " + System.Text.RegularExpressions.Regex.Match(form, @"\( \) (\d+): 매장 제어기/공기질 경보").Groups[1].Value);
+			phone.Send("type edtRefValue 2");
 			Assert.Contains("edtUnitName EditText: \"릴레이 4 릴레이\"", phone.Send("tap txtUnitName"));
 			phone.Send("tap act_apply");
 			Assert.Contains("\"릴레이 4 릴레이\"", phone.Send("wait 4500"));
 			var u = Unit(b, "릴레이 4 릴레이");
+			Assert.Equal("20", (string)u["ref_value"]);
 			Assert.Equal(("Y", "070", "NC", "500"), ((string)u["use_flag"], (string)u["purpose"], (string)u["io_type"], (string)u["io_toggle_time"]));
 			// A button-on NC relay is switched on (relay 4 = bit 4 = 8), then the gateway reloads.
 			Assert.Equal(["SET_IO 8 1", "RECONNECT 0 0"], Cmds(b));
