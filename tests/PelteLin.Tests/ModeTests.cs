@@ -40,7 +40,7 @@ public class ModeTests
 	[Fact]
 	public void RuleListShowsCardsSearchesSwitchesAndSavesTheOrder()
 	{
-		var b = Own(x => Rule(x, "2", "환풍기 끄기"));
+		var b = Own(x => Rule(x, "2", "환풍기 끄기", r => { r["order_type"] = "3"; r["order_num"] = "6"; })); // a 485 unit the board no longer has
 		try
 		{
 			using var phone = Open(b, "자동 동작 설정");
@@ -52,6 +52,7 @@ public class ModeTests
 			var found = phone.Send("type edt_search ㅎㅍ");
 			Assert.Contains("1 items", found);
 			Assert.Contains("환풍기 끄기", found);
+			Assert.Contains("txtActionValue TextView: \"간판 켜짐\"", found);
 			Assert.Contains("2 items", phone.Send("type edt_search"));
 
 			phone.Send("item recyclerView 0 switchUse");
