@@ -553,6 +553,7 @@ namespace PelteLin.SubActivity.Unit485
                 edtSetting.Text = string.Empty;
                 edtCorrectionTemp.Text = string.Empty;
                 edtControl.Text = string.Empty;
+                edtControl.Tag = null;
                 edtOutDelayMin.Text = string.Empty;
                 edtOutDelaySec.Text = string.Empty;
                 edtOutDiviation.Text = string.Empty;
@@ -599,8 +600,8 @@ namespace PelteLin.SubActivity.Unit485
                                                                     && i.subKey == mNodeMeasurementType.subKeyAction).ToList();
 
                                 // The mode is matched by comparing the raw value as text with
-                                // codeValue. If nothing matches, the field stays blank and the Tag
-                                // keeps its earlier NodeCode.
+                                // codeValue. If nothing matches, the field and its Tag stay
+                                // cleared.
                                 NodeCode select = listAction.Where(i => i.codeValue == item.unitValue.ToString()).FirstOrDefault();
 
                                 if (select != null)

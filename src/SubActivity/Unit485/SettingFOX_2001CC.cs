@@ -841,10 +841,11 @@ namespace PelteLin.SubActivity.Unit485
 
                 edtSetting.Text = string.Empty;
                 edtControl.Text = string.Empty;
+                edtControl.Tag = null;
                 edtOutDelay.Text = string.Empty;
                 // Resets the Tag to an entry with empty fields, so the delay dialog still gets a
-                // Tag to read when the unit reported no delay. Other edit buttons keep their old
-                // Tags.
+                // Tag to read when the unit reported no delay. Other edit buttons, except the
+                // control field, keep their old Tags.
                 edtOutDelay.Tag = nodeCode;
                 edtOutDiviation.Text = string.Empty;
                 edtCorrection.Text = string.Empty;
@@ -899,8 +900,8 @@ namespace PelteLin.SubActivity.Unit485
                                     foreach (var src in result)
                                     {
                                         // Matches the unsigned raw value to a control-mode entry.
-                                        // If nothing matches, the text stays empty and the Tag
-                                        // keeps its old entry.
+                                        // If nothing matches, the text and the Tag stay
+                                        // cleared.
                                         if (src.codeValue == data.unitValue.ToString())
                                         {
                                             edtControl.Text = src.Description;

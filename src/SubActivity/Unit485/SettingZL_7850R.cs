@@ -652,6 +652,7 @@ namespace PelteLin.SubActivity.Unit485
 
                 edtSetting.Text = string.Empty;
                 edtControl.Text = string.Empty;
+                edtControl.Tag = null;
                 edtOutDelay.Text = string.Empty;
                 edtHysteresis.Text = string.Empty;
                 edtCorrection.Text = string.Empty;
@@ -709,7 +710,7 @@ namespace PelteLin.SubActivity.Unit485
                                 {
                                     // The mode description is matched against the SETTING code
                                     // list for this unit type and measurement. If nothing matches,
-                                    // the text stays empty and the Tag keeps its previous node.
+                                    // the text and the Tag stay cleared.
                                     if (itm.codeValue == item.unitValue.ToString())
                                     {
                                         edtControl.Text = itm.Description;
