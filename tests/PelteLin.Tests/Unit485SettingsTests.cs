@@ -88,6 +88,11 @@ public class Unit485SettingsTests
 		On(b =>
 		{
 			using var phone = Open(b, "릴레이 모듈", "SettingRM_30L");
+			// Nothing read yet: a cancelled hold-time dialog leaves no value to apply.
+			phone.Send("select cboOutputType 3");
+			phone.Send("tap edtActionTime");
+			phone.Send("dialog cancel");
+			Assert.Contains("toast: 적용할 데이터가 존재하지 않습니다.", phone.Send("tap btnActionTime"));
 			phone.Send("tap btnReadData");
 			Assert.Contains("edtActionTime Button: \"On - 5, Off - 3\"", phone.Send("wait 14000"));
 			phone.Send("tap edtActionTime");
