@@ -59,6 +59,16 @@ public class Unit485SettingsTests
 			Assert.Contains("spinner_numeric Spinner: \"21\"", moved);
 			Assert.Equal("21", Field(moved, "edtAddr"));
 			Assert.Contains("CTRL_485_FIND 21,3,257 1", Cmds(b));
+
+			// A negative display value is written as unsigned and shown again as entered.
+			phone.Send("back");
+			OpenRow(phone, "전광판 4자리", "SettingFND_4Digit", 1);
+			phone.Send("tap edtFndValue");
+			phone.Send("type EditText -5");
+			phone.Send("dialog ok");
+			phone.Send("tap btnFndValue");
+			Assert.Equal("-5", Field(phone.Send("wait 6000"), "edtFndValue"));
+			Assert.Contains("CTRL_485 15,6,308 65531", Cmds(b));
 		});
 	}
 
