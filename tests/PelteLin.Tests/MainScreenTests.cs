@@ -184,11 +184,22 @@ public class MainScreenTests
 	public void SensorCardsShowTheirReadings()
 	{
 		// A unit linked to another board makes the page fetch the current units too: the cards must still show.
-		var b = Start(b => b.Find("units", "device_name", "냉난방기")["ref_mac"] = Gw2);
+		var b = Start(b =>
+		{
+			b.Find("units", "device_name", "냉난방기")["ref_mac"] = Gw2;
+			// A thermometer read at an address it shows nothing for.
+			foreach (var table in new[] { "units", "group_units" })
+			{
+				var row = (JObject)b.Find(table, "device_name", "매장 습도").DeepClone();
+				row["create_time"] = "2024-03-01 10:00:20"; row["device_name"] = "매장 기압"; row["reg_addr"] = "90";
+				b.T(table).Add(row);
+			}
+		});
 		Run(b, phone =>
 		{
 			foreach (var (title, text) in new[] { ("매장 온도", "23.5℃"), ("매장 습도", "55％"), ("환기 CO2", "850ppm"), ("풍향계", "동"), ("풍속", "3.5 m/s"), ("출입문", "닫힘") })
 				Assert.Contains($"TextView: \"{text}\"", Card(phone, title).text);
+			Assert.Contains("txtActionView_grouplist TextView: \"\"", Card(phone, "매장 기압").text);
 		});
 	}
 
