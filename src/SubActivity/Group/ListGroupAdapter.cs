@@ -49,7 +49,6 @@ namespace PelteLin.SubActivity.Group
             View lView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.sub_group_cardview, parent, false);
 
             ListGroupViewHolder lListViewHolder = new ListGroupViewHolder(lView, OnClick, OnMenuClick, mLongClickListener);
-            positionChange = false;
             return lListViewHolder;
         }
 
