@@ -573,9 +573,6 @@ namespace PelteLin.SubActivity.User
             {
                 View view = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.listitem_user_auth, parent, false);
                 ListUserAuthViewHolder vh = new ListUserAuthViewHolder(view, mClickListener, mLongClickListener, OnClick, OnDeleteClick, OnMenuClick);
-                // A new view holder clears the flag. A drag that has not been saved yet can lose
-                // its save if RecyclerView inflates a new card before the screen pauses.
-                positionChange = false;
                 return vh;
             }
 
@@ -768,8 +765,7 @@ namespace PelteLin.SubActivity.User
                     }
 
                     // This flag is what OnPause checks before saving the order. It is set only
-                    // after the list has really been reordered, and only a new view holder
-                    // (OnCreateViewHolder) or a save clears it.
+                    // after the list has really been reordered, and only a save clears it.
                     this.positionChange = true;
                     NotifyItemMoved(fromPosition, toPosition);
                     return true;
