@@ -398,6 +398,7 @@ namespace PelteLin.SubActivity.ExtDevice
                 if (mGatewayAdapter.positionChange)
                 {
                     DMLExtDevice.SetGatewayList(mGatewayAdapter.mListGateway);
+                    mGatewayAdapter.positionChange = false;
                 }
             }
             catch(Exception ex)
@@ -492,6 +493,7 @@ namespace PelteLin.SubActivity.ExtDevice
                     if (mGatewayAdapter.positionChange)
                     {
                         DMLExtDevice.SetGatewayList(mGatewayAdapter.mListGateway);
+                        mGatewayAdapter.positionChange = false;
                     }
                 }
 

@@ -74,9 +74,6 @@ namespace PelteLin.SubActivity.ExtDevice
             var itemView = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.card_list_gateway_add, parent, false);
 
             var viewHolder = new ListGatewayViewHolder(itemView, OnClick, OnMenuClick, mLongClickListener);
-            // Creating a holder clears positionChange, so the flag only survives until
-            // RecyclerView next inflates a card.
-            positionChange = false;
             return viewHolder;
         }
 
