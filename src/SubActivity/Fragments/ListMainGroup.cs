@@ -712,9 +712,10 @@ namespace PelteLin.SubActivity.Fragments
 
                 if (mListCCTVAdapter != null)
                 {
-                    // Playback runs on a thread pool task and is not awaited, so callers continue
-                    // before the stream starts and exceptions inside it are not caught here.
-                    _ = Task.Run(() => mListCCTVAdapter.CCTVPlay());
+                    // Playback runs on a thread pool task for the adapter of this call, and is
+                    // awaited so callers continue after the streams have been started.
+                    var adapter = mListCCTVAdapter;
+                    await Task.Run(() => adapter.CCTVPlay());
                 }
             }
             catch (Exception ex)
