@@ -47,7 +47,6 @@ namespace PelteLin.SubActivity.Gateway
                         Inflate(Resource.Layout.item_gateway, parent, false);
 
             ListGatewayViewHolder vh = new ListGatewayViewHolder(itemView, OnClick, OnMenuClick, mLongClickListener);
-            positionChange = false;
             return vh;
         }
 
