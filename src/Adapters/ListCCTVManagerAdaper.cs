@@ -258,10 +258,10 @@ namespace PelteLin.Adapters
                 // Sorting by rank makes the renumbering hand out 1..n in the order entries were
                 // ticked. Unticked entries have rank 0, sort first and are skipped. OrderBy is
                 // stable, so equal ranks keep their list order.
-                var list1 = mListCCTV.OrderBy(x => x.cctvSEQ).ToList();
+                var rankedCCTV = mListCCTV.OrderBy(x => x.cctvSEQ).ToList();
 
                 int temp = 1;
-                foreach (NodeCCTV item in list1)
+                foreach (NodeCCTV item in rankedCCTV)
                 {
                     if (item.cctvSEQ > 0)
                     {

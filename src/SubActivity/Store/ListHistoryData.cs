@@ -492,7 +492,7 @@ namespace PelteLin.SubActivity.Store
                 // the screen shows for the chosen unit.
                 var listCode = BeanFactory.Info.listCode.Where(i => i.codeType == Const.eCodeType.UNIT_TYPE.ToString() && (i.codeValue2 == Const.eUnitTypeGroup.ACTION.ToString() || i.codeValue == "DI_W06" || i.codeValue == "DI_D04" || i.codeValue == "V_485" || i.codeValue == "V_485_SAVE" || i.codeValue == "V_485_LEN2" || i.codeValue == "V_485_2" || i.codeValue == "V_485_2_SAVE" || i.codeValue == "SENSOR" || i.codeValue == "WIND_DIRECTION" || i.codeValue == "PR_3000_FXJT_N01" || i.codeValue == "TX_R4_16")).ToList();
 
-                List<NodeCode> list1 = new List<NodeCode>();
+                List<NodeCode> unitTypeCodes = new List<NodeCode>();
                 // Choosing a unit pre-trims From to the event span limits that RefreshList
                 // enforces: ALL 3 days, INOUT 7, and IN or OUT 10. Only the button text changes.
                 if (mNodeEventUnit.eUnitType == Const.eUnitType.ALL)
@@ -523,14 +523,14 @@ namespace PelteLin.SubActivity.Store
                         dtpFrom.Text = dtTo.AddDays(-10).ToString("yyyy-MM-dd");
                     }
                 }
-                list1 = listCode.Where(n => n.codeValue == mNodeEventUnit.unitType).ToList();
+                unitTypeCodes = listCode.Where(n => n.codeValue == mNodeEventUnit.unitType).ToList();
 
                 // Event-type units get the sortable list and the sort button, with the interval
                 // picker hidden because events are not aggregated. The interval is still forced to
                 // index 3 so that mNodeSumInterval holds the 24-hour entry.
                 if (mNodeEventUnit.eUnitType == Const.eUnitType.ALL || mNodeEventUnit.eUnitType == Const.eUnitType.INOUT ||
                     mNodeEventUnit.eUnitType == Const.eUnitType.IN || mNodeEventUnit.eUnitType == Const.eUnitType.OUT ||
-                    (mNodeEventUnit.eUnitType == Const.eUnitType.SM_BCT && mNodeEventUnit.actionRegAddr1 == 1) || list1.Count > 0)
+                    (mNodeEventUnit.eUnitType == Const.eUnitType.SM_BCT && mNodeEventUnit.actionRegAddr1 == 1) || unitTypeCodes.Count > 0)
                 {
                     btnSortMenu.Visibility = ViewStates.Visible;
                     laySumInterval.Visibility = ViewStates.Gone;

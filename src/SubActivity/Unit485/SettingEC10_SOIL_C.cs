@@ -156,9 +156,9 @@ namespace PelteLin.SubActivity.Unit485
                 cboUnitAddr.ItemSelected += CboUnitAddr_ItemSelected;
 
                 cboUnitType = FindViewById<Spinner>(Resource.Id.cbo485UnitType);
-                var list1 = FuncDictionary.InfoCodeList(Const.eCodeType.UNIT_TYPE, false);
-                var list2 = list1.Where(n => n.groupType == Const.eUnitLocation.UNIT485.ToString()).ToList();
-                FuncControl.SpinnerCodeValue(list2, ref cboUnitType, this, mUnitType, Const.eAlignH.Left);
+                var unitTypeCodes = FuncDictionary.InfoCodeList(Const.eCodeType.UNIT_TYPE, false);
+                var unit485TypeCodes = unitTypeCodes.Where(n => n.groupType == Const.eUnitLocation.UNIT485.ToString()).ToList();
+                FuncControl.SpinnerCodeValue(unit485TypeCodes, ref cboUnitType, this, mUnitType, Const.eAlignH.Left);
                 cboUnitType.ItemSelected += CboUnitType_ItemSelected;
 
                 btnReadData = FindViewById<Button>(Resource.Id.btnReadData);
