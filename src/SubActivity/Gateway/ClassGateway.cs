@@ -65,13 +65,13 @@ namespace PelteLin.SubActivity.Gateway
                 recyclerViewHolder.checkSelected.Checked = item.selected;
                 if (item.eCardViewState == Const.eCardViewState.ADD)
                 {
-                    recyclerViewHolder.imgActionAdd.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Visible;
-                    recyclerViewHolder.imgActionMenu.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Gone;
+                    recyclerViewHolder.imgActionAdd.Visibility = Android.Views.ViewStates.Visible;
+                    recyclerViewHolder.imgActionMenu.Visibility = Android.Views.ViewStates.Gone;
                 }
                 else
                 {
-                    recyclerViewHolder.imgActionAdd.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Gone;
-                    recyclerViewHolder.imgActionMenu.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Visible;
+                    recyclerViewHolder.imgActionAdd.Visibility = Android.Views.ViewStates.Gone;
+                    recyclerViewHolder.imgActionMenu.Visibility = Android.Views.ViewStates.Visible;
                     // The name, value and RSSI fields are only written for non-ADD cards. An ADD
                     // card that reuses a holder can still show text from an earlier item.
                     recyclerViewHolder.txtGatewayName.Text = $"{item.ToString()}";
@@ -130,7 +130,7 @@ namespace PelteLin.SubActivity.Gateway
                 // style.
                 if (item.eCardViewState == eCardViewState.Default)
                 {
-                    recyclerViewHolder.imgActionMenu.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Visible;
+                    recyclerViewHolder.imgActionMenu.Visibility = Android.Views.ViewStates.Visible;
                     if (!item.ConnectionStateBool)//미연결
                     {
                         recyclerViewHolder.layCardView.SetBackgroundColor(Android.Graphics.Color.ParseColor("#BBBBBB"));
@@ -159,7 +159,7 @@ namespace PelteLin.SubActivity.Gateway
                     // look.
                     recyclerViewHolder.layCardView.SetBackgroundColor(Android.Graphics.Color.ParseColor("#FFFFFF"));
                     recyclerViewHolder.layCardViewSub2.SetBackgroundColor(new Android.Graphics.Color(255, 255, 255, 255));
-                    recyclerViewHolder.imgActionMenu.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Gone;
+                    recyclerViewHolder.imgActionMenu.Visibility = Android.Views.ViewStates.Gone;
                 }
 
                 // Work mode decides visibility last and overrides the menu visibility set above.
@@ -168,13 +168,13 @@ namespace PelteLin.SubActivity.Gateway
                 {
                     // Other work-mode values leave the checkbox and menu as the earlier state
                     // branches set them.
-                    recyclerViewHolder.checkSelected.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Gone;
+                    recyclerViewHolder.checkSelected.Visibility = Android.Views.ViewStates.Gone;
                     recyclerViewHolder.imgActionMenu.Visibility = item.eCardViewState == eCardViewState.ADD ? Android.Views.ViewStates.Gone : Android.Views.ViewStates.Visible;
                 }
                 else if (eWorkMode == eWorkMode.DELETE)
                 {
-                    recyclerViewHolder.checkSelected.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Visible;
-                    recyclerViewHolder.imgActionMenu.Visibility = (Android.Views.ViewStates)Android.Views.ViewStates.Gone;
+                    recyclerViewHolder.checkSelected.Visibility = Android.Views.ViewStates.Visible;
+                    recyclerViewHolder.imgActionMenu.Visibility = Android.Views.ViewStates.Gone;
                 }
 
                 // The menu, card and checkbox each carry the bound item. Handlers use this to find

@@ -98,10 +98,10 @@ namespace PelteLin.SubActivity.Mode
                 // action, 2 = always. The SetSelection calls below rely on that order, so reorder
                 // them together.
                 NodeAutoModeUnit all = new NodeAutoModeUnit();
-                all.StateListAdd(Const.eUnitDivision.Sensor.ToString(), ((int)0).ToString(), "센서", true);
-                all.StateListAdd(Const.eUnitDivision.Action.ToString(), ((int)1).ToString(), "동작", false);
+                all.StateListAdd(Const.eUnitDivision.Sensor.ToString(), 0.ToString(), "센서", true);
+                all.StateListAdd(Const.eUnitDivision.Action.ToString(), 1.ToString(), "동작", false);
 
-                all.StateListAdd(Const.eUnitDivision.Always.ToString(), ((int)2).ToString(), "무조건", false);
+                all.StateListAdd(Const.eUnitDivision.Always.ToString(), 2.ToString(), "무조건", false);
 
 
                 FuncControl.SpinnerCode(all.lstState, ref cboUnitConditionDivision, this, false, "", "", Const.eAlignH.Left);

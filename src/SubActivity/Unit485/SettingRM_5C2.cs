@@ -78,7 +78,7 @@ namespace PelteLin.SubActivity.Unit485
 
                 mProgress.SetMessage("잠시만 기다려 주세요.");
 
-                TextView mText2 = (TextView)FindViewById<TextView>(Resource.Id.txt_title);
+                TextView mText2 = FindViewById<TextView>(Resource.Id.txt_title);
 
                 try
                 {
