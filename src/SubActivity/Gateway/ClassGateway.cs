@@ -144,8 +144,8 @@ namespace PelteLin.SubActivity.Gateway
                         }
                         else//기간이 유효하지 않으므로 화면 어둡게
                         {
-                            // For an expired connection, the next line's call lands on the same
-                            // view, so the card ends up white at alpha 200, not this brown.
+                            // For an expired connection, the brown card shows through the inner
+                            // layout's white at alpha 200.
                             recyclerViewHolder.layCardView.SetBackgroundColor(new Android.Graphics.Color(128, 64, 0));
                             recyclerViewHolder.layCardViewSub2.SetBackgroundColor(new Android.Graphics.Color(255, 255, 255, 200));
                         }
@@ -302,10 +302,10 @@ namespace PelteLin.SubActivity.Gateway
                 view = itemView;
                 cardView = itemView.FindViewById<AndroidX.CardView.Widget.CardView>(Resource.Id.card_view);
                 layCardView = itemView.FindViewById<LinearLayout>(Resource.Id.layCardView);
-                // Both sub-layout properties resolve to the same view as layCardView. Any colour
-                // set on layCardViewSub2 therefore replaces the colour just set on layCardView.
+                // layCardViewSub1 resolves to the same view as layCardView; layCardViewSub2 is the
+                // inner layout that holds the card's content.
                 layCardViewSub1 = itemView.FindViewById<LinearLayout>(Resource.Id.layCardView);
-                layCardViewSub2 = itemView.FindViewById<LinearLayout>(Resource.Id.layCardView);
+                layCardViewSub2 = itemView.FindViewById<LinearLayout>(Resource.Id.layCardViewSub2);
                 txtGatewayName = itemView.FindViewById<TextView>(Resource.Id.txtGatewayName);
                 txtMacAddress = itemView.FindViewById<TextView>(Resource.Id.txtMacAddress);
                 txtGatewayValue = itemView.FindViewById<TextView>(Resource.Id.txtGatewayValue);
