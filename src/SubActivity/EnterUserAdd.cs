@@ -460,8 +460,8 @@ namespace PelteLin.SubActivity
                 try
                 {
                     FuncSystem.Vibrator(this, 30);      // 진동 반응
-                    Finish();
                     this.SetResult(Result.Ok);
+                    Finish();
                 }
                 catch (Exception ex) { FuncLog.LogWrite(ex); }
             }

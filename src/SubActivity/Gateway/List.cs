@@ -330,10 +330,9 @@ namespace PelteLin.SubActivity.Gateway
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                Finish();
-                // SetResult is called after Finish, while the activity is still finishing, so the
-                // caller still receives Ok.
+                // The result is set before Finish, which is when it is taken for the caller.
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (Exception ex)
             {
