@@ -1297,9 +1297,8 @@ namespace PelteLin.SubActivity.CCTV
                 Vibrator vib = (Vibrator)GetSystemService(Context.VibratorService);
                 vib.Vibrate(30);
 
-                this.Finish();
-
                 this.SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {

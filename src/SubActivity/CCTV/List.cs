@@ -218,8 +218,8 @@ namespace PelteLin.SubActivity.CCTV
             try
             {
                 FuncSystem.Vibrator(this);
-                Finish();
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (Exception ex) { FuncLog.LogWrite(ex); }
         }

@@ -630,8 +630,8 @@ namespace PelteLin.SubActivity.ExtDevice
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                Finish();
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (Exception ex)
             {

@@ -422,11 +422,10 @@ namespace PelteLin.SubActivity.ExtDevice
             {
                 FuncSystem.Vibrator(this);
 
-                Finish();
-
                 // The value -1 is Android's RESULT_OK. The caller then receives OK rather than the
                 // default 0.
                 SetResult((Android.App.Result)(-1));    // 0이 MainActivity에 가지 않도록 지정
+                Finish();
             }
             catch (Exception ex)
             {

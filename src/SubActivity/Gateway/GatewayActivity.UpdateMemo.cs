@@ -258,9 +258,9 @@ namespace PelteLin.SubActivity.Gateway
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                // The result is set after Finish is called, still within the same handler.
-                Finish();
+                // The result is set before Finish, which is when it is taken for the caller.
                 this.SetResult(Result.Ok);
+                Finish();
             }
             catch (Exception ex)
             {

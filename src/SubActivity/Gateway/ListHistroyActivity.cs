@@ -127,9 +127,8 @@ namespace PelteLin.SubActivity.Gateway
 			{
 				FuncSystem.Vibrator(this, 30);
 
-				Finish();
-
 				SetResult(Android.App.Result.Ok);
+				Finish();
 			}
 			catch (Exception ex)
 			{

@@ -126,8 +126,8 @@ namespace PelteLin.SubActivity.Gateway
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                Finish();
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (Exception ex)
             {

@@ -394,9 +394,8 @@ namespace PelteLin.SubActivity.Gateway
         private void BtnMenuLeft_Click(object sender, System.EventArgs e)
         {            
             PelteLin.Common.FuncSystem.Vibrator(this, 30);            
-            // SetResult is called after Finish(); it is wrapped in try so a failure is only
-            // logged.
-            Finish();
+            // SetResult is called before Finish(), which takes the result for the caller; it is
+            // wrapped in try so a failure is only logged.
             try
             {
                 SetResult(Result.Ok);
@@ -405,6 +404,7 @@ namespace PelteLin.SubActivity.Gateway
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
         #endregion Event 왼쪽 메뉴 클릭
 
@@ -504,8 +504,8 @@ namespace PelteLin.SubActivity.Gateway
             try
             {
                 PelteLin.Common.FuncSystem.Vibrator(this, 30);               
-                Finish();
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (System.Exception ex)
             {

@@ -220,7 +220,6 @@ namespace PelteLin.SubActivity.Gateway
         private void BtnMenuLeft_Click(object sender, System.EventArgs e)
         {            
             PelteLin.Common.FuncSystem.Vibrator(this, 30);            
-            Finish();
             try
             {
                 SetResult(Result.Ok);
@@ -229,6 +228,7 @@ namespace PelteLin.SubActivity.Gateway
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
         #endregion Event 왼쪽 메뉴 클릭
 
@@ -353,8 +353,8 @@ namespace PelteLin.SubActivity.Gateway
             {
                 PelteLin.Common.FuncSystem.Vibrator(this, 30);
                 
-                Finish();
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (System.Exception ex)
             {

@@ -177,8 +177,8 @@ namespace PelteLin.SubActivity.Group
             try
             {
                 FuncSystem.Vibrator(this);
-                this.Finish();
                 SetResult(Result.Ok);
+                this.Finish();
             }
             catch (System.Exception ex)
             {

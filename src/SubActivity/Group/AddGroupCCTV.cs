@@ -263,8 +263,8 @@ namespace PelteLin.SubActivity.Group
             {
                 FuncSystem.Vibrator(this);
 
-                this.Finish();
                 this.SetResult(Android.App.Result.Ok);
+                this.Finish();
             }
             catch (System.Exception ex)
             {
@@ -289,8 +289,8 @@ namespace PelteLin.SubActivity.Group
 
                 // The screen closes whether the save returned true or false; only an exception
                 // skips Finish and keeps it open.
-                Finish();
                 SetResult(Android.App.Result.Ok);
+                Finish();
             }
             catch (System.Exception ex)
             {

@@ -305,10 +305,9 @@ namespace PelteLin.SubActivity.Group
             try
             {
                 FuncSystem.Vibrator(this);
-                this.Finish();
-                // SetResult after Finish still reaches the caller, because the result is only
-                // delivered once the activity is actually destroyed.
+                // The result is set before Finish, which is when it is taken for the caller.
                 SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {

@@ -560,8 +560,8 @@ namespace PelteLin.SubActivity.IR
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                Finish();
                 SetResult(Android.App.Result.Ok);
+                Finish();
             }
             catch (Exception ex)
             {
@@ -602,8 +602,6 @@ namespace PelteLin.SubActivity.IR
         private void BtnMenuLeft_Click(object sender, EventArgs e)
         {
             FuncSystem.Vibrator(this, 30);
-            this.Finish();
-
             try
             {
                 SetResult(Android.App.Result.Ok);
@@ -612,6 +610,7 @@ namespace PelteLin.SubActivity.IR
             {
                 FuncLog.LogWrite(ex);
             }
+            this.Finish();
         }
 
         // 리모컨 컨트롤러 변경 이벤트

@@ -262,7 +262,6 @@ namespace PelteLin.SubActivity.Logic
 		{
 			FuncSystem.Vibrator(this, 30);
 
-			Finish();
 			try
 			{
 				SetResult(Android.App.Result.Ok);
@@ -271,6 +270,7 @@ namespace PelteLin.SubActivity.Logic
 			{
 				FuncLog.LogWrite(ex);
 			}
+			Finish();
 		}
 
 		#region OnLongClick

@@ -312,7 +312,6 @@ namespace PelteLin.SubActivity.Mode
         {
             FuncSystem.Vibrator(this, 30);
 
-            this.Finish();
             try
             {
                 SetResult(Android.App.Result.Ok);
@@ -322,6 +321,7 @@ namespace PelteLin.SubActivity.Mode
             {
                 FuncLog.LogWrite(ex);
             }
+            this.Finish();
         }
 
         /// <summary>

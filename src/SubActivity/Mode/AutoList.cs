@@ -422,10 +422,7 @@ namespace PelteLin.SubActivity.Mode
 
             FuncSystem.Vibrator(this, 30);
 
-            // Finish() only schedules the close, so SetResult on the next line still reaches the
-            // caller.
-            Finish();
-
+            // The result is set before Finish, which is when it is taken for the caller.
             try
             {
                 SetResult(Result.Ok);
@@ -434,6 +431,7 @@ namespace PelteLin.SubActivity.Mode
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
 
         public bool OnLongClick(View view)

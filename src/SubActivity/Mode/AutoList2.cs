@@ -492,10 +492,7 @@ namespace PelteLin.SubActivity.Mode
         private void BtnMenuLeft_Click(object sender, System.EventArgs e)
         {
             FuncSystem.Vibrator(this, 30);
-            // SetResult is called after Finish, so the result that reaches the caller depends on
-            // the platform still accepting it at that point.
-            Finish();
-
+            // The result is set before Finish, which is when it is taken for the caller.
             try
             {
                 this.SetResult(Result.Ok);
@@ -504,6 +501,7 @@ namespace PelteLin.SubActivity.Mode
             {
                 PelteLin.Common.FuncLog.LogWrite(ex, null);
             }
+            Finish();
         }
 
 

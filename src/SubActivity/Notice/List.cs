@@ -97,10 +97,9 @@ namespace PelteLin.SubActivity.Notice
             {
                 FuncSystem.Vibrator(this, 30);
 
-                // SetResult runs after Finish, so the result is set while the activity is already
-                // finishing.
-                Finish();
+                // The result is set before Finish, which is when it is taken for the caller.
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (Exception ex)
             {

@@ -135,7 +135,6 @@ namespace PelteLin.SubActivity.Relay
         {
             Common.FuncSystem.Vibrator(this, 30);
 
-            Finish();
             try
             {
                 SetResult(Result.Ok);
@@ -144,6 +143,7 @@ namespace PelteLin.SubActivity.Relay
             {
                 Common.FuncLog.LogWrite(ex);
             }
+            Finish();
         }
         #region Recycler View Event Listener
         public bool OnLongClick(View view)

@@ -163,8 +163,6 @@ namespace PelteLin.SubActivity.Store
         private void BtnMenuLeft_Click(object sender, EventArgs e)
         {
             FuncSystem.Vibrator(this, 30);
-            Finish();
-
             try
             {
                 SetResult(Result.Ok);
@@ -173,6 +171,7 @@ namespace PelteLin.SubActivity.Store
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
 
         private void mSwipeRefreshLayout_Refresh(object sender, EventArgs e)

@@ -242,8 +242,6 @@ namespace PelteLin.SubActivity.Store
         private void BtnMenuLeft_Click(object sender, EventArgs e)
         {
             FuncSystem.Vibrator(this, 30);
-            Finish();
-
             try
             {
                 SetResult(Result.Ok);
@@ -252,6 +250,7 @@ namespace PelteLin.SubActivity.Store
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
         protected override void OnStop()
         {

@@ -1268,7 +1268,6 @@ namespace PelteLin.SubActivity.Store
         private void BtnMenuLeft_Click(object sender, EventArgs e)
         {
             FuncSystem.Vibrator(this, 30);
-            Finish();
             try
             {
                 SetResult(Result.Ok);
@@ -1277,6 +1276,7 @@ namespace PelteLin.SubActivity.Store
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
 
         protected override void OnStop()

@@ -276,7 +276,6 @@ namespace PelteLin.SubActivity.Unit485
         {
             FuncSystem.Vibrator(this, 30);
 
-            Finish();
             try
             {
                 // Result -1 is Android's RESULT_OK.
@@ -286,6 +285,7 @@ namespace PelteLin.SubActivity.Unit485
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
 
         /// <summary>

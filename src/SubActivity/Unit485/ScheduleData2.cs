@@ -776,7 +776,6 @@ namespace PelteLin.SubActivity.Unit485
         private void BtnMenuLeft_Click(object sender, EventArgs e)
         {
             FuncSystem.Vibrator(this);
-            Finish();
             try
             {
                 SetResult(Result.Ok);
@@ -785,6 +784,7 @@ namespace PelteLin.SubActivity.Unit485
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
 
         private async Task<bool> getUnitSchedule()

@@ -221,11 +221,9 @@ namespace PelteLin.SubActivity.User
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                this.Finish();
-                // SetResult is called after Finish; Finish returns immediately and the result is
-                // still taken, so this order works, though setting the result first is the usual
-                // form.
+                // The result is set before Finish, which is when it is taken for the caller.
                 SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {
@@ -331,8 +329,8 @@ namespace PelteLin.SubActivity.User
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                this.Finish();
                 SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {
@@ -438,8 +436,8 @@ namespace PelteLin.SubActivity.User
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                this.Finish();
                 SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {
@@ -513,8 +511,8 @@ namespace PelteLin.SubActivity.User
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                this.Finish();
                 SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {
@@ -528,8 +526,8 @@ namespace PelteLin.SubActivity.User
             {
 
                 FuncSystem.Vibrator(this, 30);
-                this.Finish();
                 SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {

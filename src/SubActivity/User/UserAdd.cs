@@ -364,9 +364,9 @@ namespace PelteLin.SubActivity.User
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                Finish();
 
                 SetResult((Android.App.Result)(-1));
+                Finish();
             }
             catch (Exception ex)
             {

@@ -325,8 +325,8 @@ namespace PelteLin.SubActivity.User
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                this.Finish();
                 this.SetResult(Result.Ok);
+                this.Finish();
             }
             catch (System.Exception ex)
             {

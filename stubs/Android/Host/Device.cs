@@ -190,6 +190,7 @@ namespace Android.Host
 		public static void Finished(Activity act)
 		{
 			bool wasTop = Top == act;
+			var resultCode = act.mResultCode; var resultData = act.mResultData; // taken at finish(), as Android hands them to the system there
 			lock (Activities) { if (Activities.IndexOf(act) is int i && i >= 0 && i < HomeBase) HomeBase--; Activities.Remove(act); }
 			Post(() =>
 			{
@@ -198,7 +199,7 @@ namespace Android.Host
 				var below = Top;
 				if (wasTop && below != null && !Killed)
 				{
-					if (act.mRequestCode >= 0 && act.mCaller == below) below.PerformActivityResult(act.mRequestCode, act.mResultCode, act.mResultData);
+					if (act.mRequestCode >= 0 && act.mCaller == below) below.PerformActivityResult(act.mRequestCode, resultCode, resultData);
 					below.PerformRestart(); below.PerformStart(); below.PerformResume();
 				}
 			});
