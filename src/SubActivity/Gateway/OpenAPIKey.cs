@@ -274,10 +274,7 @@ namespace PelteLin.SubActivity.Gateway
         {
             FuncSystem.Vibrator(this, 30);
 
-            // Finish comes first, but the result is set in the same call before the activity
-            // closes, so the caller still receives Ok.
-            Finish();
-
+            // The result is set before Finish, which is when it is taken for the caller.
             try
             {
                 SetResult(Result.Ok);
@@ -286,6 +283,7 @@ namespace PelteLin.SubActivity.Gateway
             {
                 FuncLog.LogWrite(er);
             }
+            Finish();
         }
 
         /// <summary>
@@ -305,9 +303,8 @@ namespace PelteLin.SubActivity.Gateway
             {
                 FuncSystem.Vibrator(this, 30);
 
-                Finish();
-
                 SetResult(Result.Ok);
+                Finish();
             }
             catch (Exception er)
             {
