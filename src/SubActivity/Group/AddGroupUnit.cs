@@ -389,10 +389,9 @@ namespace PelteLin.SubActivity.Group
             try
             {
                 FuncSystem.Vibrator(this, 30);
-                this.Finish();
-                // SetResult is called after Finish; it still works here because Finish only
-                // schedules the close.
+                // The result is set before Finish, which is when it is taken for the caller.
                 this.SetResult(Result.Ok);
+                this.Finish();
             }
             catch (Exception ex)
             {
@@ -447,8 +446,8 @@ namespace PelteLin.SubActivity.Group
                 {
                     if (progressBar != null) progressBar!.Visibility = ViewStates.Gone;
 
-                    Finish();
                     this.SetResult(Result.Ok);
+                    Finish();
                 }
                 else
                 {
