@@ -141,9 +141,7 @@ namespace PelteLin.SubActivity.User
         {
             // 진동
             FuncSystem.Vibrator(this, 30);
-            // Finish is called before SetResult. The result is still delivered, because it is only
-            // sent once the activity is actually destroyed.
-            Finish();
+            // The result is set before Finish, which is when it is taken for the caller.
             try
             {
                 SetResult(Result.Ok);
@@ -152,6 +150,7 @@ namespace PelteLin.SubActivity.User
             {
                 FuncLog.LogWrite(ex);
             }
+            Finish();
         }
         /// <summary>
         /// The dialog is closed when the screen leaves the foreground, so that a load finishing
