@@ -81,22 +81,26 @@ namespace Android.App
 		public virtual Activity Parent => null;
 		public ActionBar ActionBar => null;
 
-		internal void PerformCreate() { Device.Log("open " + GetType().Name); OnCreate(null); }
-		internal void PerformStart() => OnStart();
-		internal void PerformRestart() => OnRestart();
-		internal void PerformResume() => OnResume();
-		internal void PerformPause() => OnPause();
-		internal void PerformStop() => OnStop();
-		internal void PerformDestroy() { IsDestroyed = true; OnDestroy(); }
+		// As Android does: each base On* sets mCalled, and a lifecycle call whose override returned without it
+		// (e.g. an async void override that called base only after an await) throws SuperNotCalledException.
+		internal bool mCalled;
+		void Perform(string name, Action on) { mCalled = false; on(); if (!mCalled) throw new Android.Util.SuperNotCalledException("Activity " + GetType().FullName + " did not call through to super." + name + "()"); }
+		internal void PerformCreate() { Device.Log("open " + GetType().Name); Perform("onCreate", () => OnCreate(null)); }
+		internal void PerformStart() => Perform("onStart", OnStart);
+		internal void PerformRestart() => Perform("onRestart", OnRestart);
+		internal void PerformResume() => Perform("onResume", OnResume);
+		internal void PerformPause() => Perform("onPause", OnPause);
+		internal void PerformStop() => Perform("onStop", OnStop);
+		internal void PerformDestroy() { IsDestroyed = true; Perform("onDestroy", OnDestroy); }
 		internal void PerformActivityResult(int requestCode, Result resultCode, Intent data) => OnActivityResult(requestCode, resultCode, data);
 
-		protected virtual void OnCreate(Bundle savedInstanceState) { }
-		protected virtual void OnStart() { }
-		protected virtual void OnRestart() { }
-		protected virtual void OnResume() { }
-		protected virtual void OnPause() { }
-		protected virtual void OnStop() { }
-		protected virtual void OnDestroy() { }
+		protected virtual void OnCreate(Bundle savedInstanceState) { mCalled = true; }
+		protected virtual void OnStart() { mCalled = true; }
+		protected virtual void OnRestart() { mCalled = true; }
+		protected virtual void OnResume() { mCalled = true; }
+		protected virtual void OnPause() { mCalled = true; }
+		protected virtual void OnStop() { mCalled = true; }
+		protected virtual void OnDestroy() { mCalled = true; }
 		protected virtual void OnNewIntent(Intent intent) { }
 		protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
 		protected virtual void OnSaveInstanceState(Bundle outState) { }
@@ -362,4 +366,10 @@ namespace Android.App
 namespace Android.Content.PM
 {
 	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+}
+
+namespace Android.Util
+{
+	public partial class AndroidRuntimeException : Java.Lang.RuntimeException { public AndroidRuntimeException(string message) : base(message) { } }
+	public partial class SuperNotCalledException : AndroidRuntimeException { public SuperNotCalledException(string message) : base(message) { } }
 }

@@ -11,7 +11,7 @@ public class SchedulesTests
 	{
 		var phone = StartTests.LogIn(backend);
 		phone.Send("tap menu_left");
-		phone.Send("dialog " + entry);
+		Assert.DoesNotContain("SuperNotCalledException", phone.Send("dialog " + entry)); // the screen's OnResume calls base before it returns
 		return phone;
 	}
 

@@ -99,11 +99,12 @@ namespace PelteLin.SubActivity.Relay
         }
 
         /// <summary>
-        /// base.OnResume is called only after the awaited refresh, so it runs after the network
-        /// read completes.
+        /// base.OnResume is called first: the awaited refresh returns from this method before it
+        /// completes, and Android requires the base call by then.
         /// </summary>
         protected override async void OnResume()
         {
+            base.OnResume();
             try
             {
                 // Finish only schedules closing, so the refresh below still runs once even when
@@ -119,8 +120,6 @@ namespace PelteLin.SubActivity.Relay
             {
                 Common.FuncLog.LogWrite(e);
             }
-
-            base.OnResume();
         }
         private void BtnMenuRight_Click(object sender, EventArgs e)
         {
