@@ -26,8 +26,7 @@ namespace PelteLin.SubActivity.Mode
         void setEventSetting()
         {
             // Copies the screen's values into mNodeAutoModeUnit. Any exception is logged and
-            // swallowed, so fields set before the failing step keep their new values while the
-            // rest keep their old ones.
+            // thrown on to the caller, so a rule that was only partly updated is not saved.
             try
             {
                 // 요일
@@ -860,9 +859,10 @@ namespace PelteLin.SubActivity.Mode
             }
             catch (Exception e)
             {
-                // Errors are logged without a Context and are not reported to the caller. Callers
-                // cannot tell whether the rule was fully updated.
+                // Errors are logged without a Context and thrown on, so the caller stops before
+                // it uses the partly updated rule.
                 FuncLog.LogWrite(e, (Context)null);
+                throw;
             }
         }
         #endregion

@@ -657,9 +657,10 @@ using PelteLin.Simple;
             }
             catch (Exception ex)
             {
-                // Errors are only logged. The caller still receives the object, filled up to the
-                // failing step.
+                // Errors are logged and thrown on, so the caller never receives an object filled
+                // only up to the failing step.
                 FuncLog.LogWrite(ex);
+                throw;
             }
 
             // A new NodeModeSetting is returned on every call, so each action record can be
