@@ -135,7 +135,10 @@ namespace PelteLin.Adapters
             // set again every time a row is bound.
             cbView.Tag = new int[] { groupPosition, childPosition};
             cbManager.Tag = new int[] { groupPosition, childPosition };
+            // A reused convertView already has the handlers; removing them first keeps one of each.
+            cbView.CheckedChange -= SwStoreAuthView_CheckedChange;
             cbView.CheckedChange += SwStoreAuthView_CheckedChange;
+            cbManager.CheckedChange -= SwStoreAuthManager_CheckedChange;
             cbManager.CheckedChange += SwStoreAuthManager_CheckedChange;
             txtStoreName.Text = storeName;
             // The checkbox text is grey (#999999) when unchecked and black (#000000) when checked.

@@ -16,6 +16,7 @@ namespace AndroidX.RecyclerView.Widget
 		Adapter mAdapter;
 		LayoutManager mLayout;
 		internal readonly List<ViewHolder> mHolders = new List<ViewHolder>();
+		readonly List<ViewHolder> mCached = new List<ViewHolder>(), mPool = new List<ViewHolder>();
 		internal ItemTouchHelper mTouchHelper;
 		internal int mScrollPosition;
 		internal Action mOnRebuilt;
@@ -56,7 +57,7 @@ namespace AndroidX.RecyclerView.Widget
 		{
 			var a = mAdapter;
 			var old = mHolders.ToList();
-			mHolders.Clear(); RemoveAllViews();
+			mHolders.Clear(); RemoveAllViews(); mCached.Clear(); mPool.Clear();
 			if (a == null) return;
 			int count = a.ItemCount;
 			for (int i = 0; i < count; i++)
@@ -101,10 +102,49 @@ namespace AndroidX.RecyclerView.Widget
 				foreach (var l in mTouchListeners.ToList()) l.OnInterceptTouchEvent(this, new MotionEvent { Action = a });
 			int d = (position - mScrollPosition) * (mLayout?.CanScrollHorizontally() == true ? Width : 120);
 			ScrollState(ScrollStateDragging);
+			ScrollRows(mScrollPosition, position);
 			mScrollPosition = position;
 			foreach (var l in mScrollListeners.ToList()) l.OnScrolled(this, mLayout?.CanScrollHorizontally() == true ? d : 0, mLayout?.CanScrollHorizontally() == true ? 0 : d);
 			ScrollState(ScrollStateSettling);
 			ScrollState(ScrollStateIdle);
+		}
+		/// <summary>The rows before the first shown one are off the screen. A row scrolled off puts its holder in the view cache (2, still bound
+		/// to its row); the oldest cached holder goes to the pool (the adapter's OnViewRecycled; 5 kept a view type). A row scrolled back on
+		/// takes its cached holder as it is, else the pool's last holder of its type, else a new one, bound to it, as Android does.</summary>
+		void ScrollRows(int first, int to)
+		{
+			var a = mAdapter;
+			if (a == null) return;
+			for (int i = first; i < to; i++)
+			{
+				mCached.Add(mHolders[i]);
+				if (mCached.Count <= 2) continue;
+				var o = mCached[0]; mCached.RemoveAt(0); a.OnViewRecycled(o);
+				if (mPool.Count(h => h.ItemViewType == o.ItemViewType) < 5) mPool.Add(o);
+			}
+			for (int i = first - 1; i >= to; i--)
+			{
+				if (mCached.Remove(mHolders[i])) continue;
+				int type = a.GetItemViewType(i);
+				var h = mPool.LastOrDefault(x => x.ItemViewType == type);
+				if (h != null) mPool.Remove(h);
+				int was = mHolders.IndexOf(h);
+				if (was >= 0 && was != i) Place(was, Create(a, type)).Bind(a, was); // the row it showed is still off the screen: read there as if scrolled to
+				Place(i, h ?? Create(a, type)).Bind(a, i);
+			}
+		}
+		ViewHolder Create(Adapter a, int type)
+		{
+			var h = a.OnCreateViewHolder(this, type);
+			h.ItemViewType = type;
+			h.ItemView.LayoutParameters = mLayout?.GenerateLayoutParams(h.ItemView.LayoutParameters) ?? new LayoutParams(h.ItemView.LayoutParameters);
+			return h;
+		}
+		ViewHolder Place(int i, ViewHolder h)
+		{
+			RemoveView(mHolders[i].ItemView); mHolders[i].mOwner = null;
+			mHolders[i] = h; h.mOwner = this; AddView(h.ItemView, i);
+			return h;
 		}
 		void ScrollState(int state) { foreach (var l in mScrollListeners.ToList()) l.OnScrollStateChanged(this, state); }
 		/// <summary>The phone drags row `from` to `to` (ItemTouchHelper's drag to reorder).</summary>
@@ -147,6 +187,7 @@ namespace AndroidX.RecyclerView.Widget
 			public int BindingAdapterPosition => AdapterPosition;
 			public int Position => AdapterPosition;
 			public int ItemViewType { get; internal set; }
+			internal void Bind(Adapter a, int position) => a.OnBindViewHolder(this, position, new List<Java.Lang.Object>());
 		}
 		public partial class LayoutParams : ViewGroup.MarginLayoutParams { public LayoutParams(ViewGroup.LayoutParams source) : base(source ?? new ViewGroup.LayoutParams(MatchParent, WrapContent)) { } }
 		public partial class State : Java.Lang.Object { public int ItemCount { get; } public State(int count) { ItemCount = count; } }

@@ -82,11 +82,16 @@ public class RuleGroupTests
 			Assert.Contains("toast: 0 - 360 사이의 값만 입력 가능합니다.", cycle);
 			Assert.DoesNotContain("부터 분 마다", cycle);
 			phone.Send("select cboCycleMinute 0");
+			// Rows scrolled off and back are bound again on their recycled holders; a typed value still runs its check once.
+			phone.Send("fling recyclerViewAction 7");
+			phone.Send("fling recyclerViewAction 0");
 			phone.Send("item recyclerViewAction 1 cboCommand");
 			phone.Send("dialog 켜짐");
 			phone.Send("item recyclerViewAction 4 cboCommand");
 			phone.Send("dialog 버튼 켜기");
-			Assert.Contains("toast: 1 - 250 사이의 값만 입력 가능합니다.", phone.Send("type edtUnitActionHowKeep 300"));
+			var keep = phone.Send("type edtUnitActionHowKeep 300");
+			Assert.Contains("toast: 1 - 250 사이의 값만 입력 가능합니다.", keep);
+			Assert.Single(System.Text.RegularExpressions.Regex.Matches(keep, "toast: 1 - 250"));
 			phone.Send("type edtUnitActionHowKeep 30");
 			phone.Send("type edtModeName 문 열리면 냉난방기");
 			Assert.Contains("출입문(센서)가 열림 상태로 5초간 유지되면", phone.Send("tap imgViewMode"));

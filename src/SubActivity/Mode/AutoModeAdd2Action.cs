@@ -64,8 +64,11 @@ namespace PelteLin.SubActivity.Mode
                 waitFor.cboCommand.Tag = item;
                 
                 waitFor.edtUnitActionHowKeep.Tag = item;
+                // A recycled row already has the handlers; removing them first keeps one of each.
+                waitFor.edtUnitActionHowKeep.TextChanged -= EdtUnitActionHowKeep_TextChanged;
                 waitFor.edtUnitActionHowKeep.TextChanged += EdtUnitActionHowKeep_TextChanged;
 
+                waitFor.cboCommand.ItemSelected -= CboCommand_ItemSelected;
                 waitFor.cboCommand.ItemSelected += CboCommand_ItemSelected;
 
                 item.position = position;

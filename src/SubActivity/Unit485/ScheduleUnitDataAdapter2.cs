@@ -82,6 +82,8 @@ namespace PelteLin.SubActivity.Unit485
                 // The Tag carries the bound item to the shared handler. One handler serves every
                 // row and needs to know which unit raised the event.
                 viewHolder.cboCommand.Tag = item;
+                // A recycled holder already has the handler; removing it first keeps one.
+                viewHolder.cboCommand.ItemSelected -= CboCommand_ItemSelected;
                 viewHolder.cboCommand.ItemSelected += CboCommand_ItemSelected;
 
                 // The item remembers which row it is bound to at this moment. A recycled holder
