@@ -42,6 +42,9 @@ namespace PelteLin.SubActivity.Relay
 
             try
             {
+                // The tag is set first and tells the activity which schedule the card holds, so a
+                // recycled card never keeps the previous one when a field below fails.
+                item.cardView.Tag = mListScheduleRelay[position];
                 item.txtTitle.Text = mListScheduleRelay[position].Comment.ToString();
                 item.txtTitle.SetTextColor(Color.ParseColor("#000000"));
 
@@ -59,9 +62,6 @@ namespace PelteLin.SubActivity.Relay
                 item.txtDayOfWeek.Text = strDayOfWeek;
                 item.cardView.SetOnLongClickListener(myParent);
                 item.cardView.SetOnClickListener(myParent);
-
-                // The tag is set last and tells the activity which schedule the card holds.
-                item.cardView.Tag = mListScheduleRelay[position];
             }
             catch (Exception) { }
         }

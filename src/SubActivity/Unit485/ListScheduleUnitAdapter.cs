@@ -64,6 +64,11 @@ namespace PelteLin.SubActivity.Unit485
             try
             {
 		        NodeScheduleUnit485 itemTag = lstScheduleUnit485[position];
+                // Both views carry the item, so the click handlers can recover the schedule
+                // without needing a position; set first, so a recycled card never keeps the
+                // previous one when a field below fails.
+                vh.imgActionMenu.Tag = itemTag;
+                vh.cardView.Tag = itemTag;
 
                                     // Manager schedules get a purple background and user schedules
                                     // get grey, so the two are told apart in a mixed list.
@@ -115,10 +120,6 @@ namespace PelteLin.SubActivity.Unit485
 
 
 
-                // Both views carry the item, so the click handlers can recover the schedule
-                // without needing a position.
-                vh.imgActionMenu.Tag = itemTag;
-                vh.cardView.Tag = itemTag;
             }
             catch (System.Exception ex)
             {
