@@ -400,6 +400,9 @@ namespace PelteLin.SubActivity.IR
                 // The whole bind is inside a try block. A row with a null Comment or a short
                 // ActionTime is left partly filled from the recycled view instead of crashing the
                 // list.
+                // The Tag is reassigned first on every bind, so a recycled card always points at
+                // the schedule at its current position. Both click handlers rely on this.
+                vh.cardView.Tag = _lstScheduleIR[position];
                 vh.txtTitle.Text = string.Format("{0} - {1}", _lstScheduleIR[position].MacAddress, _lstScheduleIR[position].ControllerName);
                 vh.txtTitle.SetTextColor(Android.Graphics.Color.ParseColor("#000000"));
                 vh.txtComment.Text = _lstScheduleIR[position].Comment.ToString();
@@ -414,9 +417,6 @@ namespace PelteLin.SubActivity.IR
                 vh.txtDayOfWeek.Text = strDayOfWeekset;
                 vh.cardView.SetOnLongClickListener(myParent);
                 vh.cardView.SetOnClickListener(myParent);
-                // The Tag is reassigned on every bind, so a recycled card always points at the
-                // schedule at its current position. Both click handlers rely on this.
-                vh.cardView.Tag = _lstScheduleIR[position];
             }
             catch (Exception ex)
             {
