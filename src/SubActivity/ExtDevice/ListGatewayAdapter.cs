@@ -103,12 +103,17 @@ namespace PelteLin.SubActivity.ExtDevice
                     viewholder.imgTitleLeft.SetImageResource(Resource.Drawable.ic_add);
                 }
 
-                // ADD cards show only the add button. Their name, values and RSSI are not set
-                // here, so a recycled holder may still show text from an earlier card.
+                // ADD cards show only the add button. Their name, values, address and RSSI are
+                // cleared, so a recycled holder shows nothing of an earlier card.
                 if (item.eCardViewState == Const.eCardViewState.ADD)
                 {
                     viewholder.imgActionAdd.Visibility = ViewStates.Visible;
                     viewholder.imgActionMenu.Visibility = ViewStates.Gone;
+                    viewholder.txtGatewayName.Text = "";
+                    viewholder.txtMacAddress.Text = "";
+                    viewholder.txtGatewayValue.Text = "";
+                    viewholder.txtGatewayValue2.Text = "";
+                    viewholder.imgRSSI.SetImageResource(0);
                 }
                 else
                 {
