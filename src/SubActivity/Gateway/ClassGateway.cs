@@ -67,13 +67,18 @@ namespace PelteLin.SubActivity.Gateway
                 {
                     recyclerViewHolder.imgActionAdd.Visibility = Android.Views.ViewStates.Visible;
                     recyclerViewHolder.imgActionMenu.Visibility = Android.Views.ViewStates.Gone;
+                    recyclerViewHolder.txtGatewayName.Text = "";
+                    recyclerViewHolder.txtMacAddress.Text = "";
+                    recyclerViewHolder.txtGatewayValue.Text = "";
+                    recyclerViewHolder.txtGatewayValue2.Text = "";
+                    recyclerViewHolder.imgRSSI.SetImageResource(0);
                 }
                 else
                 {
                     recyclerViewHolder.imgActionAdd.Visibility = Android.Views.ViewStates.Gone;
                     recyclerViewHolder.imgActionMenu.Visibility = Android.Views.ViewStates.Visible;
-                    // The name, value and RSSI fields are only written for non-ADD cards. An ADD
-                    // card that reuses a holder can still show text from an earlier item.
+                    // The name, value and RSSI fields are written here for non-ADD cards; an ADD
+                    // card clears them, so a reused holder shows nothing of an earlier item.
                     recyclerViewHolder.txtGatewayName.Text = $"{item.ToString()}";
                     if (item.boardName != "")
                     {
