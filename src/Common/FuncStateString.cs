@@ -2596,7 +2596,7 @@ namespace PelteLin.Common
                 lastWindDirectionDesc = listUnitType.Find(
                     delegate (NodeCode i)
                     {
-                        return i.groupKey == pCorrectionValue.ToString();
+                        return i.groupKey == lastWindDirection.ToString();
                     }).Description;
 
             }
@@ -2686,7 +2686,7 @@ namespace PelteLin.Common
                 lastWindDirectionDesc = listUnitType.Find(
                     delegate (NodeCode i)
                     {
-                        return i.groupKey == correction.ToString();
+                        return i.groupKey == lastWindDirection.ToString();
                     }).Description;
 
             }
