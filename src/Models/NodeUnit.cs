@@ -526,10 +526,9 @@ namespace PelteLin.Models
                     case Const.eUnitType.ENVIRONMENT_SENSOR:
                         nodePurpose = FuncDictionary.InfoCode(Const.eCodeType.ENVIRONMENT_SENSOR, purposeKey);
 
-                        // If InfoCode returns null, this line throws and ends construction through
-                        // the catch. This constructor, unlike the string one, does not replace a
-                        // null nodePurpose.
-                        if (nodePurpose.codeValue == Const.eEnvironmentSensor.SUPPLY.ToString())
+                        // A purpose key missing from the codes leaves nodePurpose null; it is then
+                        // not a SUPPLY sensor and is replaced by an empty NodeCode after the switch.
+                        if (nodePurpose?.codeValue == Const.eEnvironmentSensor.SUPPLY.ToString())
                         {
                             // A SUPPLY sensor always ends up with a toggle time of at least 1.
                             if (io_toggle_time <= 0)
@@ -551,6 +550,12 @@ namespace PelteLin.Models
                         break;
 
 
+                }
+
+                // Any unknown purpose key leaves a usable empty NodeCode instead of null.
+                if (nodePurpose == null)
+                {
+                    nodePurpose = new NodeCode();
                 }
 
                 ir_code = ExternalMethod.ToInt(pJToken["ir_code"]);
@@ -959,7 +964,7 @@ namespace PelteLin.Models
                     case Const.eUnitType.ENVIRONMENT_SENSOR:
                         nodePurpose = FuncDictionary.InfoCode(Const.eCodeType.ENVIRONMENT_SENSOR, purposeKey);
 
-                        if (nodePurpose.codeValue == Const.eEnvironmentSensor.SUPPLY.ToString())
+                        if (nodePurpose?.codeValue == Const.eEnvironmentSensor.SUPPLY.ToString())
                         {
                             if (io_toggle_time <= 0)
                             {
