@@ -89,6 +89,24 @@ public class Unit485SettingsTests
 			phone.Send("tap buttonSensorCurrSet");
 			Assert.Equal("2", Field(phone.Send("wait 5500"), "editTextSensorCurr"));
 			Assert.Contains("CTRL_485 13,6,3 2", Cmds(b));
+
+			// A negative current correction is written as unsigned and shown again as entered.
+			phone.Send("tap editTextCorrectionCurr");
+			phone.Send("type EditText -5");
+			phone.Send("dialog ok");
+			phone.Send("tap buttonCorrectionCurr");
+			Assert.Equal("-5", Field(phone.Send("wait 5500"), "editTextCorrectionCurr"));
+			Assert.Contains("CTRL_485 13,6,2 65531", Cmds(b));
+
+			// So is a negative 20 mA value of the analog sensor.
+			phone.Send("back");
+			OpenRow(phone, "아날로그 센서", "SettingSM_420", 1);
+			phone.Send("tap edtDC420Max");
+			phone.Send("type EditText -50");
+			phone.Send("dialog ok");
+			phone.Send("tap btnDC420Max");
+			Assert.Equal("-50", Field(phone.Send("wait 6000"), "edtDC420Max"));
+			Assert.Contains("CTRL_485 18,6,2 65486", Cmds(b));
 		});
 	}
 

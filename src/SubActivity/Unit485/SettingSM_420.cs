@@ -528,7 +528,7 @@ namespace PelteLin.SubActivity.Unit485
                             edtDC420Min.Text = nodeUnit.unitValueSigned.ToString();
                             break;
                         case 2:
-                            edtDC420Max.Text = nodeUnit.unitValue.ToString();
+                            edtDC420Max.Text = nodeUnit.unitValueSigned.ToString();
                             break;
                         case 7:
                             // When the row carries an error text, the field shows that text and

@@ -413,13 +413,13 @@ namespace PelteLin.SubActivity.Unit485
                         //+ TEMP
                         case 1:
                             // Temperature shows either the error text or the scaled value, while
-                            // current and sensor show the raw unsigned value even when an error is
-                            // present.
+                            // current shows the signed value (a correction of -5 is written as 65531)
+                            // and sensor the raw value, both even when an error is present.
                             edtCorrectionTemp.Text = errDescription;
                             break;
                         //+ CURRENT
                         case 2:
-                            edtCorrectionCurr.Text = $"{item.unitValue}";
+                            edtCorrectionCurr.Text = $"{item.unitValueSigned}";
                             break;
                         //+ SENSOR_CURR
                         case 3:
