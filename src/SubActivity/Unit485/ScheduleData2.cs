@@ -456,6 +456,14 @@ namespace PelteLin.SubActivity.Unit485
                                 foreach (var item in mScheduleUnitDataAdapter.mListUnitData)
                                 {
                                     ScheduleUnitDataAdapterViewHolder2 holder = (ScheduleUnitDataAdapterViewHolder2)mRecyclerView.FindViewHolderForLayoutPosition(item.position);
+                                    // Only the rows on screen have a view holder. A row scrolled out of
+                                    // view is bound to a new one, as the adapter binds it when it comes
+                                    // back, and its command and times are read from that.
+                                    if (holder == null)
+                                    {
+                                        holder = (ScheduleUnitDataAdapterViewHolder2)mScheduleUnitDataAdapter.OnCreateViewHolder(mRecyclerView, 0);
+                                        mScheduleUnitDataAdapter.OnBindViewHolder(holder, mScheduleUnitDataAdapter.mListUnitData.IndexOf(item));
+                                    }
 
                                     NodeCode nodeSelected = (NodeCode)holder.cboCommand.Adapter.GetItem(holder.cboCommand.SelectedItemPosition);
                                     if (nodeSelected != null)
