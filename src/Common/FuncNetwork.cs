@@ -98,13 +98,16 @@ namespace PelteLin.Common
                             BeanFactory.Current.add2.StartActivityForResult(intent, 0);
                         else
                             BeanFactory.Current.MainActivity.StartActivityForResult(intent, 0);
+
+                        // The panel needs this (UI) thread, so there is no wait here: the user turns
+                        // Wi-Fi on there, and the scan results reach the receivers once it is on.
+                        return false;
                     }
                     else
                         wifiManager.SetWifiEnabled(true);
 
                     // This polls every 300 ms and gives up after 31 sleeps, about 9.3 seconds,
-                    // while blocking the calling thread; on Q and later it relies on the user
-                    // acting in the panel within that time.
+                    // while blocking the calling thread.
                     int cnt = 0;
                     while (true)
                     {

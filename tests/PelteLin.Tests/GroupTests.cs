@@ -176,5 +176,16 @@ public class GroupTests(BackendFixture fixture)
 		var strip = phone.Send("wait 1500");
 		Assert.Contains("home_recyclerview_cctv_group RecyclerView: 3 items", strip);
 		Assert.True(strip.IndexOf("\"주차장\"") < strip.IndexOf("\"매장 입구\"") && strip.IndexOf("\"매장 입구\"") < strip.IndexOf("\"창고 내부\""));
+
+		// A save that fails (the backend is gone) says so and keeps the screen with its ticks.
+		phone.Send("tap menu_left");
+		phone.Send("menu menu_main_edit");
+		phone.Send($"item home_recyclerview_group_list {items - 1} imgActionAdd");
+		phone.Send("dialog 1");
+		b.Stop();
+		var failed = phone.Send("tap btnMenuRight");
+		Assert.Contains("message: CCTV 배치에 실패하였습니다.", failed);
+		Assert.Contains("[PelteLin.SubActivity.Group.AddGroupCCTV]", failed);
+		Assert.Contains("checkSelected CheckBox: [x]\n        txtOrder TextView: \"3\"\n        txtCCTVName TextView: \"창고 내부\"", failed);
 	});
 }

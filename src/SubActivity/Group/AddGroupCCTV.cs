@@ -282,13 +282,19 @@ namespace PelteLin.SubActivity.Group
                 // so the server receives the whole list tied to one group.
                 mListCCTVManagerAdapter.mListCCTV.ForEach(n => n.groupID = this.mGroupID);
                 // Each position is shifted up by 100 before sending, e.g. position 2 is sent as
-                // 102; this mutates the adapter's items, so pressing save twice adds 200.
+                // 102; this mutates the adapter's items, and a failed save below shifts them back.
                 mListCCTVManagerAdapter.mListCCTV.ForEach(n => n.position = (n.position + 100));
 
                 bool result = await DMLGroup.AddGroupCCTVListAsync(mGroupID, mListCCTVManagerAdapter.mListCCTV);
 
-                // The screen closes whether the save returned true or false; only an exception
-                // skips Finish and keeps it open.
+                // A failed save keeps the screen open with the selection.
+                if (!result)
+                {
+                    mListCCTVManagerAdapter.mListCCTV.ForEach(n => n.position = (n.position - 100));
+                    await FuncLog.AlertAsync(this, "에러", "CCTV 배치에 실패하였습니다.");
+                    return;
+                }
+
                 SetResult(Android.App.Result.Ok);
                 Finish();
             }

@@ -66,6 +66,9 @@ namespace PelteLin.SubActivity.Mode
                 waitFor.edtUnitActionHowKeep.Tag = item;
                 // A recycled row already has the handlers; removing them first keeps one of each.
                 waitFor.edtUnitActionHowKeep.TextChanged -= EdtUnitActionHowKeep_TextChanged;
+                // A recycled row still shows the previous unit's hold time; it is replaced by this
+                // unit's (empty for none) before the handler is back, so no stale number is copied.
+                waitFor.edtUnitActionHowKeep.Text = item.actionRegValue2 > 0 ? item.actionRegValue2.ToString() : string.Empty;
                 waitFor.edtUnitActionHowKeep.TextChanged += EdtUnitActionHowKeep_TextChanged;
 
                 waitFor.cboCommand.ItemSelected -= CboCommand_ItemSelected;
@@ -101,7 +104,7 @@ namespace PelteLin.SubActivity.Mode
                             {
                                 waitFor.cboCommand.SetSelection(i);
 
-                                // Zero means no hold time was stored, so the box is left as it is.
+                                // Zero means no hold time was stored, so the box stays empty.
                                 if (item.actionRegValue2 > 0)
                                 {
                                     waitFor.edtUnitActionHowKeep.Text = item.actionRegValue2.ToString();
